@@ -1,0 +1,21 @@
+using DAL.Workflow.Entities;
+using DAL.Workflow.Entities.AdministrativeRequests;
+using DAL.Workflow.Models;
+using DALTATO.ExtensionMethods.Paging;
+
+namespace DAL.Workflow.IRepositories.AdministrativeRequests
+{
+    /// <summary>
+    /// Contract for reimbursement requests, with the common paging and lookup members.
+    /// </summary>
+    public interface IReimbursementRequestRepo
+    {
+        PagingResult<WfMasterRequest> GetAll(RequestSearchModel search);
+        WfMasterRequest GetById(int id);
+        WfMasterRequest GetDetails(int id);
+        WfMasterRequest GetWithOutSigById(int id);
+        void Add(ReimbursementRequest entity);
+        void Edit(ReimbursementRequest entity);
+        void Remove(WfMasterRequest entity);
+    }
+}
