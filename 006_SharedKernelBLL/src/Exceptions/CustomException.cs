@@ -1,0 +1,16 @@
+using System;
+
+namespace DALTATO.Exceptions
+{
+    public class CustomException : Exception
+    {
+        public CustomException()
+        {
+        }
+
+        public CustomException(string message)
+            : base(message)
+        {
+        }
+    }
+}

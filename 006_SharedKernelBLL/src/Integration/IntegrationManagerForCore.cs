@@ -1,0 +1,6 @@
+namespace DALTATO.Integration
+{
+    public class IntegrationManagerForCore : IIntegrationManagerForCore
+    {
+    }
+}

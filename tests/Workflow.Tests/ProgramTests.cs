@@ -1,0 +1,23 @@
+using System.Net;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Workflow.Tests
+{
+    public class ProgramTests : IClassFixture<WorkflowFactory>
+    {
+        private readonly WorkflowFactory _factory;
+
+        public ProgramTests(WorkflowFactory factory)
+        {
+            _factory = factory;
+        }
+
+        [Fact]
+        public async Task ProgramStartsAndServesItsRoutes()
+        {
+            var response = await _factory.CreateClient().GetAsync("/api/NoSuchController");
+            Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+        }
+    }
+}
