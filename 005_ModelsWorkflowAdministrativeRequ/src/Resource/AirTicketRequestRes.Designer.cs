@@ -46,6 +46,12 @@ namespace Models.Workflow.AdministrativeRequests.Resource {
             }
         }
         
+        public static string AirTicketOffer {
+            get {
+                return ResourceManager.GetString("AirTicketOffer", resourceCulture);
+            }
+        }
+        
         public static string AdultPriceRange {
             get {
                 return ResourceManager.GetString("AdultPriceRange", resourceCulture);
