@@ -3,6 +3,7 @@
 // (Server=<folder>;Database=<name>;...) as the SQLite file <folder>/<name>.db, attaches that file
 // again as dbo so that [dbo].[X] resolves, registers GETDATE(), and takes the few T-SQL forms that
 // the given SQL uses. No SQL Server runs on these machines; see README.
+using System.Collections.Generic;
 using System.Data.Common;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -90,18 +91,48 @@ namespace System.Data.SqlClient
     }
 
     /// <summary>
-    /// A command whose text takes the T-SQL forms that the given SQL uses: INSERT without INTO
-    /// and CONVERT(DATE, x).
+    /// A command whose text takes the T-SQL forms that the given SQL uses: INSERT without INTO,
+    /// CONVERT(DATE, x), and INSERT ... VALUES without a column list, which leaves out the
+    /// identity column as SQL Server does.
     /// </summary>
     public class SqlCommand : SqliteCommand
     {
         private static readonly Regex InsertWithoutInto = new Regex(@"\bINSERT\s+(?!INTO\b)", RegexOptions.IgnoreCase);
         private static readonly Regex ConvertDate = new Regex(@"\bCONVERT\s*\(\s*DATE\s*,", RegexOptions.IgnoreCase);
+        private static readonly Regex InsertValues = new Regex(@"^\s*INSERT\s+INTO\s+((?:\[?\w+\]?\.)?\[?(\w+)\]?)\s+VALUES\s*\(", RegexOptions.IgnoreCase);
 
         public override string CommandText
         {
             get { return base.CommandText; }
             set { base.CommandText = value == null ? null : ConvertDate.Replace(InsertWithoutInto.Replace(value, "INSERT INTO "), "date("); }
+        }
+
+        public override SqliteDataReader ExecuteReader(CommandBehavior behavior)
+        {
+            var match = InsertValues.Match(CommandText ?? string.Empty);
+            if (match.Success)
+            {
+                var columns = new List<string>();
+                bool identity = false;
+                using (var info = Connection.CreateCommand())
+                {
+                    info.CommandText = "SELECT name, type, pk FROM pragma_table_info(@table)";
+                    info.Parameters.AddWithValue("@table", match.Groups[2].Value);
+                    using (var reader = info.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            if (reader.GetInt64(2) == 1 && string.Equals(reader.GetString(1), "INTEGER", StringComparison.OrdinalIgnoreCase))
+                                identity = true;
+                            else
+                                columns.Add("[" + reader.GetString(0) + "]");
+                        }
+                    }
+                }
+                if (identity)
+                    base.CommandText = "INSERT INTO " + match.Groups[1].Value + " (" + string.Join(", ", columns) + ") VALUES (" + CommandText.Substring(match.Length);
+            }
+            return base.ExecuteReader(behavior);
         }
     }
 }
