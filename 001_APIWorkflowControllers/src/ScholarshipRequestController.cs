@@ -1,7 +1,6 @@
 using AutoMapper;
 using BLL.Workflow._IAppServices.AdministrativeRequests;
 using DAL.Workflow;
-using DAL.Workflow._IUnitOfWork;
 using FluentValidation;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -8,6 +8,7 @@ using DAL.Workflow;
 using DAL.Workflow.Models;
 using Models.Workflow;
 using Models.Workflow.Resource;
+using SharedKernel.Global;
 
 namespace BLL.Workflow.AppServices
 {

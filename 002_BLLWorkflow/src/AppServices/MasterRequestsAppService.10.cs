@@ -18,7 +18,6 @@ using Models.Workflow.InformationChangeRequests.Dto;
 using Models.Workflow.LeaveExtentionRequests.Dto;
 using Models.Workflow.PurchasesRequests.Dto;
 using DALTATO.ArchitectureBase;
-using DALTATO.ArchitectureBase.Services.Cache;
 using DALTATO.Encryption;
 
 using System.Net.Mail;

@@ -16,8 +16,6 @@ using Microsoft.EntityFrameworkCore;
 using Models.Workflow;
 using Models.Workflow.FinancialRequests;
 using Models.Workflow.FinancialRequests.Dto;
-using DALTATO.ExtensionMethods.List;
-using DALTATO.ExtensionMethods.String;
 using DALTATO.Firebase;
 using DALTATO.Firebase.Models;
 using System.Collections.Generic;

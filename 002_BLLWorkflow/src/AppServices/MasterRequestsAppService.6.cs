@@ -1,7 +1,6 @@
 using AutoMapper;
 using DAL.Workflow;
 using DAL.Workflow.Entities;
-using DAL.Workflow.IUnitOfWorks;
 using Models.Workflow;
 using Models.Workflow.AdministrativeRequests.Dto;
 using Models.Workflow.BasicData.Dto;
@@ -17,7 +16,6 @@ using DAL.Workflow.IRepositories;
 using DAL.Workflow.Models;
 using DAL.Workflow.StaticRepos;
 using DAL.Workflow.UnitOfWorks;
-using SharedKernel.Entities.Files;
 using WorkflowEntities = DAL.Workflow.Entities;
 using BLL.Workflow._IServices;
 using DALTATO.Firebase;

@@ -11,8 +11,6 @@ using Models.Workflow.BasicData.Dto;
 using Models.Workflow.FinancialRequests.Dto;
 using Models.Workflow.RecruitRequests.Dto;
 using Newtonsoft.Json;
-using SharedKernel.Utilities.HangFire;
-using SharedKernel.Utilities.Multi_Language;
 using DALTATO.ExtensionMethods;
 using System;
 using System.Collections.Generic;

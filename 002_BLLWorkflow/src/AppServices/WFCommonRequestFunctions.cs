@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Mail;
 using System.Threading.Tasks;
+using SharedKernel.Global;
 namespace BLL.Workflow.AppServices {
     public class WFCommonRequestFunctions {
         private readonly IUnitOfWork _unitOfWork;

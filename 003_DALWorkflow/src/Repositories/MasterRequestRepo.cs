@@ -8,12 +8,8 @@ using DAL.Workflow.Models;
 using Microsoft.EntityFrameworkCore;
 using System;
 using System.Linq;
-using Extensions.General;
 using Dapper;
-using DALTATO.Dapper.Repositories;
-using Extensions;
 using Entities = DAL.Workflow.Entities;
-using SharedKernel.Workflow.Models.Signature;
 using SharedKernel.Workflow.Models.WFRequests;
 using SharedKernel.Workflow.Models;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SharedKernel.Global;
 
 namespace Models.Workflow.AdministrativeRequests.Dto
 {

@@ -11,7 +11,6 @@ using Models.Workflow.AdministrativeRequests.Resource;
 using Models.Workflow.Resource;
 using DALTATO.ExtensionMethods;
 using DALTATO.ExtensionMethods.Paging;
-using DALTATO.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -18,6 +18,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Transactions;
+using SharedKernel.Global;
 
 namespace BLL.Workflow.AppServices.AdministrativeRequests
 {

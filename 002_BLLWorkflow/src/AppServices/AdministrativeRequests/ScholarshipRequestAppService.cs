@@ -15,11 +15,6 @@ using EntitiesModel = DAL.Workflow.Models;
 using Entities = DAL.Workflow.Entities;
 using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.SupportRequestTypes;
 using Models.Workflow.AdministrativeRequests.Resource;
-using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.GradDetails;
-using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.PartJobTime;
-using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.ServeType;
-using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.unitProved;
-using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.AcademicSupportApprovalFinanceStep;
 using SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests;
 using DAL.Workflow.Entities;
 

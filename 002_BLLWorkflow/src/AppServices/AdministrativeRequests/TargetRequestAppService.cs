@@ -11,8 +11,6 @@ using DALTATO.ExtensionMethods.Paging;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.AcademicSupportApprovalFinanceStep;
-using static SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests.ApprovalType;
 using Entities = DAL.Workflow.Entities;
 using DAL.Workflow.Models;
 using SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests;

@@ -10,7 +10,6 @@ using DAL.Workflow.Models;
 using Models.Workflow;
 using Models.Workflow.AdministrativeRequests.Dto;
 using Models.Workflow.AttendanceRequests.Dto;
-using SharedKernel.APP;
 using DALTATO.Exceptions;
 using DALTATO.ExtensionMethods.Paging;
 using System;

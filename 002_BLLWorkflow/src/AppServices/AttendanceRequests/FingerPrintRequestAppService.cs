@@ -15,11 +15,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
     using Models.Workflow.BasicData.Dto;
     using Models.Workflow.EmailTemplates;
     using Models.Workflow.Resource;
-    using SharedKernel.Helper.ExtentionMethods;
     using DALTATO.ExtensionMethods;
     using DALTATO.ExtensionMethods.Paging;
     using DALTATO.Exceptions;
-    using DALTATO.Helper.ExtentionMethods;
     using System;
     using System.Collections.Generic;
     using System.Linq;

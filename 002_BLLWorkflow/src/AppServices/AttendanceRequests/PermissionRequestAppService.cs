@@ -10,7 +10,6 @@ using Models.Workflow.AttendanceRequests.Dto;
 using Models.Workflow.AttendanceRequests.Resource;
 using Models.Workflow.BasicData.Dto;
 using Models.Workflow.Resource;
-using DALTATO.Dapper.ExtentionMethods;
 using DALTATO.ExtensionMethods;
 using DALTATO.ExtensionMethods.Paging;
 using DALTATO.Exceptions;

@@ -7,6 +7,7 @@ using Models.Workflow.BasicData.Dto;
 using Models.Workflow.BasicData.Resource;
 using DALTATO.Exceptions;
 using System.Collections.Generic;
+using SharedKernel.Global;
 
 namespace BLL.Workflow.AppServices.BasicData
 {

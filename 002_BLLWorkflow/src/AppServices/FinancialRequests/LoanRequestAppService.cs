@@ -19,7 +19,6 @@ using Models.Workflow.FinancialRequests.Dto;
 using DALTATO.ExtensionMethods;
 using DALTATO.ExtensionMethods.Paging;
 using DALTATO.Exceptions;
-using DALTATO.ExtensionMethods.Mapping;
 using Models.Workflow.Resource;
 using Models.Workflow.FinancialRequests.Resource;
 

@@ -9,8 +9,6 @@ namespace BLL.Workflow.AppServices.FinancialRequests
     using Models.Workflow;
     using Models.Workflow.FinancialRequests.Dto;
     using DALTATO.Exceptions;
-    using DALTATO.Filters;
-    using DALTATO.Security.Authorization;
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;

@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using SharedKernel.Extensions;
 using DAL.Workflow.Models;
 using DALTATO.ExtensionMethods;
 using DALTATO.ExtensionMethods.Paging;

@@ -18,7 +18,6 @@ using DALTATO.ExtensionMethods;
 using DALTATO.Exceptions;
 using DALTATO.ExtensionMethods.Paging;
 using DALTATO.Firebase;
-using DALTATO.SharedKernel.Global;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using DAL.Workflow.Entities.RecruitRequests;
 using DAL.Workflow.IRepositories.RecruitRequests;
 using DAL.Workflow.Models;
 using Microsoft.EntityFrameworkCore;
-using DALTATO.ArchitectureBase.Infrastructure.Interfaces;
 using DALTATO.ExtensionMethods;
 using DALTATO.ExtensionMethods.Paging;
 using System;

@@ -1,0 +1,10 @@
+namespace SharedKernel.Global.Common.Constants.Enums.AdministrativeRequests
+{
+    /// <summary>
+    /// The mail template status sent when the request reaches a signing stage.
+    /// </summary>
+    public enum VehicleRequestActionToViewMessage : byte
+    {
+        EmailArreviateStage = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace SharedKernel.Global
+{
+    public static class PropertiesDataTypeSQL
+    {
+        public const string DataTypeDateTime = "datetime";
+    }
+}
