@@ -1,0 +1,26 @@
+namespace Models.Workflow.AdministrativeRequests.Dto
+{
+    public class IntroductionLetterRequestFields
+    {
+        public string LetterTypeName { get; set; }
+        public string LetterTypeNameAr { get; set; }
+        public string LetterAuthorityName { get; set; }
+        public string LetterAuthorityNameAr { get; set; }
+        public string RequestDate { get; set; }
+        public string RequestContent { get; set; }
+        public string EmployeeName { get; set; }
+        public string EmployeeNameAr { get; set; }
+        public string DepartmentName { get; set; }
+        public string DepartmentNameAr { get; set; }
+        public string SectionName { get; set; }
+        public string SectionNameAr { get; set; }
+        public string PositionName { get; set; }
+        public string PositionNameAr { get; set; }
+        public string SignatoryName { get; set; }
+        public string SignatoryNameAr { get; set; }
+        public string ReceiverUserNameEn { get; set; }
+        public string ReceiverUserNameAr { get; set; }
+        public string SignatureLink { get; set; }
+        public string EmployeeCode { get; set; }
+    }
+}

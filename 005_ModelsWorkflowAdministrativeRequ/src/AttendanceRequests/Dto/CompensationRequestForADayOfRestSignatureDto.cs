@@ -1,0 +1,18 @@
+using System;
+
+namespace Models.Workflow.AttendanceRequests.Dto
+{
+    public class CompensationRequestForADayOfRestSignatureDto
+    {
+        public long CompensationRequestForADayOfRestSignatureId { get; set; }
+        public long CompensationRequestForADayOfRestId { get; set; }
+        public int UserId { get; set; }
+        public byte Approved { get; set; }
+        public byte Turn { get; set; }
+        public string SignatureComment { get; set; }
+        public DateTime? SignatureDate { get; set; }
+        public string SignatureDateHijri { get; set; }
+        public string SignatureTime { get; set; }
+        public SecurityUserDto UserCodeNavigation { get; set; }
+    }
+}

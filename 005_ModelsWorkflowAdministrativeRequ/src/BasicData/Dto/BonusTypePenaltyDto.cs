@@ -1,0 +1,8 @@
+namespace Models.Workflow.BasicData.Dto
+{
+    public class BonusTypePenaltyDto
+    {
+        public int BonusTypeCode { get; set; }
+        public int PenaltyCategoryCode { get; set; }
+    }
+}

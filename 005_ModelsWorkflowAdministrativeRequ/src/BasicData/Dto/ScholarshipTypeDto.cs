@@ -1,0 +1,9 @@
+namespace Models.Workflow.BasicData.Dto
+{
+    public class ScholarshipTypeDto
+    {
+        public int ScholarshipTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
+    }
+}

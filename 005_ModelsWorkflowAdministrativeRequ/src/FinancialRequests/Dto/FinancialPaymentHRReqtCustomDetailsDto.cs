@@ -1,0 +1,7 @@
+namespace Models.Workflow.FinancialRequests.Dto
+{
+    /// <summary>Result of IFinancialPaymentHrRequestAppService.GetFinancialPaymentHRRequestDetails; no code reads its members yet.</summary>
+    public class FinancialPaymentHRReqtCustomDetailsDto
+    {
+    }
+}

@@ -1,0 +1,20 @@
+namespace Models.Workflow.FinancialRequests.Dto
+{
+    public class LoanRequestFields
+    {
+        public string EmployeeName { get; set; }
+        public string EmployeeNameAr { get; set; }
+        public string DepartmentName { get; set; }
+        public string DepartmentNameAr { get; set; }
+        public string SectionName { get; set; }
+        public string SectionNameAr { get; set; }
+        public string RequestDate { get; set; }
+        public string Amount { get; set; }
+        public string NumberOfInstallment { get; set; }
+        public string Notes { get; set; }
+        public string SignatoryName { get; set; }
+        public string SignatoryNameAr { get; set; }
+        public string ReceiverUserNameAr { get; set; }
+        public string ReceiverUserNameEn { get; set; }
+    }
+}

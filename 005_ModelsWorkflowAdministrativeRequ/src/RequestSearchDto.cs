@@ -1,0 +1,43 @@
+using System;
+using DALTATO.ExtensionMethods.Paging;
+
+namespace Models.Workflow
+{
+    /// <summary>
+    /// Search filters of the request and signature lists, mapped onto RequestSearchModel by name.
+    /// </summary>
+    public class RequestSearchDto : IPagingSearch
+    {
+        public PagingRequest PagingRequest { get; set; }
+        public int SrchRequestType { get; set; }
+        public int? SrchMainType { get; set; }
+        public int? SrchUserId { get; set; }
+        public int? SrchEmployeeId { get; set; }
+        public int? SrchMasterRequestCode { get; set; }
+        public int? SrchRequestStatus { get; set; }
+        public int? SrcGeneralTypeCode { get; set; }
+        public string SrchDivision { get; set; }
+        public string SrchDepartment { get; set; }
+        public string SrchSection { get; set; }
+        public bool IsQuickSearch { get; set; }
+        public string SrchQuickSearch { get; set; }
+        public DateTime? SrchFromDate { get; set; }
+        public DateTime? SrchToDate { get; set; }
+        public DateTime? FromRequestDate { get; set; }
+        public DateTime? ToRequestDate { get; set; }
+        public DateTime? FromCreationDate { get; set; }
+        public DateTime? ToCreationDate { get; set; }
+        public DateTime? SrchSignatureFromDate { get; set; }
+        public DateTime? SrchSignatureToDate { get; set; }
+        public bool DeptPending { get; set; }
+        public bool DeptAccepted { get; set; }
+        public bool DeptRefused { get; set; }
+        public bool HRPending { get; set; }
+        public bool HRAccepted { get; set; }
+        public bool HRRefused { get; set; }
+        public bool SignaturePending { get; set; }
+        public bool SignatureAccepted { get; set; }
+        public bool SignatureRefused { get; set; }
+        public bool SignaturePendingHaveOldSignature { get; set; }
+    }
+}
