@@ -24,6 +24,11 @@ namespace System.Data.SqlClient
         {
         }
 
+        /// <summary>
+        /// Whether opening attaches the file again as dbo (the given SQL's [dbo].[X]).
+        /// </summary>
+        public bool AttachDbo { get; set; } = true;
+
         public override string ConnectionString
         {
             get { return base.ConnectionString; }
@@ -72,6 +77,8 @@ namespace System.Data.SqlClient
         private void Prepare()
         {
             CreateFunction("GETDATE", () => DateTime.Now);
+            if (!AttachDbo)
+                return;
             using (var command = base.CreateCommand())
             {
                 command.CommandText = "SELECT count(*) FROM pragma_database_list WHERE name = 'dbo'";

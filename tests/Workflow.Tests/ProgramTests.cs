@@ -4,7 +4,8 @@ using Xunit;
 
 namespace Workflow.Tests
 {
-    public class ProgramTests : IClassFixture<WorkflowFactory>
+    [Collection("Workflow")]
+    public class ProgramTests
     {
         private readonly WorkflowFactory _factory;
 

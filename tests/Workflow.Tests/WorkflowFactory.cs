@@ -4,9 +4,19 @@ using System.IO;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.Configuration;
+using Xunit;
 
 namespace Workflow.Tests
 {
+    /// <summary>
+    /// The program keeps its connection settings in static state, so every test shares one
+    /// program, one at a time.
+    /// </summary>
+    [CollectionDefinition("Workflow")]
+    public class WorkflowCollection : ICollectionFixture<WorkflowFactory>
+    {
+    }
+
     /// <summary>
     /// The program in-process, from its own Program, with its databases in a new temporary folder.
     /// </summary>
@@ -20,6 +30,8 @@ namespace Workflow.Tests
             {
                 ["ConnectionManager:dbServer"] = DataFolder,
                 ["ConnectionManager:dbClientServer"] = DataFolder,
+                ["ConnectionManager:PayrollServerName"] = DataFolder,
+                ["AppConfiguration:ErpPhysicalPath"] = Path.Combine(DataFolder, "erp"),
             }));
         }
     }

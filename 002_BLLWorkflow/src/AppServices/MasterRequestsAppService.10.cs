@@ -6,16 +6,11 @@ using BLL.Workflow.Helper;
 using DAL.Workflow;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
-using DAL.Workflow.ProcedureModels;
 
 using Models.Workflow;
 using Models.Workflow.AdministrativeRequests.Dto;
 using Models.Workflow.BasicData.Dto;
-using Models.Workflow.ExtraOverTime.Dto;
 using Models.Workflow.FinancialRequests.Dto;
-using Models.Workflow.HrDocumentsRequests.Dto;
-using Models.Workflow.InformationChangeRequests.Dto;
-using Models.Workflow.LeaveExtentionRequests.Dto;
 using Models.Workflow.PurchasesRequests.Dto;
 using DALTATO.ArchitectureBase;
 using DALTATO.Encryption;

@@ -1,13 +1,6 @@
 using AutoMapper;
 using BLL.Workflow._IAppServices;
-using BLL.Workflow.ADStaffsLDAP;
-using BLL.Workflow.ADStaffsLDAP.Models;
 using BLL.Workflow.Helper;
-using BLL.Workflow.Helper.MailAndSMS;
-using BLL.Workflow.Helper.MailAndSMS.Models;
-using BLL.Workflow.IBLL;
-using BLL.Workflow.IBLL.IServices;
-using BLL.Workflow.IBLL.MasterRequests.Dtos;
 using DAL.Workflow;
 using DAL.Workflow.Entities;
 using DAL.Workflow.IRepositories;

@@ -15,15 +15,12 @@ using DAL.Workflow.IRepositories;
 using DAL.Workflow.Models;
 using Microsoft.EntityFrameworkCore;
 using Models.Workflow;
-using Models.Workflow.Employee.Dto;
 using Models.Workflow.FinancialRequests.Dto;
 using Models.Workflow.MasterRequest.Dto;
 using Newtonsoft.Json;
-using RazorEngine.Configuration;
 using RazorEngine.Templating;
 using SharedKernel.Global;
 using DALTATO.ExtensionMethods;
-using FinancialRequestValidation = DAL.Workflow.FinancialRequestValidation;
 using LinqExtensions = DALTATO.ExtensionMethods.LinqExtensions;
 
 namespace BLL.Workflow.AppServices

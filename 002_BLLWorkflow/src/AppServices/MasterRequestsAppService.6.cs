@@ -14,10 +14,8 @@ using BLL.Workflow._IAppServices;
 using BLL.Workflow.Helper;
 using DAL.Workflow.IRepositories;
 using DAL.Workflow.Models;
-using DAL.Workflow.StaticRepos;
 using DAL.Workflow.UnitOfWorks;
 using WorkflowEntities = DAL.Workflow.Entities;
-using BLL.Workflow._IServices;
 using DALTATO.Firebase;
 
 namespace BLL.Workflow.AppServices

@@ -1,4 +1,3 @@
-using BLL.ApplicationServices;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow.Helper;
 using DAL.Workflow;

@@ -1,7 +1,6 @@
 using AutoMapper;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow.Helper;
-using BLL.Workflow.Resource;
 using DAL.Workflow;
 using DAL.Workflow.Entities;
 using Models.Workflow;
@@ -12,7 +11,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using BLL.Workflow.Reports;
 
 namespace BLL.Workflow.AppServices
 {

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using AutoMapper;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow.Helper;
-using BLL.Workflow.Helper.Email;
 using DAL.Workflow;
 using DAL.Workflow.Entities;
 using DAL.Workflow.Entities.RecruitRequests;

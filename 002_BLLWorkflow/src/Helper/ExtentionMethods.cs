@@ -15,6 +15,7 @@ using System.Text.RegularExpressions;
 using System.Data.SqlClient;
 using Dapper;
 using RazorEngine;
+using SharedKernel.BLL.DTOS;
 
 namespace BLL.Workflow.Helper
 {
@@ -35,7 +36,7 @@ namespace BLL.Workflow.Helper
             return new string[] { ".jpg", ".jpeg", ".png", ".gif" };
         }
 
-        public static string RazorParse(string body, object model)
+        public static string RazorParse(this string body, object model)
         {
             // A fresh GUID per call means the template is compiled on every call and never reused
             // from the cache.

@@ -22,7 +22,7 @@ namespace DAL.Workflow.ApplicationContext
         public static string logDbName;
         public static string PayrollServerName;
         public static string PayrollDataBaseName;
-        private static string dbClientName { get { return "DALTATO.ERP_Client"; } }
+        public static string dbClientName { get { return "DALTATO.ERP_Client"; } }
         public static string BranchConnectionString
         {
             get;

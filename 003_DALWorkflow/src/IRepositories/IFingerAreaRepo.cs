@@ -1,5 +1,4 @@
 using DAL.Workflow.Models;
-using SharedKernel.Workflow.Models;
 using System;
 using System.Collections.Generic;
 

@@ -10,8 +10,6 @@ using System;
 using System.Linq;
 using Dapper;
 using Entities = DAL.Workflow.Entities;
-using SharedKernel.Workflow.Models.WFRequests;
-using SharedKernel.Workflow.Models;
 
 namespace DAL.Workflow.Repositories
 {

@@ -7,8 +7,6 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
     using System.Threading.Tasks;
     using AutoMapper;
     using BLL.Workflow.Helper;
-    using BLL.Workflow.Helper.Resource;
-    using BLL.Workflow.Resource;
     using DAL.Workflow;
     using DAL.Workflow.Entities.AdministrativeRequests;
     using DAL.Workflow.Models;

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALTATO.Firebase;
 using DALTATO.Firebase.Models.Request;
-using RazorEngine.Configuration;
 
 namespace BLL.Workflow.AppServices.AdministrativeRequests
 {

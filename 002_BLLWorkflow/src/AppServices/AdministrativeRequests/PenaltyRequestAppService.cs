@@ -5,7 +5,6 @@ using AutoMapper;
 using BLL.Workflow._IAppServices.AdministrativeRequests;
 using BLL.Workflow.AppServices;
 using BLL.Workflow.Helper;
-using BLL.Workflow.Resource;
 using DAL.Workflow;
 using DAL.Workflow.Entities;
 using DAL.Workflow.Entities.AdministrativeRequests;

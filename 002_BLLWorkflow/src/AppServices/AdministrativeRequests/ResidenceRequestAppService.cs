@@ -8,7 +8,6 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
     using DAL.Workflow.Entities.AdministrativeRequests;
     using DAL.Workflow.Entities.BasicData;
     using DAL.Workflow.IRepositories;
-    using DAL.Workflow.LinqExtentions;
     using DAL.Workflow.Models;
     using Models.Workflow;
     using Models.Workflow.AdministrativeRequests.Dto;

@@ -1,6 +1,5 @@
 using AutoMapper;
 using BLL.Workflow.Helper;
-using BLL.Workflow.Resource;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow._IAppServices.AttendanceRequests;
 using DAL.Workflow;
@@ -25,7 +24,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Transactions;
 using RazorEngine.Templating;
-using RazorEngine.Text;
 using DALTATO.ExtensionMethods;
 using DALTATO.ExtensionMethods.Paging;
 using System.Data.SqlClient;

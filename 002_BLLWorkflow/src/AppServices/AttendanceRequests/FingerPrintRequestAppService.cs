@@ -11,9 +11,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
     using Models.Workflow;
     using Models.Workflow.AttendanceRequests.Dto;
     using Models.Workflow.AttendanceRequests.Resource;
-    using Models.Workflow.AttendanceRequests.SearchCriteria;
     using Models.Workflow.BasicData.Dto;
-    using Models.Workflow.EmailTemplates;
     using Models.Workflow.Resource;
     using DALTATO.ExtensionMethods;
     using DALTATO.ExtensionMethods.Paging;

@@ -12,7 +12,6 @@ using DALTATO.Exceptions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DAL.Workflow.SqlObjects;
 using Models.Workflow.Models;
 using SharedKernel.Global;
 using DALTATO.ExtensionMethods.Paging;

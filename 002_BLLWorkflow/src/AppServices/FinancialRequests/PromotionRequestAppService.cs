@@ -19,7 +19,6 @@ using DALTATO.ExtensionMethods;
 using DALTATO.ExtensionMethods.Paging;
 using DALTATO.Exceptions;
 using Models.Workflow.BasicData.Dto;
-using Models.Workflow.ChangeShift.Dto;
 using DAL.Workflow.Enums;
 
 namespace BLL.Workflow.AppServices.FinancialRequests

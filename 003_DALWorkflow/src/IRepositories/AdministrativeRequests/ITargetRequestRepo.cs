@@ -1,6 +1,5 @@
 using DAL.Workflow.Entities;
 using DAL.Workflow.Entities.AdministrativeRequests;
-using DAL.Workflow.Inputs;
 using DAL.Workflow.Models;
 using DALTATO.ArchitectureBase.IRepositories;
 using DALTATO.ExtensionMethods.Paging;

@@ -1,5 +1,4 @@
 using DAL.Workflow.Entities;
-using DAL.Workflow.Inputs;
 using DAL.Workflow.Models;
 using DALTATO.ExtensionMethods.Paging;
 using System.Collections.Generic;

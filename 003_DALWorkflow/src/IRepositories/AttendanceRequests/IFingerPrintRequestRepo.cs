@@ -1,4 +1,3 @@
-using DAL.Workflow.Inputs;
 using DAL.Workflow.Entities;
 using DAL.Workflow.Models;
 using DALTATO.ArchitectureBase.IRepositories;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DAL.Workflow.Entities;
-using DAL.Workflow.Inputs;
 using DAL.Workflow.Models;
 using DAL.Workflow.Entities.AttendanceRequests;
 using SharedKernel.Workflow;

@@ -1,5 +1,4 @@
 using DAL.Workflow.Entities.BasicData;
-using DAL.Workflow.Inputs.BasicData;
 using DALTATO.ArchitectureBase.IRepositories;
 using DALTATO.ExtensionMethods.Paging;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using DAL.Workflow.Inputs.BasicData;
 using DALTATO.ArchitectureBase.IRepositories;
 using DAL.Workflow.Entities.BasicData;
 using System;

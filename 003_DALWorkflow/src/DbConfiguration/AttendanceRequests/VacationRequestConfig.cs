@@ -1,0 +1,17 @@
+using DAL.Workflow.Entities.AttendanceRequests;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Metadata.Builders;
+
+namespace DAL.Workflow.DbConfiguration
+{
+    public class VacationRequestConfig : IEntityTypeConfiguration<VacationRequest>
+    {
+        public void Configure(EntityTypeBuilder<VacationRequest> builder)
+        {
+            builder.HasOne(d => d.EmployeeCodeNavigation).WithMany().HasForeignKey(d => d.EmployeeId);
+            builder.HasOne(d => d.CreatedByNavigation).WithMany().HasForeignKey(d => d.AddBy);
+            builder.HasOne(d => d.WfRequestStatus).WithMany().HasForeignKey(d => d.DepartmentApproval);
+            builder.HasOne(d => d.TrackCodeNavigation).WithMany().HasForeignKey(d => d.TrackCode);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow.Entities.Academic
+{
+    public partial class Academic_AuthorOrder
+    {
+        public int AuthorOrderCode { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DAL.Workflow.Entities.AdministrativeRequests
+{
+    public partial class ChangeSectionDepartRequest
+    {
+        public int MasterRequestCode { get; set; }
+
+        public virtual WfMasterRequest MasterRequestCodeNavigation { get; set; }
+    }
+}

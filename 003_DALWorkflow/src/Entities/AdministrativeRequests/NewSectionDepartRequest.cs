@@ -1,0 +1,10 @@
+
+namespace DAL.Workflow.Entities.AdministrativeRequests
+{
+    public partial class NewSectionDepartRequest
+    {
+        public int MasterRequestCode { get; set; }
+
+        public virtual WfMasterRequest MasterRequestCodeNavigation { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace DAL.Workflow.Entities.AttendanceRequests
+{
+    public partial class VacationRequestSignature
+    {
+        public long VacationRequestSignatureId { get; set; }
+        public long VacationRequestId { get; set; }
+        public int UserId { get; set; }
+        public int? UserTypeCode { get; set; }
+        public int StepNumber { get; set; }
+        public byte Turn { get; set; }
+        public byte Approved { get; set; }
+        public string SignatureComment { get; set; }
+        public string SignatureCommentInverse { get; set; }
+        public DateTime? SignatureDate { get; set; }
+        public string SignatureDateHijri { get; set; }
+        public string SignatureTime { get; set; }
+
+        public virtual VacationRequest VacationRequestCodeNavigation { get; set; }
+        public virtual SecurityUser UserCodeNavigation { get; set; }
+    }
+}

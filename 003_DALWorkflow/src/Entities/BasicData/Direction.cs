@@ -1,0 +1,7 @@
+namespace DAL.Workflow.Entities.BasicData
+{
+    public partial class Direction
+    {
+        public int DirectionCode { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow.Entities.BasicData
+{
+    public partial class EmailNotificationLog
+    {
+        public long EmailNotificationLogCode { get; set; }
+    }
+}

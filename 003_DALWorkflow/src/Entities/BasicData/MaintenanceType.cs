@@ -1,0 +1,7 @@
+namespace DAL.Workflow.Entities.BasicData
+{
+    public partial class MaintenanceType
+    {
+        public int MaintenanceTypeCode { get; set; }
+    }
+}

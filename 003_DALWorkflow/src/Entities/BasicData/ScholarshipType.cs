@@ -1,0 +1,7 @@
+namespace DAL.Workflow.Entities.BasicData
+{
+    public partial class ScholarshipType
+    {
+        public int ScholarshipTypeCode { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow.Entities.BasicData
+{
+    public partial class WfCostCenter
+    {
+        public int CostCenterCode { get; set; }
+    }
+}

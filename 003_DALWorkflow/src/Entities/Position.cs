@@ -1,0 +1,10 @@
+namespace DAL.Workflow.Entities
+{
+    public partial class Position
+    {
+        public string PositionCode { get; set; }
+        public string Name { get; set; }
+        public string ArabicName { get; set; }
+        public double? SalaryBudget { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+
+namespace DAL.Workflow.Entities.PurchasesRequests
+{
+    public partial class PurchasesRequestDetail
+    {
+        public int PurchasesRequestDetailCode { get; set; }
+        public int PurchasesRequestCode { get; set; }
+    }
+}

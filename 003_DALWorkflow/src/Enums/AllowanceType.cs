@@ -1,0 +1,8 @@
+namespace DAL.Workflow
+{
+    public enum AllowanceType
+    {
+        Balance = 1,
+        Money = 2
+    }
+}

@@ -1,0 +1,49 @@
+namespace DAL.Workflow
+{
+    public static class AppConstants
+    {
+        /// <summary>
+        /// Track-detail user types; CEO carries its <see cref="PersonalUserType"/> number.
+        /// </summary>
+        public enum UserType
+        {
+            Final = 1,
+            CEO = 13
+        }
+
+        /// <summary>
+        /// None is the pending Approved code 0 of a new signature.
+        /// </summary>
+        public enum ExceptionRequestExceptionType
+        {
+            None = 0
+        }
+
+        /// <summary>
+        /// Numbered as <see cref="AllowanceType"/>.
+        /// </summary>
+        public enum CompensationRequestDayAllowanceType
+        {
+            Balance = 1,
+            Money = 2
+        }
+
+        public enum CompensationRequestDayFactorTypes
+        {
+            NumberOfMinute = 1
+        }
+
+        public enum RequestStatus
+        {
+            Approved = 1,
+            Rejected = 2
+        }
+
+        public enum WfNotificationType
+        {
+            BaseRequestNotification = 1,
+            CompensationDayFinalUserApproveTheRequest = 2,
+            CompensationDayFinalUserRejectTheRequest = 3
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum AppScreens
+    {
+        WF_WillCreateRequestInPast = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum ApprovalSetupStepAndApproverType
+    {
+        Individual = 1
+    }
+}

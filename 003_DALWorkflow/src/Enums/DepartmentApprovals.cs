@@ -1,0 +1,11 @@
+namespace DAL.Workflow
+{
+    /// <summary>
+    /// Approval codes: 0 pending, 1 approved, 2 refused, 3 inverse.
+    /// </summary>
+    public enum DepartmentApprovals
+    {
+        Wait = 0,
+        Accredit = 1
+    }
+}

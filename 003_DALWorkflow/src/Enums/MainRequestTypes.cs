@@ -1,0 +1,8 @@
+namespace DAL.Workflow
+{
+    public enum MainRequestTypes
+    {
+        Normal = 0,
+        Cancellation = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace DAL.Workflow
+{
+    public enum MainTypes
+    {
+        New = 0,
+        Canceled = 1,
+        Cancelation = 1,
+        Request = 0
+    }
+}

@@ -1,0 +1,13 @@
+namespace DAL.Workflow
+{
+    /// <summary>
+    /// Approval codes: 0 pending, 1 approved, 2 refused, 3 inverse.
+    /// </summary>
+    public enum MobileNotificationTemplateStatus
+    {
+        Cancel = 4,
+        Pending = 0,
+        Approve = 1,
+        Reject = 2
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum MobileNotificationTemplateTypes
+    {
+        Signature = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum NotificationTemplateCode
+    {
+        SendToApproval = 1
+    }
+}

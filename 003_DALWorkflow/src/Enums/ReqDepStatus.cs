@@ -1,0 +1,13 @@
+namespace DAL.Workflow
+{
+    /// <summary>
+    /// Approval codes: 0 pending, 1 approved, 2 refused, 3 inverse.
+    /// </summary>
+    public enum ReqDepStatus
+    {
+        Pending = 0,
+        Approved = 1,
+        Rejected = 2,
+        Inverse = 3
+    }
+}

@@ -1,0 +1,10 @@
+namespace DAL.Workflow
+{
+    /// <summary>
+    /// Approval codes: 0 pending, 1 approved, 2 refused, 3 inverse.
+    /// </summary>
+    public enum RequestStatues
+    {
+        WaitingApproval = 0
+    }
+}

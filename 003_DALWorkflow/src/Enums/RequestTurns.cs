@@ -1,0 +1,8 @@
+namespace DAL.Workflow
+{
+    public enum RequestTurns
+    {
+        First = 1,
+        Second = 2
+    }
+}

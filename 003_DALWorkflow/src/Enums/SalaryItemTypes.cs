@@ -1,0 +1,9 @@
+namespace DAL.Workflow
+{
+    public enum SalaryItemTypes
+    {
+        TotalSalary = 1,
+        StandardNetSalary = 2,
+        MonthlySalary = 3
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum ScreenCodes
+    {
+        OverTimeRequestBackOffice = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum SecUserGroupCodes
+    {
+        HR_DayOff = 1
+    }
+}

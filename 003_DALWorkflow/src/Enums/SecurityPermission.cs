@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum SecurityPermission
+    {
+        WFUserCanEditLateRequest = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum SubRequestType
+    {
+        Direct = 1
+    }
+}

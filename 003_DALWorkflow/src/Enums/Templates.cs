@@ -1,0 +1,9 @@
+namespace DAL.Workflow
+{
+    public enum Templates
+    {
+        RequesterTemplate = 1,
+        ManagerTemplate = 2,
+        HrMangerTemplate = 3
+    }
+}

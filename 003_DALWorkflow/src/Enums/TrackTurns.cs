@@ -1,0 +1,8 @@
+namespace DAL.Workflow
+{
+    public enum TrackTurns
+    {
+        Current = 1,
+        Next = 2
+    }
+}

@@ -1,0 +1,11 @@
+namespace DAL.Workflow
+{
+    public enum Turn
+    {
+        CurrentTurn = 1,
+        NextTurn = 2,
+        Taken = 3,
+        NotificationOnly = 4,
+        NotInTurn = 5
+    }
+}

@@ -1,0 +1,8 @@
+namespace DAL.Workflow
+{
+    public enum UserGroups
+    {
+        IND_Employee = 1,
+        HRStaff = 2
+    }
+}

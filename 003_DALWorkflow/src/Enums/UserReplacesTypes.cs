@@ -1,0 +1,8 @@
+namespace DAL.Workflow
+{
+    public enum UserReplacesTypes
+    {
+        NormalApproval = 1,
+        StepApproval = 2
+    }
+}

@@ -1,0 +1,9 @@
+namespace DAL.Workflow
+{
+    public enum VacationRequestMainType
+    {
+        RequestHeader = 0,
+        RequestHeaderCancel = 1,
+        WithoutTickets = 2
+    }
+}
