@@ -1,16 +1,22 @@
 using System;
 using System.IO;
 using System.Linq;
+using BLL.Workflow._IAppServices;
+using BLL.Workflow.Mapping;
 using DAL.Workflow;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Schema;
 using DAL.Workflow.UnitOfWorks;
 using DALTATO.Dapper;
+using DALTATO.Encryption;
+using DALTATO.Firebase;
 using DALTATO.Integration;
+using FluentValidation;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Models.Workflow;
 
 namespace API.Workflow
 {
@@ -25,7 +31,12 @@ namespace API.Workflow
             builder.Services.AddDbContext<WorkflowContext>(options => options.UseSqlServer(ConnectionManager.BranchConnectionString));
             builder.Services.AddScoped<IUnitOfWork, UnitOfWork>();
             AddRepositories(builder.Services);
+            AddAppServices(builder.Services);
+            builder.Services.AddAutoMapper(cfg => { }, typeof(WorkflowProfile).Assembly);
+            builder.Services.AddValidatorsFromAssembly(typeof(WfMasterRequestDto).Assembly);
             builder.Services.AddSingleton<IIntegrationManagerForCore, IntegrationManagerForCore>();
+            FirebaseNotification.SendUrl = builder.Configuration["Firebase:SendUrl"];
+            EncryptionManager.Key = builder.Configuration["Encryption:Key"];
 
             var app = builder.Build();
             app.MapControllers();
@@ -61,6 +72,22 @@ namespace API.Workflow
         private static string Folder(string path, string contentRoot)
         {
             return string.IsNullOrEmpty(path) || Path.IsPathRooted(path) ? path : Path.Combine(contentRoot, path);
+        }
+
+        /// <summary>
+        /// Every app service of the business layer under each app-service interface it implements
+        /// itself (not the ones it inherits from a base service).
+        /// </summary>
+        private static void AddAppServices(IServiceCollection services)
+        {
+            var appServices = typeof(WorkflowProfile).Assembly.GetTypes().Where(t => t.IsClass && !t.IsAbstract);
+            foreach (var appService in appServices)
+            {
+                foreach (var contract in appService.GetInterfaces().Except(appService.BaseType.GetInterfaces()).Where(i => i.Namespace != null && i.Namespace.StartsWith("BLL.Workflow._IAppServices") && i != typeof(ILogData) && i != typeof(ISendMailData)))
+                {
+                    services.AddScoped(contract, appService);
+                }
+            }
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using FluentValidation;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
-using Microsoft.OpenApi.Extensions;
 using Models.Workflow;
 using SharedKernel.Global;
 using SharedKernel.Global.Filters;
@@ -106,7 +105,7 @@ namespace API.Workflow.Controllers
                 _appService.LogData = HeaderData.CreateLogData(IPAddress, ActionBy, MenuCode, WinUserName, IsAuditingDataEnabled);
                 value.MasterRequestCode = id;
                 List<EmployeeDto> lstMailAddresses = null;
-                _appService.Edit(value, ref lstMailAddresses);
+                _appService.Edit(value, out lstMailAddresses);
                 var data = new MasterRequestPostResponseDto();
                 data.MasterRequestCode=id;
                 data.lstMailAddresses=lstMailAddresses;
@@ -127,7 +126,7 @@ namespace API.Workflow.Controllers
             {
                 _appService.LogData = HeaderData.CreateLogData(IPAddress, ActionBy, MenuCode, WinUserName, IsAuditingDataEnabled);
                 List<EmployeeDto> lstMailAddresses = null;
-                _appService.Add(value, ref lstMailAddresses);
+                _appService.Add(value, out lstMailAddresses);
                 var data = new MasterRequestPostResponseDto();
                 data.MasterRequestCode = value.MasterRequestCode ?? 0;
                 data.lstMailAddresses = lstMailAddresses;

@@ -5,7 +5,6 @@ using FluentValidation;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
-using Microsoft.OpenApi.Extensions;
 using Models.Workflow;
 using SharedKernel.Global;
 using SharedKernel.Global.Filters;

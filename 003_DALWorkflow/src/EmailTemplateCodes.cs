@@ -141,6 +141,15 @@ namespace DAL.Workflow
         VehicleRequestByAdminManager = 133,
         VehicleRequestByManager = 134,
         VehicleRequestByMySelf = 135,
-        VehicleRequestBySectionManager = 136
+        VehicleRequestBySectionManager = 136,
+        Disc_Emp_For_DM = 137,
+        Disc_Emp_For_GM = 138,
+        Disc_Emp_For_SD = 139,
+        PenaltyRequestSignaturedByEmp = 140,
+        PenaltyRequestSignaturedByMGR = 141,
+        PenaltyRequestSignaturedByMGRRejected = 142,
+        SignOvertimeEmployee = 143,
+        SignOvertimeRequest = 144,
+        SignOvertimeRequestDM = 145
     }
 }

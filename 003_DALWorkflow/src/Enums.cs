@@ -318,6 +318,27 @@ namespace DAL.Workflow
         ClientTransferRequestAccept = 190,
         ClientTransferRequestRefuse = 191,
         ClientTransferRequestCancellation = 192,
+
+        VacationRequestFirstSignature = 193,
+        VacationRequestCancelFirstSignature = 194,
+
+        BackToWork_SignatoryApprove = 195,
+        NewJob_SignatoryApprove = 196,
+        Transfer_SignatoryApprove = 197,
+        Target_SignatoryApprove = 198,
+        MedicalInsurance_Registeration_SignatoryApprove = 199,
+        MedicalInsurance_Cancel_SignatoryApprove = 200,
+        GeneralResidenceRequestIsSuspendNotification = 201,
+        MedicalInquiryRequestIsSuspendNotification = 202,
+        VehicleRequestIsSuspendNotification = 203,
+        MaintenanceRequestIsSuspendNotification = 204,
+        PrintBusinessCardRequestIsSuspendNotification = 205,
+        GeneralRequestIsSuspendNotification = 206,
+        IntroductionletterRequestReturn = 207,
+        ChangeEmployeeDataRequestReturn = 208,
+        BonusRequestReturn = 209,
+        FinancialRequestNeedToModifyByYou = 210,
+        FinancialRequestHrNeedToModifyByYou = 211,
     }
     ///<summary>
     ///المعتمد علية 	                                       

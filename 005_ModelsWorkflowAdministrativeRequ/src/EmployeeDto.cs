@@ -24,7 +24,7 @@ namespace Models.Workflow
         public DateTime? HiringDate { get; set; }
         public string HiringDateHijri { get; set; }
         public DateTime? ContractExpireDate { get; set; }
-        public decimal? TotalSalary { get; set; }
+        public double? TotalSalary { get; set; }
         public string ResidenceNumber { get; set; }
         public DateTime? ResidenceExpireDate { get; set; }
         public string ResidenceExpireDateHijiri { get; set; }

@@ -13,6 +13,11 @@ namespace DALTATO.Firebase
     public class FirebaseNotification
     {
         /// <summary>
+        /// The push service's send address, handed in by the program from its settings.
+        /// </summary>
+        public static string SendUrl { get; set; }
+
+        /// <summary>
         /// Sends each notification as its own POST, in list order, and returns one reply per entry
         /// at the same index. An empty list returns an empty list without any request; a failing
         /// request stops the loop and earlier replies are lost.
@@ -30,7 +35,7 @@ namespace DALTATO.Firebase
                     NotificationDataModel fcmDataLst = new NotificationDataModel();
                     fcmDataLst = GetNotificationData(notification);
 
-                    var client = new RestClient("https://fcm.googleapis.com/fcm/send");
+                    var client = new RestClient(SendUrl);
                     var request = new RestRequest(Method.POST);
                     request.AddHeader("Authorization", "key=" + serverKey);
                     request.AddHeader("content-type", "application/json");

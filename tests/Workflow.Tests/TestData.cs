@@ -10,7 +10,7 @@ namespace Workflow.Tests
     /// </summary>
     public static class TestData
     {
-        public static Employee Employee(WorkflowContext context, int code, string sectionCode = "S1")
+        public static Employee Employee(WorkflowContext context, int code, string sectionCode = null)
         {
             var employee = new Employee { EmployeeCode = code, Name = "Employee " + code, ArabicName = "Employee " + code, Email = $"employee{code}@example.test", SectionCode = sectionCode };
             context.Add(employee);

@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
-using Microsoft.Extensions.Configuration;
 using Xunit;
 
 namespace Workflow.Tests
@@ -26,13 +24,11 @@ namespace Workflow.Tests
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
-            builder.ConfigureAppConfiguration((context, config) => config.AddInMemoryCollection(new Dictionary<string, string>
-            {
-                ["ConnectionManager:dbServer"] = DataFolder,
-                ["ConnectionManager:dbClientServer"] = DataFolder,
-                ["ConnectionManager:PayrollServerName"] = DataFolder,
-                ["AppConfiguration:ErpPhysicalPath"] = Path.Combine(DataFolder, "erp"),
-            }));
+            // Settings that the program reads while it starts, before the host is built.
+            builder.UseSetting("ConnectionManager:dbServer", DataFolder);
+            builder.UseSetting("ConnectionManager:dbClientServer", DataFolder);
+            builder.UseSetting("ConnectionManager:PayrollServerName", DataFolder);
+            builder.UseSetting("AppConfiguration:ErpPhysicalPath", Path.Combine(DataFolder, "erp"));
         }
     }
 }

@@ -56,8 +56,8 @@ namespace BLL.Workflow.AppServices
             // The creator is resolved by first getting their user type and then looking the
             // employee up through that type, so both calls must use the same request type and user
             // code.
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(requestType: 15, userCode: masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(userType: creatorEmpType, requestType: 15, userCode: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
 
             // With no signatory given, the creator stands in as the signatory. The names written
             // into the template below come from the creator in either case.
@@ -99,9 +99,9 @@ namespace BLL.Workflow.AppServices
             if (afterTrackEmailTemplateCode != null)
                 emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplateByCode(afterTrackEmailTemplateCode.Value);
             else
-                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  emailTemplateCodes:     (int)empTemplateCode,
-                                                                            langCode:               emp.LevelCode.GetValueOrDefault(),
-                                                                            processCode:            null);
+                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  templateTypeCode:       (int)empTemplateCode,
+                                                                            levelCode:              emp.LevelCode.GetValueOrDefault(),
+                                                                            generalTypeCode:        null);
 
                 
             var                     bodyAndSubject      = this._mapper.Map<EmailTemplateDto>(emailTemplate);
@@ -202,8 +202,8 @@ namespace BLL.Workflow.AppServices
                 masterRequest.ParentRequestNavigation = null;
             }
             
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(requestType: 15, userCode: masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(userType: creatorEmpType, requestType: 15, userCode: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
 
             // A missing signatory is replaced by the creator, but the signatory names in the
             // fields below use the creator directly.
@@ -242,9 +242,9 @@ namespace BLL.Workflow.AppServices
             if (afterTrackEmailTemplateCode != null)
                 emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplateByCode(afterTrackEmailTemplateCode.Value);
             else
-                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  emailTemplateCodes:     (int)empTemplateCode,
-                                                                            langCode:               emp.LevelCode.GetValueOrDefault(),
-                                                                            processCode:            null);
+                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  templateTypeCode:       (int)empTemplateCode,
+                                                                            levelCode:              emp.LevelCode.GetValueOrDefault(),
+                                                                            generalTypeCode:        null);
 
                 
             var                     bodyAndSubject      = this._mapper.Map<EmailTemplateDto>(emailTemplate);
@@ -338,8 +338,8 @@ namespace BLL.Workflow.AppServices
                 masterRequest.ParentRequestNavigation = null;
             }
 
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(requestType: 15, userCode: masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(userType: creatorEmpType, requestType: 15, userCode: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
 
             if(signatoryEmployee == null)
             {
@@ -375,9 +375,9 @@ namespace BLL.Workflow.AppServices
             if (afterTrackEmailTemplateCode != null)
                 emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplateByCode(afterTrackEmailTemplateCode.Value);
             else
-                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  emailTemplateCodes:     (int)empTemplateCode,
-                                                                            langCode:               emp.LevelCode.GetValueOrDefault(),
-                                                                            processCode:            null);
+                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  templateTypeCode:       (int)empTemplateCode,
+                                                                            levelCode:              emp.LevelCode.GetValueOrDefault(),
+                                                                            generalTypeCode:        null);
 
                 
             var                     bodyAndSubject      = this._mapper.Map<EmailTemplateDto>(emailTemplate);
@@ -499,8 +499,8 @@ namespace BLL.Workflow.AppServices
                 masterRequest.ParentRequestNavigation = null;
             }
             
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(requestType: 15, userCode: masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(userType: creatorEmpType, requestType: 15, userCode: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
 
             if(signatoryEmployee == null)
             {
@@ -537,9 +537,9 @@ namespace BLL.Workflow.AppServices
             if (afterTrackEmailTemplateCode != null)
                 emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplateByCode(afterTrackEmailTemplateCode.Value);
             else
-                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  emailTemplateCodes:     (int)empTemplateCode,
-                                                                            langCode:               emp.LevelCode.GetValueOrDefault(),
-                                                                            processCode:            null);
+                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  templateTypeCode:       (int)empTemplateCode,
+                                                                            levelCode:              emp.LevelCode.GetValueOrDefault(),
+                                                                            generalTypeCode:        null);
 
                 
             var                     bodyAndSubject      = this._mapper.Map<EmailTemplateDto>(emailTemplate);
@@ -620,8 +620,8 @@ namespace BLL.Workflow.AppServices
             // handling, so the DTO holds only master level data.
             masterRequest = this._mapper.Map<WfMasterRequest, WfMasterRequestDto>(_unitOfWork.MasterRequestRepo.GetById(masterRequest.MasterRequestCode.GetValueOrDefault()));
             
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(requestType: 15, userCode: masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(userType: creatorEmpType, requestType: 15, userCode: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
 
             if(signatoryEmployee == null)
             {
@@ -655,9 +655,9 @@ namespace BLL.Workflow.AppServices
             if (afterTrackEmailTemplateCode != null)
                 emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplateByCode(afterTrackEmailTemplateCode.Value);
             else
-                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  emailTemplateCodes:     (int)empTemplateCode,
-                                                                            langCode:               emp.LevelCode.GetValueOrDefault(),
-                                                                            processCode:            null);
+                emailTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate(  templateTypeCode:       (int)empTemplateCode,
+                                                                            levelCode:              emp.LevelCode.GetValueOrDefault(),
+                                                                            generalTypeCode:        null);
 
                 
             var                     bodyAndSubject      = this._mapper.Map<EmailTemplateDto>(emailTemplate);

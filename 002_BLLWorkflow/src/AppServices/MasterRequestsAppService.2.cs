@@ -564,16 +564,16 @@ namespace BLL.Workflow.AppServices
             switch (firebaseNotificationCommenDto.TemplateStatus)
             {
                 case (byte)NotificationTypes.Approved:
-                    templateCode = NotificationTemplateCodes.FinancialRequestHrApprovedByYou;
+                    templateCode = NotificationTemplateCodes.FinancialPaymentHrAccept;
                     break;
                 case (byte)NotificationTypes.NeedToModify:
                     templateCode = NotificationTemplateCodes.FinancialRequestHrNeedToModifyByYou;
                     break;
                 case (byte)NotificationTypes.Rejected:
-                    templateCode = NotificationTemplateCodes.FinancialRequestHrRejectedByYou;
+                    templateCode = NotificationTemplateCodes.FinancialPaymentHrRefuse;
                     break;
                 default:
-                    templateCode = NotificationTemplateCodes.NewFinancialRequestHrNeedActionFromYou;
+                    templateCode = NotificationTemplateCodes.FinancialPaymentHrSending;
                     break;
             }
 
@@ -654,18 +654,18 @@ namespace BLL.Workflow.AppServices
             switch (firebaseNotificationCommenDto.TemplateStatus)
             {
                 case (byte)NotificationTypes.Approved:
-                    templateCode = NotificationTemplateCodes.FinancialRequestApprovedByYou;
+                    templateCode = NotificationTemplateCodes.FinancialPaymentAccept;
                     break;
                 case (byte)NotificationTypes.NeedToModify:
                     templateCode = NotificationTemplateCodes.FinancialRequestNeedToModifyByYou;
                     break;
 
                 case (byte)NotificationTypes.Rejected:
-                    templateCode = NotificationTemplateCodes.FinancialRequestRejectedByYou;
+                    templateCode = NotificationTemplateCodes.FinancialPaymentRefuse;
                     break;
 
                 default:
-                    templateCode = NotificationTemplateCodes.NewFinancialRequestNeedActionFromYou;
+                    templateCode = NotificationTemplateCodes.FinancialPaymentSending;
                     break;
             }
 

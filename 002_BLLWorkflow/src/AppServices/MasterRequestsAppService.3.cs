@@ -59,13 +59,13 @@ namespace BLL.Workflow.AppServices
                     notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Cancel_SignatoryApprove;
                     break;
                 case 3:
-                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Cancel_FinalApprove;
+                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsuranceCancelRequestAccept;
                     break;
                 case 4:
-                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Cancel_Reject;
+                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsuranceCancelRequestRefuse;
                     break;
                 default:
-                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Cancel_Send;
+                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsuranceCancelRequestSending;
                     break;
             }
             // The receiver names are filled from the mailing list into the two out values, which
@@ -141,13 +141,13 @@ namespace BLL.Workflow.AppServices
                     notificationTemplateCodes = NotificationTemplateCodes.BackToWork_SignatoryApprove;
                     break;
                 case 3:
-                    notificationTemplateCodes = NotificationTemplateCodes.BackToWork_FinalApprove;
+                    notificationTemplateCodes = NotificationTemplateCodes.BackToWorkRequestAccept;
                     break;
                 case 4:
-                    notificationTemplateCodes = NotificationTemplateCodes.BackToWork_Reject;
+                    notificationTemplateCodes = NotificationTemplateCodes.BackToWorkRequestRefuse;
                     break;
                 default:
-                    notificationTemplateCodes = NotificationTemplateCodes.BackToWork_Send;
+                    notificationTemplateCodes = NotificationTemplateCodes.BackToWorkRequestSending;
                     break;
             }
 
@@ -213,13 +213,13 @@ namespace BLL.Workflow.AppServices
                     notificationTemplateCodes = NotificationTemplateCodes.NewJob_SignatoryApprove;
                     break;
                 case 3:
-                    notificationTemplateCodes = NotificationTemplateCodes.NewJob_FinalApprove;
+                    notificationTemplateCodes = NotificationTemplateCodes.NewJobRequestAccept;
                     break;
                 case 4:
-                    notificationTemplateCodes = NotificationTemplateCodes.NewJob_Reject;
+                    notificationTemplateCodes = NotificationTemplateCodes.NewJobRequestRefuse;
                     break;
                 default:
-                    notificationTemplateCodes = NotificationTemplateCodes.NewJob_Send;
+                    notificationTemplateCodes = NotificationTemplateCodes.NewJobRequestSending;
                     break;
             }
             var findNotifications = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCodes, masterRequest.RequestTypeCode);
@@ -272,13 +272,13 @@ namespace BLL.Workflow.AppServices
                     notificationTemplateCodes = NotificationTemplateCodes.Transfer_SignatoryApprove;
                     break;
                 case 3:
-                    notificationTemplateCodes = NotificationTemplateCodes.Transfer_Approve;
+                    notificationTemplateCodes = NotificationTemplateCodes.TransferEmployeeRequestAccept;
                     break;
                 case 4:
-                    notificationTemplateCodes = NotificationTemplateCodes.Transfer_Reject;
+                    notificationTemplateCodes = NotificationTemplateCodes.TransferEmployeeRequestRefuse;
                     break;
                 default:
-                    notificationTemplateCodes = NotificationTemplateCodes.Transfer_Send;
+                    notificationTemplateCodes = NotificationTemplateCodes.TransferEmployeeRequestSending;
                     break;
             }
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);
@@ -333,16 +333,16 @@ namespace BLL.Workflow.AppServices
                     notificationTemplateCodes = NotificationTemplateCodes.Target_SignatoryApprove;
                     break;
                 case 3:
-                    notificationTemplateCodes = NotificationTemplateCodes.Target_FinalApprove;
+                    notificationTemplateCodes = NotificationTemplateCodes.TargetRequestAccept;
                     break;
                 // Target requests map reject from status 5, unlike the other request types in this
                 // class, which use 4, so any other status value, 4 included, falls through to the
                 // send template here.
                 case 5:
-                    notificationTemplateCodes = NotificationTemplateCodes.Target_Reject;
+                    notificationTemplateCodes = NotificationTemplateCodes.TargetRequestRefuse;
                     break;
                 default:
-                    notificationTemplateCodes = NotificationTemplateCodes.Target_Send;
+                    notificationTemplateCodes = NotificationTemplateCodes.TargetRequestSending;
                     break;
             }
             var findNotifications = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCodes, masterRequest.RequestTypeCode);
@@ -399,13 +399,13 @@ namespace BLL.Workflow.AppServices
                     notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Registeration_SignatoryApprove;
                     break;
                 case 3:
-                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Registeration_FinalApprove;
+                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsuranceRegistertRequestAccept;
                     break;
                 case 4:
-                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Registeration_Reject;
+                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsuranceRegistertRequestRefuse;
                     break;
                 default:
-                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsurance_Registeration_Send;
+                    notificationTemplateCodes = NotificationTemplateCodes.MedicalInsuranceRegistertRequestSending;
                     break;
             }
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);

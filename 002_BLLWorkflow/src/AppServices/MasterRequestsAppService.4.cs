@@ -42,10 +42,10 @@ namespace BLL.Workflow.AppServices
             // residence notification.
             var notificationType = firebaseNotificationCommenDto.TemplateStatus switch
             {
-                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.GeneralResidenceRequestRejectedNotification,
-                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.GeneralResidenceRequestAcceptedNotification,
+                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.ResidenceRequestRefuse,
+                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.ResidenceRequestAccept,
                 ((int)RequestsStatuses.Suspend) => (int)NotificationTemplateCodes.GeneralResidenceRequestIsSuspendNotification,
-                _ => (int)NotificationTemplateCodes.GeneralResidenceRequestNotification
+                _ => (int)NotificationTemplateCodes.ResidenceRequestSending
             };
 
             // Templates are keyed by both notification type and request type, so the same status
@@ -65,7 +65,7 @@ namespace BLL.Workflow.AppServices
             // language, instead of both an Arabic and an English value.
             var requestFields = new ResidenceRequestFields
             {
-                ResidenceType = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.ar ? residenceType.Arabic_Name : residenceType.Name,
+                ResidenceType = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? residenceType.Arabic_Name : residenceType.Name,
                 RequestDate = masterRequest.RequestDate.GetValueOrDefault().ToString("yyyy-MM-dd"),
                 SignatoryName = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.English_Name,
                 SignatoryNameAr = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.Arabic_Name,
@@ -99,10 +99,10 @@ namespace BLL.Workflow.AppServices
             // inquiry template.
             var notificationType = firebaseNotificationCommenDto.TemplateStatus switch
             {
-                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.MedicalInquiryRequestRejectedNotification,
-                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.MedicalInquiryRequestAcceptedNotification,
+                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.MedicalInquiryRequestRefuse,
+                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.MedicalInquiryRequestAccept,
                 ((int)RequestsStatuses.Suspend) => (int)NotificationTemplateCodes.MedicalInquiryRequestIsSuspendNotification,
-                _ => (int)NotificationTemplateCodes.MedicalInquiryRequestNotification
+                _ => (int)NotificationTemplateCodes.MedicalInquiryRequestSending
             };
 
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);
@@ -152,10 +152,10 @@ namespace BLL.Workflow.AppServices
             // template.
             var notificationType = firebaseNotificationCommenDto.TemplateStatus switch
             {
-                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.VehicleRequestRejectedNotification,
-                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.VehicleRequestAcceptedNotification,
+                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.VehicleRequestRefuse,
+                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.VehicleRequestAccept,
                 ((int)RequestsStatuses.Suspend) => (int)NotificationTemplateCodes.VehicleRequestIsSuspendNotification,
-                _ => (int)NotificationTemplateCodes.VehicleRequestNotification
+                _ => (int)NotificationTemplateCodes.VehicleRequestSending
             };
 
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);
@@ -208,10 +208,10 @@ namespace BLL.Workflow.AppServices
             // template.
             var notificationType = firebaseNotificationCommenDto.TemplateStatus switch
             {
-                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.MaintenanceRequestRejectedNotification,
-                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.MaintenanceRequestAcceptedNotification,
+                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.MaintenanceRequestRefuse,
+                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.MaintenanceRequestAccept,
                 ((int)RequestsStatuses.Suspend) => (int)NotificationTemplateCodes.MaintenanceRequestIsSuspendNotification,
-                _ => (int)NotificationTemplateCodes.MaintenanceRequestNotification
+                _ => (int)NotificationTemplateCodes.MaintenanceRequestSending
             };
 
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);
@@ -262,10 +262,10 @@ namespace BLL.Workflow.AppServices
             // template.
             var notificationType = firebaseNotificationCommenDto.TemplateStatus switch
             {
-                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.PrintBusinessCardRequestRejectedNotification,
-                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.PrintBusinessCardRequestAcceptedNotification,
+                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.PrintBusinessCardRequestRefuse,
+                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.PrintBusinessCardRequestAccept,
                 ((int)RequestsStatuses.Suspend) => (int)NotificationTemplateCodes.PrintBusinessCardRequestIsSuspendNotification,
-                _ => (int)NotificationTemplateCodes.PrintBusinessCardRequestNotification
+                _ => (int)NotificationTemplateCodes.PrintBusinessCardRequestSending
             };
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);
             // The card language is matched by LookupCode against the lookup list, giving both its
@@ -316,10 +316,10 @@ namespace BLL.Workflow.AppServices
             // template.
             var notificationType = firebaseNotificationCommenDto.TemplateStatus switch
             {
-                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.GeneralRequestRejectedNotification,
-                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.GeneralRequestAcceptedNotification,
+                ((int)RequestsStatuses.Rejected) => (int)NotificationTemplateCodes.GeneralRequestRefuse,
+                ((int)RequestsStatuses.Accepted) => (int)NotificationTemplateCodes.GeneralRequestAccept,
                 ((int)RequestsStatuses.Suspend) => (int)NotificationTemplateCodes.GeneralRequestIsSuspendNotification,
-                _ => (int)NotificationTemplateCodes.GeneralRequestNotification
+                _ => (int)NotificationTemplateCodes.GeneralRequestSending
             };
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);
             var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(notificationType, masterRequest.RequestTypeCode);

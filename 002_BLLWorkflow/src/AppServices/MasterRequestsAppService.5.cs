@@ -43,16 +43,16 @@ namespace BLL.Workflow.AppServices
             switch (firebaseNotifDto.TemplateStatus)
             {
                 case 2:
-                    notificationTemplateCode = NotificationTemplateCodes.IntroductionletterRequestApprove;
+                    notificationTemplateCode = NotificationTemplateCodes.IntroductionLetterRequestAccept;
                     break;
                 case 3:
-                    notificationTemplateCode = NotificationTemplateCodes.IntroductionletterRequestReject;
+                    notificationTemplateCode = NotificationTemplateCodes.IntroductionLetterRequestRefuse;
                     break;
                 case 4:
                     notificationTemplateCode = NotificationTemplateCodes.IntroductionletterRequestReturn;
                     break;
                 default:
-                    notificationTemplateCode = NotificationTemplateCodes.IntroductionletterRequest;
+                    notificationTemplateCode = NotificationTemplateCodes.IntroductionLetterRequestSending;
                     break;
             }
             #region Get recepiton user 
@@ -127,16 +127,16 @@ namespace BLL.Workflow.AppServices
             switch (firebaseNotificationCommenDto.TemplateStatus)
             {
                 case 2:
-                    notificationTemplateCode = NotificationTemplateCodes.ChangeEmployeeDataRequestApprove;
+                    notificationTemplateCode = NotificationTemplateCodes.ChanegEmployeeDataRequestAccept;
                     break;
                 case 3:
-                    notificationTemplateCode = NotificationTemplateCodes.ChangeEmployeeDataRequestReject;
+                    notificationTemplateCode = NotificationTemplateCodes.ChanegEmployeeDataRequestRefuse;
                     break;
                 case 4:
                     notificationTemplateCode = NotificationTemplateCodes.ChangeEmployeeDataRequestReturn;
                     break;
                 default:
-                    notificationTemplateCode = NotificationTemplateCodes.ChangeEmployeeDataRequest;
+                    notificationTemplateCode = NotificationTemplateCodes.ChanegEmployeeDataRequestSending;
                     break;
             }
             #region Get recepiton user 
@@ -207,16 +207,16 @@ namespace BLL.Workflow.AppServices
             switch (firebaseNotificationCommenDto.TemplateStatus)
             {
                 case 2:
-                    notificationTemplateCode = NotificationTemplateCodes.BonusRequestApprove;
+                    notificationTemplateCode = NotificationTemplateCodes.BonusRequestAccept;
                     break;
                 case 3:
-                    notificationTemplateCode = NotificationTemplateCodes.BonusRequestReject;
+                    notificationTemplateCode = NotificationTemplateCodes.BonusRequestRefuse;
                     break;
                 case 4:
                     notificationTemplateCode = NotificationTemplateCodes.BonusRequestReturn;
                     break;
                 default:
-                    notificationTemplateCode = NotificationTemplateCodes.BonusRequest;
+                    notificationTemplateCode = NotificationTemplateCodes.BonusRequestSending;
                     break;
             }
             #region Get recepiton user 

@@ -126,7 +126,7 @@ namespace BLL.Workflow.AppServices
                 // Without an explicit code, the template is chosen by role template code and the
                 // employee's level, with no work location. A missing LevelCode is passed as 0.
                 emailTemplate = _unitOfWork.WfCommenRepo
-                    .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), workLocationCode: default(byte?));
+                    .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), generalTypeCode: default(byte?));
             }
 
             // The stored template is mapped to a DTO, and the body and subject below are changed
@@ -252,7 +252,7 @@ namespace BLL.Workflow.AppServices
             else
             {
                 emailTemplate = _unitOfWork.WfCommenRepo
-                    .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), workLocationCode: default(byte?));
+                    .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), generalTypeCode: default(byte?));
             }
 
             var emailTemplateDto = _mapper.Map<EmailTemplateDto>(emailTemplate);
@@ -361,7 +361,7 @@ namespace BLL.Workflow.AppServices
             else
             {
                 emailTemplate = _unitOfWork.WfCommenRepo
-                   .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), workLocationCode: default(byte?));
+                   .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), generalTypeCode: default(byte?));
             }
 
             var emailTemplateDto = _mapper.Map<EmailTemplateDto>(emailTemplate);
@@ -483,7 +483,7 @@ namespace BLL.Workflow.AppServices
             else
             {
                 emailTemplate = _unitOfWork.WfCommenRepo
-                    .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), workLocationCode: default(byte?));
+                    .GetEmailTemplate((int)emailTemplateCode, employeeInfo.LevelCode.GetValueOrDefault(), generalTypeCode: default(byte?));
             }
 
             var emailTemplateDto = _mapper.Map<EmailTemplateDto>(emailTemplate);

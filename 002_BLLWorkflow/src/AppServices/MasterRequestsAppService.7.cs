@@ -5,7 +5,6 @@ using DAL.Workflow;
 using DAL.Workflow.Entities;
 using DAL.Workflow.Entities.AdministrativeRequests;
 using DAL.Workflow.Entities.BasicData;
-using DAL.Workflow.Entities.WorkFlowSettings;
 using Models.Workflow;
 using Models.Workflow.AdministrativeRequests.Dto;
 using System;

@@ -39,8 +39,8 @@ namespace BLL.Workflow.AppServices
                     // holds only this request's own data.
                     masterRequest.ParentRequestNavigation = null;
                 }
-            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
-            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
+            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
+            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             // When no signatory is given, the request creator signs, so the signatory fields below
             // are filled with the creator's names rather than left empty.
             if (signatoryEmployee == null)
@@ -92,7 +92,7 @@ namespace BLL.Workflow.AppServices
             GetReceiverUser(lstMailAddresses, out receiverUserNameAr, out receiverUserNameEn);
             // The link lets the recipient open this request for signing, built from the request
             // type and request code.
-            var signatureLink = GetSignatureLink((int)masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
+            var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             // All status rows are loaded once and matched in memory; when no row matches the
             // request's status, FirstOrDefault gives null for both status names.
             var medicalInsuranceRequestStatus = _unitOfWork.MedicalInsuranceRequestRepo.GetMedicalInsuranceRequestStatus();
@@ -157,8 +157,8 @@ namespace BLL.Workflow.AppServices
                     masterRequest.TransferRequestNavigations = masterRequest.ParentRequestNavigation.TransferRequestNavigations;
                     masterRequest.ParentRequestNavigation = null;
                 }
-            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
-            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
+            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
+            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
                 signatoryEmployee = new EmployeeDto();
@@ -200,7 +200,7 @@ namespace BLL.Workflow.AppServices
 
             string receiverUserNameAr, receiverUserNameEn;
             GetReceiverUser(lstMailAddresses, out receiverUserNameAr, out receiverUserNameEn);
-            var signatureLink = GetSignatureLink((int)masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
+            var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
 
             TransferRequestFields requestFields = new TransferRequestFields()
             {
@@ -255,8 +255,8 @@ namespace BLL.Workflow.AppServices
                     masterRequest.FinancialPaymentRequestNavigations = masterRequest.ParentRequestNavigation.FinancialPaymentRequestNavigations;
                     masterRequest.ParentRequestNavigation = null;
                 }
-            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
-            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
+            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
+            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
                 signatoryEmployee = new EmployeeDto();
@@ -296,7 +296,7 @@ namespace BLL.Workflow.AppServices
             emailTemplateDTO = _mapper.Map<EmailTemplateDto>(emailTemplate);
             string receiverUserNameAr, receiverUserNameEn;
             GetReceiverUser(lstMailAddresses, out receiverUserNameAr, out receiverUserNameEn);
-            var signatureLink = GetSignatureLink((int)masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
+            var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             FinancialPaymentRequestFields requestFields = new FinancialPaymentRequestFields()
             {
                 EmployeeName = employeeInfo.English_Name,
@@ -348,8 +348,8 @@ namespace BLL.Workflow.AppServices
                     masterRequest.FinancialPaymentHrRequestNavigations = masterRequest.ParentRequestNavigation.FinancialPaymentHrRequestNavigations;
                     masterRequest.ParentRequestNavigation = null;
                 }
-            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
-            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
+            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
+            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
                 signatoryEmployee = new EmployeeDto();
@@ -390,7 +390,7 @@ namespace BLL.Workflow.AppServices
             emailTemplateDTO = _mapper.Map<EmailTemplateDto>(emailTemplate);
             string receiverUserNameAr, receiverUserNameEn;
             GetReceiverUser(lstMailAddresses, out receiverUserNameAr, out receiverUserNameEn);
-            var signatureLink = GetSignatureLink((int)masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
+            var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
 
             // The configured hierarchy type, stored as text and converted to an int, decides
             // whether HirarchyCode names a division, a section or a department.
@@ -470,8 +470,8 @@ namespace BLL.Workflow.AppServices
                     masterRequest.BackToWorkRequest = masterRequest.ParentRequestNavigation.BackToWorkRequest;
                     masterRequest.ParentRequestNavigation = null;
                 }
-            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
-            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestTypes.MedicalInsuranceRequest, masterRequest.CreatedBy);
+            var emp = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
+            EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
                 signatoryEmployee = new EmployeeDto();
@@ -511,7 +511,7 @@ namespace BLL.Workflow.AppServices
             emailTemplateDTO = _mapper.Map<EmailTemplateDto>(emailTemplate);
             string receiverUserNameAr, receiverUserNameEn;
             GetReceiverUser(lstMailAddresses, out receiverUserNameAr, out receiverUserNameEn);
-            var signatureLink = GetSignatureLink((int)masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
+            var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             BackToWorkRequestFields requestFields = new BackToWorkRequestFields()
             {
                 EmployeeName = employeeInfo.English_Name,

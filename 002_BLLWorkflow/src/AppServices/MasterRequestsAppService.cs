@@ -53,7 +53,7 @@ namespace BLL.Workflow.AppServices
             var employeeCode = entity.EmployeeCode ?? _unitOfWork.SecurityUserRepo.GetById(entity.MasterRequestCode == 0 ? entity.CreatedBy : entity.ModifiedBy.GetValueOrDefault()).EmployeeCode;
             // Direct employee transfer and salary increase requests pass even when the employee is
             // not assigned to this track. The request type must still match the track.
-            if (!_unitOfWork.WfCommenRepo.CheckEmployeeTrack(employeeCode ?? 0, currTrack.RequestTypeId, currTrack.TrackId) && (entity.RequestTypeCode != Convert.ToInt32(RequestType.DirectEmployeeTransfr) && entity.RequestTypeCode != Convert.ToInt32(RequestType.SalaryIncrease)))
+            if (!_unitOfWork.WfCommenRepo.CheckEmployeeTrack(employeeCode ?? 0, currTrack.RequestTypeId.Value, currTrack.TrackId) && (entity.RequestTypeCode != Convert.ToInt32(RequestType.DirectEmployeeTransfr) && entity.RequestTypeCode != Convert.ToInt32(RequestType.SalaryIncrease)))
             {
                 return false;
             }
@@ -388,7 +388,7 @@ namespace BLL.Workflow.AppServices
                         UserCode = employeeUserCode,
                         StepNumber = trackDetail.StepNumber,
                         Turn = (int)RequestTurns.First,
-                        Approved = (byte)Result.withOutAply,
+                        Approved = (byte)SignatureApprove.Wait,
                         MasterRequestCode = entity.MasterRequestCode,
                         UserTypeCode = trackDetail.UserTypeId,
                         IsRecommandOnly = trackDetail.IsRecommandOnly
@@ -437,7 +437,7 @@ namespace BLL.Workflow.AppServices
                             {
                                 UserCode = emp2.UserId,
                                 StepNumber = item.StepNumber - skipCount,
-                                Approved = (byte)Result.withOutAply,
+                                Approved = (byte)SignatureApprove.Wait,
                                 Turn = (int)RequestTurns.Second,
                                 MasterRequestCode = entity.MasterRequestCode,
                                 UserTypeCode = item.UserTypeId,

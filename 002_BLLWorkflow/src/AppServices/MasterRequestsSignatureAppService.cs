@@ -90,7 +90,7 @@ namespace BLL.Workflow.AppServices
         {
             // Employee requests carry their own detail navigation, so only derived requests (for
             // example cancellation requests) need the parent's details moved up.
-            if (search.SrchMainType == (int) MainType.EmployeeRequest || pagingResult == null || pagingResult.Items == null)
+            if (search.SrchMainType == (int) MainType.Request || pagingResult == null || pagingResult.Items == null)
                 return;
 
             // Only items with MainType above zero are flattened; each case assumes
@@ -228,7 +228,7 @@ namespace BLL.Workflow.AppServices
             var isRequestHaveCanceled = _unitOfWork.MasterRequestRepo.TrackCanceledExist(dto.MasterRequestCode.GetValueOrDefault());
 
             //NOT Approved  && Not EmployeeRequest && No Cancel Before
-            if (masterRequestEntity.DepartmentApproval != 1|| masterRequestEntity.MainType != (byte)MainType.EmployeeRequest || masterRequestEntity.CreatedBy != dto.CreatedBy || isRequestHaveCanceled)
+            if (masterRequestEntity.DepartmentApproval != 1|| masterRequestEntity.MainType != (byte)MainType.Request || masterRequestEntity.CreatedBy != dto.CreatedBy || isRequestHaveCanceled)
                 throw new ConflictException(WorkflowCommonRes.MsgCantCancelRequest);
 
             // The cancellation is saved as a new request row pointing to the original through
@@ -240,7 +240,7 @@ namespace BLL.Workflow.AppServices
             {
                 // Fills in the Hijri request date from the stored Gregorian date when the caller
                 // did not send one.
-                newCanceledRequest.RequestDateHijri = DateUtilities.ConvertDateToHijri(masterRequestEntity.RequestDate.GetValueOrDefault(), 0);
+                newCanceledRequest.RequestDateHijri = DateUtilities.ConvertDateToHijri(masterRequestEntity.RequestDate, 0);
             }
 
             if (string.IsNullOrEmpty(dto.CreationDateHijri))
@@ -321,7 +321,7 @@ namespace BLL.Workflow.AppServices
             }
 
             // Template status 4 is the one used for cancellation mails here.
-            var emailTemplate = GetEmailTemplate(dto, 4, lstMailAddresses: lstMailAddresses);
+            var emailTemplate = GetEmailTemplate(dto, 4, null, lstMailAddresses: lstMailAddresses);
             ((RequestType)dto.RequestTypeCode).SendMailWithEmbeddedImagesAsync(dto.TrackCode, lstMailAddresses, null, null, emailTemplate.Subject, emailTemplate.Body, dto.MasterRequestCode.GetValueOrDefault(), dto.CreatedBy,SendMailData.IsSendMail);
         }
 
@@ -336,7 +336,7 @@ namespace BLL.Workflow.AppServices
                 RequestDate = masterRequestEntity.RequestDate,
                 RequestDateHijri = masterRequestEntity.RequestDateHijri,
                 EmployeeCode = masterRequestEntity.EmployeeCode,
-                MainType = (byte)MainType.CanceledRequest, //Cancel Request 
+                MainType = (byte)MainType.Canceled, //Cancel Request 
                 Canceled = false,
                 DepartmentApproval = (byte)DepartmentApproval.Inprogress, //DepartementApproval = Inprogress 
                 CreatedBy = dto.CreatedBy,
@@ -536,7 +536,7 @@ namespace BLL.Workflow.AppServices
                     var vehicleRequest = _unitOfWork.VehicleRequestRepo.GetById(dto.MasterRequestCode);
                     // Each branch skips rows whose MainType is CanceledRequest, so approving a
                     // cancellation request never edits the original's details.
-                    if (vehicleRequest.MainType != (byte)MainType.CanceledRequest)
+                    if (vehicleRequest.MainType != (byte)MainType.Canceled)
                     {
                         vehicleRequest.VehiclesRequestNavigations.VehicleCost = dto.UpdateRequestExtraProperty.VehicleRequestVehicleCost;
                         _unitOfWork.VehicleRequestRepo.Edit(vehicleRequest.VehiclesRequestNavigations);
@@ -551,7 +551,7 @@ namespace BLL.Workflow.AppServices
                     dto.UpdateRequestExtraProperty.RenewContractRequestRenewContractToDate != null)
                 {
                     var renewContractRequest = _unitOfWork.RenewContractRequestRepo.GetById(dto.MasterRequestCode);
-                    if (renewContractRequest.MainType != (byte)MainType.CanceledRequest)
+                    if (renewContractRequest.MainType != (byte)MainType.Canceled)
                     {
                         // ContractCode is always overwritten; a null code becomes 0 even when only
                         // a date was sent.
@@ -576,7 +576,7 @@ namespace BLL.Workflow.AppServices
                 dto.UpdateRequestExtraProperty.NewJobRequestSectionCode != "")
             {
                 var newJobRequest = _unitOfWork.NewJobRequestRepo.GetById(dto.MasterRequestCode);
-                if (newJobRequest.MainType != (byte)MainType.CanceledRequest)
+                if (newJobRequest.MainType != (byte)MainType.Canceled)
                 {
                     newJobRequest.NewJobRequestNavigations.SectionCode = dto.UpdateRequestExtraProperty.NewJobRequestSectionCode;
                     _unitOfWork.NewJobRequestRepo.UpdateRequestSectionCode(newJobRequest.NewJobRequestNavigations);
@@ -590,7 +590,7 @@ namespace BLL.Workflow.AppServices
                 !string.IsNullOrEmpty(dto.UpdateRequestExtraProperty.HousingEmployeeRequestRoomNumber))
             {
                 var housingEmployeeRequest = _unitOfWork.HousingEmployeeRequestRepo.GetById(dto.MasterRequestCode);
-                if (housingEmployeeRequest.MainType != (byte)MainType.CanceledRequest)
+                if (housingEmployeeRequest.MainType != (byte)MainType.Canceled)
                 {
                     housingEmployeeRequest.HousingEmployeeRequestNavigations.BuildingCode = dto.UpdateRequestExtraProperty.HousingEmployeeRequestBuildingCode;
                     housingEmployeeRequest.HousingEmployeeRequestNavigations.RoomTypeCode = dto.UpdateRequestExtraProperty.HousingEmployeeRequestRoomStaffTypeCode;
@@ -650,7 +650,7 @@ namespace BLL.Workflow.AppServices
                 if (dto.UpdateRequestExtraProperty.SocialCareRequestCost != null)
                 {
                     var requestFinance = ((IMasterRequestCommonRepo)_unitOfWork.SocialCareRequestRepo).GetById(dto.MasterRequestCode);
-                    if (requestFinance.MainType != (byte)MainType.CanceledRequest)
+                    if (requestFinance.MainType != (byte)MainType.Canceled)
                     {
                         // Sums the employee's other costs of the same social care type in the
                         // booking year, leaving out this request.
@@ -774,8 +774,8 @@ namespace BLL.Workflow.AppServices
 
                     foreach (var userType in userTypes)
                     {
-                        var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(employeeCode, (byte)userType);
-                        var empData = GetEmployeeByUserType(employeeType, (byte)userType);
+                        var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(employeeCode, (byte)userType, null);
+                        var empData = GetEmployeeByUserType(employeeType, (byte)userType, null);
                         // A missing recipient for a user type throws unless the track allows
                         // skipping it.
                         if (empData == null && !track.SkippSendEmailAfterTrack)

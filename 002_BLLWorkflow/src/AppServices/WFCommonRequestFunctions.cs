@@ -55,7 +55,7 @@ namespace BLL.Workflow.AppServices {
                         var userTypesz = track.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
                         foreach (var item in userTypesz)
                         {
-                            var empTypeId = _unitOfWork.EmployeeRepo.GetEmployeeType(model.EmployeeId ?? 0, item);
+                            var empTypeId = _unitOfWork.EmployeeRepo.GetEmployeeType(model.EmployeeId ?? 0, item, null);
                             var sendMailUserd = GetEmployeeByUserType(empTypeId, item, null);
                             // A missing recipient aborts the whole signature unless the track
                             // allows skipping, and mails already sent in this loop are not
@@ -204,7 +204,7 @@ namespace BLL.Workflow.AppServices {
 
         public string GetUserTypeName(int userTypeId)
         {
-            if (ApplicationContext.AppConfiguration.CurrentLanguage != Languages.ARABIC)
+            if (ApplicationContext.AppConfiguration.CurrentLanguage != Languages.Arabic)
                 return _unitOfWork.SecurityUserRepo.GetUserTypeById(userTypeId).ArabicName;
             else
                 return _unitOfWork.SecurityUserRepo.GetUserTypeById(userTypeId).Name;
@@ -213,7 +213,7 @@ namespace BLL.Workflow.AppServices {
         public string GetUserTypeName(int userTypeId, string connection)
         {
             var userType = DapperDataLayer.Query<UserType>(connection, "SELECT *  FROM UserType WHERE UserTypeCode=@UserTypeCode", new Dictionary<string, object> { { "UserTypeCode", userTypeId } }).FirstOrDefault();
-            if (ApplicationContext.AppConfiguration.CurrentLanguage != Languages.ARABIC)
+            if (ApplicationContext.AppConfiguration.CurrentLanguage != Languages.Arabic)
                 return userType.ArabicName;
             else
                 return userType.Name;

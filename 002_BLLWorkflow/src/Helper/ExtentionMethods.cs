@@ -67,7 +67,7 @@ namespace BLL.Workflow.Helper
             return regex.IsMatch(emailAddress);
         }
 
-        public static void SendMailWithEmbeddedImagesAsync(RequestType requestType,
+        public static void SendMailWithEmbeddedImagesAsync(this RequestType requestType,
                                                            int trackId,
                                                            List<EmployeeDto> to,
                                                            List<EmployeeDto> cc,

@@ -10,13 +10,13 @@ namespace BLL.Workflow.Helper
     /// </summary>
     public class LocalStorageManagement
     {
-        public string GetWorkFlowPathAttachment(long requestCode, RequestType requestType)
+        public string GetWorkFlowPathAttachment(double requestCode, RequestType requestType)
         {
             return Path.Combine(ApplicationContext.AppConfiguration.BranchWorkFlowFolder,
                 ((int)requestType).ToString("000"), requestCode.ToString("0000000"));
         }
 
-        public string GetWorkFlowPathAttachmentForSignature(long requestCode, RequestType requestType, int signatureStepNumber)
+        public string GetWorkFlowPathAttachmentForSignature(double requestCode, RequestType requestType, int signatureStepNumber)
         {
             return Path.Combine(GetWorkFlowPathAttachment(requestCode, requestType), "Signatures", signatureStepNumber.ToString());
         }

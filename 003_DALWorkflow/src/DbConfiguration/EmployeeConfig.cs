@@ -15,6 +15,10 @@ namespace DAL.Workflow.DbConfiguration
             builder.Property(e => e.EmployeeCode).ValueGeneratedNever();
 
             builder.Property(e => e.ArabicName).HasColumnName("Arabic_Name");
+
+            builder.HasOne(d => d.SectionCodeNavigation)
+                .WithMany()
+                .HasForeignKey(d => d.SectionCode);
         }
     }
 }

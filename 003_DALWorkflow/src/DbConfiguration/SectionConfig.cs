@@ -11,6 +11,10 @@ namespace DAL.Workflow.DbConfiguration
             builder.HasKey(e => e.SectionCode);
 
             builder.ToTable("Sections");
+
+            builder.HasOne(d => d.DepartmentCodeNavigation)
+                .WithMany()
+                .HasForeignKey(d => d.DepartmentCode);
         }
     }
 }

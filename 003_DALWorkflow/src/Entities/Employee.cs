@@ -35,6 +35,7 @@ namespace DAL.Workflow.Entities
         public string CostCenter { get; set; }
 
         public virtual EmployeesExtend EmployeesExtend { get; set; }
+        public virtual Section SectionCodeNavigation { get; set; }
         public virtual ICollection<SecurityUser> SecurityUsers { get; set; }
     }
 }

@@ -7,6 +7,6 @@ namespace DAL.Workflow.Entities
     {
         public short? PenaltyCode { get; set; }
         public int EmployeeCode { get; set; }
-        public DateTime Date { get; set; }
+        public DateTime? Date { get; set; }
     }
 }

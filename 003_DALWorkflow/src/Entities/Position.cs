@@ -6,5 +6,7 @@ namespace DAL.Workflow.Entities
         public string Name { get; set; }
         public string ArabicName { get; set; }
         public double? SalaryBudget { get; set; }
+        public double? MaximumSalary { get; set; }
+        public double? MinimumSalary { get; set; }
     }
 }

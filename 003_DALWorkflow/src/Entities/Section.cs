@@ -17,6 +17,7 @@ namespace DAL.Workflow.Entities
         public int? ManagerCode { get; set; }
         public byte? LocationCode { get; set; }
 
+        public virtual Department DepartmentCodeNavigation { get; set; }
         public virtual ICollection<AssignmentRequest> AssignmentRequestNavigations { get; set; }
     }
 }

@@ -37,6 +37,9 @@ namespace DAL.Workflow.Entities
         public bool? Canceled { get; set; }
         public int? CancelRequestNumber { get; set; }
         public string CostCenter { get; set; }
+        public string MasterRequestNo { get; set; }
+        public string ModificationDateHijri { get; set; }
+        public bool IsFromMobile { get; set; }
 
         public virtual WfRequestType RequestTypeCodeNavigation { get; set; }
         public virtual Employee EmployeeCodeNavigation { get; set; }

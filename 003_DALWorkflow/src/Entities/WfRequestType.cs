@@ -28,6 +28,7 @@ namespace DAL.Workflow.Entities
         public bool SignatureRefusedComentMandatory { get; set; }
         public int? SubmitBeforRequestDate { get; set; }
         public int? SubmitAfterRequestDate { get; set; }
+        public bool? RequsetPrint { get; set; }
         public string NotifSignCountController { get; set; }
         public string NotifSignCountAction { get; set; }
         public string NotifSignCountArea { get; set; }

@@ -7,6 +7,8 @@ namespace DAL.Workflow
     {
         Approve = 1,
         Reject = 2,
-        Waiting = 0
+        Waiting = 0,
+        Approved = Approve,
+        NotComplete = Waiting
     }
 }

@@ -21,6 +21,7 @@ namespace DAL.Workflow
         RefusedFromSignatory = 9,
         Started = 10,
         New = 0,
-        InProgress = 0
+        InProgress = 0,
+        NeedConfirm = 0
     }
 }

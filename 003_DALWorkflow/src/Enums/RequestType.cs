@@ -68,6 +68,7 @@ namespace DAL.Workflow
         OnBoarding = 33,
         ChangeEmployeeData = 35,
         ChangeDataRequest = ChangeEmployeeData,
+        EmployeeDataRequest = ChangeEmployeeData,
         PrintBusinessCardRequest = 36,
         PrintBusinessCard = PrintBusinessCardRequest,
         Residence = 37,
@@ -89,6 +90,7 @@ namespace DAL.Workflow
         NewEmployees = 52,
         NewEmployeesRequest = NewEmployees,
         MedicalInsurance = 54,
-        SocialCareRequest = 65
+        SocialCareRequest = 65,
+        Reimbursement = 66
     }
 }

@@ -10,6 +10,7 @@ namespace DAL.Workflow.Models
         public string Arabic_Name { get; set; }
         public string English_Name { get; set; }
         public string DivisionCode { get; set; }
+        public string DivisionName { get; set; }
         public string DepartmentCode { get; set; }
         public string DepartmentName { get; set; }
         public string DepartmentNameAr { get; set; }
@@ -24,5 +25,7 @@ namespace DAL.Workflow.Models
         public byte? LocationCode { get; set; }
         public string LocationName { get; set; }
         public string FoundationName { get; set; }
+        public string CostCenter { get; set; }
+        public string CostCenterName { get; set; }
     }
 }

@@ -22,12 +22,13 @@ namespace DAL.Workflow.Repositories
     /// </summary>
     public class EmployeeRepo : IEmployeeRepo<Employee>
     {
-        private const string EmployeeInfoSql = "SELECT e.EmployeeCode, e.Name, e.Arabic_Name, e.Name AS English_Name, e.DivisionCode, e.DepartmentCode," +
+        private const string EmployeeInfoSql = "SELECT e.EmployeeCode, e.Name, e.Arabic_Name, e.Name AS English_Name, e.DivisionCode, dv.Name AS DivisionName, e.DepartmentCode," +
             " d.Name AS DepartmentName, d.ArabicName AS DepartmentNameAr, e.SectionCode, s.Name AS SectionName, s.ArabicName AS SectionNameAr," +
-            " e.PositionCode, p.Name AS PositionName, p.ArabicName AS PositionNameAr, e.LevelCode, l.Name AS LevelName, e.LocationCode, lo.Name AS LocationName" +
+            " e.PositionCode, p.Name AS PositionName, p.ArabicName AS PositionNameAr, e.LevelCode, l.Name AS LevelName, e.LocationCode, lo.Name AS LocationName, e.CostCenter, c.Name AS CostCenterName" +
             " FROM Employees e LEFT JOIN Departments d ON d.DepartmentCode = e.DepartmentCode LEFT JOIN Sections s ON s.SectionCode = e.SectionCode" +
             " LEFT JOIN Positions p ON p.PositionCode = e.PositionCode LEFT JOIN Levels l ON l.LevelCode = e.LevelCode" +
-            " LEFT JOIN Location lo ON lo.LocationCode = e.LocationCode WHERE e.EmployeeCode = @EmployeeCode";
+            " LEFT JOIN Location lo ON lo.LocationCode = e.LocationCode LEFT JOIN Divisions dv ON dv.DivisionCode = e.DivisionCode" +
+            " LEFT JOIN CostCenter c ON c.CostCenter = e.CostCenter WHERE e.EmployeeCode = @EmployeeCode";
 
         private WorkflowContext _context;
 
@@ -199,6 +200,8 @@ namespace DAL.Workflow.Repositories
                         from p in _context.Set<Position>().Where(x => x.PositionCode == e.PositionCode).DefaultIfEmpty()
                         from l in _context.Set<Levels>().Where(x => x.LevelCode == e.LevelCode).DefaultIfEmpty()
                         from lo in _context.Set<Location>().Where(x => x.LocationCode == e.LocationCode).DefaultIfEmpty()
+                        from dv in _context.Set<Division>().Where(x => x.DivisionCode == e.DivisionCode).DefaultIfEmpty()
+                        from c in _context.Set<CostCenter>().Where(x => x.CostCenter1 == e.CostCenter).DefaultIfEmpty()
                         select new EmployeeInfo
                         {
                             EmployeeCode = e.EmployeeCode,
@@ -206,6 +209,7 @@ namespace DAL.Workflow.Repositories
                             Arabic_Name = e.ArabicName,
                             English_Name = e.Name,
                             DivisionCode = e.DivisionCode,
+                            DivisionName = dv == null ? null : (isArabic ? dv.ArabicName : dv.Name),
                             DepartmentCode = e.DepartmentCode,
                             DepartmentName = d == null ? null : (isArabic ? d.ArabicName : d.Name),
                             DepartmentNameAr = d == null ? null : d.ArabicName,
@@ -218,7 +222,9 @@ namespace DAL.Workflow.Repositories
                             LevelCode = e.LevelCode,
                             LevelName = l == null ? null : (isArabic ? l.Arabic_Name : l.Name),
                             LocationCode = e.LocationCode,
-                            LocationName = lo == null ? null : (isArabic ? lo.ArabicName : lo.Name)
+                            LocationName = lo == null ? null : (isArabic ? lo.ArabicName : lo.Name),
+                            CostCenter = e.CostCenter,
+                            CostCenterName = c == null ? null : (isArabic ? c.Arabic_Name : c.Name)
                         };
             return query.FirstOrDefault();
         }

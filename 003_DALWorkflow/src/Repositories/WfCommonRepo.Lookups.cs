@@ -165,7 +165,7 @@ namespace DAL.Workflow.Repositories
 
         public Section GetSectionByCode(string sectionCode)
         {
-            return _context.Set<Section>().FirstOrDefault(p => p.SectionCode == sectionCode);
+            return _context.Set<Section>().Include(p => p.DepartmentCodeNavigation).FirstOrDefault(p => p.SectionCode == sectionCode);
         }
 
         public Section GetSectionByCode(string sectionCode, string conn)

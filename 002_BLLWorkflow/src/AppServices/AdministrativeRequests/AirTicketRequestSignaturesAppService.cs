@@ -10,7 +10,6 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
     using DAL.Workflow;
     using DAL.Workflow.Entities.AdministrativeRequests;
     using DAL.Workflow.Models;
-    using DAL.Workflow.Resource;
     using Models.Workflow;
     using Models.Workflow.AdministrativeRequests.Dto;
     using Models.Workflow.AdministrativeRequests.Resource;

@@ -33,7 +33,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         {
             // The request type is forced here, so a caller cannot widen this search to other kinds
             // of request.
-            search.SrchRequestType = (int)RequestTypes.BackToWorkRequest;
+            search.SrchRequestType = (int)RequestType.BackToWorkRequest;
             var requestSearchModel = _mapper.Map<RequestSearchModel>(search);
             var result = _unitOfWork.BackToWorkRequestRepo.GetAll(requestSearchModel);
 			// An empty page is reported as a missing request rather than returned as an empty

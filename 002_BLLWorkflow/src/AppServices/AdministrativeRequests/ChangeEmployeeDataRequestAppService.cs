@@ -40,7 +40,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         public PagingResult<WfMasterRequestDto> GetAll(RequestSearchDto search)
         {
-            search.SrchRequestType = (int)RequestTypes.EmployeeDataRequest;
+            search.SrchRequestType = (int)RequestType.EmployeeDataRequest;
             var requestSearchModel = _mapper.Map<RequestSearchModel>(search);
             var result = _unitOfWork.ChangeEmployeeDataRequestRepo.GetAll(requestSearchModel);
             if (result.Count==0)

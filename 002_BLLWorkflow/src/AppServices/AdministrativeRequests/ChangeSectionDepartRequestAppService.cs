@@ -6,7 +6,6 @@ using Models.Workflow;
 using Models.Workflow.Resource;
 using DALTATO.ExtensionMethods.Paging;
 using DALTATO.Firebase;
-using DALTATO.Firebase.Models.Request;
 using DALTATO.Exceptions;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using DALTATO.Exceptions;
 using System.Collections.Generic;
 using System.Linq;
 using DALTATO.Firebase;
-using DALTATO.Firebase.Models.Request;
 
 namespace BLL.Workflow.AppServices.AdministrativeRequests
 {

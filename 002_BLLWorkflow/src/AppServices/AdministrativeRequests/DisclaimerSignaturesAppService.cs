@@ -129,7 +129,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             var requestDetails = _unitOfWork.CombinedVacationRequestRepo.GetById(id);
             var vacationTypeList = _unitOfWork.WfCommenRepo.GetVacationType();
             var missionPlace = _unitOfWork.WfCommenRepo.GetMissionPlace();
-            var replacementEmployee = new Employee();
+            var replacementEmployee = new DAL.Workflow.Entities.Employee();
             // GetById is called even without a replacement employee; the null code becomes 0. The
             // loaded employee is used only when ReplacementEmployeeCode is set.
             replacementEmployee = _unitOfWork.EmployeeRepo.GetById(requestDetails.ReplacementEmployeeCode.GetValueOrDefault());
@@ -379,7 +379,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             if (SendMailData.IsSendMail)
             {
                 // Get the employee of the user who is acting
-                var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(ApplicationCode: 15, UserCode: dto.UserCode);
+                var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, dto.UserCode);
                 var employee = GetEmployeeByUserType(currentUserEmpType, 15, dto.UserCode);
 
                 // Get the employee that request is for him
@@ -442,16 +442,16 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 case (byte)eEmployeeType.GeneralManager:
                     template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.
-                        GetEmailTemplate((int)eEmailTemplates.Disc_Emp_For_GM, employee.LevelCode.GetValueOrDefault(), ActionNumber: null));
+                        GetEmailTemplate((int)EmailTemplateCodes.Disc_Emp_For_GM, employee.LevelCode.GetValueOrDefault(), null));
                     break;
                 case (byte)eEmployeeType.SectorDirector:
                     template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.
-                        GetEmailTemplate((int)eEmailTemplates.Disc_Emp_For_SD, employee.LevelCode.GetValueOrDefault(), ActionNumber: null));
+                        GetEmailTemplate((int)EmailTemplateCodes.Disc_Emp_For_SD, employee.LevelCode.GetValueOrDefault(), null));
                     break;
                 case (byte)eEmployeeType.Employee:
                 case (byte)eEmployeeType.CadresManager:
                     template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.
-                        GetEmailTemplate((int)eEmailTemplates.Disc_Emp_For_DM, employee.LevelCode.GetValueOrDefault(), ActionNumber: null));
+                        GetEmailTemplate((int)EmailTemplateCodes.Disc_Emp_For_DM, employee.LevelCode.GetValueOrDefault(), null));
                     break;
             }
 
@@ -516,7 +516,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         /// </summary>
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(ResignationRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(ApplicationCode: 15, UserCode: firebaseNotification.CurrentUserCode);
+            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode);
             var employee = GetEmployeeByUserType(currentUserEmpType, 15, firebaseNotification.CurrentUserCode);
             var requestEmployee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeCode,
                 ApplicationContext.AppConfiguration.CurrentLanguage);
@@ -540,7 +540,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         }
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(CombinedVacationRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(ApplicationCode: 15, UserCode: firebaseNotification.CurrentUserCode);
+            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode);
             var employee = GetEmployeeByUserType(currentUserEmpType, 15, firebaseNotification.CurrentUserCode);
             var requestEmployee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeId,
                 ApplicationContext.AppConfiguration.CurrentLanguage);

@@ -258,11 +258,11 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     CheckDuplicateHimSelf(duplicatedRequests);
                     break;
 
-                case MedicalInsuranceStatus.ForFamilyMembers:
+                case MedicalInsuranceStatus.HisFamily:
                     CheckDuplicateFamily(model, duplicatedRequests);
 
                     break;
-                case MedicalInsuranceStatus.HimSelfAndForFamilyMembers:
+                case MedicalInsuranceStatus.HimSelfAndHisFamily:
                     CheckDuplicateHimSelf(duplicatedRequests);
                     CheckDuplicateFamily(model, duplicatedRequests);
                     break;
@@ -283,7 +283,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             // Only existing requests that cover family members are searched. A member already
             // covered by any open request fails the new one.
-            bool haveDuplicate = requests.Where(p => p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.ForFamilyMembers || p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.HimSelfAndForFamilyMembers)
+            bool haveDuplicate = requests.Where(p => p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.HisFamily || p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.HimSelfAndHisFamily)
               .SelectMany(p => p.MedicalInsuranceRequestFamilyMembers).Any(p => modelFamilyIdNumbers.Contains(p.IdNumber));
 
 
@@ -297,7 +297,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         {
             // An existing request covering the employee, alone or together with family, blocks
             // another request for the employee.
-            if (requests.Any(p => p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.HimSelf || p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.HimSelfAndForFamilyMembers))
+            if (requests.Any(p => p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.HimSelf || p.MedicalInsuranceRequestStatusCode == (int)MedicalInsuranceStatus.HimSelfAndHisFamily))
             {
                 throw new CustomException(AdministrativeRequestsRes.MsgDuplicateMedicalInsuranceRequestHimSelf);
             }

@@ -748,7 +748,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             if (overTimeRequestConfigParameter.WFCheckEligibilityBeforeOverTimeRequest)
             {
-                if (overTimeRequest.DependOn == (byte)OverTimeDependOn.Attendance)
+                if (overTimeRequest.DependOn == (byte)OverTimeDependOn.DependOnAttendance)
                 {
                     #region DependOnAttendance
                     var overTimeDate = overTimeRequest.RequestDate;
@@ -789,17 +789,17 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     }
                     #endregion
                 }
-                else if (overTimeRequest.DependOn == (byte)OverTimeDependOn.Vacation)
+                else if (overTimeRequest.DependOn == (byte)OverTimeDependOn.DependOnVacationTime)
                 {
                     #region DependOnVacation
-                    string filterResult = _unitOfWork.CombinedVacationRequestRepo.CheckIfEmpHaveVacationByTime(overTimeRequest.EmployeeId, overTimeRequest.RequestDate, overTimeRequest.RequestDateTo.GetValueOrDefault());
+                    var filterResult = _unitOfWork.CombinedVacationRequestRepo.CheckIfEmpHaveVacationByTime(overTimeRequest.EmployeeId, overTimeRequest.RequestDate, overTimeRequest.RequestDateTo.GetValueOrDefault());
                     if (filterResult == null)
                     {
                         throw new CustomException(OverTimeRequestRes.MsgEmpDontHaveVacationByTime);
                     }
                     #endregion
                 }
-                else if (overTimeRequest.DependOn == (byte)OverTimeDependOn.Permission)
+                else if (overTimeRequest.DependOn == (byte)OverTimeDependOn.DependOnMissionPermission)
                 {
                     #region DependOnPermission
                     // Permission eligibility looks only at RequestDate, not at the whole range.

@@ -92,7 +92,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // Returns the attendance "from" time and fills overTimeTo and ShiftCode through ref;
             // these are read later by the morning/evening split and the shift lookup, so this call
             // must come first.
-            overTimeFrom = _unitOfWork.EmployeeRepo.GetEmployeeOverTimeMinutes(overTimeRequest.EmployeeId, overTimeRequest.RequestDate, Convert.ToInt32(configValue), ref overTimeTo, ref ShiftCode);
+            overTimeFrom = _unitOfWork.EmployeeRepo.GetEmployeeOverTimeMinutes(overTimeRequest.EmployeeId, overTimeRequest.RequestDate, Convert.ToInt32(configValue), out overTimeTo, out ShiftCode);
             
 
             // Only overtime type 11 is split into morning and evening parts; for other types the
@@ -474,13 +474,13 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 case (int)EmailInfoFor.Employee:
                 case (int)EmailInfoFor.Supervisor:
-                    emailTemplateDto = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)Emailtemplate.SignOvertimeEmployee, (byte?)employee.LevelCode.GetValueOrDefault()));
+                    emailTemplateDto = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplateCodes.SignOvertimeEmployee, (byte?)employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (int)EmailInfoFor.Sender:
-                    emailTemplateDto = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)Emailtemplate.SignOvertimeRequest, (byte?)employee.LevelCode.GetValueOrDefault()));
+                    emailTemplateDto = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplateCodes.SignOvertimeRequest, (byte?)employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (int)EmailInfoFor.Receiver:
-                    emailTemplateDto = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)Emailtemplate.SignOvertimeRequestDM, (byte?)employee.LevelCode.GetValueOrDefault()));
+                    emailTemplateDto = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplateCodes.SignOvertimeRequestDM, (byte?)employee.LevelCode.GetValueOrDefault()));
                     break;
             }
 

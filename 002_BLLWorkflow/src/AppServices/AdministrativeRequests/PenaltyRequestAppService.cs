@@ -113,7 +113,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // The code is cleared so the mapped entity is inserted as a new row and not treated as
             // the original.
             dto.PenaltyRequestCode = null;
-            dto.MainType = (byte) RequestMainType.Cancellation;
+            dto.MainType = (byte) RequestMainType.Canceled;
             dto.Closed = false;
             dto.CancelRequestNumber = (int) id;
             dto.CreationDate = actionDate;
@@ -397,7 +397,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 // counted twice.
                 var fromDate = penaltyRequest.PenaltyDate.AddMonths(Convert.ToInt32(repeatDuration) * -1);
                 penaltyRequest.PenaltyRepeat = _unitOfWork.PenaltyRequestRepo.GetAll()
-                    .Where(p => p.DepartmentApproval == (int)Response.Accepted)
+                    .Where(p => p.DepartmentApproval == (int)ApprovalStatus.Accepted)
                     .Where(p => p.PenaltyDate >= fromDate && p.PenaltyDate <= penaltyRequest.PenaltyDate)
                     .Where(p => p.PenaltyCode == penaltyRequest.PenaltyCode)
                     .WhereIf(penaltyRequest.PenaltyRequestCode.HasValue, p => p.PenaltyRequestCode != penaltyRequest.PenaltyRequestCode)
@@ -705,7 +705,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 var request = _unitOfWork.PenaltyRequestRepo.GetById(Convert.ToInt64(penaltyRequest.PenaltyRequestCode));
                 if (request.WFPenaltyRequestSignature.Any(s => s.Approved == (int)ApprovalStatus.Accepted || s.Approved == (int)ApprovalStatus.Rejected)
-                    || request.MainType != (int)RequestMainType.New || request.CreatedBy != penaltyRequest.ModifiedBy)
+                    || request.MainType != (int)RequestMainType.Request || request.CreatedBy != penaltyRequest.ModifiedBy)
                 {
                     throw new CustomException(WorkflowCommonRes.MsgCantEditRequestHaveAction);
                 }

@@ -282,13 +282,13 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 case ((byte)MailEmployeeType.Signatory):
                 case ((byte)MailEmployeeType.ReceiverOfRequest):
-                    comNotification = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.PenaltyRequestSignaturedByEmp, employee.LevelCode.GetValueOrDefault(), null));
+                    comNotification = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplateCodes.PenaltyRequestSignaturedByEmp, employee.LevelCode.GetValueOrDefault(), null));
                     break;
                 case ((byte)MailEmployeeType.EmployeeCreatedRequest):
-                    comNotification = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.PenaltyRequestSignaturedByMGR, employee.LevelCode.GetValueOrDefault(), null));
+                    comNotification = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplateCodes.PenaltyRequestSignaturedByMGR, employee.LevelCode.GetValueOrDefault(), null));
                     break;
                 case ((byte)MailEmployeeType.Pending):
-                    comNotification = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.PenaltyRequestSignaturedByMGRRejected, employee.LevelCode.GetValueOrDefault(), null));
+                    comNotification = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplateCodes.PenaltyRequestSignaturedByMGRRejected, employee.LevelCode.GetValueOrDefault(), null));
                     break;
             }
 
@@ -319,12 +319,12 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // Any value other than Approved or Rejected, including Wait, falls through to the
             // create notification.
             if (SignatureApprove.Approved == (SignatureApprove)Approved)
-                return (int)Notification.Close13Notification;
+                return (int)NotificationTemplateCodes.PenaltyRequestAccept;
 
             if (SignatureApprove.Rejected == (SignatureApprove)Approved)
-                return (int)Notification.Canceled13Notification;
+                return (int)NotificationTemplateCodes.PenaltyRequestRefuse;
 
-            return (int)Notification.Create13Notification;
+            return (int)NotificationTemplateCodes.PenaltyRequestSending;
         }
 
         private void SendFirebaseNotification(PenaltyRequestDto penaltyRequest, FirebaseNotificationCommenDto firebaseNotification)

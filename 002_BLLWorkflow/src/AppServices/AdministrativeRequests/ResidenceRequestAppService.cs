@@ -94,8 +94,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                         // page.
                         p.HaveAnyApproval = _unitOfWork.MasterRequestRepo
                                                        .GetMasterRequestsSignatures(p.MasterRequestCode.GetValueOrDefault())
-                                                       .Any(s => s.Approved == (byte)DAL.Workflow.enApprovedStatus.Approved ||
-                                                                 s.Approved == (byte)DAL.Workflow.enApprovedStatus.Reject);
+                                                       .Any(s => s.Approved == (byte)ApproveStatus.Approved ||
+                                                                 s.Approved == (byte)ApproveStatus.Reject);
 
                         p.TrackCanceledExist = _unitOfWork.MasterRequestRepo
                                                           .TrackCanceledExist(p.MasterRequestCode.GetValueOrDefault());
@@ -225,9 +225,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 PositionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name,
                 SectionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name,
                 DepartmentName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name,
-                HaveAnyApproval = masterRequestDto.WfMasterRequestsSignatures.Any(s => s.Approved == (byte)DAL.Workflow.enApprovedStatus.Approved || s.Approved == (byte)DAL.Workflow.enApprovedStatus.Reject),
+                HaveAnyApproval = masterRequestDto.WfMasterRequestsSignatures.Any(s => s.Approved == (byte)ApproveStatus.Approved || s.Approved == (byte)ApproveStatus.Reject),
                 DepartmentApprovalName = isArabicLanguage ? masterRequestDto.WfRequestStatus.RequestStatusName : masterRequestDto.WfRequestStatus.RequestStatusNameEn,
-                UserPendingName = masterRequestDto.DepartmentApproval == (int)DAL.Workflow.enApprovedStatus.NotComplete ? masterRequestDto.WfMasterRequestsSignatures.Where(w => w.Turn == 0 && w.Approved == 0).Select(m => isArabicLanguage ? m.UserCodeNavigation.EmployeeCodeNavigation.Arabic_Name : m.UserCodeNavigation.EmployeeCodeNavigation.Name).FirstOrDefault() : string.Empty,
+                UserPendingName = masterRequestDto.DepartmentApproval == (int)ApproveStatus.NotComplete ? masterRequestDto.WfMasterRequestsSignatures.Where(w => w.Turn == 0 && w.Approved == 0).Select(m => isArabicLanguage ? m.UserCodeNavigation.EmployeeCodeNavigation.Arabic_Name : m.UserCodeNavigation.EmployeeCodeNavigation.Name).FirstOrDefault() : string.Empty,
                 RequestDate = masterRequestDto.RequestDate,
                 RequestDateHijri = masterRequestDto.RequestDateHijri,
                 MasterRequestCode = masterRequestDto.MasterRequestCode,
@@ -496,7 +496,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
             }
 
-            if (entity.MainType == (int)enRequestMainType.Main)
+            if (entity.MainType == (int)RequestMainType.Request)
             {
                 this._unitOfWork.ResidenceRequestRepo.Remove(entity);
             }

@@ -610,7 +610,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         private Wf_ChangeDayoffRequest ResetCancelRequest(ChangeDayoffRequestDto dto, long id, int actionBy, DateTime actionDate)
         {
             dto.ChangeDayoffRequestId = null;
-            dto.MainType = (int)RequestMainType.Cancel;
+            dto.MainType = (int)RequestMainType.Canceled;
             dto.Closed = false;
             // The original id is narrowed to int; ids above Int32.MaxValue would wrap.
             dto.CancelRequestNumber = (int)id;

@@ -167,7 +167,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     SignatureId = newSignatureId,
                     StepNumber = StepNumber,
                     RequestStatus = (nextUserId > 0) ? (byte)RequestStatus.Pending : dto.Approved,
-                    RequestType = RequestType.ChangeDayOffRequest
+                    RequestType = (int)RequestType.ChangeDayOffRequest
                 }
             };
             SendFirebaseNotification(changeDayoffRequestDto, firebaseNotification);

@@ -9,7 +9,6 @@ using DAL.Workflow.Entities.BasicData;
 using DAL.Workflow.IRepositories;
 using DAL.Workflow.Models;
 using Microsoft.EntityFrameworkCore;
-using Models.Global.ClientCommunication.EmailSender;
 using Models.Workflow;
 using Models.Workflow.AttendanceRequests.Dto;
 using Models.Workflow.AttendanceRequests.Resource;
@@ -504,7 +503,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                                 {
                                     RequestId = vacationRequest.VacationRequestId.GetValueOrDefault(),
                                     RequestType = (byte)RequestType.VacationRequest,
-                                    RequestStatus = (byte)DAL.Workflow.Requeststatus.NeedConfirm,
+                                    RequestStatus = (byte)DAL.Workflow.RequestStatus.NeedConfirm,
                                     SignatureId = SignatureId
                                 },
                                 MailingList = lstMailAddresses
@@ -1446,7 +1445,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 return true;
             else
             {
-                var balance = _unitOfWork.CombinedVacationRequestRepo.
+                double? balance = _unitOfWork.CombinedVacationRequestRepo.
                                 GetVacationResult(model.EmployeeId, model.VacationRequestId, vacationType.VacationCode, model.FromDate, model.ToDate);
 
                 balance += daysCount;
@@ -1534,15 +1533,15 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             if (value == "true")
             {
                 ConfigParameter daysCountParameter = new ConfigParameter();
-                if (vacationType == (int)vacBalCodes.AnnualBalance)
+                if (vacationType == (int)VacationCollectCode.Annuals)
                 {
                     daysCountParameter = configParameters.Single(p => p.ConfigKey == ConfigParametersKeys.VacAboveAnnualBalanceDaysCount.ToString());
                 }
-                else if (vacationType == (int)vacBalCodes.DayOffBalance)
+                else if (vacationType == (int)VacationCollectCode.DaysOff)
                 {
                     daysCountParameter = configParameters.Single(p => p.ConfigKey == ConfigParametersKeys.VacAboveDayoffBalanceDaysCount.ToString());
                 }
-                else if (vacationType == (int)vacBalCodes.HolidayBalance)
+                else if (vacationType == (int)VacationCollectCode.Holidays)
                 {
                     daysCountParameter = configParameters.Single(p => p.ConfigKey == ConfigParametersKeys.VacAboveHolidayBalanceDaysCount.ToString());
                 }
@@ -2330,7 +2329,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     RequestId = combinedVacationRequestDto.VacationRequestId.GetValueOrDefault(),
                     SignatureId = SignatureId,
                     RequestType = (byte)RequestType.VacationRequest,
-                    RequestStatus = (byte)DAL.Workflow.Requeststatus.NeedConfirm
+                    RequestStatus = (byte)DAL.Workflow.RequestStatus.NeedConfirm
                 }
             };
             SendFirebaseNotification(combinedVacationRequestDto, firebaseNotification);

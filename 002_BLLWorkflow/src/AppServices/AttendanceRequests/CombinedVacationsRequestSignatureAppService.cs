@@ -226,7 +226,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 EmailTemplateDto = GetEmailTemplateForDisclaimerRequest(combinedVacationRequestDto.EmployeeId, (byte)RequestStatus.Pending, signatoryEmployee, disclaimerDate, disclaimerMailingList),
                 ActionBy = dto.UserId,
                 lstMailAddresses = disclaimerMailingList,
-                RequestId = combinedVacationRequestDto.UnitNumber,
+                RequestId = (long)combinedVacationRequestDto.UnitNumber,
                 TrackCode = combinedVacationRequestDto.DisclaimerTrackCode.GetValueOrDefault(),
                 RequestTypeId = (int)RequestType.DisclaimerRequest
             };
@@ -249,13 +249,13 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             {
                 case (int)RequestStatus.Pending:
                 case (int)RequestStatus.Refused:
-                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.NotifyCommenRequestForDisclaimer, employee.LevelCode.GetValueOrDefault()));
+                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EnumEmailTemplate.NotifyCommenRequestForDisclaimer, employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (int)RequestStatus.Completed:
-                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.ApprovedCommenRequestForDisclaimer, employee.LevelCode.GetValueOrDefault()));
+                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EnumEmailTemplate.ApprovedCommenRequestForDisclaimer, employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (int)RequestStatus.RefusedFromSignatory:
-                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.RefuseCommenRequestForDisclaimer, employee.LevelCode.GetValueOrDefault()));
+                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EnumEmailTemplate.RefuseCommenRequestForDisclaimer, employee.LevelCode.GetValueOrDefault()));
                     break;
             }
 
@@ -339,13 +339,13 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             {
                 case (int)RequestStatus.Pending:
                 case (int)RequestStatus.Refused:
-                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.NotifyVacationRequestWithoutTicket, employee.LevelCode.GetValueOrDefault()));
+                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EnumEmailTemplate.NotifyVacationRequestWithoutTicket, employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (int)RequestStatus.Completed:
-                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.ApprovedVacationRequestWithoutTicket, employee.LevelCode.GetValueOrDefault()));
+                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EnumEmailTemplate.ApprovedVacationRequestWithoutTicket, employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (int)RequestStatus.RefusedFromSignatory:
-                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EmailTemplate.RefuseVacationRequestWithoutTicket, employee.LevelCode.GetValueOrDefault()));
+                    template = _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate((int)EnumEmailTemplate.RefuseVacationRequestWithoutTicket, employee.LevelCode.GetValueOrDefault()));
                     break;
             }
 

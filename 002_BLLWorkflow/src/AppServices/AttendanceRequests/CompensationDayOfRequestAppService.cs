@@ -387,7 +387,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
             #region CurrentSignatures
 
-            var UserIdzManagerCode = _unitOfWork.EmployeeRepo.GetEmployeeType((int?)entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
+            var UserIdzManagerCode = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
             var employeeDto = GetEmployeeByUserType(UserIdzManagerCode, trackDetail.UserTypeId, trackDetail.UserId);
             if (employeeDto == null || employeeDto.UserId == 0)
             {
@@ -417,7 +417,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 foreach (var item in trackDetailsWithoutFirst)
                 {
                     #region Next Signatures
-                    var nextUserIdz = _unitOfWork.EmployeeRepo.GetEmployeeType((int?)entity.EmployeeCode, item.UserTypeId, item.UserId);
+                    var nextUserIdz = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId);
                     var employeeDtoRest = GetEmployeeByUserType(nextUserIdz, item.UserTypeId, item.UserId);
                     if (employeeDtoRest == null || employeeDtoRest.UserId == 0)
                     {

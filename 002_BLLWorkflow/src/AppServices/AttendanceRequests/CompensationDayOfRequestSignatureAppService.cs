@@ -173,10 +173,10 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // still sent by the caller.
             if (!SendMailData.IsSendMail)
                 return;
-            var currentUserType =  _unitOfWork.EmployeeRepo.GetEmployeeType(empCode: 0, userTypeId: (int)UserTypes.SpecificUser, userID: dto.UserId);
+            var currentUserType =  _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserId);
             var signatoryEmployee = GetEmployeeByUserType(
-                userType: currentUserType,
-                userTypeId: (int)UserTypes.SpecificUser, userId: dto.UserId);
+                currentUserType,
+                (int)UserTypes.SpecificUser, dto.UserId);
             
             var empMail = new SignatureMailDto
             {
@@ -329,14 +329,14 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var trackDetail = track.WfTrackDetails.Where(p => p.UserTypeId != (int)UserTypes.Creator).OrderBy(p => p.StepNumber).First();
             int? DepCode = 0;
 
-            DepCode = _unitOfWork.EmployeeRepo.GetEmployeeType(empCode: entity.EmployeeCode, userTypeId: trackDetail.UserTypeId, userID: trackDetail.UserId);
-            var drs = GetEmployeeByUserType(userType: DepCode, userTypeId: trackDetail.UserTypeId, userId: trackDetail.UserId);
+            DepCode = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
+            var drs = GetEmployeeByUserType(DepCode, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (drs == null || drs.UserId == 0)
                 throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(trackDetail.UserTypeId)));
             // A delegation in force at the request's creation date replaces the first signer. A
             // delegation that resolves with UserId 0 is rejected the same way as a missing signer.
-            var del = MapFromEmpDelegation(_unitOfWork.EmployeeDelegationRepo.GetDelegatorUserId(date: entity.RecordAddDate, emp_code: drs.EmployeeCode, requestType: RequestType.CompensationRequestForADayOfRest, requestEmpType: empCode));
+            var del = MapFromEmpDelegation(_unitOfWork.EmployeeDelegationRepo.GetDelegatorUserId(entity.RecordAddDate, drs.EmployeeCode, RequestType.CompensationRequestForADayOfRest, empCode));
             if (del !=null && del.UserId == 0)
                 throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(trackDetail.UserTypeId)));
 
@@ -361,9 +361,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 int? DepCode1 = 0;
 
 
-                DepCode1 = _unitOfWork.EmployeeRepo.GetEmployeeType(empCode: entity.EmployeeCode, userTypeId: item.UserTypeId, userID: item.UserId);
+                DepCode1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId);
 
-                var drs1 = GetEmployeeByUserType(userType: DepCode1, userTypeId: item.UserTypeId, userId: item.UserId);
+                var drs1 = GetEmployeeByUserType(DepCode1, item.UserTypeId, item.UserId);
                 // A step whose signer cannot be resolved throws unless the track marks it
                 // skippable. A skipped step still counts toward pLus.
                 if (drs1 == null || drs1.UserId == 0)
@@ -457,10 +457,10 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         /// </summary>
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(CompensationRequestForADayOfRestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var currentUserType =  _unitOfWork.EmployeeRepo.GetEmployeeType(empCode: 0, userTypeId: (int)UserTypes.SpecificUser, userID: firebaseNotification.CurrentUserCode);
+            var currentUserType =  _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             var signatoryEmployee = GetEmployeeByUserType(
-                userType: currentUserType,
-                userTypeId: (int)UserTypes.SpecificUser, userId: firebaseNotification.CurrentUserCode);
+                currentUserType,
+                (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             var employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
             var notificationTemplate = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             var temp = _mapper.Map<MobileNotificationTemplateDto>(notificationTemplate);

@@ -183,11 +183,11 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     // supplied are kept.
                     if (string.IsNullOrEmpty(fingerPrintRequest.AddDateHijri))
                     {
-                        fingerPrintRequest.AddDateHijri = fingerPrintRequest.RecordAddDate.ConvertDateToHijri();
+                        fingerPrintRequest.AddDateHijri = DateUtilities.ConvertDateToHijri(fingerPrintRequest.RecordAddDate);
                     }
                     if (string.IsNullOrEmpty(fingerPrintRequest.RequestDateHijri))
                     {
-                        fingerPrintRequest.RequestDateHijri = fingerPrintRequest.RequestDate.ConvertDateToHijri();
+                        fingerPrintRequest.RequestDateHijri = DateUtilities.ConvertDateToHijri(fingerPrintRequest.RequestDate);
                     }
                     // A request that already has an id is edited; one without an id is inserted.
                     // actionBy follows the same split: last-change user for an edit, creator for
@@ -538,7 +538,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
             dto.CancelRequestNumber = id;
             dto.RecordAddDate = actionDate;
-            dto.AddDateHijri = actionDate.ConvertDateToHijri();
+            dto.AddDateHijri = DateUtilities.ConvertDateToHijri(actionDate);
             dto.RecordAddBy = actionBy;
             // The cancellation starts at NeedConfirmation no matter what state the original
             // request was in.

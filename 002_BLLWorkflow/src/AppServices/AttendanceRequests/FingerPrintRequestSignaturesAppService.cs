@@ -250,7 +250,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         public List<FingerPrintRequestDto> GetRequestHistory(RequestSearchDto requestSearchDto)
         {
             var searchModel = _mapper.Map<RequestSearchModel>(requestSearchDto);
-            List<FingerPrintRequestHistory> requestSignatures = _unitOfWork.FingerPrintRequestSignatureRepo.GetRequestHistory(searchModel);
+            List<FingerPrintRequest> requestSignatures = _unitOfWork.FingerPrintRequestSignatureRepo.GetRequestHistory(searchModel);
             return _mapper.Map<List<FingerPrintRequestDto>>(requestSignatures);
         }
         /// <summary>

@@ -187,17 +187,17 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 case (byte)PrivilegeType.PMUser:
                     emailTemplate =
                         _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate(
-                            (int)EmailTemplate.PermissionRequestSentBySignatoryEmail, employee.LevelCode.GetValueOrDefault()));
+                            (int)EnumEmailTemplate.PermissionRequestSentBySignatoryEmail, employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (byte)PrivilegeType.Employee:
                     emailTemplate =
                         _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate(
-                            (int)EmailTemplate.PermissionRequestRefusedBySignatoryEmail, employee.LevelCode.GetValueOrDefault()));
+                            (int)EnumEmailTemplate.PermissionRequestRefusedBySignatoryEmail, employee.LevelCode.GetValueOrDefault()));
                     break;
                 case (byte)PrivilegeType.CommitteeMember:
                     emailTemplate =
                         _mapper.Map<EmailTemplateDto>(_unitOfWork.WfCommenRepo.GetEmailTemplate(
-                            (int)EmailTemplate.PermissionRequestAcceptedBySignatoryEmail, employee.LevelCode.GetValueOrDefault()));
+                            (int)EnumEmailTemplate.PermissionRequestAcceptedBySignatoryEmail, employee.LevelCode.GetValueOrDefault()));
                     break;
             }
 

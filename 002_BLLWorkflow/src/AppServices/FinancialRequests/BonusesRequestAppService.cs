@@ -21,7 +21,6 @@ using Models.Workflow.FinancialRequests.Dto;
 using Models.Workflow.BasicData.Dto;
 using System.Linq.Expressions;
 using DALTATO.ExtensionMethods;
-using Models.Workflow.EmployeeCertificateRequests.Resource;
 using DALTATO.ExtensionMethods.Paging;
 
 namespace BLL.Workflow.AppServices.FinancialRequests
@@ -254,7 +253,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
         private int Add(WfMasterRequestDto model, out List<EmployeeDto> lstMailAddresses)
         {
-            var bonusesRequestEntity = base.Add(model, out lstMailAddresses, hasFiles: false);
+            var bonusesRequestEntity = base.Add(model, out lstMailAddresses);
             _unitOfWork.BonusesRequestRepo.Add(bonusesRequestEntity.BonusesRequestNavigations);
             var result = _unitOfWork.Commit();
             model.MasterRequestCode = bonusesRequestEntity.MasterRequestCode;
@@ -273,7 +272,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
         private int Edit(WfMasterRequestDto model, out List<EmployeeDto> lstMailAddresses)
         {
-            var bonusesRequestEntity = base.Edit(model, out lstMailAddresses, hasFiles: false);
+            var bonusesRequestEntity = base.Edit(model, out lstMailAddresses);
             bonusesRequestEntity.BonusesRequestNavigations.MasterRequestCode = model.MasterRequestCode ?? 0;
             _unitOfWork.BonusesRequestRepo.Edit(bonusesRequestEntity.BonusesRequestNavigations);
             var result = _unitOfWork.Commit();

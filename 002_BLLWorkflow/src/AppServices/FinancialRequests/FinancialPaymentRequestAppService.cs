@@ -101,7 +101,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
         public async Task<PagingResult<WfMasterRequestDto>> GetAll(RequestSearchDto search)
         {
             // Forces the search to this request type, whatever the caller sent.
-            search.SrchRequestType = (int)WfRequestTypes.طلب_صرف_مالي;
+            search.SrchRequestType = (int)WFRequestTypes.طلب_صرف_مالي;
 
             var srchModel = _mapper.Map<RequestSearchModel>(search);
 

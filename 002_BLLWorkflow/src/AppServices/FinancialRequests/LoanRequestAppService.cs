@@ -271,7 +271,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                     UserIdz = userIdz,
                     RequestType = (byte)RequestType.LoanRequest,
                     MailingList = lstMailAddresses,
-                    NotificationTemplateCode = (int)NotificationTemplateCodes.LoanRequest,
+                    NotificationTemplateCode = (int)NotificationTemplateCodes.LoanRequestSending,
                     FirebaseRequestDataDto = new FirebaseRequestDataDto
                     {
                         RequestId = model.LoanRequestId.GetValueOrDefault(),
@@ -432,12 +432,12 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             var employeeRequests = _mapper.Map<List<LoanRequestDto>>(loanRequests);
             var emp = _unitOfWork.EmployeeRepo.GetByIdWithEmpExtend(loanRequest.EmployeeId);
             // Annual loan types that show a deduction start month need Period to be given.
-            if (!loanRequest.Period.HasValue && loanType.LoanCategoryCode == (byte)LoanCategories.Annual && loanTypeDetail.DisplayMonthToStartLoanDeduct)
+            if (!loanRequest.Period.HasValue && loanType.LoanCategoryCode == (byte)LoanCategoryType.Annual && loanTypeDetail.DisplayMonthToStartLoanDeduct)
             {
                 throw new CustomException(LoanRequestRes.MonthToStartLoanDeductRequired);
             }
 
-            if (loanType.LoanCategoryCode != (byte)LoanCategories.Annual)
+            if (loanType.LoanCategoryCode != (byte)LoanCategoryType.Annual)
             {
                 // Only annual loans keep a deduction year, so PYear is cleared for every other
                 // category before it is saved.
@@ -469,7 +469,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
             CheckContractExpireDate(loanRequest, loanTypeDetail);
 
-            if (loanType.LoanCategoryCode != (int)LoanCategories.Admin && loanType.IsSplitLoan)
+            if (loanType.LoanCategoryCode != (int)LoanCategoryType.Default && loanType.IsSplitLoan)
             {
                 if (loanRequest.LoanRequestSplitDetails == null || loanRequest.LoanRequestSplitDetails.Count == 0)
                 {
@@ -576,11 +576,11 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
         private bool CheckLoanRequestByCategoryCode(LoanRequestDto model, LoanType loanType, LoanTypeDetials loanTypeDetail, Employee emp)
         {
-            if (loanType.LoanCategoryCode == (int)LoanCategories.Monthly)
+            if (loanType.LoanCategoryCode == (int)LoanCategoryType.Monthly)
             {
                 CheckMonthlyLoanRequest(model, loanTypeDetail, emp, loanType);
             }
-            else if (loanType.LoanCategoryCode == (int)LoanCategories.Annual)
+            else if (loanType.LoanCategoryCode == (int)LoanCategoryType.Annual)
             {
                 CheckAnnualLoanRequest(model, loanTypeDetail, emp, loanType);
             }
@@ -1021,7 +1021,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             var loanType = _unitOfWork.LoanTypeRepo.GetById(loanTypeCode);
             var loanTypeDetail = _unitOfWork.LoanTypeRepo.GetLoanTypeDetails(loanTypeCode);
 
-            if (loanType.LoanCategoryCode == (byte)LoanCategories.Monthly || loanType.LoanCategoryCode == (byte)LoanCategories.Annual)
+            if (loanType.LoanCategoryCode == (byte)LoanCategoryType.Monthly || loanType.LoanCategoryCode == (byte)LoanCategoryType.Annual)
             {
                 if (loanTypeDetail.LoanDependOnCode == (int)SalaryItemTypes.MonthlySalary)
                 {
@@ -1052,7 +1052,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 UserIdz = userIdz,
                 RequestType = (byte)RequestType.LoanCancel,
                 MailingList = lstMailAddresses,
-                NotificationTemplateCode = (int)NotificationTemplateCodes.CancelLoanRequest,
+                NotificationTemplateCode = (int)NotificationTemplateCodes.LoanRequestCancellation,
                 FirebaseRequestDataDto = new FirebaseRequestDataDto
                 {
                     RequestId = loanRequestDto.LoanRequestId.GetValueOrDefault(),

@@ -14,6 +14,7 @@ using System.Threading.Tasks;
 using BLL.Workflow.Helper;
 using DAL.Workflow.Entities.FinancialRequests;
 using DAL.Workflow.Entities;
+using DAL.Workflow.Models;
 
 namespace BLL.Workflow.AppServices.FinancialRequests
 {

@@ -172,12 +172,12 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                     // counts all matching history.
                     if (monthEffect.MaxRequestCountType == 1)
                     {
-                        timeSheetRequest = timeSheetRequest.Where(p => p.RequestDate.Value.Date >= beginDate.Date).Where(p => p.RequestDate.Value.Date <= endDate.Date).ToList();
+                        timeSheetRequest = timeSheetRequest.Where(p => p.RequestDate.Date >= beginDate.Date).Where(p => p.RequestDate.Date <= endDate.Date).ToList();
                     }
                     else if (monthEffect.MaxRequestCountType == 2)
                     {
                         var current_year = model.RequestDate.GetValueOrDefault().Year;
-                        timeSheetRequest = timeSheetRequest.Where(p => p.RequestDate.Value.Year == current_year).ToList();
+                        timeSheetRequest = timeSheetRequest.Where(p => p.RequestDate.Year == current_year).ToList();
                     }
 
                     // Counts existing requests only, so with MaxRequestCount 2 and two earlier

@@ -4,7 +4,6 @@ using BLL.Workflow._IAppServices.RecruitRequests;
 using BLL.Workflow.Helper;
 using DAL.Workflow;
 using DAL.Workflow.Entities;
-using DAL.Workflow.Entities.Recruit;
 using DAL.Workflow.Entities.RecruitRequests;
 using DAL.Workflow.Models;
 using Microsoft.EntityFrameworkCore;

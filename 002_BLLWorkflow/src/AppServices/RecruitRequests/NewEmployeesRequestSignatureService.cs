@@ -4,7 +4,6 @@ using BLL.Workflow._IAppServices.RecruitRequests;
 using BLL.Workflow.Helper;
 using DAL.Workflow;
 using DAL.Workflow.Entities;
-using DAL.Workflow.Entities.Hr;
 using DAL.Workflow.Entities.RecruitRequests;
 using DAL.Workflow.Models;
 using Models.Workflow;
@@ -220,16 +219,16 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                     NewEmployeesRequestSignatureCode = p.NewEmployeesRequestSignatureCode,
                     SignatureApprove = p.Approved,
                     GeneralTypeCode = p.NewEmployeesRequestCodeNavigations.GeneralTypeCode,
-                    CreatorName = ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.CreatorUserCodeNavigation.Arabic_Name : p.NewEmployeesRequestCodeNavigations.CreatorUserCodeNavigation.Name,
+                    CreatorName = (int)ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.CreatorUserCodeNavigation.Arabic_Name : p.NewEmployeesRequestCodeNavigations.CreatorUserCodeNavigation.Name,
                     RequestDate = p.NewEmployeesRequestCodeNavigations.RequestDate,
                     CreationDate = p.NewEmployeesRequestCodeNavigations.CreationDate,
                     DepartmentApproval = p.NewEmployeesRequestCodeNavigations.DepartmentApproval,
-                    DepartmentApprovalName = ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.DepartmentApprovalStatusCodeNavigation.RequestStatusName : p.NewEmployeesRequestCodeNavigations.DepartmentApprovalStatusCodeNavigation.RequestStatusNameEn,
-                    HRApprovalName = ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.HRApprovalStatusCodeNavigation.RequestStatusName : p.NewEmployeesRequestCodeNavigations.HRApprovalStatusCodeNavigation.RequestStatusNameEn,
+                    DepartmentApprovalName = (int)ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.DepartmentApprovalStatusCodeNavigation.RequestStatusName : p.NewEmployeesRequestCodeNavigations.DepartmentApprovalStatusCodeNavigation.RequestStatusNameEn,
+                    HRApprovalName = (int)ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.HRApprovalStatusCodeNavigation.RequestStatusName : p.NewEmployeesRequestCodeNavigations.HRApprovalStatusCodeNavigation.RequestStatusNameEn,
 
                     SignatureComment = p.SignatureComment,
                     RequiredNumber = p.NewEmployeesRequestCodeNavigations.RequiredNumber,
-                    PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.PositionCodeNavigation.ArabicName : p.NewEmployeesRequestCodeNavigations.PositionCodeNavigation.Name,
+                    PositionName = (int)ApplicationContext.AppConfiguration.CurrentLanguage == 1 ? p.NewEmployeesRequestCodeNavigations.PositionCodeNavigation.ArabicName : p.NewEmployeesRequestCodeNavigations.PositionCodeNavigation.Name,
                     AdditionalStaffCount = p.NewEmployeesRequestCodeNavigations.AdditionalStaffCount,
                     ReplacementCount = p.NewEmployeesRequestCodeNavigations.ReplacementCount,
                     MainType = p.NewEmployeesRequestCodeNavigations.MainType

@@ -13,8 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static DAL.Workflow.ConfigParametersKeys;
-using static DAL.Workflow.Enums.Masters;
-using static DAL.Workflow.Resource.Exceptions;
 
 namespace BLL.Workflow.AppServices.RecruitRequests
 {
@@ -91,7 +89,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
         {
             try
             {
-                var isArabicLanguage = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.ar;
+                var isArabicLanguage = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic;
                 var masterRequest = _unitOfWork.NewJobRequestRepo.GetDetails(id);
                 if (masterRequest == null)
                 {
@@ -316,11 +314,11 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                 List<NewJobRequestConditionDto> lstNewJobRequestConditionSelected = lstNewJobRequestCondition.Select(p => new NewJobRequestConditionDto
                 {
                     IsSelected = true,
-                    ConditionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.ar ? p.ConditionCodeNavigation.Arabic_Name : p.ConditionCodeNavigation.Name,
+                    ConditionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? p.ConditionCodeNavigation.Arabic_Name : p.ConditionCodeNavigation.Name,
                     MasterRequestCode = p.MasterRequestCode,
                     ConditionCode = p.ConditionCode,
                     ConditionCategoryCode = p.ConditionCodeNavigation.ConditioncategoryCode,
-                    ConditionCategoryName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.ar ? p.ConditionCodeNavigation.ConditionCategoryCodeNavgation.Arabic_Name : p.ConditionCodeNavigation.ConditionCategoryCodeNavgation.Name
+                    ConditionCategoryName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? p.ConditionCodeNavigation.ConditionCategoryCodeNavgation.Arabic_Name : p.ConditionCodeNavigation.ConditionCategoryCodeNavgation.Name
                 }).ToList();
                 lstNewJobRequestConditionResult.AddRange(lstNewJobRequestConditionSelected);
 
@@ -330,11 +328,11 @@ namespace BLL.Workflow.AppServices.RecruitRequests
              .Select(p => new NewJobRequestConditionDto
              {
                  IsSelected = false,
-                 ConditionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.ar ? p.Arabic_Name : p.Name,
+                 ConditionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? p.Arabic_Name : p.Name,
                  MasterRequestCode = masterRequestCode.GetValueOrDefault(),
                  ConditionCode = p.ConditionCode,
                  ConditionCategoryCode = p.ConditioncategoryCode,
-                 ConditionCategoryName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.ar ? p.ConditionCategoryCodeNavgation.Arabic_Name : p.ConditionCategoryCodeNavgation.Name
+                 ConditionCategoryName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? p.ConditionCategoryCodeNavgation.Arabic_Name : p.ConditionCategoryCodeNavgation.Name
              }).ToList();
             lstNewJobRequestConditionResult.AddRange(lstNewJobRequestConditionNotSelected);
 

@@ -13,14 +13,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using Models.Workflow.Resource;
 using DALTATO.ExtensionMethods.Paging;
-using static DAL.Workflow.Resource.EmailSubject;
-using Models.Workflow.Resource.Emails;
 using DALTATO.Encryption;
 using System.Dynamic;
 using Models.Workflow.BasicData.Dto;
 using BLL.Workflow._IAppServices.BasicData;
 using Models.Workflow.RecruitRequests.Dto;
-using static Models.Workflow.MasterRequests.MasterRequestEmails;
 
 namespace BLL.Workflow.AppServices.RecruitRequests
 {

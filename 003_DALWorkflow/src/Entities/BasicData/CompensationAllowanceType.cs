@@ -3,6 +3,8 @@ namespace DAL.Workflow.Entities.BasicData
     public partial class CompensationAllowanceType
     {
         public int CompensationAllowanceTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
         public byte VacationType { get; set; }
         public int FactorTypeCode { get; set; }
         public double Factor { get; set; }

@@ -8,5 +8,7 @@ namespace DAL.Workflow.Entities.BasicData
         public TimeSpan? FromTime { get; set; }
         public TimeSpan? ToTime { get; set; }
         public double Factor { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

@@ -9,5 +9,7 @@ namespace DAL.Workflow.Entities.BasicData
         public double? Amount2 { get; set; }
         public double? Amount3 { get; set; }
         public double? Amount4 { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
     }
 }

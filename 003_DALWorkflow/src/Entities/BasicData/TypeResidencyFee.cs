@@ -5,5 +5,6 @@ namespace DAL.Workflow.Entities.BasicData
         public int TypeResidencyFeeCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
+        public bool? IsActive { get; set; }
     }
 }

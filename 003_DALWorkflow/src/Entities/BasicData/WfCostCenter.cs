@@ -3,5 +3,6 @@ namespace DAL.Workflow.Entities.BasicData
     public partial class WfCostCenter
     {
         public int CostCenterCode { get; set; }
+        public string HirarchyCode { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities.BasicData;
 using DAL.Workflow.IRepositories.BasicData;
+using Microsoft.EntityFrameworkCore;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +43,7 @@ namespace DAL.Workflow.Repositories.BasicData
 
         public ScholarshipType GetById(int id)
         {
-            return _context.Set<ScholarshipType>().FirstOrDefault(p => p.ScholarshipTypeCode == id);
+            return _context.Set<ScholarshipType>().Include(p => p.ScholarshipTypeContractNavigation).FirstOrDefault(p => p.ScholarshipTypeCode == id);
         }
 
         public void Edit(ScholarshipType entity)

@@ -7,5 +7,6 @@ namespace Models.Workflow.AdministrativeRequests.Dto
         public int EmployeeDataTypeCode { get; set; }
         public string OldValue { get; set; }
         public string NewValue { get; set; }
+        public WfMasterRequestDto MasterRequestCodeNavigation { get; set; }
     }
 }

@@ -17,5 +17,6 @@ namespace Models.Workflow.AdministrativeRequests.Dto
         public byte Turn { get; set; }
         public ResignationRequestDto ResignationRequestNavigation { get; set; }
         public CombinedVacationRequestDto VacationRequestNavigation { get; set; }
+        public SecurityUserDto SecurityUserNavigation { get; set; }
     }
 }

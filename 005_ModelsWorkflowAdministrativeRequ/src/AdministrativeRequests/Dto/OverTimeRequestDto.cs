@@ -53,6 +53,8 @@ namespace Models.Workflow.AdministrativeRequests.Dto
         public string OvertimeDependOnName { get; set; }
         public string OvertimeEffectName { get; set; }
         public bool HaveAnyApproval { get; set; }
+        public bool IsEdit { get; set; }
+        public bool TrackCanceledExist { get; set; }
         public bool IsOverloadBudgetTrack { get; set; }
         public ICollection<OverTimeRequestDetailsDto> WfOverTimeRequestDetails { get; set; }
         public ICollection<OverTimeRequestSignatureDto> WfOverTimeRequestSignatures { get; set; }

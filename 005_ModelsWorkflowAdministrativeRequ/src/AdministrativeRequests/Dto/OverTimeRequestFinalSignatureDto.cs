@@ -4,7 +4,7 @@ namespace Models.Workflow.AdministrativeRequests.Dto
 {
     public class OverTimeRequestFinalSignatureDto
     {
-        public long OverTimeRequestFinalSignatureId { get; set; }
+        public long? OverTimeRequestFinalSignatureId { get; set; }
         public long OverTimeRequestId { get; set; }
         public int UserId { get; set; }
         public byte Approved { get; set; }

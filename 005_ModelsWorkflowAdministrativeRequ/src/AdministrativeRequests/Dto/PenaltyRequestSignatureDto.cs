@@ -4,7 +4,7 @@ namespace Models.Workflow.AdministrativeRequests.Dto
 {
     public class PenaltyRequestSignatureDto
     {
-        public long PenaltyRequestSignatureCode { get; set; }
+        public int PenaltyRequestSignatureCode { get; set; }
         public long PenaltyRequestCode { get; set; }
         public int UserCode { get; set; }
         public byte Approved { get; set; }

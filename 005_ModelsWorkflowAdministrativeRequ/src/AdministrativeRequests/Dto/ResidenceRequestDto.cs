@@ -5,7 +5,7 @@ namespace Models.Workflow.AdministrativeRequests.Dto
 {
     public class ResidenceRequestDto
     {
-        public int MasterRequestCode { get; set; }
+        public int? MasterRequestCode { get; set; }
         public int ResidenceTypeCode { get; set; }
         public string ResidenceRequestTypeName { get; set; }
         public decimal? Fee1 { get; set; }

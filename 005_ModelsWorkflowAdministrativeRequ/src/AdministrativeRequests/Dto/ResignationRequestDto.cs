@@ -43,6 +43,7 @@ namespace Models.Workflow.AdministrativeRequests.Dto
         public string ResignationReasonName { get; set; }
         public bool HaveAnyApproval { get; set; }
         public bool IsEdit { get; set; }
+        public bool TrackCanceledExist { get; set; }
         public EmployeeDto EmployeesCodeNavigation { get; set; }
         public SecurityUserDto CreatorUserNavigation { get; set; }
         public WfRequestStatusDto DepartmentApprovalStatusNavigation { get; set; }

@@ -4,7 +4,7 @@ namespace Models.Workflow.AdministrativeRequests.Dto
 {
     public class ResignationRequestSignatureDto
     {
-        public long ResignationRequestSignatureCode { get; set; }
+        public int? ResignationRequestSignatureCode { get; set; }
         public int ResignationRequestCode { get; set; }
         public int UserCode { get; set; }
         public byte Approved { get; set; }

@@ -32,6 +32,7 @@ namespace Models.Workflow.AttendanceRequests.Dto
         public bool IsFromMobile { get; set; }
         public bool TrackCanceledExist { get; set; }
         public bool HaveAnyApproval { get; set; }
+        public bool IsEdit { get; set; }
         public string TimeFromFormatted => DateTime.Today.Add(TimeFrom).ToString("hh:mm tt");
         public string TimeToFormatted => DateTime.Today.Add(TimeTo).ToString("hh:mm tt");
     }

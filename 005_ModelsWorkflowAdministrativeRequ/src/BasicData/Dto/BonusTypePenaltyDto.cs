@@ -4,5 +4,7 @@ namespace Models.Workflow.BasicData.Dto
     {
         public int BonusTypeCode { get; set; }
         public int PenaltyCategoryCode { get; set; }
+        public bool PreventFromBonus { get; set; }
+        public int? BonusAfterMonthsCount { get; set; }
     }
 }

@@ -5,6 +5,7 @@ namespace Models.Workflow.MasterRequest.Dto
     /// </summary>
     public class WfMasterRequestsFileDto
     {
+        public int MasterRequestCode { get; set; }
         public string FileName { get; set; }
         public string Filebase64 { get; set; }
     }

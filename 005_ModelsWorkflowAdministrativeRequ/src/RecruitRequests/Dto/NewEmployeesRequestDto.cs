@@ -46,5 +46,6 @@ namespace Models.Workflow.RecruitRequests.Dto
         public bool TrackCanceledExist { get; set; }
         public List<NewEmployeesRequestSignatureDto> NewEmployeesRequestSignatureNavigationNavigation { get; set; }
         public List<StaffReplacementDto> StaffReplacementNavigation { get; set; }
+        public SecurityUserDto CreatorUserCodeNavigation { get; set; }
     }
 }

@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Models.Workflow;
+using Models.Workflow.AdministrativeRequests.Dto;
+using DALTATO.ExtensionMethods.Paging;
+
+namespace BLL.Workflow._IAppServices.AdministrativeRequests
+{
+    public interface IChangeEmployeeDataRequestAppService : ILogData, ISendMailData
+    {
+        PagingResult<WfMasterRequestDto> GetAll(RequestSearchDto search);
+        Task<WfMasterRequestDto> GetDetails(int id);
+        Task<WfMasterRequestDto> GetById(int id);
+        WfMasterRequestDto GetWithOutSigById(int id);
+        Task SaveChangeEmployeeDataRequest(WfMasterRequestDto masterRequest, long id = 0);
+        int Add(WfMasterRequestDto model, out List<EmployeeDto> lstMailAddresses);
+        int Edit(WfMasterRequestDto model, out List<EmployeeDto> lstMailAddresses);
+        Task<int> Remove(int id, int actionBy);
+        List<EmployeeDataTypeDto> GetEmployeeDataType();
+        EmployeeDto GetEmployeeOldData(int employeeCode);
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum StepNumber
+    {
+        First = 1
+    }
+}

@@ -1,0 +1,7 @@
+namespace DAL.Workflow
+{
+    public enum eActionStatus
+    {
+        WaitingOthers = 0
+    }
+}
