@@ -1,5 +1,7 @@
-using System.Net;
-using System.Threading.Tasks;
+using System.IO;
+using System.Linq;
+using DAL.Workflow.ApplicationContext;
+using DALTATO.Dapper;
 using Xunit;
 
 namespace Workflow.Tests
@@ -15,10 +17,18 @@ namespace Workflow.Tests
         }
 
         [Fact]
-        public async Task ProgramStartsAndServesItsRoutes()
+        public void TheStartCreatesTheBranchErpClientAndPayrollDatabases()
         {
-            var response = await _factory.CreateClient().GetAsync("/api/NoSuchController");
-            Assert.Equal(HttpStatusCode.NotFound, response.StatusCode);
+            _factory.CreateClient();
+            var files = Directory.GetFiles(_factory.DataFolder, "*.db").Select(Path.GetFileName).OrderBy(f => f).ToArray();
+            Assert.Equal(new[] { "DALTATO.ERP_Client.db", "Payroll.db", "Workflow.db" }, files);
+
+            string erpClient = ConnectionStringData.GetConnectionString(null, ConnectionManager.dbClientServer, ConnectionManager.dbClientName);
+            string payroll = ConnectionStringData.GetConnectionString(null, ConnectionManager.PayrollServerName, ConnectionManager.PayrollDataBaseName);
+            // The tables of the schema script stand in each database (the queries would throw).
+            Assert.NotNull(DapperDataLayer.Query<int>(erpClient, "SELECT BranchId FROM Branches").ToList());
+            Assert.NotNull(DapperDataLayer.Query<int>(payroll, "SELECT EmployeeCode FROM TimeCheckInOutPureData").ToList());
+            Assert.NotNull(DapperDataLayer.Query<int>(ConnectionManager.BranchConnectionString, "SELECT FingerAreaCode FROM [dbo].[FingerArea]").ToList());
         }
     }
 }
