@@ -244,7 +244,7 @@ namespace DAL.Workflow.Repositories
             else
             {
                 signature.SignatureComment = entity.SignatureComment;
-                signature.Turn = entity.Turn;
+                signature.Turn = 1;
             }
             if (entity.Approved == 3)
                 signature.SignatureComment = entity.SignatureComment;
