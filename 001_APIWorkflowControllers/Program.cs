@@ -65,9 +65,13 @@ namespace API.Workflow
             DatabaseSchema.CreateBranch(ConnectionManager.BranchConnectionString);
             if (!string.IsNullOrEmpty(ConnectionManager.dbClientServer))
                 DatabaseSchema.CreateErpClient(ConnectionStringData.GetConnectionString(null, ConnectionManager.dbClientServer, ConnectionManager.dbClientName));
+            var payroll = ConnectionStringData.GetConnectionString(null, ConnectionManager.PayrollServerName, ConnectionManager.PayrollDataBaseName);
             if (!string.IsNullOrEmpty(ConnectionManager.PayrollServerName))
-                DatabaseSchema.CreatePayroll(ConnectionStringData.GetConnectionString(null, ConnectionManager.PayrollServerName, ConnectionManager.PayrollDataBaseName));
+                DatabaseSchema.CreatePayroll(payroll);
             ConnectionManager.SetPayrollConnectionString();
+            // With no branch (BranchId 0) to name the payroll database, the configured one serves.
+            if (string.IsNullOrEmpty(ConnectionManager.PayrollConnectionString) && !string.IsNullOrEmpty(ConnectionManager.PayrollServerName))
+                ConnectionManager.PayrollConnectionString = payroll;
         }
 
         private static string Folder(string path, string contentRoot)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -6,6 +7,7 @@ using System.Net.Http.Json;
 using System.Threading.Tasks;
 using BLL.Workflow._IAppServices;
 using DAL.Workflow.ApplicationContext;
+using DALTATO.Dapper;
 using DAL.Workflow.Entities;
 using DALTATO.Exceptions;
 using Microsoft.EntityFrameworkCore;
@@ -45,6 +47,8 @@ namespace Workflow.Tests
                 var area = service.AddFingerAreaCheckPointLog(Punch(employee, 10.5, 20.5), employee);
                 Assert.Equal(1100, area.FingerAreaCode);
                 Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(Punch(employee, 50, 50), employee));
+                var payroll = DapperDataLayer.Query<int>(ConnectionManager.PayrollConnectionString, "SELECT EmployeeCode FROM TimeCheckInOutPureData WHERE EmployeeCode=@EmployeeCode", new Dictionary<string, object> { { "EmployeeCode", employee } });
+                Assert.Single(payroll);
             }
 
             var client = _factory.CreateClient();
