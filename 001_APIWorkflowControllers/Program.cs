@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Serialization;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow.Mapping;
 using DAL.Workflow;
@@ -27,7 +28,7 @@ namespace API.Workflow
             var builder = WebApplication.CreateBuilder(args);
             ConfigureDatabases(builder.Configuration, builder.Environment.ContentRootPath);
 
-            builder.Services.AddControllers();
+            builder.Services.AddControllers().AddJsonOptions(o => o.JsonSerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles);
             builder.Services.AddDbContext<WorkflowContext>(options => options.UseSqlServer(ConnectionManager.BranchConnectionString));
             builder.Services.AddScoped<IUnitOfWork, UnitOfWork>();
             AddRepositories(builder.Services);
@@ -64,9 +65,13 @@ namespace API.Workflow
             DatabaseSchema.CreateBranch(ConnectionManager.BranchConnectionString);
             if (!string.IsNullOrEmpty(ConnectionManager.dbClientServer))
                 DatabaseSchema.CreateErpClient(ConnectionStringData.GetConnectionString(null, ConnectionManager.dbClientServer, ConnectionManager.dbClientName));
+            var payroll = ConnectionStringData.GetConnectionString(null, ConnectionManager.PayrollServerName, ConnectionManager.PayrollDataBaseName);
             if (!string.IsNullOrEmpty(ConnectionManager.PayrollServerName))
-                DatabaseSchema.CreatePayroll(ConnectionStringData.GetConnectionString(null, ConnectionManager.PayrollServerName, ConnectionManager.PayrollDataBaseName));
+                DatabaseSchema.CreatePayroll(payroll);
             ConnectionManager.SetPayrollConnectionString();
+            // With no branch (BranchId 0) to name the payroll database, the configured one serves.
+            if (string.IsNullOrEmpty(ConnectionManager.PayrollConnectionString) && !string.IsNullOrEmpty(ConnectionManager.PayrollServerName))
+                ConnectionManager.PayrollConnectionString = payroll;
         }
 
         private static string Folder(string path, string contentRoot)
