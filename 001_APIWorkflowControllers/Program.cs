@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Serialization;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow.Mapping;
 using DAL.Workflow;
@@ -27,7 +28,7 @@ namespace API.Workflow
             var builder = WebApplication.CreateBuilder(args);
             ConfigureDatabases(builder.Configuration, builder.Environment.ContentRootPath);
 
-            builder.Services.AddControllers();
+            builder.Services.AddControllers().AddJsonOptions(options => options.JsonSerializerOptions.ReferenceHandler = ReferenceHandler.IgnoreCycles);
             builder.Services.AddDbContext<WorkflowContext>(options => options.UseSqlServer(ConnectionManager.BranchConnectionString));
             builder.Services.AddScoped<IUnitOfWork, UnitOfWork>();
             AddRepositories(builder.Services);

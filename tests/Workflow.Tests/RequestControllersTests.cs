@@ -1,0 +1,103 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Json;
+using System.Text.Json;
+using System.Threading.Tasks;
+using DAL.Workflow.ApplicationContext;
+using DAL.Workflow.Entities;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Workflow.Tests
+{
+    [Collection("Workflow")]
+    public class RequestControllersTests
+    {
+        private readonly WorkflowFactory _factory;
+
+        public RequestControllersTests(WorkflowFactory factory)
+        {
+            _factory = factory;
+        }
+
+        /// <summary>
+        /// A requester (code) on a track of the type whose one step is signed by user code + 1,
+        /// with the position, section and department that the details read.
+        /// </summary>
+        private void Setup(int requestTypeId, int code)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                TestData.Statuses(context);
+                if (context.Find<WfRequestType>(requestTypeId) == null)
+                {
+                    context.Add(new WfRequestType { RequestTypeId = requestTypeId, RequestTypeName = "Type " + requestTypeId, RequestTypeNameEn = "Type " + requestTypeId, SenderFrom = "workflow@example.test", SenderHostName = "127.0.0.1", SenderName = "Workflow", SenderPassword = "", SenderUserName = "" });
+                }
+                if (context.Find<UserType>(15) == null)
+                {
+                    context.Add(new UserType { UserTypeCode = 15, Name = "Specified user", ArabicName = "Specified user" });
+                }
+                string key = code.ToString();
+                context.Add(new Position { PositionCode = key, Name = "Position " + key, ArabicName = "Position " + key });
+                context.Add(new Department { DepartmentCode = key, Name = "Department " + key, ArabicName = "Department " + key });
+                context.Add(new Section { SectionCode = key, Name = "Section " + key, ArabicName = "Section " + key, DepartmentCode = key });
+                var employee = TestData.Employee(context, code, key);
+                employee.DepartmentCode = key;
+                employee.PositionCode = key;
+                TestData.Employee(context, code + 1, key);
+                var track = new WfTrack { TrackId = code, TrackName = "Track " + code, TrackNameEn = "Track " + code, RequestTypeId = requestTypeId, IsOrdered = true };
+                track.WfTrackDetails.Add(new WfTrackDetail { StepNumber = 1, UserTypeId = 15, UserId = code + 1 });
+                context.Add(track);
+                context.Add(new WfEmployeeTrack { EmployeeCode = code, RequestTypeId = requestTypeId, TrackId = code });
+                context.SaveChanges();
+            }
+        }
+
+        private async Task<HttpResponseMessage> Send(HttpMethod method, string url, int actionBy, object body = null)
+        {
+            var message = new HttpRequestMessage(method, url);
+            message.Headers.Add("ActionBy", actionBy.ToString());
+            message.Headers.Add("IsSendMail", "false");
+            if (body != null)
+                message.Content = JsonContent.Create(body);
+            return await _factory.CreateClient().SendAsync(message);
+        }
+
+        private static async Task<JsonElement> Json(HttpResponseMessage response)
+        {
+            string text = await response.Content.ReadAsStringAsync();
+            Assert.True(response.IsSuccessStatusCode, response.StatusCode + " " + text);
+            return JsonDocument.Parse(text).RootElement;
+        }
+
+        private object Request(int requestTypeId, int code, int? id = null)
+        {
+            return new { masterRequestCode = id, requestTypeCode = requestTypeId, employeeCode = code, requestDate = DateTime.Today, notes = "Notes " + id, createdBy = code, creationDate = DateTime.Today };
+        }
+
+        [Fact]
+        public async Task AReimbursementRequestIsFiledReadEditedSearchedAndDeleted()
+        {
+            const int code = 2001;
+            Setup(66, code);
+            string api = "/api/ReimbursementRequest";
+            int id = (await Json(await Send(HttpMethod.Post, api, code, Request(66, code)))).GetProperty("masterRequestCode").GetInt32();
+            Assert.True(id > 0);
+
+            var read = await Json(await Send(HttpMethod.Get, $"{api}/{id}", code));
+            Assert.Equal(code + 1, read.GetProperty("wfMasterRequestsSignatures")[0].GetProperty("userCode").GetInt32());
+            Assert.Equal(id, (await Json(await Send(HttpMethod.Get, $"{api}/GetWithOutSigById/{id}", code))).GetProperty("masterRequestCode").GetInt32());
+            Assert.Equal("Section " + code, (await Json(await Send(HttpMethod.Get, $"{api}/GetDetails/{id}", code))).GetProperty("sectionName").GetString());
+
+            await Json(await Send(HttpMethod.Put, $"{api}/{id}", code, Request(66, code, id)));
+            var page = await Json(await Send(HttpMethod.Post, $"{api}/SearchReimbursementRequest", code, new { srchEmployeeId = code, srchUserId = code }));
+            Assert.Contains(page.GetProperty("items").EnumerateArray(), p => p.GetProperty("masterRequestCode").GetInt32() == id && p.GetProperty("notes").GetString() == "Notes " + id);
+
+            await Json(await Send(HttpMethod.Delete, $"{api}/{id}", code));
+            Assert.Equal(HttpStatusCode.NotFound, (await Send(HttpMethod.Get, $"{api}/{id}", code)).StatusCode);
+        }
+    }
+}
