@@ -97,6 +97,7 @@ namespace API.Workflow.Controllers
             try
             {
                 ((ILogData)_appService).LogData = HeaderData.CreateLogData(IPAddress, ActionBy, MenuCode, WinUserName, IsAuditingDataEnabled);
+                ((ISendMailData)_appService).SendMailData = HeaderData.SendMailData(IsSendMail, IsGeneralPassword);
                 value.MasterRequestCode = id;
                 _appService.Edit(value, out List<EmployeeDto> lstMailAddresses);
                 return GetOk(new MasterRequestPostResponseDto

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -7,6 +8,8 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
+using DAL.Workflow.Entities.AdministrativeRequests;
+using DAL.Workflow.Entities.BasicData;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -47,6 +50,13 @@ namespace Workflow.Tests
                 var employee = TestData.Employee(context, code, key);
                 employee.DepartmentCode = key;
                 employee.PositionCode = key;
+                employee.ContractCode = code;
+                employee.HiringDate = DateTime.Today.AddYears(-1);
+                var scholarshipType = new ScholarshipType { ScholarshipTypeCode = code, HiringFromMonths = 6 };
+                scholarshipType.ScholarshipTypeContractNavigation.Add(new ScholarshipTypeContract { ScholarshipTypeCode = code, ContractCode = code });
+                context.Add(scholarshipType);
+                context.Add(new MonthlyEffectType { MonthlyEffectTypeCode = code, DaysCountAfterHiring = 30, MaxRequestCount = 1, MaxRequestCountType = 2 });
+                context.Add(new TargetAchievementStatus { TargetAchievementStatusCode = code, Name = "Status " + code, Arabic_Name = "Status " + code });
                 TestData.Employee(context, code + 1, key);
                 var track = new WfTrack { TrackId = code, TrackName = "Track " + code, TrackNameEn = "Track " + code, RequestTypeId = requestTypeId, IsOrdered = true };
                 track.WfTrackDetails.Add(new WfTrackDetail { StepNumber = 1, UserTypeId = 15, UserId = code + 1 });
@@ -73,31 +83,50 @@ namespace Workflow.Tests
             return JsonDocument.Parse(text).RootElement;
         }
 
-        private object Request(int requestTypeId, int code, int? id = null)
+        /// <summary>The request as the client sends it, with the detail of its type.</summary>
+        private static Dictionary<string, object> Request(int requestTypeId, int code, int? id = null)
         {
-            return new { masterRequestCode = id, requestTypeCode = requestTypeId, employeeCode = code, requestDate = DateTime.Today, notes = "Notes " + id, createdBy = code, creationDate = DateTime.Today };
+            var body = new Dictionary<string, object> { ["masterRequestCode"] = id, ["requestTypeCode"] = requestTypeId, ["employeeCode"] = code, ["requestDate"] = DateTime.Today, ["notes"] = "Notes " + id, ["createdBy"] = code, ["creationDate"] = DateTime.Today };
+            if (requestTypeId == 34)
+                body["scholarshipRequest"] = new { scholarshipTypeCode = code, year = 2026 };
+            if (requestTypeId == 42)
+                body["targetRequestNavigations"] = new { targetAchievementStatusCode = code };
+            if (requestTypeId == 55)
+                body["timeSheetRequestDetail"] = new[] { new { monthlyEffectTypeCode = code } };
+            return body;
         }
 
-        [Fact]
-        public async Task AReimbursementRequestIsFiledReadEditedSearchedAndDeleted()
+        private async Task<int> File(string api, int requestTypeId, int code)
         {
-            const int code = 2001;
-            Setup(66, code);
-            string api = "/api/ReimbursementRequest";
-            int id = (await Json(await Send(HttpMethod.Post, api, code, Request(66, code)))).GetProperty("masterRequestCode").GetInt32();
-            Assert.True(id > 0);
+            return (await Json(await Send(HttpMethod.Post, api, code, Request(requestTypeId, code)))).GetProperty("masterRequestCode").GetInt32();
+        }
+
+        [Theory]
+        [InlineData("ReimbursementRequest", 66, 2001)]
+        [InlineData("ScholarshipRequest", 34, 2011)]
+        [InlineData("TargetRequest", 42, 2021)]
+        [InlineData("TimeSheetRequest", 55, 2031)]
+        public async Task ARequestIsFiledReadEditedSearchedAndDeleted(string controller, int requestTypeId, int code)
+        {
+            Setup(requestTypeId, code);
+            string api = "/api/" + controller;
+            Assert.Equal(HttpStatusCode.Unauthorized, (await Send(HttpMethod.Post, api, 2999, Request(requestTypeId, code))).StatusCode);
+            int id = await File(api, requestTypeId, code);
 
             var read = await Json(await Send(HttpMethod.Get, $"{api}/{id}", code));
             Assert.Equal(code + 1, read.GetProperty("wfMasterRequestsSignatures")[0].GetProperty("userCode").GetInt32());
             Assert.Equal(id, (await Json(await Send(HttpMethod.Get, $"{api}/GetWithOutSigById/{id}", code))).GetProperty("masterRequestCode").GetInt32());
             Assert.Equal("Section " + code, (await Json(await Send(HttpMethod.Get, $"{api}/GetDetails/{id}", code))).GetProperty("sectionName").GetString());
 
-            await Json(await Send(HttpMethod.Put, $"{api}/{id}", code, Request(66, code, id)));
-            var page = await Json(await Send(HttpMethod.Post, $"{api}/SearchReimbursementRequest", code, new { srchEmployeeId = code, srchUserId = code }));
-            Assert.Contains(page.GetProperty("items").EnumerateArray(), p => p.GetProperty("masterRequestCode").GetInt32() == id && p.GetProperty("notes").GetString() == "Notes " + id);
+            await Json(await Send(HttpMethod.Put, $"{api}/{id}", code, Request(requestTypeId, code, id)));
+            var page = await Json(await Send(HttpMethod.Post, $"{api}/Search{controller}", code, new { srchRequestType = requestTypeId, srchEmployeeId = code, srchUserId = code }));
+            var item = page.GetProperty("items").EnumerateArray().Single(p => p.GetProperty("masterRequestCode").GetInt32() == id);
+            Assert.Equal("Notes " + id, item.GetProperty("notes").GetString());
+            Assert.True(item.GetProperty("isEdit").GetBoolean());
 
             await Json(await Send(HttpMethod.Delete, $"{api}/{id}", code));
             Assert.Equal(HttpStatusCode.NotFound, (await Send(HttpMethod.Get, $"{api}/{id}", code)).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await Send(HttpMethod.Delete, $"{api}/{id}", code)).StatusCode);
         }
     }
 }
