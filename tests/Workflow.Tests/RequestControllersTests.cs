@@ -128,5 +128,95 @@ namespace Workflow.Tests
             Assert.Equal(HttpStatusCode.NotFound, (await Send(HttpMethod.Get, $"{api}/{id}", code)).StatusCode);
             Assert.Equal(HttpStatusCode.NotFound, (await Send(HttpMethod.Delete, $"{api}/{id}", code)).StatusCode);
         }
+    
+        private static async Task<string> Problem(HttpResponseMessage response)
+        {
+            var body = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
+            return (int)response.StatusCode + " " + body.GetProperty("title").GetString();
+        }
+
+        private void Sign(int id)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Set<WfMasterRequestsSignature>().Where(p => p.MasterRequestCode == id).ToList().ForEach(p => p.Approved = 1);
+                context.SaveChanges();
+            }
+        }
+
+        [Fact]
+        public async Task ATargetRequestKeepsItsTargetsEditableAfterASignatureAndListsStatusesAndCategories()
+        {
+            const int code = 2041;
+            Setup(42, code);
+            string api = "/api/TargetRequest";
+            int id = await File(api, 42, code);
+            Assert.Contains((await Json(await Send(HttpMethod.Get, $"{api}/GetAchievementStatus", code))).EnumerateArray(), p => p.GetProperty("targetAchievementStatusCode").GetInt32() == code);
+            int targetCode = (await Json(await Send(HttpMethod.Get, $"{api}/{id}", code))).GetProperty("targetRequestNavigations").GetProperty("targetRequestCode").GetInt32();
+
+            var update = Request(42, code, id);
+            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 1 };
+            await Json(await Send(HttpMethod.Post, $"{api}/UpdateTargetRequest", code, update));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                var target = context.Set<TargetRequest>().Single(p => p.MasterRequestCode == id);
+                Assert.Equal(code + 1, target.TargetAchievementStatusCode);
+                target.MeasureCategoryCode = 7;
+                context.SaveChanges();
+            }
+            Assert.Equal(7, (await Json(await Send(HttpMethod.Get, $"{api}/GetMeasureCategoryCodesByEmployee?employeeCode={code}", code)))[0].GetInt32());
+
+            Sign(id);
+            update["notes"] = "Changed";
+            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 2 };
+            await Json(await Send(HttpMethod.Put, $"{api}/{id}", code, update));
+            var read = await Json(await Send(HttpMethod.Get, $"{api}/{id}", code));
+            Assert.Equal(code + 2, read.GetProperty("targetRequestNavigations").GetProperty("targetAchievementStatusCode").GetInt32());
+            Assert.Equal("Notes ", read.GetProperty("notes").GetString());
+            Assert.Equal("409 ConflictException", await Problem(await Send(HttpMethod.Delete, $"{api}/{id}", code)));
+        }
+
+        [Fact]
+        public async Task ASignedRequestMayNotBeEditedOrDeletedNorByAnotherUser()
+        {
+            const int code = 2051;
+            Setup(66, code);
+            string api = "/api/ReimbursementRequest";
+            int id = await File(api, 66, code);
+            Assert.Equal("400 CustomException", await Problem(await Send(HttpMethod.Put, $"{api}/{id}", code + 1, Request(66, code, id))));
+            Assert.Equal("409 ConflictException", await Problem(await Send(HttpMethod.Delete, $"{api}/{id}", code + 1)));
+            Sign(id);
+            Assert.Equal("400 CustomException", await Problem(await Send(HttpMethod.Put, $"{api}/{id}", code, Request(66, code, id))));
+            Assert.Equal("409 ConflictException", await Problem(await Send(HttpMethod.Delete, $"{api}/{id}", code)));
+        }
+
+        [Fact]
+        public async Task AFilingIsRefusedWithoutATrackBeforeTheHiringPeriodOrOverTheRequestLimit()
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                TestData.Employee(context, 2061);
+                context.SaveChanges();
+            }
+            Assert.Equal("400 CustomException", await Problem(await Send(HttpMethod.Post, "/api/ReimbursementRequest", 2061, Request(66, 2061))));
+
+            Setup(34, 2071);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Employees.Find(2071).HiringDate = DateTime.Today;
+                context.SaveChanges();
+            }
+            Assert.Equal("400 CustomException", await Problem(await Send(HttpMethod.Post, "/api/ScholarshipRequest", 2071, Request(34, 2071))));
+
+            Setup(55, 2081);
+            await File("/api/TimeSheetRequest", 55, 2081);
+            var second = Request(55, 2081);
+            second["requestDate"] = DateTime.Today.AddDays(-1);
+            Assert.Equal("400 CustomException", await Problem(await Send(HttpMethod.Post, "/api/TimeSheetRequest", 2081, second)));
+        }
     }
 }
