@@ -111,7 +111,13 @@ namespace Workflow.Tests
             Assert.True(response.IsSuccessStatusCode, body);
             using (var scope = _factory.Services.CreateScope())
             {
-                return scope.ServiceProvider.GetRequiredService<WorkflowContext>().WfMasterRequests.Where(p => p.EmployeeCode == requester).Select(p => p.MasterRequestCode).Single();
+                // Other tests file target requests too, with no templates for push or mail.
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                var requestType = context.Find<WfRequestType>(TargetRequestType);
+                requestType.IsMobile = false;
+                requestType.SendEmailNotification = false;
+                context.SaveChanges();
+                return context.WfMasterRequests.Where(p => p.EmployeeCode == requester).Select(p => p.MasterRequestCode).Single();
             }
         }
 
