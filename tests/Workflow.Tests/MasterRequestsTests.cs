@@ -6,10 +6,12 @@ using BLL.Workflow._IAppServices;
 using DAL.Workflow;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
+using DAL.Workflow.Models;
 using DALTATO.Exceptions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Models.Workflow;
+using Models.Workflow.MasterRequest.Dto;
 using SharedKernel.Global;
 using Xunit;
 
@@ -103,6 +105,186 @@ namespace Workflow.Tests
             Assert.Equal(0, await Sign(signatures[1], 6001, 1));
             Signatures(code, out request);
             Assert.Equal(1, request.DepartmentApproval);
+        }
+
+        [Fact]
+        public async Task SigningIsRefusedOutOfTurnForAnotherUserWhilePendingAndOnAnUncommentedReturn()
+        {
+            Setup(6011, true, 6012, 6013);
+            var signatures = Signatures(File(6011), out _);
+            await Assert.ThrowsAsync<CustomException>(() => Sign(signatures[1], 6011, 1));
+            await Assert.ThrowsAsync<CustomException>(() => Sign(signatures[0], 6011, 1, user: 6013));
+            await Assert.ThrowsAsync<CustomException>(() => Sign(signatures[0], 6011, 0));
+            await Assert.ThrowsAsync<CustomException>(() => Sign(signatures[0], 6011, 3, ""));
+            await Assert.ThrowsAsync<CustomException>(() => Sign(signatures[0], 6001, 1));
+            Assert.All(Signatures(signatures[0].MasterRequestCode, out _), p => Assert.Equal(0, p.Approved));
+        }
+
+        [Fact]
+        public async Task ReturnForAmendmentHandsTheTurnBackAndARefusalClosesTheRequest()
+        {
+            Setup(6021, true, 6022, 6023);
+            var code = File(6021);
+            var signatures = Signatures(code, out _);
+            await Sign(signatures[0], 6021, 1);
+            Assert.Equal(6022, await Sign(Signatures(code, out _)[1], 6021, 3, "amend"));
+            signatures = Signatures(code, out var request);
+            Assert.Equal(new[] { 0, 2 }, signatures.Select(p => (int)p.Turn));
+            Assert.Equal(new[] { 0, 3 }, signatures.Select(p => (int)p.Approved));
+            Assert.Equal(0, request.DepartmentApproval);
+
+            Assert.Equal(0, await Sign(signatures[0], 6021, 2));
+            Signatures(code, out request);
+            Assert.Equal(2, request.DepartmentApproval);
+        }
+
+        [Fact]
+        public async Task AnUnorderedTrackLetsEverySignerActInAnyOrder()
+        {
+            Setup(6031, false, 6032, 6033);
+            var code = File(6031);
+            var signatures = Signatures(code, out _);
+            Assert.All(signatures, p => Assert.Equal(0, p.Turn));
+            Assert.Equal(0, await Sign(signatures[1], 6031, 1));
+            Signatures(code, out var request);
+            Assert.Equal(0, request.DepartmentApproval);
+            await Sign(signatures[0], 6031, 1);
+            Signatures(code, out request);
+            Assert.Equal(1, request.DepartmentApproval);
+        }
+
+        [Fact]
+        public async Task ADelegateSignsInPlaceOfTheSignerOnFilingAndOnTheNextStep()
+        {
+            Setup(6041, true, 6042, 6043);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                TestData.Employee(context, 6044);
+                TestData.Employee(context, 6045);
+                foreach (var (employee, delegate_) in new[] { (6042, 6044), (6043, 6045) })
+                {
+                    var delegation = new EmpDelegation { EmployeeId = employee, DelegatorId = delegate_, FromDate = DateTime.Today.AddDays(-1), ToDate = DateTime.Today.AddDays(1), RowStatusCode = 1 };
+                    delegation.EmpDelegationDetails.Add(new EmpDelegationDetail { DelegationTypeId = 6041 });
+                    context.Add(delegation);
+                }
+                context.SaveChanges();
+            }
+            var code = File(6041);
+            var signatures = Signatures(code, out _);
+            Assert.Equal(6044, signatures[0].UserCode);
+            Assert.Equal(6045, await Sign(signatures[0], 6041, 1));
+            Assert.Equal(6045, Signatures(code, out _)[1].UserCode);
+        }
+
+        [Fact]
+        public async Task TheSignerReadsItsInboxAndHistoryAndTheCreatorCancelsAnApprovedRequestOnce()
+        {
+            Setup(6051, true, 6052);
+            var code = File(6051);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsSignatureAppService>();
+                Assert.False(service.CheckHaveAnySignatureDone(code));
+                var inbox = service.GetRequestSignaturesByUser(new RequestSearchDto { SrchUserId = 6052, SrchMainType = 0, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } });
+                Assert.Equal(code, inbox.Items.Single().MasterRequestCode);
+                Assert.Throws<NotExistException>(() => service.GetRequestSignaturesByUser(new RequestSearchDto { SrchUserId = 6051, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } }));
+            }
+            await Sign(Signatures(code, out _)[0], 6051, 1);
+            var older = File(6051, DateTime.Today.AddDays(-1));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsSignatureAppService>();
+                service.LogData = new LogData { UserCode = 6051 };
+                service.SendMailData = new SendMailData { IsSendMail = false };
+                Assert.True(service.CheckHaveAnySignatureDone(code));
+                Assert.Equal(6052, service.GetPrevSignatureById(code).UserCode);
+                Assert.Single(await service.GetMasterRequestsSignatures(code));
+                Assert.Equal(older, service.GetRequestHistory(new RequestSearchDto { SrchMasterRequestCode = code, SrchRequestType = 6051 }).Single().MasterRequestCode);
+                Assert.Throws<ConflictException>(() => service.CancelRequest(new WfMasterRequestDto { MasterRequestCode = code, CreatedBy = 6052, CreationDate = DateTime.Now }, out _));
+                service.CancelRequest(new WfMasterRequestDto { MasterRequestCode = code, CreatedBy = 6051, CreationDate = DateTime.Now }, out var mail);
+                Assert.Equal(6052, mail.Single().UserId);
+                Assert.Throws<ConflictException>(() => service.CancelRequest(new WfMasterRequestDto { MasterRequestCode = code, CreatedBy = 6051, CreationDate = DateTime.Now }, out _));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                Assert.True(context.WfMasterRequests.Single(p => p.MasterRequestCode == code).Canceled);
+                var cancel = context.WfMasterRequests.Include(p => p.WfMasterRequestsSignatures).Single(p => p.CancelRequestNumber == code);
+                Assert.Equal(6052, cancel.WfMasterRequestsSignatures.Single().UserCode);
+            }
+        }
+
+        [Fact]
+        public async Task FilingEditingAndRemovingFollowTheTrackAndTheCreatorsRights()
+        {
+            Setup(6061, true, 6062);
+            Setup(6063, true, 6064);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<UserType>((int)PersonalUserType.SectionManager) == null)
+                    context.Add(new UserType { UserTypeCode = (int)PersonalUserType.SectionManager, Name = "Section manager", ArabicName = "Section manager" });
+                context.Add(new WfTrackDetail { TrackId = 6063, StepNumber = 2, UserTypeId = (int)PersonalUserType.SectionManager });
+                context.SaveChanges();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                service.LogData = new LogData { UserCode = 6061 };
+                Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6061, TrackCode = 6063, EmployeeCode = 6061, CreatedBy = 6061, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
+                Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6063, TrackCode = 6063, EmployeeCode = 6063, CreatedBy = 6063, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
+            }
+            var code = File(6061);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                service.LogData = new LogData { UserCode = 6061 };
+                Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6061, TrackCode = 6061, EmployeeCode = 6061, CreatedBy = 6061, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
+                Assert.Throws<CustomException>(() => service.Edit(new WfMasterRequestDto { MasterRequestCode = code, RequestTypeCode = 6061, TrackCode = 6061, EmployeeCode = 6061, CreatedBy = 6061, ModifiedBy = 6062, RequestDate = DateTime.Today, ModificationDate = DateTime.Now }, out _));
+                service.Edit(new WfMasterRequestDto { MasterRequestCode = code, RequestTypeCode = 6061, TrackCode = 6061, EmployeeCode = 6061, CreatedBy = 6061, ModifiedBy = 6061, RequestDate = DateTime.Today.AddDays(1), ModificationDate = DateTime.Now, Notes = "edited" }, out _);
+                scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                var entity = scope.ServiceProvider.GetRequiredService<IUnitOfWork>().MasterRequestRepo.GetById(code);
+                Assert.Equal("edited", entity.Notes);
+                await Assert.ThrowsAsync<ConflictException>(() => service.Remove(entity, 6062));
+                await service.Remove(entity, 6061);
+                scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                Assert.False(context.WfMasterRequests.Any(p => p.MasterRequestCode == code));
+                Assert.False(context.Set<WfMasterRequestsSignature>().Any(p => p.MasterRequestCode == code));
+            }
+        }
+
+        [Fact]
+        public async Task AttachmentsAreKeptInTheRequestsLocalFolderReadBackAndRemoved()
+        {
+            var content = Convert.ToBase64String(new byte[] { 1, 2, 3 });
+            // The branch row (configured by BranchId) names the attachment folder; the test program has none.
+            if (ConnectionManager.Branch == null)
+                ConnectionManager.Branch = new BranchModel { BranchId = 1, DCenterFolderName = "Branch1" };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                var files = new List<WfMasterRequestsFileDto> { new WfMasterRequestsFileDto { FileName = "a.pdf", Filebase64 = content }, new WfMasterRequestsFileDto { FileName = "../b.pdf", Filebase64 = content } };
+                await service.SaveAttachmentListFiles(new WfMasterRequestDto { MasterRequestCode = 6071, RequestTypeCode = 6071, WfMasterRequestsFiles = files });
+                await service.SaveAttachment(new WfMasterRequestDto { MasterRequestCode = 6072, RequestTypeCode = 6071, FileName = "c.pdf", Filebase64 = content });
+
+                var read = new WfMasterRequestDto { MasterRequestCode = 6071, RequestTypeCode = 6071, WfMasterRequestsFiles = new List<WfMasterRequestsFileDto> { new WfMasterRequestsFileDto { FileName = "a.pdf" }, new WfMasterRequestsFileDto { FileName = "../b.pdf" } } };
+                await service.GetAttachmentListFiles(read);
+                Assert.Equal(new[] { content, null }, read.WfMasterRequestsFiles.Select(p => p.Filebase64));
+                Assert.Equal(content, (await service.GetAttachment(new WfMasterRequestDto { MasterRequestCode = 6072, RequestTypeCode = 6071, FileName = "c.pdf" }, false)).Filebase64);
+
+                await service.RemoveAttachmentListFiles(new WfMasterRequest { MasterRequestCode = 6071, RequestTypeCode = 6071, WfMasterRequestsFiles = new List<WfMasterRequestsFile> { new WfMasterRequestsFile { FileName = "a.pdf" } } });
+                await service.GetAttachmentListFiles(read = new WfMasterRequestDto { MasterRequestCode = 6071, RequestTypeCode = 6071, WfMasterRequestsFiles = new List<WfMasterRequestsFileDto> { new WfMasterRequestsFileDto { FileName = "a.pdf" } } });
+                Assert.Null(read.WfMasterRequestsFiles.Single().Filebase64);
+            }
         }
     }
 }

@@ -438,7 +438,7 @@ namespace BLL.Workflow.AppServices
                                 UserCode = emp2.UserId,
                                 StepNumber = item.StepNumber - skipCount,
                                 Approved = (byte)SignatureApprove.Wait,
-                                Turn = (int)RequestTurns.Second,
+                                Turn = track.IsOrdered ? (int)RequestTurns.Second : (int)RequestTurns.First,
                                 MasterRequestCode = entity.MasterRequestCode,
                                 UserTypeCode = item.UserTypeId,
                                 IsRecommandOnly = item.IsRecommandOnly
