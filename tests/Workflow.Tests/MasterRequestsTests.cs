@@ -286,5 +286,48 @@ namespace Workflow.Tests
                 Assert.Null(read.WfMasterRequestsFiles.Single().Filebase64);
             }
         }
+
+        [Fact]
+        public async Task MailAndPushFlowsRunWithMailOffAndNoSignerToken()
+        {
+            Setup(6081, true, 6082);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                var type = context.Find<WfRequestType>(6081);
+                type.IsMobile = true;
+                type.SendEmailNotification = true;
+                type.NotifSignCountArea = "Workflow";
+                type.NotifSignCountController = "Sign";
+                type.NotifSignCountAction = "Index";
+                context.SaveChanges();
+            }
+            var code = File(6081);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                var common = (BLL.Workflow.AppServices.WFCommonRequestFunctions)service;
+                common.SendMailData = new SendMailData { IsSendMail = false };
+                var dto = new WfMasterRequestDto { MasterRequestCode = code, RequestTypeCode = 6081, TrackCode = 6081, EmployeeCode = 6081, CreatedBy = 6081 };
+                service.checkAndSendEmail(dto, new List<EmployeeDto> { new EmployeeDto { UserId = 6082, EMail = "employee6082@example.test" } }, 6081);
+                Assert.NotNull(service.GetNotificationTemplate(dto, new FirebaseNotificationCommenDto()));
+                Assert.Contains("Workflow/Sign/Index?requestId=" + code, common.GetSignatureLink(service.GetRequestTypeById(6081), code));
+                Assert.Equal("Specified", common.GetUserTypeName((int)PersonalUserType.SpecifiedUser));
+                common.SendSignaturedMail(new SignatureMailDto { emailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, sendingEmailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, RequestTypeId = 6081, TrackCode = 6081, DepartmentApproval = 1, Approved = 1, EmployeeId = 6081, RequestId = code, UserId = 6082, RequestCreatedBy = 6081 });
+            }
+            await Sign(Signatures(code, out _)[0], 6081, 1);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                Assert.True(context.Set<NotificationUser>().Any(p => p.UserCode == 6081 && p.NotificationCodeNavigation.EntityCode == code));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsSignatureAppService>();
+                service.LogData = new LogData { UserCode = 6081 };
+                service.SendMailData = new SendMailData { IsSendMail = false };
+                service.CancelRequest(new WfMasterRequestDto { MasterRequestCode = code, CreatedBy = 6081, CreationDate = DateTime.Now, IsFromMobile = true }, out _);
+            }
+        }
     }
 }

@@ -127,7 +127,7 @@ namespace DAL.Workflow.Repositories
 
         public IQueryable<WfMasterRequest> GetMasterRequestWithOutSigById(int id)
         {
-            return _context.Set<WfMasterRequest>().Where(p => p.MasterRequestCode == id);
+            return WithMainIncludes(_context.Set<WfMasterRequest>()).Where(p => p.MasterRequestCode == id);
         }
 
         public IQueryable<WfMasterRequest> GetDetails(int id)
