@@ -73,7 +73,7 @@ namespace Workflow.Tests
             }
         }
 
-        private async Task<int> Sign(WfMasterRequestsSignature signature, int requestType, byte approved, string comment = "ok", int? user = null)
+        private async Task<int> Sign(WfMasterRequestsSignature signature, int requestType, byte approved, string comment = "ok", int? user = null, List<WfMasterRequestsSignatureFilesDto> files = null)
         {
             using (var scope = _factory.Services.CreateScope())
             {
@@ -83,7 +83,7 @@ namespace Workflow.Tests
                 return await service.SaveSignature(new WfMasterRequestsSignatureDto
                 {
                     MasterRequestSignatureCode = signature.MasterRequestSignatureCode, MasterRequestCode = signature.MasterRequestCode, RequestTypeCode = requestType,
-                    UserCode = user ?? signature.UserCode, StepNumber = signature.StepNumber, Turn = 1, Approved = approved, SignatureComment = comment, SignatureDate = DateTime.Now
+                    UserCode = user ?? signature.UserCode, StepNumber = signature.StepNumber, Turn = 1, Approved = approved, SignatureComment = comment, SignatureDate = DateTime.Now, MasterRequestsSignatureFiles = files
                 });
             }
         }
@@ -327,6 +327,25 @@ namespace Workflow.Tests
                 service.LogData = new LogData { UserCode = 6081 };
                 service.SendMailData = new SendMailData { IsSendMail = false };
                 service.CancelRequest(new WfMasterRequestDto { MasterRequestCode = code, CreatedBy = 6081, CreationDate = DateTime.Now, IsFromMobile = true }, out _);
+            }
+        }
+
+        [Fact]
+        public async Task ASignerOfConsecutiveStepsSignsOnceAndItsAttachmentIsKept()
+        {
+            if (ConnectionManager.Branch == null)
+                ConnectionManager.Branch = new BranchModel { BranchId = 1, DCenterFolderName = "Branch1" };
+            Setup(6091, true, 6092, 6092);
+            var code = File(6091);
+            var file = new WfMasterRequestsSignatureFilesDto { FileName = "s.pdf", FileType = "pdf", Filebase64 = Convert.ToBase64String(new byte[] { 7 }) };
+            Assert.Equal(0, await Sign(Signatures(code, out _)[0], 6091, 1, files: new List<WfMasterRequestsSignatureFilesDto> { file }));
+            var signatures = Signatures(code, out var request);
+            Assert.Equal(1, request.DepartmentApproval);
+            Assert.All(signatures, p => Assert.Equal(1, p.Approved));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var saved = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>().GetMasterRequestsSignatureFiles(code).Single();
+                Assert.Equal(("s.pdf", 1), (saved.FileName, saved.StepNumber));
             }
         }
     }

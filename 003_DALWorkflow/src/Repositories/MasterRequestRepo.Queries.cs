@@ -219,6 +219,7 @@ namespace DAL.Workflow.Repositories
         /// Records one decision (1 approve, 2 refuse, 3 send back a step) and returns the user of
         /// the next signer, 0 when none; nextSignId is the next signature code.
         /// masterRequestSignatureCodes holds the codes already handled across recursive calls.
+        /// Files sent with the decision replace the signature's file rows.
         /// </summary>
         public int SaveSignature(WfMasterRequestsSignature entity, RequestType requestType, out int nextSignId, List<int> masterRequestSignatureCodes = null)
         {
@@ -264,6 +265,12 @@ namespace DAL.Workflow.Repositories
             }
             else if (entity.Approved == 2)
                 SetRequestApproval(masterRequest, entity.Approved);
+            if (entity.MasterRequestsSignatureFiles.Any())
+            {
+                var files = _context.Set<MasterRequestsSignatureFile>();
+                files.RemoveRange(files.Where(p => p.MasterRequestSignatureCode == signature.MasterRequestSignatureCode));
+                files.AddRange(entity.MasterRequestsSignatureFiles.Select(p => new MasterRequestsSignatureFile { MasterRequestSignatureCode = signature.MasterRequestSignatureCode, FileName = p.FileName, FileType = p.FileType }));
+            }
             _context.ChangeTracker.DetectChanges();
             return nextUserCode;
         }
@@ -526,7 +533,7 @@ namespace DAL.Workflow.Repositories
 
         public List<MasterRequestsSignatureFile> GetMasterRequestsSignatureFiles(int materRequestCode)
         {
-            return _context.Set<MasterRequestsSignatureFile>().Where(p => p.MasterRequestsSignature.MasterRequestCode == materRequestCode).ToList();
+            return _context.Set<MasterRequestsSignatureFile>().Include(p => p.MasterRequestsSignature).Where(p => p.MasterRequestsSignature.MasterRequestCode == materRequestCode).ToList();
         }
     }
 }
