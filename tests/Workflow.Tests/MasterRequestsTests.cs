@@ -348,5 +348,36 @@ namespace Workflow.Tests
                 Assert.Equal(("s.pdf", 1), (saved.FileName, saved.StepNumber));
             }
         }
+
+        [Fact]
+        public void AFilingWithoutTrackTakesTheEmployeesTrackSkipsAMissingSkippableSignerAndKeepsTheDateWindow()
+        {
+            Setup(6101, true, 6102);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<UserType>((int)PersonalUserType.SectionManager) == null)
+                    context.Add(new UserType { UserTypeCode = (int)PersonalUserType.SectionManager, Name = "Section manager", ArabicName = "Section manager" });
+                TestData.Employee(context, 6103);
+                TestData.Employee(context, 6104);
+                context.Add(new WfTrackDetail { TrackId = 6101, StepNumber = 2, UserTypeId = (int)PersonalUserType.SectionManager, Skippable = true });
+                context.Add(new WfTrackDetail { TrackId = 6101, StepNumber = 3, UserTypeId = (int)PersonalUserType.SpecifiedUser, UserId = 6103 });
+                context.Find<WfRequestType>(6101).SubmitBeforRequestDate = 3;
+                context.SaveChanges();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                service.LogData = new LogData { UserCode = 6101 };
+                Func<int, DateTime, WfMasterRequest> add = (employee, date) => service.Add(new WfMasterRequestDto { RequestTypeCode = 6101, EmployeeCode = employee, CreatedBy = employee, RequestDate = date, CreationDate = DateTime.Now }, out _);
+                Assert.Throws<CustomException>(() => add(6104, DateTime.Today));
+                Assert.Throws<CustomException>(() => add(6101, DateTime.Today.AddDays(5)));
+                var entity = add(6101, DateTime.Today);
+                scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
+                Assert.Equal(6101, entity.TrackCode);
+                var signatures = Signatures(entity.MasterRequestCode, out _);
+                Assert.Equal(new[] { (1, 6102), (2, 6103) }, signatures.Select(p => (p.StepNumber, p.UserCode)));
+            }
+        }
     }
 }
