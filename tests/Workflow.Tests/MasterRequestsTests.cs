@@ -379,5 +379,30 @@ namespace Workflow.Tests
                 Assert.Equal(new[] { (1, 6102), (2, 6103) }, signatures.Select(p => (p.StepNumber, p.UserCode)));
             }
         }
+
+        [Fact]
+        public async Task TheConditionsOfARequestAreSavedAndReadWithTheirNames()
+        {
+            Setup(6111, true, 6112);
+            var code = File(6111);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Add(new Condition { ConditionCode = 6111, Name = "Degree", Arabic_Name = "Degree" });
+                context.Add(new DAL.Workflow.Entities.BasicData.PositionCondition { PositionConditionCode = 6111, PositionCode = "P6111", ConditionCode = 6111, IsMandatory = true });
+                context.SaveChanges();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                await service.SaveMasterRequestsCondition(new WfMasterRequestDto { WfMasterRequestsConditionNaviagtions = new List<MasterRequestsConditionDto> { new MasterRequestsConditionDto { MasterRequestCode = code, PositionConditionCode = 6111 } } });
+                scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var condition = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>().GetMasterRequestsCondition(code).Single();
+                Assert.Equal(("Degree", true, true), (condition.ConditionName, condition.IsMandatory, condition.IsSelected));
+            }
+        }
     }
 }

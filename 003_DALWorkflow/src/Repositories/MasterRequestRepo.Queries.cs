@@ -480,7 +480,8 @@ namespace DAL.Workflow.Repositories
 
         public List<WfMasterRequestsCondition> GetMasterRequestsCondition(int masterRequestCode)
         {
-            return _context.Set<WfMasterRequestsCondition>().Where(p => p.MasterRequestCode == masterRequestCode).ToList();
+            return _context.Set<WfMasterRequestsCondition>().Include(p => p.PositionConditionCodeNavigaton).ThenInclude(p => p.ConditionCodeNavgation)
+                .Where(p => p.MasterRequestCode == masterRequestCode).ToList();
         }
 
         public void RemoveOldMasterRequestsFiles(int id)
