@@ -242,7 +242,7 @@ namespace Workflow.Tests
                 service.LogData = new LogData { UserCode = 6061 };
                 Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6061, TrackCode = 6061, EmployeeCode = 6061, CreatedBy = 6061, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
                 Assert.Throws<CustomException>(() => service.Edit(new WfMasterRequestDto { MasterRequestCode = code, RequestTypeCode = 6061, TrackCode = 6061, EmployeeCode = 6061, CreatedBy = 6061, ModifiedBy = 6062, RequestDate = DateTime.Today, ModificationDate = DateTime.Now }, out _));
-                service.Edit(new WfMasterRequestDto { MasterRequestCode = code, RequestTypeCode = 6061, TrackCode = 6061, EmployeeCode = 6061, CreatedBy = 6061, ModifiedBy = 6061, RequestDate = DateTime.Today.AddDays(1), ModificationDate = DateTime.Now, Notes = "edited" }, out _);
+                service.Edit(new WfMasterRequestDto { MasterRequestCode = code, RequestTypeCode = 6061, TrackCode = 6061, EmployeeCode = 6061, CreatedBy = 6061, ModifiedBy = 6061, RequestDate = DateTime.Today.AddDays(1), ModificationDate = DateTime.Now, Notes = "edited", WfMasterRequestsFiles = new List<WfMasterRequestsFileDto> { new WfMasterRequestsFileDto { FileName = "e.pdf" } } }, out _);
                 scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
             }
             using (var scope = _factory.Services.CreateScope())
@@ -250,6 +250,7 @@ namespace Workflow.Tests
                 var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
                 var entity = scope.ServiceProvider.GetRequiredService<IUnitOfWork>().MasterRequestRepo.GetById(code);
                 Assert.Equal("edited", entity.Notes);
+                Assert.Equal("e.pdf", entity.WfMasterRequestsFiles.Single().FileName);
                 await Assert.ThrowsAsync<ConflictException>(() => service.Remove(entity, 6062));
                 await service.Remove(entity, 6061);
                 scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
