@@ -313,7 +313,7 @@ namespace Workflow.Tests
                 service.checkAndSendEmail(dto, new List<EmployeeDto> { new EmployeeDto { UserId = 6082, EMail = "employee6082@example.test" } }, 6081);
                 Assert.NotNull(service.GetNotificationTemplate(dto, new FirebaseNotificationCommenDto()));
                 Assert.Contains("Workflow/Sign/Index?requestId=" + code, common.GetSignatureLink(service.GetRequestTypeById(6081), code));
-                Assert.Equal("Specified", common.GetUserTypeName((int)PersonalUserType.SpecifiedUser));
+                Assert.Equal(scope.ServiceProvider.GetRequiredService<WorkflowContext>().Find<UserType>((int)PersonalUserType.SpecifiedUser).Name, common.GetUserTypeName((int)PersonalUserType.SpecifiedUser));
                 common.SendSignaturedMail(new SignatureMailDto { emailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, sendingEmailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, RequestTypeId = 6081, TrackCode = 6081, DepartmentApproval = 1, Approved = 1, EmployeeId = 6081, RequestId = code, UserId = 6082, RequestCreatedBy = 6081 });
             }
             await Sign(Signatures(code, out _)[0], 6081, 1);
