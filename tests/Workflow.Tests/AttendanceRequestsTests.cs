@@ -1,11 +1,16 @@
 using System;
 using System.Linq;
+using System.Threading.Tasks;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow._IAppServices.AttendanceRrequests;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
 using DALTATO.Exceptions;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using DAL.Workflow;
+using DAL.Workflow.Entities.BasicData;
+using BLL.Workflow._IAppServices.AttendanceRequests;
 using Models.Workflow;
 using SharedKernel.Global;
 using Models.Workflow.AdministrativeRequests.Dto;
@@ -31,7 +36,12 @@ namespace Workflow.Tests
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
                 TestData.Statuses(context);
-                TestData.Employee(context, id);
+                context.Add(new Department { DepartmentCode = "D" + id, Name = "Department " + id, ArabicName = "Department " + id });
+                context.Add(new Section { SectionCode = "S" + id, Name = "Section " + id, ArabicName = "Section " + id, DepartmentCode = "D" + id });
+                context.Add(new Position { PositionCode = "P" + id, Name = "Position " + id, ArabicName = "Position " + id });
+                var employee = TestData.Employee(context, id, "S" + id);
+                employee.DepartmentCode = "D" + id;
+                employee.PositionCode = "P" + id;
                 TestData.Employee(context, id + 1);
                 if (context.Find<WfRequestType>(requestTypeId) == null)
                 {
@@ -49,9 +59,31 @@ namespace Workflow.Tests
                 {
                     context.Add(new ConfigParameter { ConfigKey = item.Key, ConfigValue = item.Value });
                 }
-                foreach (var code in new[] { 1, 2, 3, 4, 5, 6, 7, 8 }.Where(c => !context.Set<EmailTemplate>().Any(t => t.EmailTemplateTypeCode == c)))
+                foreach (var code in Enum.GetValues<EmailTemplateCodes>().Select(c => (int)c).Distinct().Where(c => !context.Set<EmailTemplate>().Any(t => t.EmailTemplateTypeCode == c)).ToList())
                 {
                     context.Add(new EmailTemplate { EmailTemplateTypeCode = code, Subject = "Subject " + code, Body = "Body " + code });
+                }
+                if (!context.Database.SqlQueryRaw<int>("SELECT COUNT(*) AS Value FROM ClosingPeriod").AsEnumerable().Any(c => c > 0))
+                {
+                    context.Database.ExecuteSqlRaw("INSERT INTO ClosingPeriod (ClosingYear, ClosingMonth) VALUES ({0}, {1})", DateTime.Today.Year, DateTime.Today.Month);
+                }
+                context.SaveChanges();
+            }
+        }
+
+        /// <summary>Adds the rows; a row whose key (first value) is already held is left as it is.</summary>
+        private void Save(params object[] rows)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                foreach (var row in rows)
+                {
+                    var key = context.Entry(row).Metadata.FindPrimaryKey().Properties.Select(p => p.PropertyInfo.GetValue(row)).ToArray();
+                    if (context.Find(row.GetType(), key) == null)
+                    {
+                        context.Add(row);
+                    }
                 }
                 context.SaveChanges();
             }
@@ -92,6 +124,72 @@ namespace Workflow.Tests
                 Assert.Equal(1, service.Remove(id, 4000) > 0 ? 1 : 0);
                 Assert.Throws<NotExistException>(() => service.GetById(id));
             }
+        }
+    
+        [Fact]
+        public async Task FingerPrintRequestIsFiledReadSearchedAndRemoved()
+        {
+            Setup(4010, 7, ("WFStartPeriodTransaction", "1"));
+            Save(new FingerPrintType { FingerPrintTypeCode = 4010, RequestMaxNumberInMonth = 2 });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IFingerPrintRequestAppService>(scope);
+                var dto = new FingerPrintRequestDto { EmployeeId = 4010, FingerPrintTypeCode = 4010, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4010, RecordAddDate = DateTime.Now };
+                await service.SaveFingerPrintRequest(dto);
+                var id = dto.FingerPrintRequestId.Value;
+                var saved = await service.GetById(id);
+                Assert.Equal(4011, saved.FingerPrintRequestSignatures.Single().UserId);
+                Assert.Equal("Position 4010", (await service.GetDetails(id)).PositionName);
+                Assert.NotNull(service.GetWithOutSigById(id));
+                var page = service.GetAll(Search(4010));
+                Assert.Contains(page.Items, p => p.FingerPrintRequestId == id);
+                await Assert.ThrowsAsync<CustomException>(() => service.Remove(id, 4011));
+                Assert.True(await service.Remove(id, 4010) > 0);
+            }
+        }
+
+        [Fact]
+        public async Task PermissionRequestIsFiledReadSearchedAndRemoved()
+        {
+            Setup(4020, 16);
+            Save(new TimePermissionsKind { ComeLateOrOutEarly = 1, Name = "Kind 1", Arabic_Name = "Kind 1" }, new TimePermissionsType { TimePermissionCode = 4020, Name = "Permission", Arabic_Name = "Permission" });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPermissionRequestAppService>(scope);
+                var dto = new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 0, 0), TimeTo = new TimeSpan(10, 0, 0), TotalMinutes = 60, Reason = "Errand", AddBy = 4020, AddDate = DateTime.Now };
+                await service.SavePermissionRequest(dto);
+                var id = dto.PermissionRequestId.Value;
+                var saved = await service.GetById(id);
+                Assert.Equal(4020, saved.TrackCode);
+                Assert.NotNull(await service.GetDetails(id));
+                Assert.Contains((await service.GetAll(Search(4020))).Items, p => p.PermissionRequestId == id);
+                await Assert.ThrowsAsync<CustomException>(() => service.SavePermissionRequest(new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 30, 0), TimeTo = new TimeSpan(10, 30, 0), TotalMinutes = 60, Reason = "Again", AddBy = 4020, AddDate = DateTime.Now }));
+                Assert.True(await service.Remove(id, 4020) > 0);
+            }
+        }
+
+        [Fact]
+        public async Task CompensationDayOfRequestIsFiledReadSearchedAndRemoved()
+        {
+            Setup(4030, (int)RequestType.CompensationDayOfRequest, ("WFStartPeriodTransaction", "1"));
+            Save(new FactorType { FactorTypeCode = 1, Name = "Factor 1", Arabic_Name = "Factor 1" }, new CompensationAllowanceType { CompensationAllowanceTypeCode = 4030, Name = "Allowance", Arabic_Name = "Allowance", FactorTypeCode = 1, Factor = 1.5 });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ICompensationDayOfRequestAppService>(scope);
+                var dto = new CompensationRequestForADayOfRestDto { EmployeeCode = 4030, CompensationAllowanceTypeCode = 4030, RequestDate = DateTime.Today, RequestReason = "Worked", RecordAddBy = 4030, RecordAddDate = DateTime.Now };
+                await service.SaveCompensationDayOfRequest(dto);
+                var id = dto.CompensationRequestForADayOfRestId.Value;
+                Assert.Equal(1.5, service.GetById(id).Factor);
+                Assert.NotNull(service.GetDetails(id));
+                Assert.Contains(service.GetAll(Search(4030)).Items, p => p.CompensationRequestForADayOfRestId == id);
+                Assert.Throws<CustomException>(() => service.Remove(id, 4031));
+                Assert.True(service.Remove(id, 4030) > 0);
+            }
+        }
+
+        private static RequestSearchDto Search(int employee)
+        {
+            return new RequestSearchDto { SrchEmployeeId = employee, SrchUserId = employee, DeptPending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } };
         }
     }
 }
