@@ -10,6 +10,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using DAL.Workflow;
 using DAL.Workflow.Entities.BasicData;
+using DAL.Workflow.Models;
 using BLL.Workflow._IAppServices.AttendanceRequests;
 using Models.Workflow;
 using SharedKernel.Global;
@@ -32,6 +33,8 @@ namespace Workflow.Tests
         /// <summary>Employee <paramref name="id"/> and signer id+1 on track id for the request type.</summary>
         private void Setup(int id, int requestTypeId, params (string Key, string Value)[] config)
         {
+            // The program runs with no branch configured (BranchId 0); attachment folders need one.
+            ConnectionManager.Branch ??= new BranchModel { BranchId = 1, DCenterFolderName = "branch" };
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
@@ -185,6 +188,35 @@ namespace Workflow.Tests
                 Assert.Throws<CustomException>(() => service.Remove(id, 4031));
                 Assert.True(service.Remove(id, 4030) > 0);
             }
+        }
+
+        [Fact]
+        public async Task CombinedVacationRequestIsFiledReadAndRemovedAndRefusedBeyondItsBalance()
+        {
+            Setup(4040, 11);
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" }, new VacationType { VacationCode = 241, Name = "Annual", Arabic_Name = "Annual", VacationCollectCode = 1 });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ICombinedVacationRequestAppService>(scope);
+                var from = DateTime.Today.AddDays(1);
+                var dto = Vacation(4040, 240, from);
+                await service.SaveVacationRequest(dto);
+                var saved = await service.GetById((long)dto.UnitNumber);
+                Assert.Equal(4040, saved.TrackCode);
+                Assert.Equal(4041, (await Service<ICombinedVacationsRequestSignatureAppService>(scope).GetCombinedVacationsRequestSignature(saved.VacationRequestId.Value)).Single().UserId);
+                Assert.Equal(240, saved.CombinedVacationsRequestDetails.Single().VacationTypeId);
+                Assert.Contains((await service.GetAll(Search(4040))).Items, p => p.UnitNumber == dto.UnitNumber);
+                var overlap = await Assert.ThrowsAsync<CustomException>(() => service.SaveVacationRequest(Vacation(4040, 240, from)));
+                var balance = await Assert.ThrowsAsync<CustomException>(() => service.SaveVacationRequest(Vacation(4040, 241, from.AddDays(10))));
+                Assert.NotEqual(overlap.Message, balance.Message);
+                Assert.True(await service.Remove((long)dto.UnitNumber, 4040) > 0);
+            }
+        }
+
+        private static CombinedVacationRequestDto Vacation(int employee, byte type, DateTime from)
+        {
+            var detail = new CombinedVacationsRequestDetailDto { VacationTypeId = type, FromDate = from, ToDate = from.AddDays(1), DaysCount = 2 };
+            return new CombinedVacationRequestDto { EmployeeId = employee, AddBy = employee, AddDate = DateTime.Now, CombinedVacationsRequestDetails = new System.Collections.Generic.List<CombinedVacationsRequestDetailDto> { detail } };
         }
 
         private static RequestSearchDto Search(int employee)

@@ -5,6 +5,6 @@ namespace DAL.Workflow
     /// </summary>
     public enum SignatureStatuses
     {
-        NotApproved = 2
+        NotApproved = 0
     }
 }
