@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using BLL.Workflow._IAppServices;
+using DAL.Workflow.ApplicationContext;
+using DALTATO.Dapper;
+using DALTATO.Exceptions;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Models.Workflow;
+using Xunit;
+
+namespace Workflow.Tests
+{
+    [Collection("Workflow")]
+    public class FingerAreaTests
+    {
+        private readonly WorkflowFactory _factory;
+
+        public FingerAreaTests(WorkflowFactory factory)
+        {
+            _factory = factory;
+        }
+
+        private static FingerAreaCheckPointLogDto CheckIn(int employee, string device, double latitude, double longitude)
+        {
+            return new FingerAreaCheckPointLogDto { EmployeeCode = employee, DirectionType = 1, CheckDateTime = DateTime.Now, DeviceId = device, DeviceMacAddress = device, Latitude = latitude, Longitude = longitude };
+        }
+
+        [Fact]
+        public void APhoneCheckInIsPlacedInItsAreaOrRefusedOutsideAndADeviceStaysWithItsUser()
+        {
+            // The program runs with no branch configured (BranchId 0); GPS punches go to the payroll database.
+            ConnectionManager.PayrollConnectionString ??= ConnectionStringData.GetConnectionString(null, _factory.DataFolder, "Payroll");
+            bool byEmployee;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                TestData.Employee(context, 4050);
+                TestData.Employee(context, 4051);
+                TestData.Employee(context, 4052);
+                context.SaveChanges();
+                context.Database.ExecuteSqlRaw("INSERT INTO FingerArea (FingerAreaCode, Name, Arabic_Name, IsVisible) VALUES (4050, 'Area 4050', 'Area 4050', 1)");
+                context.Database.ExecuteSqlRaw("INSERT INTO FingerAreaPoint (FingerAreaCode, Latitude, Longitude) VALUES (4050, 40.0, 50.0), (4050, 40.0, 50.1), (4050, 40.1, 50.1), (4050, 40.1, 50.0)");
+                context.Database.ExecuteSqlRaw("INSERT INTO FingerAreaEmployee (FingerAreaCode, EmployeeCode) VALUES (4050, 4050), (4050, 4051)");
+                context.Database.ExecuteSqlRaw("INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode) SELECT 'CanAddEmployeesForFingerArea', 'true', 0 WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = 'CanAddEmployeesForFingerArea')");
+                byEmployee = Convert.ToBoolean(context.Database.SqlQueryRaw<string>("SELECT ConfigValue AS Value FROM ConfigParameter WHERE ConfigKey = 'CanAddEmployeesForFingerArea'").AsEnumerable().First());
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IFingerAreaAppService>();
+                Assert.Equal(4050, service.AddFingerAreaCheckPointLog(CheckIn(4050, "device-4050", 40.05, 50.05), 4050).FingerAreaCode);
+                Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4050, "device-4050", 41.0, 51.0), 4050));
+                Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4050, "device-other", 40.05, 50.05), 4050));
+                Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4051, "device-4050", 40.05, 50.05), 4051));
+                if (byEmployee)
+                {
+                    Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4052, "device-4052", 40.05, 50.05), 4052));
+                }
+                var outside = service.GetEmployeeFingerPrintOutSideArea(4050, DateTime.Today);
+                Assert.Single(outside);
+                var log = new FingerAreaCheckPointLogDto { FingerAreaCheckPointLogCode = outside[0].FingerAreaCheckPointLogCode.Value, EmployeeCode = 4050, FingerAreaCode = 4050 };
+                Assert.True(service.EditFingerAreaCheckPointLog(log, 4050));
+                Assert.Empty(service.GetEmployeeFingerPrintOutSideArea(4050, DateTime.Today));
+                Assert.Equal(2, service.GetEmployeeFingerAreaPoint(4050, null).Count);
+                using (var payroll = new System.Data.SqlClient.SqlConnection(ConnectionManager.PayrollConnectionString))
+                {
+                    Assert.Equal(1L, Dapper.SqlMapper.ExecuteScalar<long>(payroll, "SELECT COUNT(*) FROM TimeCheckInOutPureData WHERE EmployeeCode = 4050 AND AddBy = 'GPS'"));
+                }
+            }
+        }
+    }
+}
