@@ -66,6 +66,15 @@ namespace Workflow.Tests
                 {
                     context.Add(new EmailTemplate { EmailTemplateTypeCode = code, Subject = "Subject " + code, Body = "Body " + code });
                 }
+                // Compensation pushes also go out under its signature type (14).
+                foreach (var pushType in new[] { requestTypeId, requestTypeId == 22 ? 14 : requestTypeId }.Distinct())
+                {
+                    var held = context.Set<MobileNotificationTemplate>().Where(t => t.RequestTypeCode == pushType).Select(t => t.NotificationType).ToList();
+                    foreach (var code in Enum.GetValues<NotificationTemplateCodes>().Select(c => (int)c).Concat(Enum.GetValues<NotificationType>().Select(c => (int)c)).Distinct().Except(held))
+                    {
+                        context.Add(new MobileNotificationTemplate { NotificationType = code, RequestTypeCode = pushType, Title = "Title " + code, Arabic_Title = "Title " + code, Body = "Body " + code, Arabic_Body = "Body " + code });
+                    }
+                }
                 if (!context.Database.SqlQueryRaw<int>("SELECT COUNT(*) AS Value FROM ClosingPeriod").AsEnumerable().Any(c => c > 0))
                 {
                     context.Database.ExecuteSqlRaw("INSERT INTO ClosingPeriod (ClosingYear, ClosingMonth) VALUES ({0}, {1})", DateTime.Today.Year, DateTime.Today.Month);
@@ -217,6 +226,84 @@ namespace Workflow.Tests
         {
             var detail = new CombinedVacationsRequestDetailDto { VacationTypeId = type, FromDate = from, ToDate = from.AddDays(1), DaysCount = 2 };
             return new CombinedVacationRequestDto { EmployeeId = employee, AddBy = employee, AddDate = DateTime.Now, CombinedVacationsRequestDetails = new System.Collections.Generic.List<CombinedVacationsRequestDetailDto> { detail } };
+        }
+
+        [Fact]
+        public async Task ChangeDayOffSignaturesApproveOrRefuseAndAnApprovedRequestIsCancelled()
+        {
+            Setup(4100, 12, ("WFCheckDayOffDependOn", "3"));
+            var ids = new long[2];
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IChangeDayOffRequestAppService>(scope);
+                var signatures = Service<IChangeDayOffRequestSignatureAppService>(scope);
+                for (var i = 0; i < 2; i++)
+                {
+                    var dto = new ChangeDayoffRequestDto { EmployeeId = 4100, RequestDate = DateTime.Today.AddDays(i), RecordAddBy = 4100, RecordAddDate = DateTime.Now };
+                    service.SaveChangeDayOffRequest(dto);
+                    ids[i] = dto.ChangeDayoffRequestId.Value;
+                    var signature = (await signatures.GetChangeDayOffRequestSignatures(ids[i])).Single();
+                    Assert.Equal(0, signatures.SaveSignature(new ChangeDayoffRequestSignatureDto { ChangeDayoffRequestSignatureId = signature.ChangeDayoffRequestSignatureId, ChangeDayoffRequestId = ids[i], UserId = 4101, StepNumber = 1, Approved = (byte)(i + 1), SignatureComment = "Done", SignatureDate = DateTime.Now }));
+                }
+                Assert.Equal(1, service.GetById(ids[0]).DepartmentApproval);
+                Assert.Equal(2, service.GetById(ids[1]).DepartmentApproval);
+                Assert.Throws<CustomException>(() => service.Remove(ids[0], 4100));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IChangeDayOffRequestAppService>(scope);
+                service.CancelRequest(ids[0], 4100, DateTime.Now);
+                Assert.Throws<NotExistException>(() => service.CancelRequest(ids[0], 4100, DateTime.Now));
+                Assert.Throws<NotExistException>(() => service.CancelRequest(ids[1], 4100, DateTime.Now));
+            }
+        }
+
+        [Fact]
+        public async Task AttendanceSignaturesMoveTheirRequestsToApproved()
+        {
+            Setup(4110, 7, ("WFStartPeriodTransaction", "1"));
+            Setup(4120, 16);
+            Setup(4130, (int)RequestType.CompensationDayOfRequest);
+            Setup(4140, 11);
+            Save(new FingerPrintType { FingerPrintTypeCode = 4110, RequestMaxNumberInMonth = 2 }, new TimePermissionsKind { ComeLateOrOutEarly = 1, Name = "Kind 1", Arabic_Name = "Kind 1" }, new TimePermissionsType { TimePermissionCode = 4120, Name = "Permission", Arabic_Name = "Permission" },
+                new FactorType { FactorTypeCode = 1, Name = "Factor 1", Arabic_Name = "Factor 1" }, new CompensationAllowanceType { CompensationAllowanceTypeCode = 4130, Name = "Allowance", Arabic_Name = "Allowance", FactorTypeCode = 1, Factor = 1 },
+                new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var fingerPrints = Service<IFingerPrintRequestAppService>(scope);
+                var fingerPrint = new FingerPrintRequestDto { EmployeeId = 4110, FingerPrintTypeCode = 4110, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4110, RecordAddDate = DateTime.Now };
+                await fingerPrints.SaveFingerPrintRequest(fingerPrint);
+                var fingerPrintSignatures = Service<IFingerPrintRequestSignaturesAppService>(scope);
+                var fingerPrintSignature = (await fingerPrintSignatures.GetFingerPrintRequestSignature(fingerPrint.FingerPrintRequestId.Value)).Single();
+                Assert.Equal(0, fingerPrintSignatures.SaveSignature(new FingerPrintRequestSignatureDto { FingerPrintRequestSignatureId = fingerPrintSignature.FingerPrintRequestSignatureId, FingerPrintRequestId = fingerPrint.FingerPrintRequestId.Value, UserId = 4111, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+                Assert.Equal(1, (await fingerPrints.GetById(fingerPrint.FingerPrintRequestId.Value)).DepartmentApproval);
+
+                var permissions = Service<IPermissionRequestAppService>(scope);
+                var permission = new PermissionRequestDto { EmployeeId = 4120, TimePermissionCode = 4120, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 0, 0), TimeTo = new TimeSpan(10, 0, 0), TotalMinutes = 60, Reason = "Errand", AddBy = 4120, AddDate = DateTime.Now };
+                await permissions.SavePermissionRequest(permission);
+                var permissionSignatures = Service<IPermissionRequestSignaturesAppService>(scope);
+                var permissionSignature = (await permissionSignatures.GetPermissionRequestsSignatures(permission.PermissionRequestId.Value)).Single();
+                Assert.Equal(0, permissionSignatures.SaveSignature(new PermissionRequestSignatureDto { PermissionRequestSignatureId = permissionSignature.PermissionRequestSignatureId, PermissionRequestId = permission.PermissionRequestId.Value, UserId = 4121, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+                Assert.Equal(1, (await permissions.GetById(permission.PermissionRequestId.Value)).DepartmentApproval);
+
+                var compensations = Service<ICompensationDayOfRequestAppService>(scope);
+                var compensation = new CompensationRequestForADayOfRestDto { EmployeeCode = 4130, CompensationAllowanceTypeCode = 4130, RequestDate = DateTime.Today, RequestReason = "Worked", RecordAddBy = 4130, RecordAddDate = DateTime.Now };
+                await compensations.SaveCompensationDayOfRequest(compensation);
+                var compensationId = compensation.CompensationRequestForADayOfRestId.Value;
+                var compensationSignatures = Service<ICompensationDayOfRequestSignatureAppService>(scope);
+                var compensationSignature = (await compensationSignatures.GetCompensationRequestsSignatures(compensationId)).Single();
+                Assert.Equal(0, compensationSignatures.SaveSignature(new CompensationRequestForADayOfRestSignatureDto { CompensationRequestForADayOfRestSignatureId = compensationSignature.CompensationRequestForADayOfRestSignatureId, CompensationRequestForADayOfRestId = compensationId, UserId = 4131, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+                Assert.Equal(1, compensations.GetById(compensationId).DepartmentApproval);
+
+                var vacations = Service<ICombinedVacationRequestAppService>(scope);
+                var vacation = Vacation(4140, 240, DateTime.Today.AddDays(1));
+                await vacations.SaveVacationRequest(vacation);
+                var vacationId = (await vacations.GetById((long)vacation.UnitNumber)).VacationRequestId.Value;
+                var vacationSignatures = Service<ICombinedVacationsRequestSignatureAppService>(scope);
+                var vacationSignature = (await vacationSignatures.GetCombinedVacationsRequestSignature(vacationId)).Single();
+                Assert.Equal(0, vacationSignatures.SaveSignature(new CombinedVacationRequestSignatureDto { VacationRequestSignatureId = vacationSignature.VacationRequestSignatureId, VacationRequestId = vacationId, UserId = 4141, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+                Assert.Equal(1, (await vacations.GetById((long)vacation.UnitNumber)).DepartmentApproval);
+            }
         }
 
         private static RequestSearchDto Search(int employee)

@@ -4,6 +4,6 @@ namespace DAL.Workflow
     {
         ActionTaken = 1,
         NotPending = 2,
-        Pending = 3
+        Pending = 0
     }
 }

@@ -2,7 +2,7 @@ namespace DAL.Workflow
 {
     public enum TrackTurns
     {
-        Current = 1,
+        Current = 0,
         Next = 2
     }
 }

@@ -2,7 +2,7 @@ namespace DAL.Workflow
 {
     public enum UserReplacesTypes
     {
-        NormalApproval = 1,
+        NormalApproval = 0,
         StepApproval = 2
     }
 }
