@@ -306,6 +306,24 @@ namespace Workflow.Tests
             }
         }
 
+        [Fact]
+        public async Task APermissionWithoutItsRequiredReasonAndAFingerPrintBeyondTheMonthlyLimitAreRefused()
+        {
+            Setup(4150, 16);
+            Setup(4160, 7, ("WFStartPeriodTransaction", "1"));
+            Save(new TimePermissionsKind { ComeLateOrOutEarly = 1, Name = "Kind 1", Arabic_Name = "Kind 1" }, new TimePermissionsType { TimePermissionCode = 4150, Name = "Reasoned", Arabic_Name = "Reasoned", ReasonRequired = true }, new FingerPrintType { FingerPrintTypeCode = 4160, RequestMaxNumberInMonth = 1 });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var permissions = Service<IPermissionRequestAppService>(scope);
+                var permission = new PermissionRequestDto { EmployeeId = 4150, TimePermissionCode = 4150, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 0, 0), TimeTo = new TimeSpan(10, 0, 0), TotalMinutes = 60, AddBy = 4150, AddDate = DateTime.Now };
+                await Assert.ThrowsAsync<CustomException>(() => permissions.SavePermissionRequest(permission));
+                Assert.Null(permission.PermissionRequestId);
+                var fingerPrints = Service<IFingerPrintRequestAppService>(scope);
+                await fingerPrints.SaveFingerPrintRequest(new FingerPrintRequestDto { EmployeeId = 4160, FingerPrintTypeCode = 4160, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4160, RecordAddDate = DateTime.Now });
+                await Assert.ThrowsAsync<CustomException>(() => fingerPrints.SaveFingerPrintRequest(new FingerPrintRequestDto { EmployeeId = 4160, FingerPrintTypeCode = 4160, RequestDate = DateTime.Today, RequestTime = new TimeSpan(17, 0, 0), RecordAddBy = 4160, RecordAddDate = DateTime.Now }));
+            }
+        }
+
         private static RequestSearchDto Search(int employee)
         {
             return new RequestSearchDto { SrchEmployeeId = employee, SrchUserId = employee, DeptPending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } };
