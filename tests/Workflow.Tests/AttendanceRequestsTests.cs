@@ -132,6 +132,9 @@ namespace Workflow.Tests
                 var page = service.GetAll(new RequestSearchDto { SrchEmployeeId = 4000, SrchUserId = 4000, DeptPending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } });
                 Assert.True(page.Items.Single(p => p.ChangeDayoffRequestId == id).IsEdit);
                 var twice = Assert.Throws<CustomException>(() => service.SaveChangeDayOffRequest(new ChangeDayoffRequestDto { EmployeeId = 4000, RequestDate = DateTime.Today, RecordAddBy = 4000, RecordAddDate = DateTime.Now }));
+                service.SaveChangeDayOffRequest(new ChangeDayoffRequestDto { ChangeDayoffRequestId = id, EmployeeId = 4000, TrackCode = 4000, RequestDate = DateTime.Today.AddDays(3), RecordAddBy = 4000, RecordAddDate = saved.RecordAddDate, RecordLastChangeBy = 4000 });
+                Assert.Equal(DateTime.Today.AddDays(3), service.GetWithOutSigById(id).RequestDate);
+                Assert.Throws<CustomException>(() => service.SaveChangeDayOffRequest(new ChangeDayoffRequestDto { ChangeDayoffRequestId = id, EmployeeId = 4000, TrackCode = 4000, RequestDate = DateTime.Today.AddDays(4), RecordAddBy = 4000, RecordAddDate = saved.RecordAddDate, RecordLastChangeBy = 4001 }));
                 Assert.Throws<CustomException>(() => service.Remove(id, 4001));
                 Assert.Equal(1, service.Remove(id, 4000) > 0 ? 1 : 0);
                 Assert.Throws<NotExistException>(() => service.GetById(id));
