@@ -56,6 +56,36 @@ namespace Workflow.Tests
             return (employee, signer, track);
         }
 
+        /// <summary>A lookup row the request points at, added when missing.</summary>
+        private void Lookup<T>(object key, T row) where T : class
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<T>(key) == null)
+                {
+                    context.Add(row);
+                    context.SaveChanges();
+                }
+            }
+        }
+
+        /// <summary>Files a request of the type through the service and checks its first signature.</summary>
+        private (int Code, int Employee, int Signer) File(int n, int requestType, Action<WfMasterRequestDto> fill, Action<IServiceScope, WfMasterRequestDto> add)
+        {
+            var (employee, signer, track) = Setup(n, requestType);
+            var dto = Request(requestType, employee, track);
+            fill(dto);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                add(scope, dto);
+            }
+            var signature = Signatures(dto.MasterRequestCode.Value).Single();
+            Assert.Equal(signer, signature.UserCode);
+            Assert.Equal(0, signature.Approved);
+            return (dto.MasterRequestCode.Value, employee, signer);
+        }
+
         private static WfMasterRequestDto Request(int requestType, int employee, int track)
         {
             return new WfMasterRequestDto { RequestTypeCode = requestType, TrackCode = track, EmployeeCode = employee, CreatedBy = employee, RequestDate = DateTime.Today, CreationDate = DateTime.Now };
@@ -66,9 +96,16 @@ namespace Workflow.Tests
             return new RequestSearchDto { SrchEmployeeId = employee, SrchUserId = employee, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageSize = 10 } };
         }
 
-        private T Service<T>(IServiceScope scope) where T : class
+        /// <summary>The service under its interface, with the header data a controller would give it.</summary>
+        private static T Service<T>(IServiceScope scope, int actionBy = 0) where T : class
         {
-            return scope.ServiceProvider.GetRequiredService<T>();
+            var service = scope.ServiceProvider.GetRequiredService<T>();
+            ((BLL.Workflow._IAppServices.ILogData)service).LogData = HeaderData.CreateLogData("127.0.0.1", actionBy, 0, "test", false);
+            if (service is BLL.Workflow._IAppServices.ISendMailData mail)
+            {
+                mail.SendMailData = HeaderData.SendMailData(false, false);
+            }
+            return service;
         }
 
         private List<WfMasterRequestsSignature> Signatures(int masterRequestCode)
@@ -118,6 +155,117 @@ namespace Workflow.Tests
                 var service = Service<IBackToWorkRequestAppService>(scope);
                 Assert.True(service.Remove(code, employee).Result > 0);
                 Assert.Throws<NotExistException>(() => service.GetById(code));
+            }
+        }
+    
+        [Fact]
+        public void MaintenanceRequestIsFiledAndReadBack()
+        {
+            Lookup(3003, new DAL.Workflow.Entities.BasicData.MaintenanceType { MaintenanceTypeCode = 3003 });
+            var filed = File(3, 3, d => d.MaintenancesRequestNavigations = new MaintenancesRequestDto { MaintenanceTypeCode = 3003 }, (s, d) => Service<IMaintenanceRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IMaintenanceRequestAppService>(scope);
+                Assert.Equal(3003, service.GetById(filed.Code).MaintenancesRequestNavigations.MaintenanceTypeCode);
+                Assert.NotNull(service.GetDetails(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void MedicalInquiryRequestIsFiledAndReadBack()
+        {
+            var filed = File(4, 4, d => d.MedicalInquiryRequest = new MedicalInquiryRequestDto { FromDate = DateTime.Today, ToDate = DateTime.Today.AddDays(2) }, (s, d) => Service<IMedicalInquiryRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IMedicalInquiryRequestAppService>(scope);
+                Assert.Equal(DateTime.Today.AddDays(2), service.GetById(filed.Code).MedicalInquiryRequest.ToDate);
+                Assert.NotNull(service.GetDetails(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void PrintBusinessCardRequestIsFiledAndReadBack()
+        {
+            var filed = File(5, 36, d => d.PrintBusinessCardRequest = new PrintBusinessCardRequestDto { CardLanguageCode = 1, Quantity = 100 }, (s, d) => Service<IPrintBusinessCardRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPrintBusinessCardRequestAppService>(scope);
+                Assert.Equal(100, service.GetById(filed.Code).PrintBusinessCardRequest.Quantity);
+                Assert.NotNull(service.GetDetails(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void VehicleRequestIsFiledAndReadBack()
+        {
+            Lookup(3006, new DAL.Workflow.Entities.BasicData.Direction { DirectionCode = 3006 });
+            Lookup(3006, new DAL.Workflow.Entities.BasicData.VehicleType { VehicleTypeCode = 3006 });
+            var filed = File(6, 8, d => d.VehiclesRequestNavigations = new VehiclesRequestDto { DirectionCode = 3006, VehicleTypeCode = 3006, RequestFromTime = TimeSpan.FromHours(8), RequestToTime = TimeSpan.FromHours(10) }, (s, d) => Service<IVehicleRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IVehicleRequestAppService>(scope);
+                Assert.Equal(TimeSpan.FromHours(10), service.GetById(filed.Code).VehiclesRequestNavigations.RequestToTime);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void HousingEmployeeRequestIsFiledAndReadBack()
+        {
+            var filed = File(7, 49, d => d.HousingEmployeeRequestNavigations = new HousingEmployeeRequestDto { HousingDate = DateTime.Today, BuildingCode = "B1", RoomTypeCode = "R1", RoomNumber = "101" }, (s, d) => Service<IHousingEmployeeRequestAppService>(s).SaveHousingEmployeeRequest(d).Wait());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IHousingEmployeeRequestAppService>(scope);
+                Assert.Equal("101", service.GetById(filed.Code).Result.HousingEmployeeRequestNavigations.RoomNumber);
+                Assert.False(service.CheckHaveAnySignatureDoneAndNotCanceled(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void IntroductionletterRequestIsFiledAndReadBack()
+        {
+            Lookup(3008, new DAL.Workflow.Entities.BasicData.LetterType { LetterTypeCode = 3008, Name = "Letter" });
+            var filed = File(8, 20, d => d.IntroductionletterRequest = new IntroductionletterRequestDto { LetterTypeCode = 3008 }, (s, d) => Service<IIntroductionletterRequestAppService>(s).SaveIntroductionletterRequest(d).Wait());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IIntroductionletterRequestAppService>(scope);
+                Assert.Equal(3008, service.GetById(filed.Code).Result.IntroductionletterRequest.LetterTypeCode);
+                Assert.NotNull(service.GetDetails(filed.Code).Result);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void MedicalInsuranceRequestIsFiledAndADuplicateRefused()
+        {
+            Lookup(1, new DAL.Workflow.Entities.AdministrativeRequests.MedicalInsuranceRequestStatus { MedicalInsuranceRequestStatusCode = 1, Name = "Himself", Arabic_Name = "Himself" });
+            var filed = File(9, 54, d => d.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 1 }, (s, d) => Service<IMedicalInsuranceRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IMedicalInsuranceRequestAppService>(scope);
+                Assert.Equal(1, service.GetById(filed.Code).Result.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+                var again = Request(54, filed.Employee, 3009);
+                again.RequestDate = DateTime.Today.AddDays(1);
+                again.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 1 };
+                Assert.Throws<CustomException>(() => service.Add(again, out _));
+            }
+        }
+
+        [Fact]
+        public void ChangeEmployeeDataRequestIsFiledAndReadBack()
+        {
+            Lookup(3010, new DAL.Workflow.Entities.AdministrativeRequests.EmployeeDataType { EmployeeDataTypeCode = 3010, Name = "Mobile", Arabic_Name = "Mobile", ColumnName = "Mobile" });
+            var filed = File(10, 35, d => d.ChangeEmployeeDataRequest = new List<ChangeEmployeeDataRequestDto> { new ChangeEmployeeDataRequestDto { EmployeeDataTypeCode = 3010, OldValue = "1", NewValue = "2" } }, (s, d) => Service<IChangeEmployeeDataRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IChangeEmployeeDataRequestAppService>(scope);
+                Assert.Equal("2", service.GetById(filed.Code).Result.ChangeEmployeeDataRequest.Single().NewValue);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
             }
         }
     }
