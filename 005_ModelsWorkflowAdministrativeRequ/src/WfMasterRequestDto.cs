@@ -92,6 +92,8 @@ namespace Models.Workflow
         public virtual JobOfferRequestDto JobOfferRequest { get; set; }
         public virtual PurchasesRequestDto PurchasesRequest { get; set; }
         public virtual ConslidatedPurchasesRequestDto ConslidatedPurchasesRequest { get; set; }
+        public virtual ChangeSectionDepartRequestDto ChangeSectionDepartRequest { get; set; }
+        public virtual NewSectionDepartRequestDto NewSectionDepartRequest { get; set; }
 
         /// <summary>
         /// Creation stamps go to a new request and wherever the factory filled them (a cancellation

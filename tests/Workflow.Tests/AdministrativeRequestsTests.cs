@@ -268,5 +268,44 @@ namespace Workflow.Tests
                 Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
             }
         }
+    
+        [Fact]
+        public void ResidenceRequestTakesTheTrackOfItsTypeAndNeedsAPaymentNumber()
+        {
+            Lookup(3011, new DAL.Workflow.Entities.BasicData.ResidenceType { ResidenceTypeCode = 3011, Name = "Renewal", Arabic_Name = "Renewal" });
+            var filed = File(11, 37, d =>
+            {
+                d.TrackCode = 0;
+                d.ResidenceRequestNavigations = new ResidenceRequestDto { ResidenceTypeCode = 3011, PaymentNo = "P1" };
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                    context.Add(new WfOtherEmployeeTrack { EmployeeCode = d.EmployeeCode.Value, RequestTypeId = 37, OtherCode = 3011, TrackId = 3011 });
+                    context.SaveChanges();
+                }
+            }, (s, d) => Service<IResidenceRequestAppService>(s).Add(d).Wait());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResidenceRequestAppService>(scope);
+                Assert.Equal("P1", service.GetById(filed.Code).Result.ResidenceRequestNavigations.PaymentNo);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+                var unpaid = Request(37, filed.Employee, 3011);
+                unpaid.RequestDate = DateTime.Today.AddDays(1);
+                unpaid.ResidenceRequestNavigations = new ResidenceRequestDto { ResidenceTypeCode = 3011 };
+                Assert.ThrowsAsync<CustomException>(() => service.Add(unpaid)).Wait();
+            }
+        }
+
+        [Fact]
+        public void SectionAndDepartmentRequestsAreFiledAndReadBack()
+        {
+            var changed = File(12, 2, d => d.ChangeSectionDepartRequest = new ChangeSectionDepartRequestDto(), (s, d) => Service<IChangeSectionDepartRequestAppService>(s).Add(d, out _));
+            var added = File(13, 43, d => d.NewSectionDepartRequest = new NewSectionDepartRequestDto(), (s, d) => Service<INewSectionDepartRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.NotNull(Service<IChangeSectionDepartRequestAppService>(scope).GetById(changed.Code).ChangeSectionDepartRequest);
+                Assert.NotNull(Service<INewSectionDepartRequestAppService>(scope).GetById(added.Code).NewSectionDepartRequest);
+            }
+        }
     }
 }

@@ -156,15 +156,15 @@ namespace BLL.Workflow.AppServices
             {
                 // These request types choose the track by their sub-type. A missing track becomes
                 // 0 and is rejected below.
-                dto.TrackCode = _unitOfWork.WfCommenRepo.GetOtherEmployeeTrack(employeeCode, dto.ResidenceRequestNavigations.ResidenceTypeCode, Convert.ToInt32(RequestType.ResidenceRequests)) ?? 0;
+                dto.TrackCode = _unitOfWork.WfCommenRepo.GetOtherEmployeeTrack(employeeCode, Convert.ToInt32(RequestType.ResidenceRequests), dto.ResidenceRequestNavigations.ResidenceTypeCode) ?? 0;
             }
             else if (dto.RequestTypeCode == Convert.ToInt32(RequestType.generalsRequest))
             {
-                dto.TrackCode = _unitOfWork.WfCommenRepo.GetOtherEmployeeTrack(employeeCode, dto.GeneralsRequestNavigations.GeneralRequestTypeCode, Convert.ToInt32(RequestType.generalsRequest)) ?? 0;
+                dto.TrackCode = _unitOfWork.WfCommenRepo.GetOtherEmployeeTrack(employeeCode, Convert.ToInt32(RequestType.generalsRequest), dto.GeneralsRequestNavigations.GeneralRequestTypeCode) ?? 0;
             }
             else if (dto.RequestTypeCode == Convert.ToInt32(RequestType.FinancialPaymentRequest))
             {
-                dto.TrackCode = _unitOfWork.WfCommenRepo.GetOtherEmployeeTrack(employeeCode, dto.FinancialPaymentRequestNavigations.FinancialPaymentTypeCode, Convert.ToInt32(RequestType.FinancialPaymentRequest)) ?? 0;
+                dto.TrackCode = _unitOfWork.WfCommenRepo.GetOtherEmployeeTrack(employeeCode, Convert.ToInt32(RequestType.FinancialPaymentRequest), dto.FinancialPaymentRequestNavigations.FinancialPaymentTypeCode) ?? 0;
             }
             else
             {

@@ -39,6 +39,8 @@ namespace BLL.Workflow.Mapping
             CreateMap<ResignationRequest, ResignationRequestDto>().ReverseMap();
             CreateMap<ResignationRequestSignature, ResignationRequestSignatureDto>().ReverseMap();
             CreateMap<SaveAirTicket, SaveAirTicketDto>();
+            CreateMap<ChangeSectionDepartRequest, ChangeSectionDepartRequestDto>().ReverseMap();
+            CreateMap<NewSectionDepartRequest, NewSectionDepartRequestDto>().ReverseMap();
             CreateMap<ScholarshipRequest, ScholarshipRequestDto>().ReverseMap();
             CreateMap<TargetAchievementStatus, TargetAchievementStatusDto>();
             CreateMap<TargetRequest, TargetRequestDto>().ReverseMap();
