@@ -70,6 +70,34 @@ namespace Workflow.Tests
             }
         }
 
+        /// <summary>A plain mail template of the type, added when the type has none.</summary>
+        private void Template(int typeCode)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (!context.Set<EmailTemplate>().Any(p => p.EmailTemplateTypeCode == typeCode))
+                {
+                    context.Add(new EmailTemplate { EmailTemplateTypeCode = typeCode, Subject = "Request", Body = "Request" });
+                    context.SaveChanges();
+                }
+            }
+        }
+
+        /// <summary>Plain push templates of the request type, added when missing.</summary>
+        private void Notices(int requestType, params int[] notificationTypes)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                foreach (var type in notificationTypes.Where(t => !context.Set<MobileNotificationTemplate>().Any(p => p.NotificationType == t && p.RequestTypeCode == requestType)))
+                {
+                    context.Add(new MobileNotificationTemplate { NotificationType = type, RequestTypeCode = requestType, Title = "Request", Arabic_Title = "Request", Body = "Request", Arabic_Body = "Request" });
+                }
+                context.SaveChanges();
+            }
+        }
+
         /// <summary>Files a request of the type through the service and checks its first signature.</summary>
         private (int Code, int Employee, int Signer) File(int n, int requestType, Action<WfMasterRequestDto> fill, Action<IServiceScope, WfMasterRequestDto> add)
         {
@@ -93,7 +121,7 @@ namespace Workflow.Tests
 
         private static RequestSearchDto Search(int employee)
         {
-            return new RequestSearchDto { SrchEmployeeId = employee, SrchUserId = employee, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageSize = 10 } };
+            return new RequestSearchDto { SrchEmployeeId = employee, SrchUserId = employee, DeptPending = true, DeptAccepted = true, DeptRefused = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageSize = 10 } };
         }
 
         /// <summary>The service under its interface, with the header data a controller would give it.</summary>
@@ -305,6 +333,43 @@ namespace Workflow.Tests
             {
                 Assert.NotNull(Service<IChangeSectionDepartRequestAppService>(scope).GetById(changed.Code).ChangeSectionDepartRequest);
                 Assert.NotNull(Service<INewSectionDepartRequestAppService>(scope).GetById(added.Code).NewSectionDepartRequest);
+            }
+        }
+    
+        [Fact]
+        public void PenaltyRequestIsFiledAndSignedAlongItsTrack()
+        {
+            var (employee, signer, track) = Setup(14, 13);
+            Template(2);
+            Notices(13, 45, 46, 47);
+            Lookup((short)3014, new DAL.Workflow.Entities.BasicData.PenaltiesList { PenaltyCode = 3014, Name = "Late", Arabic_Name = "Late", AmountValue = 1 });
+            var dto = new PenaltyRequestDto { EmployeeCode = employee, PenaltyCode = 3014, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, DiscountByDay = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IPenaltyRequestAppService>(scope, employee).SavePenaltyRequest(dto);
+            }
+            var code = dto.PenaltyRequestCode.Value;
+            DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature signature;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPenaltyRequestAppService>(scope);
+                Assert.Equal(3014, service.GetById(code).PenaltyCode);
+                Assert.Contains(service.GetAll(Search(employee)).Items, p => p.PenaltyRequestCode == code);
+                signature = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature>().Single(p => p.PenaltyRequestCode == code);
+                Assert.Equal(signer, signature.UserCode);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signing = Service<IPenaltyRequestSignaturesAppService>(scope, employee);
+                var sign = new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = employee, Approved = 1, SignatureDate = DateTime.Now };
+                Assert.Throws<CustomException>(() => signing.SaveSignature(sign));
+                sign.UserCode = signer;
+                signing.SaveSignature(sign);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
+                Assert.Throws<CustomException>(() => Service<IPenaltyRequestSignaturesAppService>(scope).SaveSignature(new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = signer, Approved = 1 }));
             }
         }
     }

@@ -163,7 +163,7 @@ namespace DAL.Workflow.Repositories
 
         public Employee GetEmployeeTargetByEmployee(int? employeeTypeId)
         {
-            return _context.Employees.FirstOrDefault(p => p.EmployeeCode == employeeTypeId);
+            return _context.Employees.Include(p => p.SecurityUsers).FirstOrDefault(p => p.EmployeeCode == employeeTypeId);
         }
 
         public Employee GetEmployeeTargetByEmployee(int? employeeTypeId, string connection)
