@@ -25,7 +25,7 @@ namespace Workflow.Tests
         }
 
         /// <summary>Employee 3000+10n, signer 3001+10n (user type 15 on step 1), track 3000+n of the type.</summary>
-        private (int Employee, int Signer, int Track) Setup(int n, int requestType)
+        private (int Employee, int Signer, int Track) Setup(int n, int requestType, int userType = 15)
         {
             int employee = 3000 + 10 * n, signer = employee + 1, track = 3000 + n;
             using (var scope = _factory.Services.CreateScope())
@@ -36,9 +36,9 @@ namespace Workflow.Tests
                 {
                     context.Add(new WfRequestType { RequestTypeId = requestType, RequestTypeName = "Type " + requestType, RequestTypeNameEn = "Type " + requestType, SenderFrom = "workflow@example.test", SenderHostName = "127.0.0.1", SenderName = "Workflow", SenderPassword = "", SenderUserName = "" });
                 }
-                if (context.Find<UserType>(15) == null)
+                if (context.Find<UserType>(userType) == null)
                 {
-                    context.Add(new UserType { UserTypeCode = 15, Name = "Specified user", ArabicName = "Specified user" });
+                    context.Add(new UserType { UserTypeCode = userType, Name = "User type " + userType, ArabicName = "User type " + userType });
                 }
                 string unit = "H2-" + n;
                 context.Add(new Department { DepartmentCode = unit, Name = unit, ArabicName = unit });
@@ -49,7 +49,7 @@ namespace Workflow.Tests
                 staff.PositionCode = unit;
                 TestData.Employee(context, signer);
                 context.Add(new WfTrack { TrackId = track, TrackName = "Track " + track, TrackNameEn = "Track " + track, RequestTypeId = requestType, IsOrdered = true });
-                context.Add(new WfTrackDetail { TrackId = track, StepNumber = 1, UserTypeId = 15, UserId = signer });
+                context.Add(new WfTrackDetail { TrackId = track, StepNumber = 1, UserTypeId = userType, UserId = signer });
                 context.Add(new WfEmployeeTrack { EmployeeCode = employee, RequestTypeId = requestType, TrackId = track });
                 context.SaveChanges();
             }
@@ -370,6 +370,39 @@ namespace Workflow.Tests
             {
                 Assert.Equal(1, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
                 Assert.Throws<CustomException>(() => Service<IPenaltyRequestSignaturesAppService>(scope).SaveSignature(new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = signer, Approved = 1 }));
+            }
+        }
+    
+        [Fact]
+        public void OverTimeRequestIsFiledAndRefusedOverItsHourLimit()
+        {
+            var (employee, signer, track) = Setup(15, 5, 1);
+            Template(124);
+            Notices(5, Enumerable.Range(1, 60).ToArray());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                var settings = new Dictionary<string, string> { { "WFMinOverTimeHoursCount", "0" }, { "WFMaxOverTimeHoursCount", "12" }, { "WFStartPeriodTransaction", "1" }, { "WFMethodOFCalculateOvertime", "1" }, { "WFChangeOvertimeTrack", "false" }, { "WFOverTimeHoursCountForChangeTrack", "100" }, { "WFCanShowCost", "false" }, { "WFDependsOnTheMonthOfClosure", "false" }, { "WFRequstOverTimeBeforeToday", "true" }, { "WFDisplayOverTimeRequestToDate", "false" }, { "WFOverTimeNumberShiftHours", "0" }, { "WFCheckEligibilityBeforeOverTimeRequest", "false" }, { "WFMonthelyWorkingDays", "30" }, { "WFDailyWorkingHours", "8" }, { "WFIsOvertimeRequestNeedSectionApproval", "false" }, { "WFOverTimeCountPerDay", "2" } };
+                foreach (var setting in settings.Where(s => context.Find<ConfigParameter>(s.Key) == null))
+                {
+                    context.Add(new ConfigParameter { ConfigKey = setting.Key, ConfigValue = setting.Value });
+                }
+                context.SaveChanges();
+            }
+            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IOverTimeRequestAppService>(scope, employee).SaveOverTimeRequest(dto, 0).Wait();
+            }
+            var code = dto.OverTimeRequestId.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IOverTimeRequestAppService>(scope);
+                Assert.Equal(2, service.GetById(code).Result.HoursCount);
+                var signature = service.GetById(code).Result.WfOverTimeRequestSignatures.Single();
+                Assert.Equal(signer, signature.UserId);
+                var tooLong = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today.AddDays(-1), TimeFrom = TimeSpan.FromHours(6), TimeTo = TimeSpan.FromHours(20), Factor = 1, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+                Assert.ThrowsAsync<CustomException>(() => service.SaveOverTimeRequest(tooLong, 0)).Wait();
             }
         }
     }

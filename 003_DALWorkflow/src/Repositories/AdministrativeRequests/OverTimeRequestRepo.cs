@@ -171,14 +171,14 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
         {
             // With an id of 0 (a new request) every row is compared. Otherwise the request's own
             // row is excluded, so editing it does not clash with itself.
-            return _context.OverTimeRequests.Count(p => p.EmployeeId == entity.EmployeeId
+            // The times are compared in memory: SQLite cannot order TimeSpan values.
+            return _context.OverTimeRequests.Where(p => p.EmployeeId == entity.EmployeeId
           && (entity.OverTimeRequestId == 0 || p.OverTimeRequestId != entity.OverTimeRequestId)
           && p.DepartmentApproval != 2 
           && p.Closed != true 
           && p.MainType == 0
-          && p.RequestDate == entity.RequestDate
-
-          && (p.TimeFrom == entity.TimeFrom //100-500   100-->500
+          && p.RequestDate == entity.RequestDate).AsEnumerable()
+          .Count(p => (p.TimeFrom == entity.TimeFrom //100-500   100-->500
           ||  p.TimeTo == entity.TimeFrom //100-300   300-->500
           || (p.TimeFrom < entity.TimeFrom && p.TimeTo > entity.TimeFrom)//100-400   200-->500
           ||  p.TimeTo == entity.TimeTo //100-500   200-->500
