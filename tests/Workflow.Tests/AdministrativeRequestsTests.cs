@@ -374,11 +374,11 @@ namespace Workflow.Tests
         }
     
         [Fact]
-        public void OverTimeRequestIsFiledAndRefusedOverItsHourLimit()
+        public void OverTimeRequestIsFiledSignedAndRefusedOverItsHourLimit()
         {
             var (employee, signer, track) = Setup(15, 5, 1);
             Template(124);
-            Notices(5, Enumerable.Range(1, 60).ToArray());
+            Notices(5, Enumerable.Range(1, 80).ToArray());
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
@@ -403,6 +403,11 @@ namespace Workflow.Tests
                 Assert.Equal(signer, signature.UserId);
                 var tooLong = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today.AddDays(-1), TimeFrom = TimeSpan.FromHours(6), TimeTo = TimeSpan.FromHours(20), Factor = 1, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
                 Assert.ThrowsAsync<CustomException>(() => service.SaveOverTimeRequest(tooLong, 0)).Wait();
+                Service<IOverTimeRequestSignaturesAppService>(scope, signer).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = code, UserId = signer, Approved = 1, SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
             }
         }
     }
