@@ -410,5 +410,23 @@ namespace Workflow.Tests
                 Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
             }
         }
+    
+        [Fact]
+        public void ResignationRequestIsFiledAndReadBack()
+        {
+            var (employee, signer, track) = Setup(16, 9);
+            Template(116);
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var read = Service<IResignationRequestAppService>(scope).GetById(dto.ResignationRequestCode.Value).Result;
+                Assert.Equal(DateTime.Today.AddDays(30), read.ResignationDate);
+            }
+        }
     }
 }
