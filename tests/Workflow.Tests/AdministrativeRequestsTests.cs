@@ -1,0 +1,432 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BLL.Workflow._IAppServices.AdministrativeRequests;
+using DAL.Workflow.ApplicationContext;
+using DAL.Workflow.Entities;
+using DALTATO.Exceptions;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.DependencyInjection;
+using Models.Workflow;
+using Models.Workflow.AdministrativeRequests.Dto;
+using SharedKernel.Global;
+using Xunit;
+
+namespace Workflow.Tests
+{
+    [Collection("Workflow")]
+    public class AdministrativeRequestsTests
+    {
+        private readonly WorkflowFactory _factory;
+
+        public AdministrativeRequestsTests(WorkflowFactory factory)
+        {
+            _factory = factory;
+        }
+
+        /// <summary>Employee 3000+10n, signer 3001+10n (user type 15 on step 1), track 3000+n of the type.</summary>
+        private (int Employee, int Signer, int Track) Setup(int n, int requestType, int userType = 15)
+        {
+            int employee = 3000 + 10 * n, signer = employee + 1, track = 3000 + n;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                TestData.Statuses(context);
+                if (context.Find<WfRequestType>(requestType) == null)
+                {
+                    context.Add(new WfRequestType { RequestTypeId = requestType, RequestTypeName = "Type " + requestType, RequestTypeNameEn = "Type " + requestType, SenderFrom = "workflow@example.test", SenderHostName = "127.0.0.1", SenderName = "Workflow", SenderPassword = "", SenderUserName = "" });
+                }
+                if (context.Find<UserType>(userType) == null)
+                {
+                    context.Add(new UserType { UserTypeCode = userType, Name = "User type " + userType, ArabicName = "User type " + userType });
+                }
+                string unit = "H2-" + n;
+                context.Add(new Department { DepartmentCode = unit, Name = unit, ArabicName = unit });
+                context.Add(new Section { SectionCode = unit, Name = unit, ArabicName = unit, DepartmentCode = unit, ManagerCode = signer });
+                context.Add(new Position { PositionCode = unit, Name = unit, ArabicName = unit });
+                var staff = TestData.Employee(context, employee, unit);
+                staff.DepartmentCode = unit;
+                staff.PositionCode = unit;
+                TestData.Employee(context, signer);
+                context.Add(new WfTrack { TrackId = track, TrackName = "Track " + track, TrackNameEn = "Track " + track, RequestTypeId = requestType, IsOrdered = true });
+                context.Add(new WfTrackDetail { TrackId = track, StepNumber = 1, UserTypeId = userType, UserId = signer });
+                context.Add(new WfEmployeeTrack { EmployeeCode = employee, RequestTypeId = requestType, TrackId = track });
+                context.SaveChanges();
+            }
+            return (employee, signer, track);
+        }
+
+        /// <summary>A lookup row the request points at, added when missing.</summary>
+        private void Lookup<T>(object key, T row) where T : class
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<T>(key) == null)
+                {
+                    context.Add(row);
+                    context.SaveChanges();
+                }
+            }
+        }
+
+        /// <summary>A plain mail template of the type, added when the type has none.</summary>
+        private void Template(int typeCode)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (!context.Set<EmailTemplate>().Any(p => p.EmailTemplateTypeCode == typeCode))
+                {
+                    context.Add(new EmailTemplate { EmailTemplateTypeCode = typeCode, Subject = "Request", Body = "Request" });
+                    context.SaveChanges();
+                }
+            }
+        }
+
+        /// <summary>Plain push templates of the request type, added when missing.</summary>
+        private void Notices(int requestType, params int[] notificationTypes)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                foreach (var type in notificationTypes.Where(t => !context.Set<MobileNotificationTemplate>().Any(p => p.NotificationType == t && p.RequestTypeCode == requestType)))
+                {
+                    context.Add(new MobileNotificationTemplate { NotificationType = type, RequestTypeCode = requestType, Title = "Request", Arabic_Title = "Request", Body = "Request", Arabic_Body = "Request" });
+                }
+                context.SaveChanges();
+            }
+        }
+
+        /// <summary>Files a request of the type through the service and checks its first signature.</summary>
+        private (int Code, int Employee, int Signer) File(int n, int requestType, Action<WfMasterRequestDto> fill, Action<IServiceScope, WfMasterRequestDto> add)
+        {
+            var (employee, signer, track) = Setup(n, requestType);
+            var dto = Request(requestType, employee, track);
+            fill(dto);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                add(scope, dto);
+            }
+            var signature = Signatures(dto.MasterRequestCode.Value).Single();
+            Assert.Equal(signer, signature.UserCode);
+            Assert.Equal(0, signature.Approved);
+            return (dto.MasterRequestCode.Value, employee, signer);
+        }
+
+        private static WfMasterRequestDto Request(int requestType, int employee, int track)
+        {
+            return new WfMasterRequestDto { RequestTypeCode = requestType, TrackCode = track, EmployeeCode = employee, CreatedBy = employee, RequestDate = DateTime.Today, CreationDate = DateTime.Now };
+        }
+
+        private static RequestSearchDto Search(int employee)
+        {
+            return new RequestSearchDto { SrchEmployeeId = employee, SrchUserId = employee, DeptPending = true, DeptAccepted = true, DeptRefused = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageSize = 10 } };
+        }
+
+        /// <summary>The service under its interface, with the header data a controller would give it.</summary>
+        private static T Service<T>(IServiceScope scope, int actionBy = 0) where T : class
+        {
+            var service = scope.ServiceProvider.GetRequiredService<T>();
+            ((BLL.Workflow._IAppServices.ILogData)service).LogData = HeaderData.CreateLogData("127.0.0.1", actionBy, 0, "test", false);
+            if (service is BLL.Workflow._IAppServices.ISendMailData mail)
+            {
+                mail.SendMailData = HeaderData.SendMailData(false, false);
+            }
+            return service;
+        }
+
+        private List<WfMasterRequestsSignature> Signatures(int masterRequestCode)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                return scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<WfMasterRequestsSignature>().Where(p => p.MasterRequestCode == masterRequestCode).OrderBy(p => p.StepNumber).ToList();
+            }
+        }
+
+        [Fact]
+        public void BackToWorkRequestIsFiledReadEditedSearchedAndRemoved()
+        {
+            var (employee, signer, track) = Setup(1, 39);
+            var dto = Request(39, employee, track);
+            dto.BackToWorkRequest = new BackToWorkRequestDto { BackToWorkDate = DateTime.Today };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IBackToWorkRequestAppService>(scope).Add(dto, out var mails);
+                Assert.Equal(signer, mails.Single().UserId);
+            }
+            var code = dto.MasterRequestCode.Value;
+            Assert.Equal(signer, Signatures(code).Single().UserCode);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IBackToWorkRequestAppService>(scope);
+                var read = service.GetById(code);
+                Assert.Equal(DateTime.Today, read.BackToWorkRequest.BackToWorkDate);
+                Assert.NotNull(service.GetDetails(code));
+                Assert.NotNull(service.GetWithOutSigById(code));
+                Assert.Contains(service.GetAll(Search(employee)).Items, p => p.MasterRequestCode == code);
+            }
+            dto.ModifiedBy = employee;
+            dto.BackToWorkRequest.BackToWorkDate = DateTime.Today.AddDays(1);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IBackToWorkRequestAppService>(scope).Edit(dto, out _);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IBackToWorkRequestAppService>(scope);
+                Assert.Equal(DateTime.Today.AddDays(1), service.GetById(code).BackToWorkRequest.BackToWorkDate);
+                Assert.ThrowsAsync<ConflictException>(() => service.Remove(code, signer)).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IBackToWorkRequestAppService>(scope);
+                Assert.True(service.Remove(code, employee).Result > 0);
+                Assert.Throws<NotExistException>(() => service.GetById(code));
+            }
+        }
+    
+        [Fact]
+        public void MaintenanceRequestIsFiledAndReadBack()
+        {
+            Lookup(3003, new DAL.Workflow.Entities.BasicData.MaintenanceType { MaintenanceTypeCode = 3003 });
+            var filed = File(3, 3, d => d.MaintenancesRequestNavigations = new MaintenancesRequestDto { MaintenanceTypeCode = 3003 }, (s, d) => Service<IMaintenanceRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IMaintenanceRequestAppService>(scope);
+                Assert.Equal(3003, service.GetById(filed.Code).MaintenancesRequestNavigations.MaintenanceTypeCode);
+                Assert.NotNull(service.GetDetails(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void MedicalInquiryRequestIsFiledAndReadBack()
+        {
+            var filed = File(4, 4, d => d.MedicalInquiryRequest = new MedicalInquiryRequestDto { FromDate = DateTime.Today, ToDate = DateTime.Today.AddDays(2) }, (s, d) => Service<IMedicalInquiryRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IMedicalInquiryRequestAppService>(scope);
+                Assert.Equal(DateTime.Today.AddDays(2), service.GetById(filed.Code).MedicalInquiryRequest.ToDate);
+                Assert.NotNull(service.GetDetails(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void PrintBusinessCardRequestIsFiledAndReadBack()
+        {
+            var filed = File(5, 36, d => d.PrintBusinessCardRequest = new PrintBusinessCardRequestDto { CardLanguageCode = 1, Quantity = 100 }, (s, d) => Service<IPrintBusinessCardRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPrintBusinessCardRequestAppService>(scope);
+                Assert.Equal(100, service.GetById(filed.Code).PrintBusinessCardRequest.Quantity);
+                Assert.NotNull(service.GetDetails(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void VehicleRequestIsFiledAndReadBack()
+        {
+            Lookup(3006, new DAL.Workflow.Entities.BasicData.Direction { DirectionCode = 3006 });
+            Lookup(3006, new DAL.Workflow.Entities.BasicData.VehicleType { VehicleTypeCode = 3006 });
+            var filed = File(6, 8, d => d.VehiclesRequestNavigations = new VehiclesRequestDto { DirectionCode = 3006, VehicleTypeCode = 3006, RequestFromTime = TimeSpan.FromHours(8), RequestToTime = TimeSpan.FromHours(10) }, (s, d) => Service<IVehicleRequestAppService>(s).Add(d));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IVehicleRequestAppService>(scope);
+                Assert.Equal(TimeSpan.FromHours(10), service.GetById(filed.Code).VehiclesRequestNavigations.RequestToTime);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void HousingEmployeeRequestIsFiledAndReadBack()
+        {
+            var filed = File(7, 49, d => d.HousingEmployeeRequestNavigations = new HousingEmployeeRequestDto { HousingDate = DateTime.Today, BuildingCode = "B1", RoomTypeCode = "R1", RoomNumber = "101" }, (s, d) => Service<IHousingEmployeeRequestAppService>(s).SaveHousingEmployeeRequest(d).Wait());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IHousingEmployeeRequestAppService>(scope);
+                Assert.Equal("101", service.GetById(filed.Code).Result.HousingEmployeeRequestNavigations.RoomNumber);
+                Assert.False(service.CheckHaveAnySignatureDoneAndNotCanceled(filed.Code));
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void IntroductionletterRequestIsFiledAndReadBack()
+        {
+            Lookup(3008, new DAL.Workflow.Entities.BasicData.LetterType { LetterTypeCode = 3008, Name = "Letter" });
+            var filed = File(8, 20, d => d.IntroductionletterRequest = new IntroductionletterRequestDto { LetterTypeCode = 3008 }, (s, d) => Service<IIntroductionletterRequestAppService>(s).SaveIntroductionletterRequest(d).Wait());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IIntroductionletterRequestAppService>(scope);
+                Assert.Equal(3008, service.GetById(filed.Code).Result.IntroductionletterRequest.LetterTypeCode);
+                Assert.NotNull(service.GetDetails(filed.Code).Result);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+
+        [Fact]
+        public void MedicalInsuranceRequestIsFiledAndADuplicateRefused()
+        {
+            Lookup(1, new DAL.Workflow.Entities.AdministrativeRequests.MedicalInsuranceRequestStatus { MedicalInsuranceRequestStatusCode = 1, Name = "Himself", Arabic_Name = "Himself" });
+            var filed = File(9, 54, d => d.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 1 }, (s, d) => Service<IMedicalInsuranceRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IMedicalInsuranceRequestAppService>(scope);
+                Assert.Equal(1, service.GetById(filed.Code).Result.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+                var again = Request(54, filed.Employee, 3009);
+                again.RequestDate = DateTime.Today.AddDays(1);
+                again.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 1 };
+                Assert.Throws<CustomException>(() => service.Add(again, out _));
+            }
+        }
+
+        [Fact]
+        public void ChangeEmployeeDataRequestIsFiledAndReadBack()
+        {
+            Lookup(3010, new DAL.Workflow.Entities.AdministrativeRequests.EmployeeDataType { EmployeeDataTypeCode = 3010, Name = "Mobile", Arabic_Name = "Mobile", ColumnName = "Mobile" });
+            var filed = File(10, 35, d => d.ChangeEmployeeDataRequest = new List<ChangeEmployeeDataRequestDto> { new ChangeEmployeeDataRequestDto { EmployeeDataTypeCode = 3010, OldValue = "1", NewValue = "2" } }, (s, d) => Service<IChangeEmployeeDataRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IChangeEmployeeDataRequestAppService>(scope);
+                Assert.Equal("2", service.GetById(filed.Code).Result.ChangeEmployeeDataRequest.Single().NewValue);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+            }
+        }
+    
+        [Fact]
+        public void ResidenceRequestTakesTheTrackOfItsTypeAndNeedsAPaymentNumber()
+        {
+            Lookup(3011, new DAL.Workflow.Entities.BasicData.ResidenceType { ResidenceTypeCode = 3011, Name = "Renewal", Arabic_Name = "Renewal" });
+            var filed = File(11, 37, d =>
+            {
+                d.TrackCode = 0;
+                d.ResidenceRequestNavigations = new ResidenceRequestDto { ResidenceTypeCode = 3011, PaymentNo = "P1" };
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                    context.Add(new WfOtherEmployeeTrack { EmployeeCode = d.EmployeeCode.Value, RequestTypeId = 37, OtherCode = 3011, TrackId = 3011 });
+                    context.SaveChanges();
+                }
+            }, (s, d) => Service<IResidenceRequestAppService>(s).Add(d).Wait());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResidenceRequestAppService>(scope);
+                Assert.Equal("P1", service.GetById(filed.Code).Result.ResidenceRequestNavigations.PaymentNo);
+                Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
+                var unpaid = Request(37, filed.Employee, 3011);
+                unpaid.RequestDate = DateTime.Today.AddDays(1);
+                unpaid.ResidenceRequestNavigations = new ResidenceRequestDto { ResidenceTypeCode = 3011 };
+                Assert.ThrowsAsync<CustomException>(() => service.Add(unpaid)).Wait();
+            }
+        }
+
+        [Fact]
+        public void SectionAndDepartmentRequestsAreFiledAndReadBack()
+        {
+            var changed = File(12, 2, d => d.ChangeSectionDepartRequest = new ChangeSectionDepartRequestDto(), (s, d) => Service<IChangeSectionDepartRequestAppService>(s).Add(d, out _));
+            var added = File(13, 43, d => d.NewSectionDepartRequest = new NewSectionDepartRequestDto(), (s, d) => Service<INewSectionDepartRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.NotNull(Service<IChangeSectionDepartRequestAppService>(scope).GetById(changed.Code).ChangeSectionDepartRequest);
+                Assert.NotNull(Service<INewSectionDepartRequestAppService>(scope).GetById(added.Code).NewSectionDepartRequest);
+            }
+        }
+    
+        [Fact]
+        public void PenaltyRequestIsFiledAndSignedAlongItsTrack()
+        {
+            var (employee, signer, track) = Setup(14, 13);
+            Template(2);
+            Notices(13, 45, 46, 47);
+            Lookup((short)3014, new DAL.Workflow.Entities.BasicData.PenaltiesList { PenaltyCode = 3014, Name = "Late", Arabic_Name = "Late", AmountValue = 1 });
+            var dto = new PenaltyRequestDto { EmployeeCode = employee, PenaltyCode = 3014, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, DiscountByDay = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IPenaltyRequestAppService>(scope, employee).SavePenaltyRequest(dto);
+            }
+            var code = dto.PenaltyRequestCode.Value;
+            DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature signature;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPenaltyRequestAppService>(scope);
+                Assert.Equal(3014, service.GetById(code).PenaltyCode);
+                Assert.Contains(service.GetAll(Search(employee)).Items, p => p.PenaltyRequestCode == code);
+                signature = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature>().Single(p => p.PenaltyRequestCode == code);
+                Assert.Equal(signer, signature.UserCode);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signing = Service<IPenaltyRequestSignaturesAppService>(scope, employee);
+                var sign = new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = employee, Approved = 1, SignatureDate = DateTime.Now };
+                Assert.Throws<CustomException>(() => signing.SaveSignature(sign));
+                sign.UserCode = signer;
+                signing.SaveSignature(sign);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
+                Assert.Throws<CustomException>(() => Service<IPenaltyRequestSignaturesAppService>(scope).SaveSignature(new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = signer, Approved = 1 }));
+            }
+        }
+    
+        [Fact]
+        public void OverTimeRequestIsFiledSignedAndRefusedOverItsHourLimit()
+        {
+            var (employee, signer, track) = Setup(15, 5, 1);
+            Template(124);
+            Notices(5, Enumerable.Range(1, 80).ToArray());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                var settings = new Dictionary<string, string> { { "WFMinOverTimeHoursCount", "0" }, { "WFMaxOverTimeHoursCount", "12" }, { "WFStartPeriodTransaction", "1" }, { "WFMethodOFCalculateOvertime", "1" }, { "WFChangeOvertimeTrack", "false" }, { "WFOverTimeHoursCountForChangeTrack", "100" }, { "WFCanShowCost", "false" }, { "WFDependsOnTheMonthOfClosure", "false" }, { "WFRequstOverTimeBeforeToday", "true" }, { "WFDisplayOverTimeRequestToDate", "false" }, { "WFOverTimeNumberShiftHours", "0" }, { "WFCheckEligibilityBeforeOverTimeRequest", "false" }, { "WFMonthelyWorkingDays", "30" }, { "WFDailyWorkingHours", "8" }, { "WFIsOvertimeRequestNeedSectionApproval", "false" }, { "WFOverTimeCountPerDay", "2" } };
+                foreach (var setting in settings.Where(s => context.Find<ConfigParameter>(s.Key) == null))
+                {
+                    context.Add(new ConfigParameter { ConfigKey = setting.Key, ConfigValue = setting.Value });
+                }
+                context.SaveChanges();
+            }
+            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IOverTimeRequestAppService>(scope, employee).SaveOverTimeRequest(dto, 0).Wait();
+            }
+            var code = dto.OverTimeRequestId.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IOverTimeRequestAppService>(scope);
+                Assert.Equal(2, service.GetById(code).Result.HoursCount);
+                var signature = service.GetById(code).Result.WfOverTimeRequestSignatures.Single();
+                Assert.Equal(signer, signature.UserId);
+                var tooLong = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today.AddDays(-1), TimeFrom = TimeSpan.FromHours(6), TimeTo = TimeSpan.FromHours(20), Factor = 1, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+                Assert.ThrowsAsync<CustomException>(() => service.SaveOverTimeRequest(tooLong, 0)).Wait();
+                Service<IOverTimeRequestSignaturesAppService>(scope, signer).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = code, UserId = signer, Approved = 1, SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
+            }
+        }
+    
+        [Fact]
+        public void ResignationRequestIsFiledAndReadBack()
+        {
+            var (employee, signer, track) = Setup(16, 9);
+            Template(116);
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var read = Service<IResignationRequestAppService>(scope).GetById(dto.ResignationRequestCode.Value).Result;
+                Assert.Equal(DateTime.Today.AddDays(30), read.ResignationDate);
+            }
+        }
+    }
+}
