@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using DAL.Workflow.ApplicationContext;
+using DAL.Workflow.Schema;
+using DALTATO.Dapper;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Xunit;
@@ -29,6 +33,12 @@ namespace Workflow.Tests
             builder.UseSetting("ConnectionManager:dbClientServer", DataFolder);
             builder.UseSetting("ConnectionManager:PayrollServerName", DataFolder);
             builder.UseSetting("AppConfiguration:ErpPhysicalPath", Path.Combine(DataFolder, "erp"));
+            // The branch the program serves, as the ERP client database names it before the start.
+            builder.UseSetting("ConnectionManager:BranchId", "1");
+            string erpClient = ConnectionStringData.GetConnectionString(null, DataFolder, ConnectionManager.dbClientName);
+            DatabaseSchema.CreateErpClient(erpClient);
+            DapperDataLayer.Execute(erpClient, "INSERT INTO Branches (BranchId, ServerName, DataBaseName, LogDatabaseName, PayrollServerName, PayrollDataBaseName, DCenterFolderName) VALUES (1, @Folder, 'Workflow', 'WorkflowLog', @Folder, 'Payroll', 'Branch1')",
+                new Dictionary<string, object> { { "Folder", DataFolder } });
         }
     }
 }
