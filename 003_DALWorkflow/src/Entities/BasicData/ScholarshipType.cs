@@ -10,6 +10,8 @@ namespace DAL.Workflow.Entities.BasicData
         }
 
         public int ScholarshipTypeCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
         public int HiringFromMonths { get; set; }
 
         public virtual ICollection<ScholarshipTypeContract> ScholarshipTypeContractNavigation { get; set; }

@@ -43,13 +43,13 @@ namespace DAL.Workflow.Repositories.BasicData
         /// </summary>
         public int GetActualBySectionsAndPosition(List<string> sectionCodes, string positionCode)
         {
-            var actual = _context.Budgets.Where(p => sectionCodes.Contains(p.SectionCode) && p.PositionCode == positionCode).Select(p => p.Budget1).Sum();
+            var actual = _context.Budgets.Where(p => sectionCodes.Contains(p.SectionCode) && p.PositionCode == positionCode).Select(p => p.Actual).Sum();
             return actual.Value;
         }
 
         public int GetBudgetBySectionsAndPosition(List<string> sectionCodes, string positionCode)
         {
-            var budget = _context.Budgets.Where(p => sectionCodes.Contains(p.SectionCode) && p.PositionCode == positionCode).Select(p => p.Actual).Sum();
+            var budget = _context.Budgets.Where(p => sectionCodes.Contains(p.SectionCode) && p.PositionCode == positionCode).Select(p => p.Budget1).Sum();
             return budget.Value;
         }
     }
