@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using BLL.Workflow._IAppServices;
 using BLL.Workflow._IAppServices.BasicData;
 using BLL.Workflow._IAppServices.RecruitRequests;
 using DAL.Workflow.ApplicationContext;
@@ -11,6 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Models.Workflow;
 using Models.Workflow.BasicData.Dto;
 using Models.Workflow.RecruitRequests.Dto;
+using SharedKernel.Global;
 using Xunit;
 
 namespace Workflow.Tests
@@ -49,9 +51,19 @@ namespace Workflow.Tests
             }
         }
 
-        private T Service<T>(IServiceScope scope)
+        /// <summary>The service as a controller readies it: log data and mail settings of the acting user.</summary>
+        private T Service<T>(IServiceScope scope, int actionBy = 0)
         {
-            return scope.ServiceProvider.GetRequiredService<T>();
+            var service = scope.ServiceProvider.GetRequiredService<T>();
+            if (service is ILogData log)
+            {
+                log.LogData = HeaderData.CreateLogData("127.0.0.1", actionBy, 0, "test", false);
+            }
+            if (service is ISendMailData mail)
+            {
+                mail.SendMailData = HeaderData.SendMailData(false, false);
+            }
+            return service;
         }
 
         private static WfMasterRequestDto Request(int requestTypeId, int employeeCode)
@@ -67,19 +79,19 @@ namespace Workflow.Tests
             {
                 var service = Service<INewJobRequestAppService>(scope);
                 var dto = Request(26, 5001);
-                dto.NewJobRequestNavigations = new NewJobRequestDto { JobName = "Analyst", SectionCode = "S5001" };
+                dto.NewJobRequestNavigations = new NewJobRequestDto { Name = "Analyst", SectionCode = "S5001" };
                 await service.SaveNewJobRequest(dto);
                 var saved = await service.GetById(dto.MasterRequestCode.Value);
-                Assert.Equal("Analyst", saved.NewJobRequestNavigations.JobName);
+                Assert.Equal("Analyst", saved.NewJobRequestNavigations.Name);
                 var signature = Assert.Single(saved.WfMasterRequestsSignatures);
                 Assert.Equal(5002, signature.UserCode);
                 Assert.Equal(1, signature.Turn);
 
-                saved.NewJobRequestNavigations.JobName = "Engineer";
+                saved.NewJobRequestNavigations.Name = "Engineer";
                 saved.ModifiedBy = 5001;
                 saved.ModificationDate = DateTime.Now;
                 await service.SaveNewJobRequest(saved);
-                Assert.Equal("Engineer", service.GetWithOutSigById(dto.MasterRequestCode.Value).NewJobRequestNavigations.JobName);
+                Assert.Equal("Engineer", service.GetWithOutSigById(dto.MasterRequestCode.Value).NewJobRequestNavigations.Name);
                 var found = service.GetAll(new RequestSearchDto { SrchEmployeeId = 5001, PagingRequest = new PagingRequest { PageSize = 10 } });
                 Assert.Contains(found.Items, p => p.MasterRequestCode == dto.MasterRequestCode);
                 Assert.Equal(1, await service.Remove(dto.MasterRequestCode.Value, 5001) > 0 ? 1 : 0);

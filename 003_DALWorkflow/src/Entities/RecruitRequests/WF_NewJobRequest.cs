@@ -11,6 +11,8 @@ namespace DAL.Workflow.Entities.RecruitRequests
         }
 
         public int MasterRequestCode { get; set; }
+        public string Name { get; set; }
+        public string Arabic_Name { get; set; }
         public string SectionCode { get; set; }
         public int? EmployeeGradeCode { get; set; }
         public byte? GeneralTypeCode { get; set; }
