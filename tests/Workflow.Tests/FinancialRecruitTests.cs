@@ -3,7 +3,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow._IAppServices.BasicData;
+using BLL.Workflow._IAppServices.FinancialRequests;
 using BLL.Workflow._IAppServices.RecruitRequests;
+using DAL.Workflow;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
 using DAL.Workflow.Entities.BasicData;
@@ -11,6 +13,7 @@ using DALTATO.ExtensionMethods.Paging;
 using Microsoft.Extensions.DependencyInjection;
 using Models.Workflow;
 using Models.Workflow.BasicData.Dto;
+using Models.Workflow.FinancialRequests.Dto;
 using Models.Workflow.RecruitRequests.Dto;
 using SharedKernel.Global;
 using Xunit;
@@ -43,6 +46,15 @@ namespace Workflow.Tests
                 if (context.Find<UserType>(15) == null)
                 {
                     context.Add(new UserType { UserTypeCode = 15, Name = "Specified user", ArabicName = "Specified user" });
+                }
+                var templates = context.Set<EmailTemplate>().Select(p => p.EmailTemplateTypeCode).ToList();
+                foreach (int code in Enum.GetValues(typeof(EmailTemplateCodes)).Cast<int>().Distinct().Where(c => !templates.Contains(c)))
+                {
+                    context.Add(new EmailTemplate { EmailTemplateTypeCode = code, Subject = "Request", Body = "Request" });
+                }
+                foreach (int type in new[] { 29, 30, 31 }.Where(t => !context.Set<MobileNotificationTemplate>().Any(p => p.NotificationType == t && p.RequestTypeCode == requestTypeId)))
+                {
+                    context.Add(new MobileNotificationTemplate { NotificationType = type, RequestTypeCode = requestTypeId, Title = "Request", Arabic_Title = "Request", Body = "Request", Arabic_Body = "Request" });
                 }
                 context.Add(new WfTrack { TrackId = trackId, TrackName = "Track " + trackId, TrackNameEn = "Track " + trackId, RequestTypeId = requestTypeId, IsOrdered = true });
                 context.Add(new WfTrackDetail { TrackId = trackId, StepNumber = 1, UserTypeId = 15, UserId = signerCode });
@@ -85,7 +97,7 @@ namespace Workflow.Tests
                 Assert.Equal("Analyst", saved.NewJobRequestNavigations.Name);
                 var signature = Assert.Single(saved.WfMasterRequestsSignatures);
                 Assert.Equal(5002, signature.UserCode);
-                Assert.Equal(1, signature.Turn);
+                Assert.Equal(0, signature.Turn);
 
                 saved.NewJobRequestNavigations.Name = "Engineer";
                 saved.ModifiedBy = 5001;
@@ -95,6 +107,42 @@ namespace Workflow.Tests
                 var found = service.GetAll(new RequestSearchDto { SrchEmployeeId = 5001, PagingRequest = new PagingRequest { PageSize = 10 } });
                 Assert.Contains(found.Items, p => p.MasterRequestCode == dto.MasterRequestCode);
                 Assert.Equal(1, await service.Remove(dto.MasterRequestCode.Value, 5001) > 0 ? 1 : 0);
+            }
+        }
+
+        [Fact]
+        public async Task LoanRequestIsFiledWithinItsLimitAndApprovedAlongItsTrack()
+        {
+            Track(17, 5020, 5020, 5021);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Find<Employee>(5020).TotalSalary = 1000;
+                context.Add(new LoanType { LoanTypeCode = 5020, Name = "Loan", Arabic_Name = "Loan", LoanCategoryCode = 2 });
+                context.Add(new LoanTypeDetials { LoanTypeCode = 5020, LoanDependOnCode = 1, LoanMonthlyNumberPerMonth = 1, MaxLoanMonthlyNumberPerYear = 5, MaxNumberForInstallmentsCount = 12, LoanMonthlyPercentageFromSalary = 50, LoanInstallmentsExceedEmployeeContractEnd = true });
+                context.SaveChanges();
+            }
+            var loan = new LoanRequestDto { EmployeeId = 5020, LoanTypeCode = 5020, RequestDate = DateTime.Today, LoanAmount = 600, NumberOfInstallments = 4, RecordAddBy = 5020, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ILoanRequestAppService>(scope, 5020);
+                await Assert.ThrowsAnyAsync<Exception>(() => service.SaveLoanRequest(loan));
+                loan.LoanAmount = 400;
+                await service.SaveLoanRequest(loan);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<ILoanRequestSignaturesAppService>(scope, 5021);
+                var pending = Assert.Single(await signatures.GetLoanRequestsSignatures(loan.LoanRequestId.Value));
+                Assert.Equal(5021, pending.UserId);
+                Assert.ThrowsAny<Exception>(() => signatures.SaveSignature(new LoanRequestSignatureDto { LoanRequestSignatureId = pending.LoanRequestSignatureId, LoanRequestId = loan.LoanRequestId.Value, UserId = 5020, Approved = 1, SignatureDate = DateTime.Now }));
+                Assert.Equal(0, signatures.SaveSignature(new LoanRequestSignatureDto { LoanRequestSignatureId = pending.LoanRequestSignatureId, LoanRequestId = loan.LoanRequestId.Value, UserId = 5021, Approved = 1, SignatureDate = DateTime.Now }));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ILoanRequestAppService>(scope, 5020);
+                Assert.Equal(1, service.GetById(loan.LoanRequestId.Value).DepartmentApproval);
+                Assert.ThrowsAny<Exception>(() => service.Remove(loan.LoanRequestId.Value, 5020));
             }
         }
 

@@ -2,7 +2,7 @@ namespace DAL.Workflow
 {
     public enum RequestTurns
     {
-        First = 1,
+        First = 0,
         Second = 2
     }
 }
