@@ -52,7 +52,7 @@ namespace Workflow.Tests
                 {
                     context.Add(new EmailTemplate { EmailTemplateTypeCode = code, Subject = "Request", Body = "Request" });
                 }
-                foreach (int type in new[] { 29, 30, 31 }.Where(t => !context.Set<MobileNotificationTemplate>().Any(p => p.NotificationType == t && p.RequestTypeCode == requestTypeId)))
+                foreach (int type in new[] { 1, 2, 3, 29, 30, 31 }.Where(t => !context.Set<MobileNotificationTemplate>().Any(p => p.NotificationType == t && p.RequestTypeCode == requestTypeId)))
                 {
                     context.Add(new MobileNotificationTemplate { NotificationType = type, RequestTypeCode = requestTypeId, Title = "Request", Arabic_Title = "Request", Body = "Request", Arabic_Body = "Request" });
                 }
@@ -143,6 +143,30 @@ namespace Workflow.Tests
                 var service = Service<ILoanRequestAppService>(scope, 5020);
                 Assert.Equal(1, service.GetById(loan.LoanRequestId.Value).DepartmentApproval);
                 Assert.ThrowsAny<Exception>(() => service.Remove(loan.LoanRequestId.Value, 5020));
+            }
+        }
+
+        [Fact]
+        public async Task PromotionRequestIsFiledAndRefusedAlongItsTrack()
+        {
+            Track(19, 5030, 5030, 5031);
+            var promotion = new PromotionRequestDto { EmployeeCode = 5030, EffectDate = DateTime.Today, Comment = "promote", CreatedBy = 5030, CreationDate = DateTime.Now, PromotionRequestDetailNavigation = new System.Collections.Generic.List<PromotionRequestDetailDto>() };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<IPromotionRequestAppService>(scope, 5030).SavePromotionRequest(promotion);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<IPromotionRequestSignaturAppService>(scope, 5031);
+                var pending = Assert.Single(await signatures.GetPromotionRequestSignatures(promotion.PromotionRequestCode.Value));
+                Assert.Equal(5031, pending.UserCode);
+                var refusal = new PromotionRequestSignatureDto { PromotionRequestSignatureCode = pending.PromotionRequestSignatureCode, PromotionRequestCode = promotion.PromotionRequestCode.Value, UserCode = 5031, Approved = 2, SignatureComment = "no", SignatureDate = DateTime.Now };
+                signatures.SaveSignature(refusal);
+                Assert.ThrowsAny<Exception>(() => signatures.SaveSignature(refusal));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(2, Service<IPromotionRequestAppService>(scope).GetById(promotion.PromotionRequestCode.Value).DepartmentApproval);
             }
         }
 

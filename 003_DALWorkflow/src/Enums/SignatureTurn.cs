@@ -4,8 +4,8 @@ namespace DAL.Workflow
     {
         NextTurn = 1,
         CurrentTurn = 2,
-        ActionTaken = 3,
-        NotPendingYourTurn = 4,
-        Pending = 5
+        ActionTaken = 1,
+        NotPendingYourTurn = 2,
+        Pending = 0
     }
 }

@@ -2,7 +2,7 @@ namespace DAL.Workflow.Enums
 {
     public enum UserTurn
     {
-        AutoRequest = 1,
+        AutoRequest = 0,
         OthersApprovals = 2
     }
 }
