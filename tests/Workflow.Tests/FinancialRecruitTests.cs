@@ -171,6 +171,36 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task NewEmployeesRequestIsFiledAndApprovedAlongItsTrack()
+        {
+            Track(52, 5040, 5040, 5041);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new Position { PositionCode = "P5040", Name = "Clerk", ArabicName = "Clerk" });
+                context.SaveChanges();
+            }
+            var request = new NewEmployeesRequestDto { PositionCode = "P5040", RequiredNumber = 2, RequestDate = DateTime.Today, CreatedBy = 5040, CreationDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<INewEmployeesRequestService>(scope, 5040).SaveNewEmployeesRequest(request, 0, 5040);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<INewEmployeesRequestSignatureService>(scope, 5041);
+                var pending = Assert.Single(await signatures.GetNewEmployeesRequestSignature(request.NewEmployeesRequestCode.Value));
+                Assert.Equal(5041, pending.UserCode);
+                signatures.SaveSignature(new NewEmployeesRequestSignatureDto { NewEmployeesRequestSignatureCode = pending.NewEmployeesRequestSignatureCode, NewEmployeesRequestCode = request.NewEmployeesRequestCode.Value, UserCode = 5041, Approved = 1, SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<INewEmployeesRequestService>(scope);
+                Assert.Equal(1, service.GetById(request.NewEmployeesRequestCode.Value).DepartmentApproval);
+                Assert.Contains(service.GetAll(new RequestSearchDto { SrchUserId = 5040, DeptAccepted = true, PagingRequest = new PagingRequest { PageSize = 10 } }).Items, p => p.NewEmployeesRequestCode == request.NewEmployeesRequestCode);
+            }
+        }
+
+        [Fact]
         public void BasicDataServicesListAddEditAndCountVacancies()
         {
             var type = new ScholarshipTypeDto { Name = "Master", Arabic_Name = "M" };
