@@ -201,6 +201,35 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task SocialCareRequestIsFiledWithinItsTypeAndRemoved()
+        {
+            Track(65, 5050, 5050, 5051);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Find<Employee>(5050).LevelCode = 50;
+                var type = new SocialCareType { SocialCareTypeCode = 5050, Name = "Hotel", Arabic_Name = "Hotel" };
+                type.SocialCareTypeDetialsNavigation.Add(new SocialCareTypeDetials { LevelCode = 50, DueValue = 1000, EmployeePercentage = 20, MaxInstallmentsCount = 3 });
+                context.Add(type);
+                context.SaveChanges();
+            }
+            var dto = Request(65, 5050);
+            dto.SocialCareRequestNavigations = new SocialCareRequestDto { SocialCareTypeCode = 5050, StartBookingDate = DateTime.Today.AddDays(5), EndBookingDate = DateTime.Today.AddDays(7), HotelName = "Inn", IndividualsNumber = 2, Cost = 500, LoanInstallments = 4 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ISocialCareRequestAppService>(scope, 5050);
+                await Assert.ThrowsAnyAsync<Exception>(() => service.SaveSocialCareRequest(dto));
+                dto.SocialCareRequestNavigations.LoanInstallments = 2;
+                await service.SaveSocialCareRequest(dto);
+                var saved = await service.GetById(dto.MasterRequestCode.Value);
+                Assert.Equal(1000, saved.SocialCareRequestNavigations.DueValue);
+                Assert.Equal(5051, Assert.Single(saved.WfMasterRequestsSignatures).UserCode);
+                Assert.Contains((await service.GetAll(new RequestSearchDto { SrchEmployeeId = 5050, PagingRequest = new PagingRequest { PageSize = 10 } })).Items, p => p.MasterRequestCode == dto.MasterRequestCode);
+                Assert.True(await service.Remove(dto.MasterRequestCode.Value, 5050) > 0);
+            }
+        }
+
+        [Fact]
         public void BasicDataServicesListAddEditAndCountVacancies()
         {
             var type = new ScholarshipTypeDto { Name = "Master", Arabic_Name = "M" };
