@@ -230,6 +230,44 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task TransferRequestIsFiledRefusedToAnotherEditorAndRemoved()
+        {
+            Track(29, 5060, 5060, 5061);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new Division { DivisionCode = "V5060", Name = "Division", ArabicName = "Division" });
+                context.Add(new Department { DepartmentCode = "D5060", DivisionCode = "V5060", Name = "Department", ArabicName = "Department" });
+                context.Add(new Section { SectionCode = "S5060", DepartmentCode = "D5060", Name = "Section", ArabicName = "Section" });
+                context.Add(new Position { PositionCode = "P5060", Name = "Clerk", ArabicName = "Clerk" });
+                if (context.Find<Levels>((byte)60) == null)
+                {
+                    context.Add(new Levels { LevelCode = 60, Name = "Level", Arabic_Name = "Level" });
+                }
+                var employee = context.Find<Employee>(5060);
+                employee.DivisionCode = "V5060";
+                employee.DepartmentCode = "D5060";
+                employee.SectionCode = "S5060";
+                employee.PositionCode = "P5060";
+                context.SaveChanges();
+            }
+            var dto = Request(29, 5060);
+            dto.TransferRequestNavigations = new TransferRequestDto { CostCenter = "C1", NewCostCenter = "C2", OldLevelCode = 60 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ITransferRequestFromDepartmentService>(scope, 5060);
+                await service.SaveTransferRequestFromDepartment(dto, 5060);
+                var saved = service.GetById(dto.MasterRequestCode.Value);
+                Assert.Equal("C2", saved.TransferRequestNavigations.NewCostCenter);
+                Assert.Equal(5061, Assert.Single(saved.WfMasterRequestsSignatures).UserCode);
+                saved.ModifiedBy = 5061;
+                await Assert.ThrowsAnyAsync<Exception>(() => service.SaveTransferRequestFromDepartment(saved, 5061));
+                Assert.Contains(service.GetAll(new RequestSearchDto { SrchEmployeeId = 5060, PagingRequest = new PagingRequest { PageSize = 10 } }).Items, p => p.MasterRequestCode == dto.MasterRequestCode);
+                Assert.True(await service.Remove(dto.MasterRequestCode.Value, 5060) > 0);
+            }
+        }
+
+        [Fact]
         public void BasicDataServicesListAddEditAndCountVacancies()
         {
             var type = new ScholarshipTypeDto { Name = "Master", Arabic_Name = "M" };
