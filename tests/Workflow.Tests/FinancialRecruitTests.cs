@@ -268,6 +268,32 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task FinancialPaymentRequestIsFiledOnItsTrackAndRemoved()
+        {
+            Track(41, 5070, 5070, 5071);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new FinancialPaymentType { FinancialPaymentTypeCode = 5070, Name = "Invoice", Arabic_Name = "Invoice" });
+                context.SaveChanges();
+            }
+            var dto = Request(41, 5070);
+            dto.TrackCode = 5070;
+            dto.FinancialPaymentRequestNavigations = new FinancialPaymentRequestDto { FinancialPaymentTypeCode = 5070, InvoiceNumber = "INV-1", InvoiceAmount = 250 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IFinancialPaymentRequestAppService>(scope, 5070);
+                await service.SaveFinancialPaymentRequest(dto);
+                var saved = await service.GetById(dto.MasterRequestCode.Value);
+                Assert.Equal("INV-1", saved.FinancialPaymentRequestNavigations.InvoiceNumber);
+                Assert.Equal(5071, Assert.Single(saved.WfMasterRequestsSignatures).UserCode);
+                Assert.Contains((await service.GetAll(new RequestSearchDto { SrchEmployeeId = 5070, PagingRequest = new PagingRequest { PageSize = 10 } })).Items, p => p.MasterRequestCode == dto.MasterRequestCode);
+                await Assert.ThrowsAnyAsync<Exception>(() => service.Remove(dto.MasterRequestCode.Value, 5071));
+                Assert.True(await service.Remove(dto.MasterRequestCode.Value, 5070) > 0);
+            }
+        }
+
+        [Fact]
         public void BasicDataServicesListAddEditAndCountVacancies()
         {
             var type = new ScholarshipTypeDto { Name = "Master", Arabic_Name = "M" };
