@@ -294,6 +294,32 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task BonusRequestIsFiledAtItsTypesAmountAndRemoved()
+        {
+            Track(15, 5080, 5080, 5081);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new BonusType { BonusTypeCode = 5080, Name = "Bonus", Arabic_Name = "Bonus", Type = 1, Amount = 300 });
+                context.SaveChanges();
+            }
+            var dto = Request(15, 5080);
+            dto.BonusesRequestNavigations = new BonusesRequestDto { BonusTypeCode = 5080, BonusAmount = 400 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IBonusesRequestAppService>(scope, 5080);
+                await Assert.ThrowsAnyAsync<Exception>(() => service.SaveBonusesRequest(dto));
+                dto.BonusesRequestNavigations.BonusAmount = 300;
+                await service.SaveBonusesRequest(dto);
+                var saved = await service.GetById(dto.MasterRequestCode.Value);
+                Assert.Equal(300, saved.BonusesRequestNavigations.BonusAmount);
+                Assert.Equal(5081, Assert.Single(saved.WfMasterRequestsSignatures).UserCode);
+                Assert.Contains((await service.GetAll(new RequestSearchDto { SrchEmployeeId = 5080, PagingRequest = new PagingRequest { PageSize = 10 } })).Items, p => p.MasterRequestCode == dto.MasterRequestCode);
+                Assert.True(await service.Remove(dto.MasterRequestCode.Value, 5080) > 0);
+            }
+        }
+
+        [Fact]
         public void BasicDataServicesListAddEditAndCountVacancies()
         {
             var type = new ScholarshipTypeDto { Name = "Master", Arabic_Name = "M" };
