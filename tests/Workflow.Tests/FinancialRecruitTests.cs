@@ -135,6 +135,7 @@ namespace Workflow.Tests
                 var signatures = Service<ILoanRequestSignaturesAppService>(scope, 5021);
                 var pending = Assert.Single(await signatures.GetLoanRequestsSignatures(loan.LoanRequestId.Value));
                 Assert.Equal(5021, pending.UserId);
+                Assert.Equal(0, pending.Approved);
                 Assert.ThrowsAny<Exception>(() => signatures.SaveSignature(new LoanRequestSignatureDto { LoanRequestSignatureId = pending.LoanRequestSignatureId, LoanRequestId = loan.LoanRequestId.Value, UserId = 5020, Approved = 1, SignatureDate = DateTime.Now }));
                 Assert.Equal(0, signatures.SaveSignature(new LoanRequestSignatureDto { LoanRequestSignatureId = pending.LoanRequestSignatureId, LoanRequestId = loan.LoanRequestId.Value, UserId = 5021, Approved = 1, SignatureDate = DateTime.Now }));
             }
@@ -143,6 +144,8 @@ namespace Workflow.Tests
                 var service = Service<ILoanRequestAppService>(scope, 5020);
                 Assert.Equal(1, service.GetById(loan.LoanRequestId.Value).DepartmentApproval);
                 Assert.ThrowsAny<Exception>(() => service.Remove(loan.LoanRequestId.Value, 5020));
+                service.CancelRequest(loan.LoanRequestId.Value, 5020, DateTime.Now);
+                Assert.ThrowsAny<Exception>(() => service.CancelRequest(loan.LoanRequestId.Value, 5020, DateTime.Now));
             }
         }
 

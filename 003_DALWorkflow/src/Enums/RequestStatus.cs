@@ -19,7 +19,7 @@ namespace DAL.Workflow
         Refused = 2,
         Completed = 8,
         RefusedFromSignatory = 9,
-        Started = 10,
+        Started = 0,
         New = 0,
         InProgress = 0,
         NeedConfirm = 0
