@@ -137,6 +137,7 @@ namespace Workflow.Tests
                 Assert.Equal(5021, pending.UserId);
                 Assert.Equal(0, pending.Approved);
                 Assert.ThrowsAny<Exception>(() => signatures.SaveSignature(new LoanRequestSignatureDto { LoanRequestSignatureId = pending.LoanRequestSignatureId, LoanRequestId = loan.LoanRequestId.Value, UserId = 5020, Approved = 1, SignatureDate = DateTime.Now }));
+                Assert.ThrowsAny<Exception>(() => signatures.SaveSignature(new LoanRequestSignatureDto { LoanRequestSignatureId = pending.LoanRequestSignatureId, LoanRequestId = loan.LoanRequestId.Value, UserId = 5021, Approved = 3, SignatureDate = DateTime.Now }));
                 Assert.Equal(0, signatures.SaveSignature(new LoanRequestSignatureDto { LoanRequestSignatureId = pending.LoanRequestSignatureId, LoanRequestId = loan.LoanRequestId.Value, UserId = 5021, Approved = 1, SignatureDate = DateTime.Now }));
             }
             using (var scope = _factory.Services.CreateScope())
@@ -193,6 +194,7 @@ namespace Workflow.Tests
                 var signatures = Service<INewEmployeesRequestSignatureService>(scope, 5041);
                 var pending = Assert.Single(await signatures.GetNewEmployeesRequestSignature(request.NewEmployeesRequestCode.Value));
                 Assert.Equal(5041, pending.UserCode);
+                Assert.ThrowsAny<Exception>(() => signatures.SaveSignature(new NewEmployeesRequestSignatureDto { NewEmployeesRequestSignatureCode = pending.NewEmployeesRequestSignatureCode, NewEmployeesRequestCode = request.NewEmployeesRequestCode.Value, UserCode = 5040, Approved = 1, SignatureDate = DateTime.Now }));
                 signatures.SaveSignature(new NewEmployeesRequestSignatureDto { NewEmployeesRequestSignatureCode = pending.NewEmployeesRequestSignatureCode, NewEmployeesRequestCode = request.NewEmployeesRequestCode.Value, UserCode = 5041, Approved = 1, SignatureDate = DateTime.Now });
             }
             using (var scope = _factory.Services.CreateScope())
