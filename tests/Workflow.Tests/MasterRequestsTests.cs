@@ -178,6 +178,20 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public void TheInboxIsReadPageByPageWithTheCountOfEveryMatch()
+        {
+            Setup(6201, true, 6202);
+            var codes = new[] { File(6201), File(6201, DateTime.Today.AddDays(-1)) };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsSignatureAppService>();
+                var pages = new[] { 1, 2 }.Select(index => service.GetRequestSignaturesByUser(new RequestSearchDto { SrchUserId = 6202, SrchMainType = 0, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = index, PageSize = 1 } })).ToList();
+                Assert.All(pages, page => Assert.Equal(2, page.Count));
+                Assert.Equal(codes.OrderBy(c => c), pages.Select(page => Assert.Single(page.Items).MasterRequestCode).OrderBy(c => c));
+            }
+        }
+
+        [Fact]
         public async Task TheSignerReadsItsInboxAndHistoryAndTheCreatorCancelsAnApprovedRequestOnce()
         {
             Setup(6051, true, 6052);
