@@ -41,7 +41,10 @@ namespace Workflow.Tests
                 context.SaveChanges();
                 context.Database.ExecuteSqlRaw("INSERT INTO FingerArea (FingerAreaCode, Name, Arabic_Name, IsVisible) VALUES (4050, 'Area 4050', 'Area 4050', 1)");
                 context.Database.ExecuteSqlRaw("INSERT INTO FingerAreaPoint (FingerAreaCode, Latitude, Longitude) VALUES (4050, 40.0, 50.0), (4050, 40.0, 50.1), (4050, 40.1, 50.1), (4050, 40.1, 50.0)");
-                context.Database.ExecuteSqlRaw("INSERT INTO FingerAreaEmployee (FingerAreaCode, EmployeeCode) VALUES (4050, 4050), (4050, 4051)");
+                // A hidden area is no area: a point inside it only is outside every area.
+                context.Database.ExecuteSqlRaw("INSERT INTO FingerArea (FingerAreaCode, Name, Arabic_Name, IsVisible) VALUES (4060, 'Area 4060', 'Area 4060', 0)");
+                context.Database.ExecuteSqlRaw("INSERT INTO FingerAreaPoint (FingerAreaCode, Latitude, Longitude) VALUES (4060, 60.0, 70.0), (4060, 60.0, 70.1), (4060, 60.1, 70.1), (4060, 60.1, 70.0)");
+                context.Database.ExecuteSqlRaw("INSERT INTO FingerAreaEmployee (FingerAreaCode, EmployeeCode) VALUES (4050, 4050), (4050, 4051), (4060, 4050)");
                 context.Database.ExecuteSqlRaw("INSERT INTO ConfigParameter (ConfigKey, ConfigValue, ConfigCategoryCode) SELECT 'CanAddEmployeesForFingerArea', 'true', 0 WHERE NOT EXISTS (SELECT 1 FROM ConfigParameter WHERE ConfigKey = 'CanAddEmployeesForFingerArea')");
                 byEmployee = Convert.ToBoolean(context.Database.SqlQueryRaw<string>("SELECT ConfigValue AS Value FROM ConfigParameter WHERE ConfigKey = 'CanAddEmployeesForFingerArea'").AsEnumerable().First());
             }
@@ -50,6 +53,7 @@ namespace Workflow.Tests
                 var service = scope.ServiceProvider.GetRequiredService<IFingerAreaAppService>();
                 Assert.Equal(4050, service.AddFingerAreaCheckPointLog(CheckIn(4050, "device-4050", 40.05, 50.05), 4050).FingerAreaCode);
                 Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4050, "device-4050", 41.0, 51.0), 4050));
+                Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4050, "device-4050", 60.05, 70.05), 4050));
                 Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4050, "device-other", 40.05, 50.05), 4050));
                 Assert.Throws<CustomException>(() => service.AddFingerAreaCheckPointLog(CheckIn(4051, "device-4050", 40.05, 50.05), 4051));
                 if (byEmployee)
