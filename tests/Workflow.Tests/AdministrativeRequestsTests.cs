@@ -25,9 +25,10 @@ namespace Workflow.Tests
         }
 
         /// <summary>Employee 3000+10n, signer 3001+10n (user type 15 on step 1), track 3000+n of the type.</summary>
-        private (int Employee, int Signer, int Track) Setup(int n, int requestType, int userType = 15)
+        private (int Employee, int Signer, int Track) Setup(int n, int requestType, int userType = 15, int track = 0)
         {
-            int employee = 3000 + 10 * n, signer = employee + 1, track = 3000 + n;
+            int employee = 3000 + 10 * n, signer = employee + 1;
+            track = track == 0 ? 3000 + n : track;
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
@@ -426,6 +427,26 @@ namespace Workflow.Tests
             {
                 var read = Service<IResignationRequestAppService>(scope).GetById(dto.ResignationRequestCode.Value).Result;
                 Assert.Equal(DateTime.Today.AddDays(30), read.ResignationDate);
+            }
+        }
+    
+        [Fact]
+        public void AirTicketRequestIsFiled()
+        {
+            var (employee, signer, track) = Setup(20, 1, 15, 3120);
+            Template(41);
+            Lookup(3120, new DAL.Workflow.Entities.BasicData.AirTicketCondition { AirTicketConditionCode = 3120, Name = "One way", Arabic_Name = "One way" });
+            Lookup(3120, new DAL.Workflow.Entities.BasicData.Airlines { AirlineCode = 3120, Name = "Air", Arabic_Name = "Air" });
+            Lookup(3120, new AirTicketDue { AirTicketDueCode = 3120, EmployeeCode = employee, AirlineCode = 3120 });
+            var dto = new AirTicketRequestDto { EmployeeCode = employee, TicketFromDate = DateTime.Today.AddDays(10), TicketToDate = DateTime.Today.AddDays(20), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, AirTicketConditionCode = 3120, GoingAirlineCode = 3120, AdultsCount = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IAirTicketRequestAppService>(scope, employee).SaveAirTicketRequest(dto).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var read = Service<IAirTicketRequestAppService>(scope).GetById(dto.AirTicketRequestCode.Value).Result;
+                Assert.Equal(signer, read.AirTicketRequestSignatures.Single().UserCode);
             }
         }
     }
