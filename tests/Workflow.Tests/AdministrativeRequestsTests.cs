@@ -431,10 +431,13 @@ namespace Workflow.Tests
         }
     
         [Fact]
-        public void AirTicketRequestIsFiled()
+        public void AirTicketRequestIsFiledAndSigned()
         {
             var (employee, signer, track) = Setup(20, 1, 15, 3120);
             Template(41);
+            Template(1);
+            Template(2);
+            Notices(1, Enumerable.Range(1, 80).ToArray());
             Lookup(3120, new DAL.Workflow.Entities.BasicData.AirTicketCondition { AirTicketConditionCode = 3120, Name = "One way", Arabic_Name = "One way" });
             Lookup(3120, new DAL.Workflow.Entities.BasicData.Airlines { AirlineCode = 3120, Name = "Air", Arabic_Name = "Air" });
             Lookup(3120, new AirTicketDue { AirTicketDueCode = 3120, EmployeeCode = employee, AirlineCode = 3120 });
@@ -445,8 +448,130 @@ namespace Workflow.Tests
             }
             using (var scope = _factory.Services.CreateScope())
             {
-                var read = Service<IAirTicketRequestAppService>(scope).GetById(dto.AirTicketRequestCode.Value).Result;
-                Assert.Equal(signer, read.AirTicketRequestSignatures.Single().UserCode);
+                var signature = Service<IAirTicketRequestAppService>(scope).GetById(dto.AirTicketRequestCode.Value).Result.AirTicketRequestSignatures.Single();
+                Assert.Equal(signer, signature.UserCode);
+                Service<IAirTicketRequestSignaturesAppService>(scope, signer).SaveSignature(new AirTicketRequestSignatureDto { AirTicketRequestSignatureCode = signature.AirTicketRequestSignatureCode, AirTicketRequestCode = dto.AirTicketRequestCode.Value, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IAirTicketRequestAppService>(scope).GetById(dto.AirTicketRequestCode.Value).Result.DepartmentApproval);
+            }
+        }
+
+        /// <summary>Sets a config value for the test's run and gives back the old one (null when there was none).</summary>
+        private string Config(string key, string value)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                var row = context.Find<ConfigParameter>(key);
+                var old = row?.ConfigValue;
+                if (row == null && value != null)
+                {
+                    context.Add(new ConfigParameter { ConfigKey = key, ConfigValue = value });
+                }
+                else if (row != null && value == null)
+                {
+                    context.Remove(row);
+                }
+                else if (row != null)
+                {
+                    row.ConfigValue = value;
+                }
+                context.SaveChanges();
+                return old;
+            }
+        }
+
+        [Fact]
+        public void ResignationRequestIsEditedRemovedAndRefusedAfterASignature()
+        {
+            var (employee, signer, track) = Setup(22, 9, 15, 3122);
+            Template(116);
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResignationRequestAppService>(scope, employee);
+                service.SaveResignationRequest(dto).Wait();
+                dto.ModifiedBy = employee;
+                dto.ResignationDate = DateTime.Today.AddDays(31);
+                service.SaveResignationRequest(dto).Wait();
+                Assert.ThrowsAsync<CustomException>(() => service.Remove(dto.ResignationRequestCode.Value, signer)).Wait();
+                Assert.True(service.Remove(dto.ResignationRequestCode.Value, employee).Result > 0);
+            }
+            dto.ResignationRequestCode = null;
+            dto.ModifiedBy = null;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+            }
+            var code = dto.ResignationRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signature = Service<IResignationRequestAppService>(scope).GetById(code).Result.ResignationRequestSignatures.Single();
+                Service<IResignationRequestSignaturesAppService>(scope, signer).SaveSignature(new ResignationRequestSignatureDto { ResignationRequestSignatureCode = signature.ResignationRequestSignatureCode, ResignationRequestCode = code, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResignationRequestAppService>(scope, employee);
+                Assert.Equal(1, service.GetById(code).Result.DepartmentApproval);
+                dto.ModifiedBy = employee;
+                Assert.ThrowsAsync<CustomException>(() => service.SaveResignationRequest(dto)).Wait();
+                Assert.ThrowsAsync<CustomException>(() => service.Remove(code, employee)).Wait();
+            }
+        }
+
+        [Fact]
+        public void ApprovedResignationOpensADisclaimerThatIsSigned()
+        {
+            var (employee, signer, track) = Setup(23, 9, 15, 3123);
+            var (_, clearer, disclaimerTrack) = Setup(24, 10, 15, 3124);
+            Template(116);
+            foreach (var code in new[] { 1, 2, 3, 4, 5, 6 })
+            {
+                Template(code);
+            }
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            Notices(10, Enumerable.Range(1, 80).ToArray());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Add(new WfEmployeeTrack { EmployeeCode = employee, RequestTypeId = 10, TrackId = disclaimerTrack });
+                context.SaveChanges();
+            }
+            var old = Config("WFAddDisclaimerRequestAfterResignationApproval", "true");
+            try
+            {
+                var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+                }
+                var requestCode = dto.ResignationRequestCode.Value;
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var signature = Service<IResignationRequestAppService>(scope).GetById(requestCode).Result.ResignationRequestSignatures.Single();
+                    Service<IResignationRequestSignaturesAppService>(scope, signer).SaveSignature(new ResignationRequestSignatureDto { ResignationRequestSignatureCode = signature.ResignationRequestSignatureCode, ResignationRequestCode = requestCode, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
+                }
+                DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature disclaimer;
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    disclaimer = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.RequestCode == requestCode && p.RequestTypeId == 9);
+                    Assert.Equal(clearer, disclaimer.UserCode);
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Service<IDisclaimerSignaturesAppService>(scope, clearer).SaveDisclaimerSignature(new DisclaimerSignatureDto { DisclaimerRequestSignatureCode = disclaimer.DisclaimerRequestSignatureCode, RequestCode = requestCode, RequestTypeId = 9, UserCode = clearer, Approved = 1, SignatureDate = DateTime.Now });
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Assert.Equal(1, scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.DisclaimerRequestSignatureCode == disclaimer.DisclaimerRequestSignatureCode).Approved);
+                }
+            }
+            finally
+            {
+                Config("WFAddDisclaimerRequestAfterResignationApproval", old);
             }
         }
     }
