@@ -374,12 +374,9 @@ namespace Workflow.Tests
             }
         }
     
-        [Fact]
-        public void OverTimeRequestIsFiledSignedAndRefusedOverItsHourLimit()
+        /// <summary>The overtime settings the filing reads, added when missing.</summary>
+        private void OverTimeSettings()
         {
-            var (employee, signer, track) = Setup(15, 5, 1);
-            Template(124);
-            Notices(5, Enumerable.Range(1, 80).ToArray());
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
@@ -390,6 +387,15 @@ namespace Workflow.Tests
                 }
                 context.SaveChanges();
             }
+        }
+
+        [Fact]
+        public void OverTimeRequestIsFiledSignedAndRefusedOverItsHourLimit()
+        {
+            var (employee, signer, track) = Setup(15, 5, 1);
+            Template(124);
+            Notices(5, Enumerable.Range(1, 80).ToArray());
+            OverTimeSettings();
             var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
             using (var scope = _factory.Services.CreateScope())
             {
@@ -572,6 +578,53 @@ namespace Workflow.Tests
             finally
             {
                 Config("WFAddDisclaimerRequestAfterResignationApproval", old);
+            }
+        }
+    
+        [Fact]
+        public void OverTimeRequestApprovedByTheDepartmentIsSignedAlongItsFinalTrack()
+        {
+            var (employee, signer, track) = Setup(25, 5, 1, 3125);
+            var (_, finalSigner, finalTrack) = Setup(26, 5, 15, 3126);
+            foreach (var code in new[] { 90, 91, 92, 93, 94, 95, 124, 143, 144, 145 })
+            {
+                Template(code);
+            }
+            Notices(5, Enumerable.Range(1, 80).ToArray());
+            Notices(6, Enumerable.Range(1, 80).ToArray());
+            OverTimeSettings();
+            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-25", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IOverTimeRequestAppService>(scope, employee).SaveOverTimeRequest(dto, 0).Wait();
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequest>().Single(p => p.OverTimeRequestId == dto.OverTimeRequestId.Value).FinalApprovalTrackCode = finalTrack;
+                context.SaveChanges();
+            }
+            var id = dto.OverTimeRequestId.Value;
+            var old = Config("WFOverTimeFinalRequired", "true");
+            try
+            {
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var signature = Service<IOverTimeRequestAppService>(scope).GetById(id).Result.WfOverTimeRequestSignatures.Single();
+                    Service<IOverTimeRequestSignaturesAppService>(scope, signer).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = id, UserId = signer, Approved = 1, SignatureDate = DateTime.Now });
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var final = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id);
+                    Assert.Equal(finalSigner, final.UserId);
+                    Service<IOverTimeRequestFinalSignaturesAppService>(scope, finalSigner).SaveOverTimeFinalSignature(new OverTimeRequestFinalSignatureDto { OverTimeRequestFinalSignatureId = final.OverTimeRequestFinalSignatureId, OverTimeRequestId = id, UserId = finalSigner, Approved = 1, SignatureDate = DateTime.Now, CostCenter = "CC1" });
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                    Assert.Equal(1, context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id).Approved);
+                }
+            }
+            finally
+            {
+                Config("WFOverTimeFinalRequired", old);
             }
         }
     }
