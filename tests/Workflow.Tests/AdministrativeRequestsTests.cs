@@ -490,7 +490,7 @@ namespace Workflow.Tests
         }
 
         [Fact]
-        public void ResignationRequestIsEditedRemovedAndRefusedAfterASignature()
+        public void ResignationRequestIsEditedRemovedSignedAndCancelledOnce()
         {
             var (employee, signer, track) = Setup(22, 9, 15, 3122);
             Template(116);
@@ -525,6 +525,16 @@ namespace Workflow.Tests
                 dto.ModifiedBy = employee;
                 Assert.ThrowsAsync<CustomException>(() => service.SaveResignationRequest(dto)).Wait();
                 Assert.ThrowsAsync<CustomException>(() => service.Remove(code, employee)).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).CancelRequest(code, employee, DateTime.Now);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var cancel = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.ResignationRequest>().Include(p => p.ResignationRequestSignatures).Single(p => p.CancelRequestNumber == code);
+                Assert.Equal(signer, cancel.ResignationRequestSignatures.Single().UserCode);
+                Assert.Throws<NotExistException>(() => Service<IResignationRequestAppService>(scope).CancelRequest(code, employee, DateTime.Now));
             }
         }
 
