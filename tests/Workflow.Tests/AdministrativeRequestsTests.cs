@@ -437,7 +437,7 @@ namespace Workflow.Tests
         }
     
         [Fact]
-        public void AirTicketRequestIsFiledAndSigned()
+        public void AirTicketRequestIsFiledSignedAndRefusedWithoutAReturnAirline()
         {
             var (employee, signer, track) = Setup(20, 1, 15, 3120);
             Template(41);
@@ -460,7 +460,11 @@ namespace Workflow.Tests
             }
             using (var scope = _factory.Services.CreateScope())
             {
-                Assert.Equal(1, Service<IAirTicketRequestAppService>(scope).GetById(dto.AirTicketRequestCode.Value).Result.DepartmentApproval);
+                var service = Service<IAirTicketRequestAppService>(scope, employee);
+                Assert.Equal(1, service.GetById(dto.AirTicketRequestCode.Value).Result.DepartmentApproval);
+                var noReturn = new AirTicketRequestDto { EmployeeCode = employee, TicketFromDate = DateTime.Today.AddDays(40), TicketToDate = DateTime.Today.AddDays(50), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, AirTicketConditionCode = 7, AdultsCount = 1 };
+                Assert.Equal(Models.Workflow.AdministrativeRequests.Resource.AdministrativeRequestsRes.BackAirlineRequired, Assert.ThrowsAsync<CustomException>(() => service.SaveAirTicketRequest(noReturn)).Result.Message);
+                Assert.Null(noReturn.AirTicketRequestCode);
             }
         }
 
