@@ -25,9 +25,10 @@ namespace Workflow.Tests
         }
 
         /// <summary>Employee 3000+10n, signer 3001+10n (user type 15 on step 1), track 3000+n of the type.</summary>
-        private (int Employee, int Signer, int Track) Setup(int n, int requestType, int userType = 15)
+        private (int Employee, int Signer, int Track) Setup(int n, int requestType, int userType = 15, int track = 0)
         {
-            int employee = 3000 + 10 * n, signer = employee + 1, track = 3000 + n;
+            int employee = 3000 + 10 * n, signer = employee + 1;
+            track = track == 0 ? 3000 + n : track;
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
@@ -373,12 +374,9 @@ namespace Workflow.Tests
             }
         }
     
-        [Fact]
-        public void OverTimeRequestIsFiledSignedAndRefusedOverItsHourLimit()
+        /// <summary>The overtime settings the filing reads, added when missing.</summary>
+        private void OverTimeSettings()
         {
-            var (employee, signer, track) = Setup(15, 5, 1);
-            Template(124);
-            Notices(5, Enumerable.Range(1, 80).ToArray());
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
@@ -389,6 +387,15 @@ namespace Workflow.Tests
                 }
                 context.SaveChanges();
             }
+        }
+
+        [Fact]
+        public void OverTimeRequestIsFiledSignedAndRefusedOverItsHourLimit()
+        {
+            var (employee, signer, track) = Setup(15, 5, 1);
+            Template(124);
+            Notices(5, Enumerable.Range(1, 80).ToArray());
+            OverTimeSettings();
             var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
             using (var scope = _factory.Services.CreateScope())
             {
@@ -426,6 +433,212 @@ namespace Workflow.Tests
             {
                 var read = Service<IResignationRequestAppService>(scope).GetById(dto.ResignationRequestCode.Value).Result;
                 Assert.Equal(DateTime.Today.AddDays(30), read.ResignationDate);
+            }
+        }
+    
+        [Fact]
+        public void AirTicketRequestIsFiledSignedAndRefusedWithoutAReturnAirline()
+        {
+            var (employee, signer, track) = Setup(20, 1, 15, 3120);
+            Template(41);
+            Template(1);
+            Template(2);
+            Notices(1, Enumerable.Range(1, 80).ToArray());
+            Lookup(3120, new DAL.Workflow.Entities.BasicData.AirTicketCondition { AirTicketConditionCode = 3120, Name = "One way", Arabic_Name = "One way" });
+            Lookup(3120, new DAL.Workflow.Entities.BasicData.Airlines { AirlineCode = 3120, Name = "Air", Arabic_Name = "Air" });
+            Lookup(3120, new AirTicketDue { AirTicketDueCode = 3120, EmployeeCode = employee, AirlineCode = 3120 });
+            var dto = new AirTicketRequestDto { EmployeeCode = employee, TicketFromDate = DateTime.Today.AddDays(10), TicketToDate = DateTime.Today.AddDays(20), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, AirTicketConditionCode = 3120, GoingAirlineCode = 3120, AdultsCount = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IAirTicketRequestAppService>(scope, employee).SaveAirTicketRequest(dto).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signature = Service<IAirTicketRequestAppService>(scope).GetById(dto.AirTicketRequestCode.Value).Result.AirTicketRequestSignatures.Single();
+                Assert.Equal(signer, signature.UserCode);
+                Service<IAirTicketRequestSignaturesAppService>(scope, signer).SaveSignature(new AirTicketRequestSignatureDto { AirTicketRequestSignatureCode = signature.AirTicketRequestSignatureCode, AirTicketRequestCode = dto.AirTicketRequestCode.Value, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IAirTicketRequestAppService>(scope, employee);
+                Assert.Equal(1, service.GetById(dto.AirTicketRequestCode.Value).Result.DepartmentApproval);
+                var noReturn = new AirTicketRequestDto { EmployeeCode = employee, TicketFromDate = DateTime.Today.AddDays(40), TicketToDate = DateTime.Today.AddDays(50), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, AirTicketConditionCode = 7, AdultsCount = 1 };
+                Assert.Equal(Models.Workflow.AdministrativeRequests.Resource.AdministrativeRequestsRes.BackAirlineRequired, Assert.ThrowsAsync<CustomException>(() => service.SaveAirTicketRequest(noReturn)).Result.Message);
+                Assert.Null(noReturn.AirTicketRequestCode);
+            }
+        }
+
+        /// <summary>Sets a config value for the test's run and gives back the old one (null when there was none).</summary>
+        private string Config(string key, string value)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                var row = context.Find<ConfigParameter>(key);
+                var old = row?.ConfigValue;
+                if (row == null && value != null)
+                {
+                    context.Add(new ConfigParameter { ConfigKey = key, ConfigValue = value });
+                }
+                else if (row != null && value == null)
+                {
+                    context.Remove(row);
+                }
+                else if (row != null)
+                {
+                    row.ConfigValue = value;
+                }
+                context.SaveChanges();
+                return old;
+            }
+        }
+
+        [Fact]
+        public void ResignationRequestIsEditedRemovedSignedAndCancelledOnce()
+        {
+            var (employee, signer, track) = Setup(22, 9, 15, 3122);
+            Template(116);
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResignationRequestAppService>(scope, employee);
+                service.SaveResignationRequest(dto).Wait();
+                dto.ModifiedBy = employee;
+                dto.ResignationDate = DateTime.Today.AddDays(31);
+                service.SaveResignationRequest(dto).Wait();
+                Assert.ThrowsAsync<CustomException>(() => service.Remove(dto.ResignationRequestCode.Value, signer)).Wait();
+                Assert.True(service.Remove(dto.ResignationRequestCode.Value, employee).Result > 0);
+            }
+            dto.ResignationRequestCode = null;
+            dto.ModifiedBy = null;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+            }
+            var code = dto.ResignationRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signature = Service<IResignationRequestAppService>(scope).GetById(code).Result.ResignationRequestSignatures.Single();
+                Service<IResignationRequestSignaturesAppService>(scope, signer).SaveSignature(new ResignationRequestSignatureDto { ResignationRequestSignatureCode = signature.ResignationRequestSignatureCode, ResignationRequestCode = code, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResignationRequestAppService>(scope, employee);
+                Assert.Equal(1, service.GetById(code).Result.DepartmentApproval);
+                dto.ModifiedBy = employee;
+                Assert.ThrowsAsync<CustomException>(() => service.SaveResignationRequest(dto)).Wait();
+                Assert.ThrowsAsync<CustomException>(() => service.Remove(code, employee)).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).CancelRequest(code, employee, DateTime.Now);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var cancel = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.ResignationRequest>().Include(p => p.ResignationRequestSignatures).Single(p => p.CancelRequestNumber == code);
+                Assert.Equal(signer, cancel.ResignationRequestSignatures.Single().UserCode);
+                Assert.Throws<NotExistException>(() => Service<IResignationRequestAppService>(scope).CancelRequest(code, employee, DateTime.Now));
+            }
+        }
+
+        [Fact]
+        public void ApprovedResignationOpensADisclaimerThatIsSigned()
+        {
+            var (employee, signer, track) = Setup(23, 9, 15, 3123);
+            var (_, clearer, disclaimerTrack) = Setup(24, 10, 15, 3124);
+            Template(116);
+            foreach (var code in new[] { 1, 2, 3, 4, 5, 6 })
+            {
+                Template(code);
+            }
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            Notices(10, Enumerable.Range(1, 80).ToArray());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Add(new WfEmployeeTrack { EmployeeCode = employee, RequestTypeId = 10, TrackId = disclaimerTrack });
+                context.SaveChanges();
+            }
+            var old = Config("WFAddDisclaimerRequestAfterResignationApproval", "true");
+            try
+            {
+                var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+                }
+                var requestCode = dto.ResignationRequestCode.Value;
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var signature = Service<IResignationRequestAppService>(scope).GetById(requestCode).Result.ResignationRequestSignatures.Single();
+                    Service<IResignationRequestSignaturesAppService>(scope, signer).SaveSignature(new ResignationRequestSignatureDto { ResignationRequestSignatureCode = signature.ResignationRequestSignatureCode, ResignationRequestCode = requestCode, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
+                }
+                DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature disclaimer;
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    disclaimer = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.RequestCode == requestCode && p.RequestTypeId == 9);
+                    Assert.Equal(clearer, disclaimer.UserCode);
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Service<IDisclaimerSignaturesAppService>(scope, clearer).SaveDisclaimerSignature(new DisclaimerSignatureDto { DisclaimerRequestSignatureCode = disclaimer.DisclaimerRequestSignatureCode, RequestCode = requestCode, RequestTypeId = 9, UserCode = clearer, Approved = 1, SignatureDate = DateTime.Now });
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Assert.Equal(1, scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.DisclaimerRequestSignatureCode == disclaimer.DisclaimerRequestSignatureCode).Approved);
+                }
+            }
+            finally
+            {
+                Config("WFAddDisclaimerRequestAfterResignationApproval", old);
+            }
+        }
+    
+        [Fact]
+        public void OverTimeRequestApprovedByTheDepartmentIsSignedAlongItsFinalTrack()
+        {
+            var (employee, signer, track) = Setup(25, 5, 1, 3125);
+            var (_, finalSigner, finalTrack) = Setup(26, 5, 15, 3126);
+            foreach (var code in new[] { 90, 91, 92, 93, 94, 95, 124, 143, 144, 145 })
+            {
+                Template(code);
+            }
+            Notices(5, Enumerable.Range(1, 80).ToArray());
+            Notices(6, Enumerable.Range(1, 80).ToArray());
+            OverTimeSettings();
+            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-25", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IOverTimeRequestAppService>(scope, employee).SaveOverTimeRequest(dto, 0).Wait();
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequest>().Single(p => p.OverTimeRequestId == dto.OverTimeRequestId.Value).FinalApprovalTrackCode = finalTrack;
+                context.SaveChanges();
+            }
+            var id = dto.OverTimeRequestId.Value;
+            var old = Config("WFOverTimeFinalRequired", "true");
+            try
+            {
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var signature = Service<IOverTimeRequestAppService>(scope).GetById(id).Result.WfOverTimeRequestSignatures.Single();
+                    Service<IOverTimeRequestSignaturesAppService>(scope, signer).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = id, UserId = signer, Approved = 1, SignatureDate = DateTime.Now });
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var final = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id);
+                    Assert.Equal(finalSigner, final.UserId);
+                    Service<IOverTimeRequestFinalSignaturesAppService>(scope, finalSigner).SaveOverTimeFinalSignature(new OverTimeRequestFinalSignatureDto { OverTimeRequestFinalSignatureId = final.OverTimeRequestFinalSignatureId, OverTimeRequestId = id, UserId = finalSigner, Approved = 1, SignatureDate = DateTime.Now, CostCenter = "CC1" });
+                }
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                    Assert.Equal(1, context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id).Approved);
+                }
+            }
+            finally
+            {
+                Config("WFOverTimeFinalRequired", old);
             }
         }
     }
