@@ -31,7 +31,7 @@ namespace Workflow.Tests
         }
 
         /// <summary>Employee <paramref name="id"/> and signer id+1 on track id for the request type.</summary>
-        private void Setup(int id, int requestTypeId, params (string Key, string Value)[] config)
+        internal void Setup(int id, int requestTypeId, params (string Key, string Value)[] config)
         {
             // The program runs with no branch configured (BranchId 0); attachment folders need one.
             ConnectionManager.Branch ??= new BranchModel { BranchId = 1, DCenterFolderName = "branch" };
@@ -84,7 +84,7 @@ namespace Workflow.Tests
         }
 
         /// <summary>Adds the rows; a row whose key (first value) is already held is left as it is.</summary>
-        private void Save(params object[] rows)
+        internal void Save(params object[] rows)
         {
             using (var scope = _factory.Services.CreateScope())
             {
@@ -101,7 +101,7 @@ namespace Workflow.Tests
             }
         }
 
-        private T Service<T>(IServiceScope scope)
+        internal T Service<T>(IServiceScope scope)
         {
             var service = scope.ServiceProvider.GetRequiredService<T>();
             if (service is ILogData logData)
