@@ -78,7 +78,7 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
             current.SignatureTime = entity.SignatureTime;
             if (entity.Approved == 1)
             {
-                bool allowMulti = ConfigFlag(ConfigParametersKeys.WFAllowDoMultiSignatureForSameRequest, false);
+                bool allowMulti = _context.ConfigFlag(ConfigParametersKeys.WFAllowDoMultiSignatureForSameRequest, false);
                 requestSignatureCodes.Add((int)current.AirTicketRequestSignatureCode);
                 if (!allowMulti && !request.TrackCodeNavigation.IsOrdered)
                 {
@@ -90,12 +90,12 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
                     }
                 }
                 bool remain = signatures.Any(p => p.AirTicketRequestCode == entity.AirTicketRequestCode && p.Turn != 1 && !requestSignatureCodes.Contains((int)p.AirTicketRequestSignatureCode));
-                if (!remain || (!request.TrackCodeNavigation.IsOrdered && !ConfigFlag(ConfigParametersKeys.WFAllUserMustApprove, true)))
+                if (!remain || (!request.TrackCodeNavigation.IsOrdered && !_context.ConfigFlag(ConfigParametersKeys.WFAllUserMustApprove, true)))
                     FinishRequest(request, 1);
                 else if (request.TrackCodeNavigation.IsOrdered)
                 {
                     var next = signatures.First(p => p.AirTicketRequestCode == entity.AirTicketRequestCode && p.StepNumber == current.StepNumber + 1);
-                    nextUserCode = GetDelegatorUserCode(requestType, request.CreationDate, next.UserCode);
+                    nextUserCode = _context.GetDelegatorUserCode(requestType, request.CreationDate, next.UserCode);
                     next.Turn = 0;
                     next.Approved = 0;
                     next.UserCode = nextUserCode;
@@ -134,28 +134,6 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
             request.DepartmentApproval = approved;
             if (approved == 1 && request.MainType == 1 && request.CancelRequestNumber.HasValue)
                 _context.Set<WF_AirTicketRequest>().Single(p => p.AirTicketRequestCode == request.CancelRequestNumber).Closed = true;
-        }
-
-        private bool ConfigFlag(string key, bool defaultValue)
-        {
-            var value = _context.GetSqlQueryScalar(string.Format(ConfigParametersKeys.QueryGetConfigParameterValueByKey, key))?.ToString();
-            return string.IsNullOrEmpty(value) ? defaultValue : Convert.ToBoolean(value);
-        }
-
-        /// <summary>
-        /// The user of the employee to whom the signer delegated this request type on that date,
-        /// else the signer.
-        /// </summary>
-        private int GetDelegatorUserCode(RequestType requestType, DateTime requestDate, int userCode)
-        {
-            var employeeId = _context.SecurityUsers.Where(p => p.SecurityUserCode == userCode).Select(p => p.EmployeeCode).FirstOrDefault();
-            var delegation = _context.EmpDelegations.Where(p => p.RowStatusCode != 0 && p.EmployeeId == employeeId
-                && requestDate >= p.FromDate && requestDate <= p.ToDate
-                && p.EmpDelegationDetails.Any(d => d.DelegationTypeId == (int)requestType)).FirstOrDefault();
-            if (delegation == null)
-                return userCode;
-            var delegateUser = _context.SecurityUsers.FirstOrDefault(p => p.EmployeeCode == delegation.DelegatorId);
-            return delegateUser == null ? userCode : delegateUser.SecurityUserCode;
         }
 
         /// <summary>

@@ -73,7 +73,7 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
             current.ActualMinutesMorning = entity.ActualMinutesMorning;
             if (entity.Approved == 1)
             {
-                bool allowMulti = ConfigFlag(ConfigParametersKeys.WFAllowDoMultiSignatureForSameRequest, false);
+                bool allowMulti = _context.ConfigFlag(ConfigParametersKeys.WFAllowDoMultiSignatureForSameRequest, false);
                 overTimeRequestFinalSignatureCodes.Add(current.OverTimeRequestFinalSignatureId);
                 if (!allowMulti && !track.IsOrdered)
                 {
@@ -88,7 +88,7 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
                 if (remain && track.IsOrdered)
                 {
                     var next = signatures.First(p => p.OverTimeRequestId == entity.OverTimeRequestId && p.StepNumber == current.StepNumber + 1);
-                    nextUserCode = GetDelegatorUserCode(RequestType.OverTimeRequest, request.RecordAddDate, next.UserId);
+                    nextUserCode = _context.GetDelegatorUserCode(RequestType.OverTimeRequest, request.RecordAddDate, next.UserId);
                     next.Turn = 0;
                     next.Approved = 0;
                     next.UserId = nextUserCode;
@@ -116,28 +116,6 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
             to.ActualMinutesEvening = from.ActualMinutesEvening;
             to.ActualMinutesMorning = from.ActualMinutesMorning;
             to.Turn = 1;
-        }
-
-        private bool ConfigFlag(string key, bool defaultValue)
-        {
-            var value = _context.GetSqlQueryScalar(string.Format(ConfigParametersKeys.QueryGetConfigParameterValueByKey, key))?.ToString();
-            return string.IsNullOrEmpty(value) ? defaultValue : Convert.ToBoolean(value);
-        }
-
-        /// <summary>
-        /// The user of the employee to whom the signer delegated this request type on that date,
-        /// else the signer.
-        /// </summary>
-        private int GetDelegatorUserCode(RequestType requestType, DateTime requestDate, int userCode)
-        {
-            var employeeId = _context.SecurityUsers.Where(p => p.SecurityUserCode == userCode).Select(p => p.EmployeeCode).FirstOrDefault();
-            var delegation = _context.EmpDelegations.Where(p => p.RowStatusCode != 0 && p.EmployeeId == employeeId
-                && requestDate >= p.FromDate && requestDate <= p.ToDate
-                && p.EmpDelegationDetails.Any(d => d.DelegationTypeId == (int)requestType)).FirstOrDefault();
-            if (delegation == null)
-                return userCode;
-            var delegateUser = _context.SecurityUsers.FirstOrDefault(p => p.EmployeeCode == delegation.DelegatorId);
-            return delegateUser == null ? userCode : delegateUser.SecurityUserCode;
         }
 
         public long GetSignatureIdForNotificationFirstSign(long RequestId)
