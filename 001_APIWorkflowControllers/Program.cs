@@ -46,7 +46,7 @@ namespace API.Workflow
 
         /// <summary>
         /// Reads the ConnectionManager settings, builds the connection strings and creates what a
-        /// new branch, ERP client and payroll database lacks.
+        /// new branch, ERP client, payroll and branch log database lacks.
         /// </summary>
         private static void ConfigureDatabases(IConfiguration configuration, string contentRoot)
         {
@@ -72,6 +72,7 @@ namespace API.Workflow
             // With no branch (BranchId 0) to name the payroll database, the configured one serves.
             if (string.IsNullOrEmpty(ConnectionManager.PayrollConnectionString) && !string.IsNullOrEmpty(ConnectionManager.PayrollServerName))
                 ConnectionManager.PayrollConnectionString = payroll;
+            DatabaseSchema.CreateLog(ConnectionManager.BranchLogConnectionString);
         }
 
         private static string Folder(string path, string contentRoot)

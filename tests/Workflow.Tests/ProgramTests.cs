@@ -21,7 +21,7 @@ namespace Workflow.Tests
         {
             _factory.CreateClient();
             var files = Directory.GetFiles(_factory.DataFolder, "*.db").Select(Path.GetFileName).OrderBy(f => f).ToArray();
-            Assert.Equal(new[] { "DALTATO.ERP_Client.db", "Payroll.db", "Workflow.db" }, files);
+            Assert.Equal(new[] { "DALTATO.ERP_Client.db", "Payroll.db", "Workflow.db", "WorkflowLog.db" }, files);
 
             string erpClient = ConnectionStringData.GetConnectionString(null, ConnectionManager.dbClientServer, ConnectionManager.dbClientName);
             string payroll = ConnectionStringData.GetConnectionString(null, ConnectionManager.PayrollServerName, ConnectionManager.PayrollDataBaseName);

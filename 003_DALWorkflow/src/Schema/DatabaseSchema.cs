@@ -32,6 +32,11 @@ namespace DAL.Workflow.Schema
             Run("payroll", connectionString);
         }
 
+        public static void CreateLog(string connectionString)
+        {
+            Run("log", connectionString);
+        }
+
         private static void Run(string database, string connectionString)
         {
             if (string.IsNullOrEmpty(connectionString))

@@ -85,6 +85,18 @@ CREATE TABLE IF NOT EXISTS TestImagesMobile (
     ActionWhere TEXT,
     AddDate TEXT
 );
+-- database: log
+CREATE TABLE IF NOT EXISTS AuditLog (
+    AuditLogCode INTEGER PRIMARY KEY,
+    TableName TEXT NOT NULL,
+    KeyValues TEXT NOT NULL,
+    Action TEXT NOT NULL,
+    UserCode INTEGER NOT NULL,
+    IPAddress TEXT,
+    MenuCode INTEGER NOT NULL,
+    WinUserName TEXT,
+    ActionDate TEXT NOT NULL
+);
 -- database: erpclient
 CREATE TABLE IF NOT EXISTS Branches (
     BranchId INTEGER PRIMARY KEY,
