@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.IRepositories;
 using DAL.Workflow.IRepositories.Academic;
@@ -21,6 +22,8 @@ using DAL.Workflow.Repositories.ClientRequests;
 using DAL.Workflow.Repositories.FinancialRequests;
 using DAL.Workflow.Repositories.PurchasesRequests;
 using DAL.Workflow.Repositories.RecruitRequests;
+using DALTATO.Dapper;
+using Microsoft.EntityFrameworkCore;
 using SharedKernel.Global;
 using Entities = DAL.Workflow.Entities;
 
@@ -185,9 +188,36 @@ namespace DAL.Workflow.UnitOfWorks
         public IClientTaskForceRequestRepo ClientTaskForceRequestRepo => Repo(c => new ClientTaskForceRequestRepo(c));
         public IConfigParametersRepo ConfigParametersRepo => Repo(c => new ConfigParametersRepo(c));
 
+        /// <summary>
+        /// Saves the staged changes; with auditing on in LogData, then writes one row for each
+        /// added, changed or removed entity into the branch log database (keys that the database
+        /// generates are read after the save).
+        /// </summary>
         public int Commit()
         {
-            return _context.SaveChanges();
+            if (LogData == null || !LogData.IsAuditingDataEnabled)
+                return _context.SaveChanges();
+            var changes = _context.ChangeTracker.Entries()
+                .Where(e => e.State == EntityState.Added || e.State == EntityState.Modified || e.State == EntityState.Deleted)
+                .Select(e => new { Entry = e, Action = e.State.ToString() })
+                .ToList();
+            int result = _context.SaveChanges();
+            foreach (var change in changes)
+            {
+                DapperDataLayer.Execute(ConnectionManager.BranchLogConnectionString,
+                    "INSERT INTO AuditLog (TableName, KeyValues, Action, UserCode, IPAddress, MenuCode, WinUserName, ActionDate) VALUES (@TableName, @KeyValues, @Action, @UserCode, @IPAddress, @MenuCode, @WinUserName, GETDATE())",
+                    new Dictionary<string, object>
+                    {
+                        { "TableName", change.Entry.Metadata.GetTableName() },
+                        { "KeyValues", string.Join(",", change.Entry.Metadata.FindPrimaryKey().Properties.Select(p => change.Entry.Property(p.Name).CurrentValue)) },
+                        { "Action", change.Action },
+                        { "UserCode", LogData.UserCode },
+                        { "IPAddress", LogData.IPAddress },
+                        { "MenuCode", LogData.MenuCode },
+                        { "WinUserName", LogData.WinUserName }
+                    });
+            }
+            return result;
         }
 
         public void Dispose()
