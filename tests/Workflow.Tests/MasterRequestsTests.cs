@@ -377,7 +377,8 @@ namespace Workflow.Tests
                 TestData.Employee(context, 6104);
                 context.Add(new WfTrackDetail { TrackId = 6101, StepNumber = 2, UserTypeId = (int)PersonalUserType.SectionManager, Skippable = true });
                 context.Add(new WfTrackDetail { TrackId = 6101, StepNumber = 3, UserTypeId = (int)PersonalUserType.SpecifiedUser, UserId = 6103 });
-                context.Find<WfRequestType>(6101).SubmitBeforRequestDate = 3;
+                context.Find<WfRequestType>(6101).SubmitBeforRequestDate = 7;
+                context.Find<WfRequestType>(6101).SubmitAfterRequestDate = 2;
                 context.SaveChanges();
             }
             using (var scope = _factory.Services.CreateScope())
@@ -386,8 +387,9 @@ namespace Workflow.Tests
                 service.LogData = new LogData { UserCode = 6101 };
                 Func<int, DateTime, WfMasterRequest> add = (employee, date) => service.Add(new WfMasterRequestDto { RequestTypeCode = 6101, EmployeeCode = employee, CreatedBy = employee, RequestDate = date, CreationDate = DateTime.Now }, out _);
                 Assert.Throws<CustomException>(() => add(6104, DateTime.Today));
+                Assert.Throws<CustomException>(() => add(6101, DateTime.Today.AddDays(-8)));
                 Assert.Throws<CustomException>(() => add(6101, DateTime.Today.AddDays(5)));
-                var entity = add(6101, DateTime.Today);
+                var entity = add(6101, DateTime.Today.AddDays(-5));
                 scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
                 Assert.Equal(6101, entity.TrackCode);
                 var signatures = Signatures(entity.MasterRequestCode, out _);

@@ -156,7 +156,7 @@ namespace DAL.Workflow.Repositories
 
         /// <summary>
         /// The request type's SubmitBeforRequestDate and SubmitAfterRequestDate bound, in days
-        /// from today, how far ahead or back the request date may lie; null bounds are open.
+        /// from today, how far back or ahead the request date may lie; null or 0 bounds are open.
         /// </summary>
         public bool ValidateBeforeAndAfterRequestDate(DateTime? requestDateTime, int requestTypeCode)
         {
@@ -164,9 +164,9 @@ namespace DAL.Workflow.Repositories
             if (requestType == null || !requestDateTime.HasValue)
                 return true;
             var requestDate = requestDateTime.Value.Date;
-            if (requestType.SubmitBeforRequestDate.HasValue && requestDate > DateTime.Today.AddDays(requestType.SubmitBeforRequestDate.Value))
+            if (requestType.SubmitBeforRequestDate > 0 && requestDate < DateTime.Today.AddDays(-requestType.SubmitBeforRequestDate.Value))
                 return false;
-            if (requestType.SubmitAfterRequestDate.HasValue && requestDate < DateTime.Today.AddDays(-requestType.SubmitAfterRequestDate.Value))
+            if (requestType.SubmitAfterRequestDate > 0 && requestDate > DateTime.Today.AddDays(requestType.SubmitAfterRequestDate.Value))
                 return false;
             return true;
         }
