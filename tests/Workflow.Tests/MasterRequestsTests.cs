@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BLL.Workflow._IAppServices;
+using BLL.Workflow._IAppServices.AdministrativeRequests;
 using DAL.Workflow;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
@@ -11,6 +12,7 @@ using DALTATO.Exceptions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Models.Workflow;
+using Models.Workflow.AdministrativeRequests.Dto;
 using Models.Workflow.MasterRequest.Dto;
 using SharedKernel.Global;
 using Xunit;
@@ -299,6 +301,38 @@ namespace Workflow.Tests
                 await service.RemoveAttachmentListFiles(new WfMasterRequest { MasterRequestCode = 6071, RequestTypeCode = 6071, WfMasterRequestsFiles = new List<WfMasterRequestsFile> { new WfMasterRequestsFile { FileName = "a.pdf" } } });
                 await service.GetAttachmentListFiles(read = new WfMasterRequestDto { MasterRequestCode = 6071, RequestTypeCode = 6071, WfMasterRequestsFiles = new List<WfMasterRequestsFileDto> { new WfMasterRequestsFileDto { FileName = "a.pdf" } } });
                 Assert.Null(read.WfMasterRequestsFiles.Single().Filebase64);
+            }
+        }
+
+        [Fact]
+        public async Task AStoredRequestsAttachmentIsReadBackWithItAndRemovedWithIt()
+        {
+            if (ConnectionManager.Branch == null)
+                ConnectionManager.Branch = new BranchModel { BranchId = 1, DCenterFolderName = "Branch1" };
+            Setup(19021, true, 19022);
+            var content = Convert.ToBase64String(new byte[] { 4, 5, 6 });
+            var dto = new WfMasterRequestDto { RequestTypeCode = 19021, TrackCode = 19021, EmployeeCode = 19021, CreatedBy = 19021, RequestDate = DateTime.Today, CreationDate = DateTime.Now, FileName = "h.pdf", Filebase64 = content, HousingEmployeeRequestNavigations = new HousingEmployeeRequestDto { HousingDate = DateTime.Today, RoomNumber = "1" } };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IHousingEmployeeRequestAppService>();
+                service.LogData = new LogData { UserCode = 19021 };
+                service.SendMailData = new SendMailData { IsSendMail = false };
+                await service.SaveHousingEmployeeRequest(dto);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(content, (await scope.ServiceProvider.GetRequiredService<IHousingEmployeeRequestAppService>().GetById(dto.MasterRequestCode.Value)).Filebase64);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IHousingEmployeeRequestAppService>();
+                service.LogData = new LogData { UserCode = 19021 };
+                await service.Remove(dto.MasterRequestCode.Value, 19021);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var read = new WfMasterRequestDto { MasterRequestCode = dto.MasterRequestCode, RequestTypeCode = 19021, FileName = "h.pdf" };
+                Assert.Equal("", (await scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>().GetAttachment(read, false)).Filebase64);
             }
         }
 

@@ -40,6 +40,7 @@ namespace DAL.Workflow.Entities
         public string MasterRequestNo { get; set; }
         public string ModificationDateHijri { get; set; }
         public bool IsFromMobile { get; set; }
+        public string FileName { get; set; }
 
         public virtual WfRequestType RequestTypeCodeNavigation { get; set; }
         public virtual Employee EmployeeCodeNavigation { get; set; }
