@@ -337,6 +337,23 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public void AnEmployeeReadByUserTypeOnAConnectionCarriesItsUser()
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                TestData.Employee(context, 19031);
+                context.SaveChanges();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var common = (BLL.Workflow.AppServices.WFCommonRequestFunctions)scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                var employee = common.GetEmployeeByUserType(19031, (int)PersonalUserType.SectionManager, null, ConnectionManager.BranchConnectionString);
+                Assert.Equal((19031, 19031, "employee19031@example.test"), (employee.EmployeeCode, employee.UserId, employee.EMail));
+            }
+        }
+
+        [Fact]
         public async Task MailAndPushFlowsRunWithMailOffAndNoSignerToken()
         {
             Setup(6081, true, 6082);

@@ -176,7 +176,10 @@ namespace DAL.Workflow.Repositories
 
         private static Employee QueryEmployee(SqlConnection sqlConnection, int? employeeCode)
         {
-            return sqlConnection.Query<Employee>("SELECT *, Arabic_Name AS ArabicName FROM Employees WHERE EmployeeCode = @EmployeeCode", new { EmployeeCode = employeeCode }).FirstOrDefault();
+            var employee = sqlConnection.Query<Employee>("SELECT *, Arabic_Name AS ArabicName FROM Employees WHERE EmployeeCode = @EmployeeCode", new { EmployeeCode = employeeCode }).FirstOrDefault();
+            if (employee != null)
+                employee.SecurityUsers = sqlConnection.Query<SecurityUser>("SELECT * FROM SecurityUser WHERE EmployeeCode = @EmployeeCode", new { EmployeeCode = employeeCode }).ToList();
+            return employee;
         }
 
         public EmployeeInfo GetEmployeeInfo(int employeeId, string connection)
