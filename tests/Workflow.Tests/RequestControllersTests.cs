@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
+using DAL.Workflow.Entities.Academic;
 using DAL.Workflow.Entities.AdministrativeRequests;
 using DAL.Workflow.Entities.BasicData;
 using Microsoft.Extensions.DependencyInjection;
@@ -129,6 +130,31 @@ namespace Workflow.Tests
             Assert.Equal(HttpStatusCode.NotFound, (await Send(HttpMethod.Delete, $"{api}/{id}", code)).StatusCode);
         }
     
+        [Fact]
+        public async Task AScholarshipRequestIsReadWithItsFacultyAndProgrammeNames()
+        {
+            const int code = 19041;
+            Setup(34, code);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Add(new Academic_SchoolTitleType { SchoolTitleTypeCode = code, Name = "Faculty", Arabic_Name = "Faculty ar" });
+                context.Add(new Academic_ProgramTitleType { ProgramTitleTypeCode = code, Name = "Programme", Arabic_Name = "Programme ar" });
+                context.SaveChanges();
+            }
+            string api = "/api/ScholarshipRequest";
+            var filing = Request(34, code);
+            filing["scholarshipRequest"] = new { scholarshipTypeCode = code, year = 2026, schoolTitleTypeCode = code, programTitleTypeCode = code };
+            int id = (await Json(await Send(HttpMethod.Post, api, code, filing))).GetProperty("masterRequestCode").GetInt32();
+            foreach (var url in new[] { $"{api}/{id}", $"{api}/GetDetails/{id}" })
+            {
+                var scholarship = (await Json(await Send(HttpMethod.Get, url, code))).GetProperty("scholarshipRequest");
+                var school = scholarship.GetProperty("schoolTitleTypeCodeNavigation");
+                var program = scholarship.GetProperty("programTitleTypeCodeNavigation");
+                Assert.Equal(("Faculty", "Faculty ar", "Programme", "Programme ar"), (school.GetProperty("name").GetString(), school.GetProperty("arabic_Name").GetString(), program.GetProperty("name").GetString(), program.GetProperty("arabic_Name").GetString()));
+            }
+        }
+
         private static async Task<string> Problem(HttpResponseMessage response)
         {
             var body = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
