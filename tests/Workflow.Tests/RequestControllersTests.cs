@@ -177,30 +177,33 @@ namespace Workflow.Tests
             const int code = 2041;
             Setup(42, code);
             string api = "/api/TargetRequest";
-            int id = await File(api, 42, code);
+            var filing = Request(42, code);
+            filing["targetRequestNavigations"] = new { targetAchievementStatusCode = code, measureCategoryCode = 7 };
+            int id = (await Json(await Send(HttpMethod.Post, api, code, filing))).GetProperty("masterRequestCode").GetInt32();
+            async Task<int> Category() => Assert.Single((await Json(await Send(HttpMethod.Get, $"{api}/GetMeasureCategoryCodesByEmployee?employeeCode={code}", code))).EnumerateArray()).GetInt32();
+            Assert.Equal(7, await Category());
             Assert.Contains((await Json(await Send(HttpMethod.Get, $"{api}/GetAchievementStatus", code))).EnumerateArray(), p => p.GetProperty("targetAchievementStatusCode").GetInt32() == code);
             int targetCode = (await Json(await Send(HttpMethod.Get, $"{api}/{id}", code))).GetProperty("targetRequestNavigations").GetProperty("targetRequestCode").GetInt32();
 
             var update = Request(42, code, id);
-            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 1 };
+            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 1, measureCategoryCode = 7 };
             await Json(await Send(HttpMethod.Post, $"{api}/UpdateTargetRequest", code, update));
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
                 var target = context.Set<TargetRequest>().Single(p => p.MasterRequestCode == id);
                 Assert.Equal(code + 1, target.TargetAchievementStatusCode);
-                target.MeasureCategoryCode = 7;
-                context.SaveChanges();
             }
-            Assert.Equal(7, (await Json(await Send(HttpMethod.Get, $"{api}/GetMeasureCategoryCodesByEmployee?employeeCode={code}", code)))[0].GetInt32());
+            Assert.Equal(7, await Category());
 
             Sign(id);
             update["notes"] = "Changed";
-            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 2 };
+            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 2, measureCategoryCode = 7 };
             await Json(await Send(HttpMethod.Put, $"{api}/{id}", code, update));
             var read = await Json(await Send(HttpMethod.Get, $"{api}/{id}", code));
             Assert.Equal(code + 2, read.GetProperty("targetRequestNavigations").GetProperty("targetAchievementStatusCode").GetInt32());
             Assert.Equal("Notes ", read.GetProperty("notes").GetString());
+            Assert.Equal(7, await Category());
             Assert.Equal("409 ConflictException", await Problem(await Send(HttpMethod.Delete, $"{api}/{id}", code)));
         }
 
