@@ -249,7 +249,7 @@ namespace Workflow.Tests
                 var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
                 service.LogData = new LogData { UserCode = 6061 };
                 Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6061, TrackCode = 6063, EmployeeCode = 6061, CreatedBy = 6061, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
-                Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6063, TrackCode = 6063, EmployeeCode = 6063, CreatedBy = 6063, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
+                Assert.Contains("Section manager", Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6063, TrackCode = 6063, EmployeeCode = 6063, CreatedBy = 6063, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _)).Message);
             }
             var code = File(6061);
             using (var scope = _factory.Services.CreateScope())
