@@ -1,5 +1,7 @@
 // Stand-in for the RazorEngine package, which is not served here: it hands on to RazorLight.
 using System;
+using System.Text.Encodings.Web;
+using System.Text.Unicode;
 using RazorLight;
 
 namespace RazorEngine.Templating
@@ -8,6 +10,8 @@ namespace RazorEngine.Templating
     {
         private readonly RazorLightEngine _engine = new RazorLightEngineBuilder()
             .UseMemoryCachingProvider()
+            // RazorEngine encodes markup characters only and leaves the letters of every script as they are.
+            .AddPrerenderCallbacks(page => ((TemplatePageBase)page).HtmlEncoder = HtmlEncoder.Create(UnicodeRanges.All))
             .Build();
 
         /// <summary>

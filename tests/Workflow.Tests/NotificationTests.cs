@@ -41,6 +41,18 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task APushInArabicCarriesTheModelsArabicLettersAsTheyAre()
+        {
+            using (var fcm = new Fcm.FcmServer("http://127.0.0.1:5090/"))
+            {
+                await FileTargetRequest(19071, 19072, false, "كريم");
+                var push = await Poll(() => fcm.Received.FirstOrDefault(m => m["registration_ids"].Values<string>().Contains("token-19072")));
+                Assert.NotNull(push);
+                Assert.Equal("كريم، طلب هدف بانتظارك", (string)push["data"]["fcmBody"]);
+            }
+        }
+
+        [Fact]
         public async Task AMailThatCannotBeSentIsLoggedAsFailed()
         {
             var code = await FileTargetRequest(7011, 7012, true);
@@ -58,9 +70,10 @@ namespace Workflow.Tests
         }
 
         /// <summary>
-        /// A target request of the requester on its own track, signed first by the signer (who has a device).
+        /// A target request of the requester on its own track, signed first by the signer (who has a device,
+        /// and reads Arabic when an Arabic name is given).
         /// </summary>
-        private async Task<long> FileTargetRequest(int requester, int signer, bool isSendMail)
+        private async Task<long> FileTargetRequest(int requester, int signer, bool isSendMail, string signerArabicName = null)
         {
             using (var scope = _factory.Services.CreateScope())
             {
@@ -76,7 +89,7 @@ namespace Workflow.Tests
                 requestType.SendEmailNotification = true;
                 if (!context.Set<MobileNotificationTemplate>().Any(p => p.NotificationType == 177 && p.RequestTypeCode == TargetRequestType))
                 {
-                    context.Add(new MobileNotificationTemplate { NotificationType = 177, RequestTypeCode = TargetRequestType, Title = "Target request", Arabic_Title = "Target request", Body = "@Model.ReceiverUserNameEn, a target request of @Model.RequestDate waits for you", Arabic_Body = "@Model.ReceiverUserNameAr" });
+                    context.Add(new MobileNotificationTemplate { NotificationType = 177, RequestTypeCode = TargetRequestType, Title = "Target request", Arabic_Title = "Target request", Body = "@Model.ReceiverUserNameEn, a target request of @Model.RequestDate waits for you", Arabic_Body = "@Model.ReceiverUserNameAr، طلب هدف بانتظارك" });
                 }
                 if (!context.Set<EmailTemplate>().Any(p => p.EmailTemplateTypeCode == 19))
                 {
@@ -87,11 +100,11 @@ namespace Workflow.Tests
                     context.Add(new UserType { UserTypeCode = UserType.Custom, Name = "Specified user", ArabicName = "Specified user" });
                 }
                 TestData.Employee(context, requester);
-                TestData.Employee(context, signer);
+                TestData.Employee(context, signer).ArabicName = signerArabicName ?? "Employee " + signer;
                 context.Add(new WfTrack { TrackId = requester, TrackName = "Track " + requester, TrackNameEn = "Track " + requester, RequestTypeId = TargetRequestType, IsOrdered = true });
                 context.Add(new WfTrackDetail { TrackId = requester, StepNumber = 1, UserTypeId = UserType.Custom, UserId = signer });
                 context.Add(new WfEmployeeTrack { EmployeeCode = requester, RequestTypeId = TargetRequestType, TrackId = requester });
-                context.Find<SecurityUser>(signer).MobileLang = "en";
+                context.Find<SecurityUser>(signer).MobileLang = signerArabicName == null ? "en" : "ar";
                 context.Find<SecurityUser>(requester).UserTypeCode = (int)UserGroups.HRStaff;
                 context.SaveChanges();
                 context.Database.ExecuteSql($"INSERT INTO MobileDevices (SecurityUserCode, DeviceId) VALUES ({signer}, {"token-" + signer})");
