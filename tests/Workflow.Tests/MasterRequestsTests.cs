@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http.Json;
 using System.Threading.Tasks;
 using BLL.Workflow._IAppServices;
 using BLL.Workflow._IAppServices.AdministrativeRequests;
@@ -351,6 +352,22 @@ namespace Workflow.Tests
                 var employee = common.GetEmployeeByUserType(19031, (int)PersonalUserType.SectionManager, null, ConnectionManager.BranchConnectionString);
                 Assert.Equal((19031, 19031, "employee19031@example.test"), (employee.EmployeeCode, employee.UserId, employee.EMail));
             }
+        }
+
+        [Fact]
+        public async Task ARequestsSignaturesCarryTheSignersImage()
+        {
+            if (ConnectionManager.Branch == null)
+                ConnectionManager.Branch = new BranchModel { BranchId = 1, DCenterFolderName = "Branch1" };
+            Setup(19081, true, 19082);
+            var code = File(19081);
+            var folder = System.IO.Path.Combine(AppConfiguration.ErpPhysicalPath + "_DC", ConnectionManager.Branch.DCenterFolderName, "EmployeesImage", "19082");
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "0.Png"), new byte[] { 1 });
+            var client = _factory.CreateClient();
+            client.DefaultRequestHeaders.Add("ActionBy", "19081");
+            var signature = Assert.Single(await client.GetFromJsonAsync<WfMasterRequestsSignatureDto[]>("/api/MasterRequestsSignatures/GetMasterRequestsSignatures/" + code));
+            Assert.Equal(AppConfiguration.ErpPublishURL.TrimEnd('/') + "/_DC/" + ConnectionManager.Branch.DCenterFolderName + "/EmployeesImage/19082/0.png", signature.UserCodeNavigation.UserImage);
         }
 
         [Fact]

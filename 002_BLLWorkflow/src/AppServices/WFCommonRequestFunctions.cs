@@ -372,9 +372,9 @@ namespace BLL.Workflow.AppServices {
                     return string.Empty;
                 var url = ApplicationContext.AppConfiguration.ErpPublishURL.EndsWith('/') ? ApplicationContext.AppConfiguration.ErpPublishURL : ApplicationContext.AppConfiguration.ErpPublishURL + "/";
 
-                // The disk path uses "0.Png" with backslashes and the web path uses "0.png"; the
-                // URL is returned only when the file exists on disk.
-                var sourcePath = Path.Combine(fixedPath + "_DC\\" + ApplicationContext.ConnectionManager.Branch.DCenterFolderName + "\\EmployeesImage\\" + employeeCode + "\\", "0.Png");
+                // The disk path uses "0.Png" and the web path uses "0.png"; the URL is returned
+                // only when the file exists on disk.
+                var sourcePath = Path.Combine(fixedPath + "_DC/" + ApplicationContext.ConnectionManager.Branch.DCenterFolderName + "/EmployeesImage/" + employeeCode + "/", "0.Png");
                 var sourcePathWEB = url + "_DC/" + ApplicationContext.ConnectionManager.Branch.DCenterFolderName + "/EmployeesImage/" + employeeCode + "/0.png";
                 if (File.Exists(sourcePath))
                 {
