@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http.Json;
 using System.Threading.Tasks;
 using BLL.Workflow._IAppServices;
+using BLL.Workflow._IAppServices.AdministrativeRequests;
 using DAL.Workflow;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
@@ -11,6 +13,7 @@ using DALTATO.Exceptions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
 using Models.Workflow;
+using Models.Workflow.AdministrativeRequests.Dto;
 using Models.Workflow.MasterRequest.Dto;
 using SharedKernel.Global;
 using Xunit;
@@ -247,7 +250,7 @@ namespace Workflow.Tests
                 var service = scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
                 service.LogData = new LogData { UserCode = 6061 };
                 Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6061, TrackCode = 6063, EmployeeCode = 6061, CreatedBy = 6061, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
-                Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6063, TrackCode = 6063, EmployeeCode = 6063, CreatedBy = 6063, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _));
+                Assert.Contains("Section manager", Assert.Throws<CustomException>(() => service.Add(new WfMasterRequestDto { RequestTypeCode = 6063, TrackCode = 6063, EmployeeCode = 6063, CreatedBy = 6063, RequestDate = DateTime.Today, CreationDate = DateTime.Now }, out _)).Message);
             }
             var code = File(6061);
             using (var scope = _factory.Services.CreateScope())
@@ -300,6 +303,71 @@ namespace Workflow.Tests
                 await service.GetAttachmentListFiles(read = new WfMasterRequestDto { MasterRequestCode = 6071, RequestTypeCode = 6071, WfMasterRequestsFiles = new List<WfMasterRequestsFileDto> { new WfMasterRequestsFileDto { FileName = "a.pdf" } } });
                 Assert.Null(read.WfMasterRequestsFiles.Single().Filebase64);
             }
+        }
+
+        [Fact]
+        public async Task AStoredRequestsAttachmentIsReadBackWithItAndRemovedWithIt()
+        {
+            if (ConnectionManager.Branch == null)
+                ConnectionManager.Branch = new BranchModel { BranchId = 1, DCenterFolderName = "Branch1" };
+            Setup(19021, true, 19022);
+            var content = Convert.ToBase64String(new byte[] { 4, 5, 6 });
+            var dto = new WfMasterRequestDto { RequestTypeCode = 19021, TrackCode = 19021, EmployeeCode = 19021, CreatedBy = 19021, RequestDate = DateTime.Today, CreationDate = DateTime.Now, FileName = "h.pdf", Filebase64 = content, HousingEmployeeRequestNavigations = new HousingEmployeeRequestDto { HousingDate = DateTime.Today, RoomNumber = "1" } };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IHousingEmployeeRequestAppService>();
+                service.LogData = new LogData { UserCode = 19021 };
+                service.SendMailData = new SendMailData { IsSendMail = false };
+                await service.SaveHousingEmployeeRequest(dto);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(content, (await scope.ServiceProvider.GetRequiredService<IHousingEmployeeRequestAppService>().GetById(dto.MasterRequestCode.Value)).Filebase64);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = scope.ServiceProvider.GetRequiredService<IHousingEmployeeRequestAppService>();
+                service.LogData = new LogData { UserCode = 19021 };
+                await service.Remove(dto.MasterRequestCode.Value, 19021);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var read = new WfMasterRequestDto { MasterRequestCode = dto.MasterRequestCode, RequestTypeCode = 19021, FileName = "h.pdf" };
+                Assert.Equal("", (await scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>().GetAttachment(read, false)).Filebase64);
+            }
+        }
+
+        [Fact]
+        public void AnEmployeeReadByUserTypeOnAConnectionCarriesItsUser()
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                TestData.Employee(context, 19031);
+                context.SaveChanges();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var common = (BLL.Workflow.AppServices.WFCommonRequestFunctions)scope.ServiceProvider.GetRequiredService<IMasterRequestsAppService>();
+                var employee = common.GetEmployeeByUserType(19031, (int)PersonalUserType.SectionManager, null, ConnectionManager.BranchConnectionString);
+                Assert.Equal((19031, 19031, "employee19031@example.test"), (employee.EmployeeCode, employee.UserId, employee.EMail));
+            }
+        }
+
+        [Fact]
+        public async Task ARequestsSignaturesCarryTheSignersImage()
+        {
+            if (ConnectionManager.Branch == null)
+                ConnectionManager.Branch = new BranchModel { BranchId = 1, DCenterFolderName = "Branch1" };
+            Setup(19081, true, 19082);
+            var code = File(19081);
+            var folder = System.IO.Path.Combine(AppConfiguration.ErpPhysicalPath + "_DC", ConnectionManager.Branch.DCenterFolderName, "EmployeesImage", "19082");
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllBytes(System.IO.Path.Combine(folder, "0.Png"), new byte[] { 1 });
+            var client = _factory.CreateClient();
+            client.DefaultRequestHeaders.Add("ActionBy", "19081");
+            var signature = Assert.Single(await client.GetFromJsonAsync<WfMasterRequestsSignatureDto[]>("/api/MasterRequestsSignatures/GetMasterRequestsSignatures/" + code));
+            Assert.Equal(AppConfiguration.ErpPublishURL.TrimEnd('/') + "/_DC/" + ConnectionManager.Branch.DCenterFolderName + "/EmployeesImage/19082/0.png", signature.UserCodeNavigation.UserImage);
         }
 
         [Fact]
@@ -377,7 +445,8 @@ namespace Workflow.Tests
                 TestData.Employee(context, 6104);
                 context.Add(new WfTrackDetail { TrackId = 6101, StepNumber = 2, UserTypeId = (int)PersonalUserType.SectionManager, Skippable = true });
                 context.Add(new WfTrackDetail { TrackId = 6101, StepNumber = 3, UserTypeId = (int)PersonalUserType.SpecifiedUser, UserId = 6103 });
-                context.Find<WfRequestType>(6101).SubmitBeforRequestDate = 3;
+                context.Find<WfRequestType>(6101).SubmitBeforRequestDate = 7;
+                context.Find<WfRequestType>(6101).SubmitAfterRequestDate = 2;
                 context.SaveChanges();
             }
             using (var scope = _factory.Services.CreateScope())
@@ -386,8 +455,9 @@ namespace Workflow.Tests
                 service.LogData = new LogData { UserCode = 6101 };
                 Func<int, DateTime, WfMasterRequest> add = (employee, date) => service.Add(new WfMasterRequestDto { RequestTypeCode = 6101, EmployeeCode = employee, CreatedBy = employee, RequestDate = date, CreationDate = DateTime.Now }, out _);
                 Assert.Throws<CustomException>(() => add(6104, DateTime.Today));
+                Assert.Throws<CustomException>(() => add(6101, DateTime.Today.AddDays(-8)));
                 Assert.Throws<CustomException>(() => add(6101, DateTime.Today.AddDays(5)));
-                var entity = add(6101, DateTime.Today);
+                var entity = add(6101, DateTime.Today.AddDays(-5));
                 scope.ServiceProvider.GetRequiredService<IUnitOfWork>().Commit();
                 Assert.Equal(6101, entity.TrackCode);
                 var signatures = Signatures(entity.MasterRequestCode, out _);

@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using DAL.Workflow.ApplicationContext;
 using DAL.Workflow.Entities;
+using DAL.Workflow.Entities.Academic;
 using DAL.Workflow.Entities.AdministrativeRequests;
 using DAL.Workflow.Entities.BasicData;
 using Microsoft.Extensions.DependencyInjection;
@@ -129,6 +130,31 @@ namespace Workflow.Tests
             Assert.Equal(HttpStatusCode.NotFound, (await Send(HttpMethod.Delete, $"{api}/{id}", code)).StatusCode);
         }
     
+        [Fact]
+        public async Task AScholarshipRequestIsReadWithItsFacultyAndProgrammeNames()
+        {
+            const int code = 19041;
+            Setup(34, code);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Add(new Academic_SchoolTitleType { SchoolTitleTypeCode = code, Name = "Faculty", Arabic_Name = "Faculty ar" });
+                context.Add(new Academic_ProgramTitleType { ProgramTitleTypeCode = code, Name = "Programme", Arabic_Name = "Programme ar" });
+                context.SaveChanges();
+            }
+            string api = "/api/ScholarshipRequest";
+            var filing = Request(34, code);
+            filing["scholarshipRequest"] = new { scholarshipTypeCode = code, year = 2026, schoolTitleTypeCode = code, programTitleTypeCode = code };
+            int id = (await Json(await Send(HttpMethod.Post, api, code, filing))).GetProperty("masterRequestCode").GetInt32();
+            foreach (var url in new[] { $"{api}/{id}", $"{api}/GetDetails/{id}" })
+            {
+                var scholarship = (await Json(await Send(HttpMethod.Get, url, code))).GetProperty("scholarshipRequest");
+                var school = scholarship.GetProperty("schoolTitleTypeCodeNavigation");
+                var program = scholarship.GetProperty("programTitleTypeCodeNavigation");
+                Assert.Equal(("Faculty", "Faculty ar", "Programme", "Programme ar"), (school.GetProperty("name").GetString(), school.GetProperty("arabic_Name").GetString(), program.GetProperty("name").GetString(), program.GetProperty("arabic_Name").GetString()));
+            }
+        }
+
         private static async Task<string> Problem(HttpResponseMessage response)
         {
             var body = JsonDocument.Parse(await response.Content.ReadAsStringAsync()).RootElement;
@@ -151,30 +177,33 @@ namespace Workflow.Tests
             const int code = 2041;
             Setup(42, code);
             string api = "/api/TargetRequest";
-            int id = await File(api, 42, code);
+            var filing = Request(42, code);
+            filing["targetRequestNavigations"] = new { targetAchievementStatusCode = code, measureCategoryCode = 7 };
+            int id = (await Json(await Send(HttpMethod.Post, api, code, filing))).GetProperty("masterRequestCode").GetInt32();
+            async Task<int> Category() => Assert.Single((await Json(await Send(HttpMethod.Get, $"{api}/GetMeasureCategoryCodesByEmployee?employeeCode={code}", code))).EnumerateArray()).GetInt32();
+            Assert.Equal(7, await Category());
             Assert.Contains((await Json(await Send(HttpMethod.Get, $"{api}/GetAchievementStatus", code))).EnumerateArray(), p => p.GetProperty("targetAchievementStatusCode").GetInt32() == code);
             int targetCode = (await Json(await Send(HttpMethod.Get, $"{api}/{id}", code))).GetProperty("targetRequestNavigations").GetProperty("targetRequestCode").GetInt32();
 
             var update = Request(42, code, id);
-            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 1 };
+            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 1, measureCategoryCode = 7 };
             await Json(await Send(HttpMethod.Post, $"{api}/UpdateTargetRequest", code, update));
             using (var scope = _factory.Services.CreateScope())
             {
                 var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
                 var target = context.Set<TargetRequest>().Single(p => p.MasterRequestCode == id);
                 Assert.Equal(code + 1, target.TargetAchievementStatusCode);
-                target.MeasureCategoryCode = 7;
-                context.SaveChanges();
             }
-            Assert.Equal(7, (await Json(await Send(HttpMethod.Get, $"{api}/GetMeasureCategoryCodesByEmployee?employeeCode={code}", code)))[0].GetInt32());
+            Assert.Equal(7, await Category());
 
             Sign(id);
             update["notes"] = "Changed";
-            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 2 };
+            update["targetRequestNavigations"] = new { targetRequestCode = targetCode, masterRequestCode = id, targetAchievementStatusCode = code + 2, measureCategoryCode = 7 };
             await Json(await Send(HttpMethod.Put, $"{api}/{id}", code, update));
             var read = await Json(await Send(HttpMethod.Get, $"{api}/{id}", code));
             Assert.Equal(code + 2, read.GetProperty("targetRequestNavigations").GetProperty("targetAchievementStatusCode").GetInt32());
             Assert.Equal("Notes ", read.GetProperty("notes").GetString());
+            Assert.Equal(7, await Category());
             Assert.Equal("409 ConflictException", await Problem(await Send(HttpMethod.Delete, $"{api}/{id}", code)));
         }
 
