@@ -325,6 +325,23 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task NewJobRequestDetailsNameThePendingSigner()
+        {
+            Track(26, 18001, 18001, 18002);
+            var dto = Request(26, 18001);
+            dto.NewJobRequestNavigations = new NewJobRequestDto { Name = "Analyst", SectionCode = "S18001" };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<INewJobRequestAppService>(scope, 18001).SaveNewJobRequest(dto);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var details = await Service<INewJobRequestAppService>(scope, 18001).GetDetails(dto.MasterRequestCode.Value);
+                Assert.Equal("Employee 18002", details.UserPendingName);
+            }
+        }
+
+        [Fact]
         public void BasicDataServicesListAddEditAndCountVacancies()
         {
             var type = new ScholarshipTypeDto { Name = "Master", Arabic_Name = "M" };

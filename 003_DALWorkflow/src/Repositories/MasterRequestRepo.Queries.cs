@@ -101,7 +101,7 @@ namespace DAL.Workflow.Repositories
         public IQueryable<WfMasterRequest> GetMasterRequestById(int id)
         {
             return WithMainIncludes(_context.Set<WfMasterRequest>())
-                .Include(p => p.WfMasterRequestsSignatures).ThenInclude(p => p.UserCodeNavigation)
+                .Include(p => p.WfMasterRequestsSignatures).ThenInclude(p => p.UserCodeNavigation).ThenInclude(p => p.EmployeeCodeNavigation)
                 .Include(p => p.WfMasterRequestsFiles)
                 .Where(p => p.MasterRequestCode == id);
         }
