@@ -63,6 +63,28 @@ namespace Workflow.Tests
             }
         }
 
+        /// <summary>The manager of the user type signs first, before the track's specified user: the section manager of the employee's section for type 1, the user of that type otherwise.</summary>
+        private void ManagerFirst(int trackId, int employeeCode, int userType, int managerCode)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<UserType>(userType) == null)
+                {
+                    context.Add(new UserType { UserTypeCode = userType, Name = "User type " + userType, ArabicName = "User type " + userType });
+                }
+                string unit = "S" + trackId;
+                context.Add(new Department { DepartmentCode = unit, Name = unit, ArabicName = unit });
+                context.Add(new Section { SectionCode = unit, DepartmentCode = unit, Name = unit, ArabicName = unit, ManagerCode = managerCode });
+                context.Find<Employee>(employeeCode).SectionCode = unit;
+                TestData.Employee(context, managerCode);
+                context.Find<SecurityUser>(managerCode).UserTypeCode = userType;
+                context.Set<WfTrackDetail>().Single(p => p.TrackId == trackId).StepNumber = 2;
+                context.Add(new WfTrackDetail { TrackId = trackId, StepNumber = 1, UserTypeId = userType, UserId = managerCode });
+                context.SaveChanges();
+            }
+        }
+
         /// <summary>The service as a controller readies it: log data and mail settings of the acting user.</summary>
         private T Service<T>(IServiceScope scope, int actionBy = 0)
         {
@@ -338,6 +360,50 @@ namespace Workflow.Tests
             {
                 var details = await Service<INewJobRequestAppService>(scope, 18001).GetDetails(dto.MasterRequestCode.Value);
                 Assert.Equal("Employee 18002", details.UserPendingName);
+            }
+        }
+
+        [Fact]
+        public async Task ManagerStepsStayInLoanAndNewEmployeesChains()
+        {
+            Track(17, 18010, 18010, 18011);
+            ManagerFirst(18010, 18010, (int)PersonalUserType.SectionManager, 18012);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Find<Employee>(18010).TotalSalary = 1000;
+                context.Add(new LoanType { LoanTypeCode = 18010, Name = "Loan", Arabic_Name = "Loan", LoanCategoryCode = 2 });
+                context.Add(new LoanTypeDetials { LoanTypeCode = 18010, LoanDependOnCode = 1, LoanMonthlyNumberPerMonth = 1, MaxLoanMonthlyNumberPerYear = 5, MaxNumberForInstallmentsCount = 12, LoanMonthlyPercentageFromSalary = 50, LoanInstallmentsExceedEmployeeContractEnd = true });
+                context.SaveChanges();
+            }
+            var loan = new LoanRequestDto { EmployeeId = 18010, LoanTypeCode = 18010, RequestDate = DateTime.Today, LoanAmount = 400, NumberOfInstallments = 4, RecordAddBy = 18010, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ILoanRequestAppService>(scope, 18010).SaveLoanRequest(loan);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var chain = await Service<ILoanRequestSignaturesAppService>(scope, 18012).GetLoanRequestsSignatures(loan.LoanRequestId.Value);
+                Assert.Equal(new[] { (18012, 0), (18011, 2) }, chain.OrderBy(p => p.Turn).Select(p => (p.UserId, p.Turn)));
+            }
+
+            Track(52, 18015, 18015, 18016);
+            ManagerFirst(18015, 18015, (int)PersonalUserType.FCManager, 18017);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new Position { PositionCode = "P18015", Name = "Clerk", ArabicName = "Clerk" });
+                context.SaveChanges();
+            }
+            var request = new NewEmployeesRequestDto { PositionCode = "P18015", RequiredNumber = 1, RequestDate = DateTime.Today, CreatedBy = 18015, CreationDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<INewEmployeesRequestService>(scope, 18015).SaveNewEmployeesRequest(request, 0, 18015);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var chain = (await Service<INewEmployeesRequestSignatureService>(scope, 18017).GetNewEmployeesRequestSignature(request.NewEmployeesRequestCode.Value)).OrderBy(p => p.StepNumber).ToList();
+                Assert.Equal(new[] { 18017, 18016 }, chain.Select(p => p.UserCode));
             }
         }
 

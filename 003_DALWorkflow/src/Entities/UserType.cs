@@ -14,7 +14,7 @@ namespace DAL.Workflow.Entities
         /// </summary>
         public const int Employee = (int)PersonalUserType.Employee;
         public const int EmployeeManager = (int)PersonalUserType.DirectManager;
-        public const int Finance = (int)PersonalUserType.FCManager;
+        public const int Finance = 48;
         public const int Custom = (int)PersonalUserType.SpecifiedUser;
         public const int InHand = (int)PersonalUserType.GeneralType;
         public const int RequestOwner = (int)PersonalUserType.EmployeeRequest;

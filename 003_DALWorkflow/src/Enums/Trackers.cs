@@ -2,6 +2,6 @@ namespace DAL.Workflow
 {
     public enum Trackers
     {
-        ApplicationManager = 1
+        ApplicationManager = 47
     }
 }
