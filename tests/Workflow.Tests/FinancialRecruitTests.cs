@@ -408,6 +408,58 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task PromotionRequestDetailsReadAndAnEditSavesItsSalaryLines()
+        {
+            Track(19, 18020, 18020, 18021);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new PromotionReasons { PromotionReasonCode = 18020, Name = "Merit", Arabic_Name = "Merit" });
+                context.Add(new Location { LocationCode = 180, Name = "Head office", ArabicName = "Head office" });
+                context.Add(new Levels { LevelCode = 180, Name = "Senior", Arabic_Name = "Senior" });
+                context.Add(new Basis { BandCode = 18020, Name = "Basic salary", Arabic_Name = "Basic salary" });
+                context.Add(new Department { DepartmentCode = "D18020", Name = "Department", ArabicName = "Department" });
+                context.Add(new Section { SectionCode = "S18020", DepartmentCode = "D18020", Name = "Sales", ArabicName = "Sales" });
+                context.Add(new Position { PositionCode = "P18020", Name = "Lead", ArabicName = "Lead" });
+                var employee = context.Find<Employee>(18020);
+                employee.LocationCode = 180;
+                employee.LevelCode = 180;
+                employee.DepartmentCode = "D18020";
+                employee.SectionCode = "S18020";
+                employee.PositionCode = "P18020";
+                context.SaveChanges();
+            }
+            var promotion = new PromotionRequestDto { EmployeeCode = 18020, EffectDate = DateTime.Today, PromotionReasonCode = 18020, LocationCode = 180, LevelCode = 180, SectionCode = "S18020", PositionCode = "P18020", HRApproval = 0, CreatedBy = 18020, CreationDate = DateTime.Now, PromotionRequestDetailNavigation = new System.Collections.Generic.List<PromotionRequestDetailDto> { new PromotionRequestDetailDto { BandCode = 18020, OldAmount = 4000, NewAmount = 4600 } } };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<IPromotionRequestAppService>(scope, 18020).SavePromotionRequest(promotion);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var details = Service<IPromotionRequestAppService>(scope, 18020).GetDetails(promotion.PromotionRequestCode.Value);
+                Assert.Equal("Merit", details.PromotionReasonName);
+                Assert.Equal("Head office", details.LocationName);
+                Assert.Equal("Senior", details.LevelName);
+                Assert.Equal("Sales", details.SectionName);
+                Assert.Equal("Lead", details.PositionName);
+                Assert.Equal("Status 0", details.HRApprovalName);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPromotionRequestAppService>(scope, 18020);
+                var saved = service.GetById(promotion.PromotionRequestCode.Value);
+                saved.PromotionRequestDetailNavigation.Single().NewAmount = 4700;
+                saved.ModifiedBy = 18020;
+                saved.ModificationDate = DateTime.Now;
+                await service.SavePromotionRequest(saved);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(4700, Service<IPromotionRequestAppService>(scope).GetById(promotion.PromotionRequestCode.Value).PromotionRequestDetailNavigation.Single().NewAmount);
+            }
+        }
+
+        [Fact]
         public void BasicDataServicesListAddEditAndCountVacancies()
         {
             var type = new ScholarshipTypeDto { Name = "Master", Arabic_Name = "M" };

@@ -78,8 +78,14 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
                 .Include(p => p.TrackCodeNavgation)
                 .Include(p => p.PromotionRequestSignatureNavigation)
                 .Include(p => p.DepartmentApprovalStatusCodeNavgation)
+                .Include(p => p.HRApprovalStatusCodeNavgation)
                 .Include(p => p.EmployeesCodeNavgation)
                 .Include(p => p.CreatorUserCodeNavgation)
+                .Include(p => p.PromotionReasonsCodeNagation)
+                .Include(p => p.LocationCodeNavgation)
+                .Include(p => p.LevelCodeNavigationCodeNavgation)
+                .Include(p => p.SectionCodeNavgation)
+                .Include(p => p.PositionCodeNavgation)
                 .Include(p => p.PromotionRequestDetailNavigation)
                 .Include(p => p.PromotionRequestConditionNangation)
                 .FirstOrDefault(p => p.PromotionRequestCode == id);
@@ -106,12 +112,19 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
         }
 
         /// <summary>
-        /// Copies the scalar values onto the tracked row; navigation collections are not copied.
+        /// Copies the scalar values onto the tracked row and replaces its salary lines.
         /// </summary>
         public void Edit(PromotionRequest entity)
         {
-            var request = _context.Set<PromotionRequest>().First(p => p.PromotionRequestCode == entity.PromotionRequestCode);
+            var request = _context.Set<PromotionRequest>().Include(p => p.PromotionRequestDetailNavigation).First(p => p.PromotionRequestCode == entity.PromotionRequestCode);
             _context.Entry(request).CurrentValues.SetValues(entity);
+            _context.Set<PromotionRequestDetail>().RemoveRange(request.PromotionRequestDetailNavigation);
+            foreach (var item in entity.PromotionRequestDetailNavigation)
+            {
+                item.PromotionRequestDetailCode = 0;
+                item.PromotionRequestCode = entity.PromotionRequestCode;
+            }
+            _context.Set<PromotionRequestDetail>().AddRange(entity.PromotionRequestDetailNavigation);
         }
 
         public void Remove(PromotionRequest entity)
