@@ -63,6 +63,28 @@ namespace Workflow.Tests
             }
         }
 
+        /// <summary>The manager of the user type signs first, before the track's specified user: the section manager of the employee's section for type 1, the user of that type otherwise.</summary>
+        private void ManagerFirst(int trackId, int employeeCode, int userType, int managerCode)
+        {
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<UserType>(userType) == null)
+                {
+                    context.Add(new UserType { UserTypeCode = userType, Name = "User type " + userType, ArabicName = "User type " + userType });
+                }
+                string unit = "S" + trackId;
+                context.Add(new Department { DepartmentCode = unit, Name = unit, ArabicName = unit });
+                context.Add(new Section { SectionCode = unit, DepartmentCode = unit, Name = unit, ArabicName = unit, ManagerCode = managerCode });
+                context.Find<Employee>(employeeCode).SectionCode = unit;
+                TestData.Employee(context, managerCode);
+                context.Find<SecurityUser>(managerCode).UserTypeCode = userType;
+                context.Set<WfTrackDetail>().Single(p => p.TrackId == trackId).StepNumber = 2;
+                context.Add(new WfTrackDetail { TrackId = trackId, StepNumber = 1, UserTypeId = userType, UserId = managerCode });
+                context.SaveChanges();
+            }
+        }
+
         /// <summary>The service as a controller readies it: log data and mail settings of the acting user.</summary>
         private T Service<T>(IServiceScope scope, int actionBy = 0)
         {
@@ -321,6 +343,119 @@ namespace Workflow.Tests
                 Assert.Equal(5081, Assert.Single(saved.WfMasterRequestsSignatures).UserCode);
                 Assert.Contains((await service.GetAll(new RequestSearchDto { SrchEmployeeId = 5080, PagingRequest = new PagingRequest { PageSize = 10 } })).Items, p => p.MasterRequestCode == dto.MasterRequestCode);
                 Assert.True(await service.Remove(dto.MasterRequestCode.Value, 5080) > 0);
+            }
+        }
+
+        [Fact]
+        public async Task NewJobRequestDetailsNameThePendingSigner()
+        {
+            Track(26, 18001, 18001, 18002);
+            var dto = Request(26, 18001);
+            dto.NewJobRequestNavigations = new NewJobRequestDto { Name = "Analyst", SectionCode = "S18001" };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<INewJobRequestAppService>(scope, 18001).SaveNewJobRequest(dto);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var details = await Service<INewJobRequestAppService>(scope, 18001).GetDetails(dto.MasterRequestCode.Value);
+                Assert.Equal("Employee 18002", details.UserPendingName);
+            }
+        }
+
+        [Fact]
+        public async Task ManagerStepsStayInLoanAndNewEmployeesChains()
+        {
+            Track(17, 18010, 18010, 18011);
+            ManagerFirst(18010, 18010, (int)PersonalUserType.SectionManager, 18012);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Find<Employee>(18010).TotalSalary = 1000;
+                context.Add(new LoanType { LoanTypeCode = 18010, Name = "Loan", Arabic_Name = "Loan", LoanCategoryCode = 2 });
+                context.Add(new LoanTypeDetials { LoanTypeCode = 18010, LoanDependOnCode = 1, LoanMonthlyNumberPerMonth = 1, MaxLoanMonthlyNumberPerYear = 5, MaxNumberForInstallmentsCount = 12, LoanMonthlyPercentageFromSalary = 50, LoanInstallmentsExceedEmployeeContractEnd = true });
+                context.SaveChanges();
+            }
+            var loan = new LoanRequestDto { EmployeeId = 18010, LoanTypeCode = 18010, RequestDate = DateTime.Today, LoanAmount = 400, NumberOfInstallments = 4, RecordAddBy = 18010, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ILoanRequestAppService>(scope, 18010).SaveLoanRequest(loan);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var chain = await Service<ILoanRequestSignaturesAppService>(scope, 18012).GetLoanRequestsSignatures(loan.LoanRequestId.Value);
+                Assert.Equal(new[] { (18012, 0), (18011, 2) }, chain.OrderBy(p => p.Turn).Select(p => (p.UserId, p.Turn)));
+            }
+
+            Track(52, 18015, 18015, 18016);
+            ManagerFirst(18015, 18015, (int)PersonalUserType.FCManager, 18017);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new Position { PositionCode = "P18015", Name = "Clerk", ArabicName = "Clerk" });
+                context.SaveChanges();
+            }
+            var request = new NewEmployeesRequestDto { PositionCode = "P18015", RequiredNumber = 1, RequestDate = DateTime.Today, CreatedBy = 18015, CreationDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<INewEmployeesRequestService>(scope, 18015).SaveNewEmployeesRequest(request, 0, 18015);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var chain = (await Service<INewEmployeesRequestSignatureService>(scope, 18017).GetNewEmployeesRequestSignature(request.NewEmployeesRequestCode.Value)).OrderBy(p => p.StepNumber).ToList();
+                Assert.Equal(new[] { 18017, 18016 }, chain.Select(p => p.UserCode));
+            }
+        }
+
+        [Fact]
+        public async Task PromotionRequestDetailsReadAndAnEditSavesItsSalaryLines()
+        {
+            Track(19, 18020, 18020, 18021);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                context.Add(new PromotionReasons { PromotionReasonCode = 18020, Name = "Merit", Arabic_Name = "Merit" });
+                context.Add(new Location { LocationCode = 180, Name = "Head office", ArabicName = "Head office" });
+                context.Add(new Levels { LevelCode = 180, Name = "Senior", Arabic_Name = "Senior" });
+                context.Add(new Basis { BandCode = 18020, Name = "Basic salary", Arabic_Name = "Basic salary" });
+                context.Add(new Department { DepartmentCode = "D18020", Name = "Department", ArabicName = "Department" });
+                context.Add(new Section { SectionCode = "S18020", DepartmentCode = "D18020", Name = "Sales", ArabicName = "Sales" });
+                context.Add(new Position { PositionCode = "P18020", Name = "Lead", ArabicName = "Lead" });
+                var employee = context.Find<Employee>(18020);
+                employee.LocationCode = 180;
+                employee.LevelCode = 180;
+                employee.DepartmentCode = "D18020";
+                employee.SectionCode = "S18020";
+                employee.PositionCode = "P18020";
+                context.SaveChanges();
+            }
+            var promotion = new PromotionRequestDto { EmployeeCode = 18020, EffectDate = DateTime.Today, PromotionReasonCode = 18020, LocationCode = 180, LevelCode = 180, SectionCode = "S18020", PositionCode = "P18020", HRApproval = 0, CreatedBy = 18020, CreationDate = DateTime.Now, PromotionRequestDetailNavigation = new System.Collections.Generic.List<PromotionRequestDetailDto> { new PromotionRequestDetailDto { BandCode = 18020, OldAmount = 4000, NewAmount = 4600 } } };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<IPromotionRequestAppService>(scope, 18020).SavePromotionRequest(promotion);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var details = Service<IPromotionRequestAppService>(scope, 18020).GetDetails(promotion.PromotionRequestCode.Value);
+                Assert.Equal("Merit", details.PromotionReasonName);
+                Assert.Equal("Head office", details.LocationName);
+                Assert.Equal("Senior", details.LevelName);
+                Assert.Equal("Sales", details.SectionName);
+                Assert.Equal("Lead", details.PositionName);
+                Assert.Equal("Status 0", details.HRApprovalName);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPromotionRequestAppService>(scope, 18020);
+                var saved = service.GetById(promotion.PromotionRequestCode.Value);
+                saved.PromotionRequestDetailNavigation.Single().NewAmount = 4700;
+                saved.ModifiedBy = 18020;
+                saved.ModificationDate = DateTime.Now;
+                await service.SavePromotionRequest(saved);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(4700, Service<IPromotionRequestAppService>(scope).GetById(promotion.PromotionRequestCode.Value).PromotionRequestDetailNavigation.Single().NewAmount);
             }
         }
 
