@@ -119,18 +119,23 @@ namespace Workflow.Tests
         public void ChangeDayOffRequestIsFiledReadSearchedAndRemoved()
         {
             Setup(4000, 12, ("WFCheckDayOffDependOn", "3"));
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new ChangeDayoffRequestDto { EmployeeId = 4000, RequestDate = DateTime.Today, RecordAddBy = 4000, RecordAddDate = DateTime.Now };
+                Service<IChangeDayOffRequestAppService>(scope).SaveChangeDayOffRequest(dto);
+                id = dto.ChangeDayoffRequestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IChangeDayOffRequestAppService>(scope);
-                var dto = new ChangeDayoffRequestDto { EmployeeId = 4000, RequestDate = DateTime.Today, RecordAddBy = 4000, RecordAddDate = DateTime.Now };
-                service.SaveChangeDayOffRequest(dto);
-                var id = dto.ChangeDayoffRequestId.Value;
+                var found = service.GetAll(new RequestSearchDto { SrchEmployeeId = 4000, SrchUserId = 4000, DeptPending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } }).Items.Single(p => p.ChangeDayoffRequestId == id);
+                Assert.True(found.IsEdit);
+                Assert.Equal("Employee 4001", found.UserPendingName);
                 var saved = service.GetById(id);
                 Assert.Equal(4000, saved.TrackCode);
                 Assert.Equal(4001, saved.ChangeDayoffRequestSignatureCodeNavigation.Single().UserId);
                 Assert.NotNull(service.GetDetails(id));
-                var page = service.GetAll(new RequestSearchDto { SrchEmployeeId = 4000, SrchUserId = 4000, DeptPending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } });
-                Assert.True(page.Items.Single(p => p.ChangeDayoffRequestId == id).IsEdit);
                 var twice = Assert.Throws<CustomException>(() => service.SaveChangeDayOffRequest(new ChangeDayoffRequestDto { EmployeeId = 4000, RequestDate = DateTime.Today, RecordAddBy = 4000, RecordAddDate = DateTime.Now }));
                 service.SaveChangeDayOffRequest(new ChangeDayoffRequestDto { ChangeDayoffRequestId = id, EmployeeId = 4000, TrackCode = 4000, RequestDate = DateTime.Today.AddDays(3), RecordAddBy = 4000, RecordAddDate = saved.RecordAddDate, RecordLastChangeBy = 4000 });
                 Assert.Equal(DateTime.Today.AddDays(3), service.GetWithOutSigById(id).RequestDate);

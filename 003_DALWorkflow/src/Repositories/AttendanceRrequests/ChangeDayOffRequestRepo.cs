@@ -33,7 +33,7 @@ namespace DAL.Workflow.Repositories.AttendanceRrequests
             return _context.Set<Wf_ChangeDayoffRequest>()
                 .Include(p => p.WF_RequestStatus)
                 .Include(p => p.Employees)
-                .Include(p => p.ChangeDayoffRequestSignatureCodeNavigation)
+                .Include(p => p.ChangeDayoffRequestSignatureCodeNavigation).ThenInclude(s => s.SecurityUser).ThenInclude(u => u.EmployeeCodeNavigation)
                 .Where(p => (search.DeptPending && p.DepartmentApproval == 0) || (search.DeptAccepted && p.DepartmentApproval == 1) || (search.DeptRefused && p.DepartmentApproval == 2))
                 .WhereIf(search.FromCreationDate.HasValue, p => p.RecordAddDate.Date >= search.FromCreationDate)
                 .WhereIf(search.ToCreationDate.HasValue, p => p.RecordAddDate.Date <= search.ToCreationDate)
