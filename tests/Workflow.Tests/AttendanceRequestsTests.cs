@@ -193,14 +193,21 @@ namespace Workflow.Tests
         {
             Setup(4030, (int)RequestType.CompensationDayOfRequest, ("WFStartPeriodTransaction", "1"));
             Save(new FactorType { FactorTypeCode = 1, Name = "Factor 1", Arabic_Name = "Factor 1" }, new CompensationAllowanceType { CompensationAllowanceTypeCode = 4030, Name = "Allowance", Arabic_Name = "Allowance", FactorTypeCode = 1, Factor = 1.5 });
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new CompensationRequestForADayOfRestDto { EmployeeCode = 4030, CompensationAllowanceTypeCode = 4030, RequestDate = DateTime.Today, RequestReason = "Worked", RecordAddBy = 4030, RecordAddDate = DateTime.Now };
+                await Service<ICompensationDayOfRequestAppService>(scope).SaveCompensationDayOfRequest(dto);
+                id = dto.CompensationRequestForADayOfRestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<ICompensationDayOfRequestAppService>(scope);
-                var dto = new CompensationRequestForADayOfRestDto { EmployeeCode = 4030, CompensationAllowanceTypeCode = 4030, RequestDate = DateTime.Today, RequestReason = "Worked", RecordAddBy = 4030, RecordAddDate = DateTime.Now };
-                await service.SaveCompensationDayOfRequest(dto);
-                var id = dto.CompensationRequestForADayOfRestId.Value;
-                Assert.Equal(1.5, service.GetById(id).Factor);
-                Assert.NotNull(service.GetDetails(id));
+                Assert.Equal("Allowance", service.GetDetails(id).CompensationAllowanceTypeName);
+                var saved = service.GetById(id);
+                Assert.Equal(1.5, saved.Factor);
+                // WFStartPeriodTransaction 1: every day belongs to the next month's payroll period.
+                Assert.Equal((DateTime.Today.AddMonths(1).Year, DateTime.Today.AddMonths(1).Month), ((int)saved.PYear, (int)saved.Period));
                 Assert.Contains(service.GetAll(Search(4030)).Items, p => p.CompensationRequestForADayOfRestId == id);
                 Assert.Throws<CustomException>(() => service.Remove(id, 4031));
                 Assert.True(service.Remove(id, 4030) > 0);

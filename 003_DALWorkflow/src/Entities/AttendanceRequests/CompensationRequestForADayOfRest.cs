@@ -25,6 +25,8 @@ namespace DAL.Workflow.Entities.AttendanceRequests
         public byte? BalanceFactorTypeCode { get; set; }
         public string CostCenter { get; set; }
         public string RequestReason { get; set; }
+        public byte Period { get; set; }
+        public short PYear { get; set; }
         public byte MainType { get; set; }
         public byte DepartmentApproval { get; set; }
         public string HRApprovalComment { get; set; }

@@ -71,6 +71,7 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
                 .Include(p => p.WfRequestStatus)
                 .Include(p => p.EmployeeCodeNavigation)
                 .Include(p => p.CreatedByNavigation)
+                .Include(p => p.CompensationAllowanceTypeCodeNavigation)
                 .FirstOrDefault(p => p.CompensationRequestForADayOfRestId == id);
         }
 
