@@ -7,7 +7,7 @@ namespace DAL.Workflow
     {
         Initialized = 0,
         Approved = 1,
-        Enabled = 4,
+        Enabled = 1,
         NeedConfirmation = 3,
         Inprogress = 0,
         Rejected = 2

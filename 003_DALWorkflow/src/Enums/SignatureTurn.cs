@@ -2,8 +2,8 @@ namespace DAL.Workflow
 {
     public enum SignatureTurn
     {
-        NextTurn = 1,
-        CurrentTurn = 2,
+        NextTurn = 2,
+        CurrentTurn = 0,
         ActionTaken = 1,
         NotPendingYourTurn = 2,
         Pending = 0

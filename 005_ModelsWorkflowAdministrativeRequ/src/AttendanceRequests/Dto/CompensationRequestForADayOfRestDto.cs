@@ -11,6 +11,7 @@ namespace Models.Workflow.AttendanceRequests.Dto
         public string SectionName { get; set; }
         public string DepartmentName { get; set; }
         public int TrackCode { get; set; }
+        public int? FinalApprovalTrackCode { get; set; }
         public DateTime RequestDate { get; set; }
         public string RequestDateHijri { get; set; }
         public int CompensationAllowanceTypeCode { get; set; }
