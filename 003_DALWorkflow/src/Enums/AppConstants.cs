@@ -3,12 +3,13 @@ namespace DAL.Workflow
     public static class AppConstants
     {
         /// <summary>
-        /// Track-detail user types; CEO carries its <see cref="PersonalUserType"/> number.
+        /// Final is the signer named by their user id (<see cref="PersonalUserType.SpecifiedUser"/>);
+        /// CEO is the step that a final chain leaves out, numbered as <see cref="UserTypes.Creator"/>.
         /// </summary>
         public enum UserType
         {
-            Final = 1,
-            CEO = 13
+            Final = 15,
+            CEO = 42
         }
 
         /// <summary>
