@@ -150,16 +150,22 @@ namespace Workflow.Tests
         public async Task FingerPrintRequestIsFiledReadSearchedAndRemoved()
         {
             Setup(4010, 7, ("WFStartPeriodTransaction", "1"));
-            Save(new FingerPrintType { FingerPrintTypeCode = 4010, RequestMaxNumberInMonth = 2 });
+            Save(new FingerPrintType { FingerPrintTypeCode = 4010, Name = "Finger print 4010", Arabic_Name = "Finger print 4010", RequestMaxNumberInMonth = 2 });
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new FingerPrintRequestDto { EmployeeId = 4010, FingerPrintTypeCode = 4010, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4010, RecordAddDate = DateTime.Now };
+                await Service<IFingerPrintRequestAppService>(scope).SaveFingerPrintRequest(dto);
+                id = dto.FingerPrintRequestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IFingerPrintRequestAppService>(scope);
-                var dto = new FingerPrintRequestDto { EmployeeId = 4010, FingerPrintTypeCode = 4010, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4010, RecordAddDate = DateTime.Now };
-                await service.SaveFingerPrintRequest(dto);
-                var id = dto.FingerPrintRequestId.Value;
+                var details = await service.GetDetails(id);
+                Assert.Equal("Position 4010", details.PositionName);
+                Assert.Equal("Finger print 4010", details.FingerPrintTypeName);
                 var saved = await service.GetById(id);
                 Assert.Equal(4011, saved.FingerPrintRequestSignatures.Single().UserId);
-                Assert.Equal("Position 4010", (await service.GetDetails(id)).PositionName);
                 Assert.NotNull(service.GetWithOutSigById(id));
                 var page = service.GetAll(Search(4010));
                 Assert.Contains(page.Items, p => p.FingerPrintRequestId == id);

@@ -70,6 +70,7 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
                 .Include(p => p.WfRequestStatus)
                 .Include(p => p.EmployeeCodeNavigation)
                 .Include(p => p.CreatedByNavigation)
+                .Include(p => p.FingerPrintTypeCodeNavigation)
                 .FirstOrDefault(p => p.FingerPrintRequestId == id);
         }
 
