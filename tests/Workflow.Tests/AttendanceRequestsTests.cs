@@ -179,14 +179,19 @@ namespace Workflow.Tests
         {
             Setup(4020, 16);
             Save(new TimePermissionsKind { ComeLateOrOutEarly = 1, Name = "Kind 1", Arabic_Name = "Kind 1" }, new TimePermissionsType { TimePermissionCode = 4020, Name = "Permission", Arabic_Name = "Permission" });
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 0, 0), TimeTo = new TimeSpan(10, 0, 0), TotalMinutes = 60, Reason = "Errand", AddBy = 4020, AddDate = DateTime.Now };
+                await Service<IPermissionRequestAppService>(scope).SavePermissionRequest(dto);
+                id = dto.PermissionRequestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IPermissionRequestAppService>(scope);
-                var dto = new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 0, 0), TimeTo = new TimeSpan(10, 0, 0), TotalMinutes = 60, Reason = "Errand", AddBy = 4020, AddDate = DateTime.Now };
-                await service.SavePermissionRequest(dto);
-                var id = dto.PermissionRequestId.Value;
                 var saved = await service.GetById(id);
                 Assert.Equal(4020, saved.TrackCode);
+                Assert.Equal((DateTime.Today.Year, DateTime.Today.Month), ((int)saved.PYear, (int)saved.Period));
                 Assert.NotNull(await service.GetDetails(id));
                 Assert.Contains((await service.GetAll(Search(4020))).Items, p => p.PermissionRequestId == id);
                 await Assert.ThrowsAsync<CustomException>(() => service.SavePermissionRequest(new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 30, 0), TimeTo = new TimeSpan(10, 30, 0), TotalMinutes = 60, Reason = "Again", AddBy = 4020, AddDate = DateTime.Now }));

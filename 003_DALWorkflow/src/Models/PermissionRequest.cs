@@ -25,6 +25,8 @@ namespace DAL.Workflow.Models
         public TimeSpan TimeTo { get; set; }
         public int TotalMinutes { get; set; }
         public string Reason { get; set; }
+        public short PYear { get; set; }
+        public byte Period { get; set; }
         public byte MainType { get; set; }
         public byte DepartmentApproval { get; set; }
         public byte HRApproval { get; set; }
