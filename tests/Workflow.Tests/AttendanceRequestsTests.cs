@@ -13,6 +13,7 @@ using DAL.Workflow.Entities.BasicData;
 using DAL.Workflow.Models;
 using BLL.Workflow._IAppServices.AttendanceRequests;
 using Models.Workflow;
+using Models.Workflow.Resource;
 using SharedKernel.Global;
 using Models.Workflow.AdministrativeRequests.Dto;
 using Models.Workflow.AttendanceRequests.Dto;
@@ -252,6 +253,46 @@ namespace Workflow.Tests
         {
             var detail = new CombinedVacationsRequestDetailDto { VacationTypeId = type, FromDate = from, ToDate = from.AddDays(1), DaysCount = 2 };
             return new CombinedVacationRequestDto { EmployeeId = employee, AddBy = employee, AddDate = DateTime.Now, CombinedVacationsRequestDetails = new System.Collections.Generic.List<CombinedVacationsRequestDetailDto> { detail } };
+        }
+
+        [Fact]
+        public async Task CombinedVacationOfTwoDetailsCountsItsDaysOnceAndIsNeitherEditedNorRemovedOnceApproved()
+        {
+            Setup(17040, 11);
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" });
+            var from = DateTime.Today.AddDays(1);
+            var dto = Vacation(17040, 240, from);
+            dto.CombinedVacationsRequestDetails.Add(new CombinedVacationsRequestDetailDto { VacationTypeId = 240, FromDate = from.AddDays(4), ToDate = from.AddDays(5), DaysCount = 2 });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ICombinedVacationRequestAppService>(scope).SaveVacationRequest(dto);
+            }
+            var unit = (long)dto.UnitNumber;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ICombinedVacationRequestAppService>(scope);
+                Assert.Equal(4d, (await service.GetById(unit)).DaysCount);
+                Assert.Equal(4d, (await service.GetDetails(unit)).DaysCount);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<ICombinedVacationsRequestSignatureAppService>(scope);
+                var signature = (await signatures.GetCombinedVacationsRequestSignature(unit)).Single();
+                Assert.Equal(0, signatures.SaveSignature(new CombinedVacationRequestSignatureDto { VacationRequestSignatureId = signature.VacationRequestSignatureId, VacationRequestId = signature.VacationRequestId, UserId = 17041, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ICombinedVacationRequestAppService>(scope);
+                var edit = Vacation(17040, 240, from.AddDays(10));
+                edit.UnitNumber = unit;
+                edit.ModifiedBy = 17040;
+                Assert.Equal(WorkflowCommonRes.MsgCantEditRequestHaveAction, (await Assert.ThrowsAsync<CustomException>(() => service.SaveVacationRequest(edit))).Message);
+                Assert.Equal(WorkflowCommonRes.MsgCantDeleteRequestHaveAction, (await Assert.ThrowsAsync<CustomException>(() => service.Remove(unit, 17040))).Message);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(4d, (await Service<ICombinedVacationRequestAppService>(scope).GetById(unit)).DaysCount);
+            }
         }
 
         [Fact]

@@ -104,11 +104,11 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
         }
 
         /// <summary>
-        /// The first row of the combined request with this unit number, with its signatures.
+        /// The last row of the combined request with this unit number, which holds its signatures.
         /// </summary>
         public VacationRequest GetDetails(double id)
         {
-            return WithDetails().Where(p => p.UnitNumber == id).OrderBy(p => p.VacationRequestId).FirstOrDefault();
+            return WithDetails().Where(p => p.UnitNumber == id).OrderByDescending(p => p.VacationRequestId).FirstOrDefault();
         }
 
         public VacationRequest GetWithOutSigById(long id)
@@ -116,9 +116,12 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
             return Requests.FirstOrDefault(p => p.VacationRequestId == id);
         }
 
+        /// <summary>
+        /// Every row of the unit, the last one (which holds the signatures) first.
+        /// </summary>
         public List<VacationRequest> GetWithSigByUnitNum(long unitNumber)
         {
-            return Requests.Include(p => p.VacationRequestSignatures).Where(p => p.UnitNumber == unitNumber).ToList();
+            return Requests.Include(p => p.VacationRequestSignatures).Where(p => p.UnitNumber == unitNumber).OrderByDescending(p => p.VacationRequestId).ToList();
         }
 
         /// <summary>

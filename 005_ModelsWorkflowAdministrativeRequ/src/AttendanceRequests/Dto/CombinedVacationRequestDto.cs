@@ -23,7 +23,7 @@ namespace Models.Workflow.AttendanceRequests.Dto
         public TimeSpan? TimeTo { get; set; }
         public bool ShowVacationTime { get; set; }
         public bool IsBridge { get; set; }
-        public double? DaysCount { get; set; }
+        public double? DaysCount { get; set; } = 0;
         public double EffectDaysCount { get; set; }
         public string MissionPlace { get; set; }
         public int? MissionPlaceCode { get; set; }
