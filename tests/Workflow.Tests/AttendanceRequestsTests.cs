@@ -12,7 +12,9 @@ using DAL.Workflow;
 using DAL.Workflow.Entities.BasicData;
 using DAL.Workflow.Models;
 using BLL.Workflow._IAppServices.AttendanceRequests;
+using BLL.Workflow._IAppServices.BasicData;
 using Models.Workflow;
+using Models.Workflow.BasicData.Dto;
 using Models.Workflow.Resource;
 using SharedKernel.Global;
 using Models.Workflow.AdministrativeRequests.Dto;
@@ -292,6 +294,27 @@ namespace Workflow.Tests
             using (var scope = _factory.Services.CreateScope())
             {
                 Assert.Equal(4d, (await Service<ICombinedVacationRequestAppService>(scope).GetById(unit)).DaysCount);
+            }
+        }
+
+        [Fact]
+        public void RenamedScholarshipTypeKeepsItsHiringMonths()
+        {
+            Save(new ScholarshipType { ScholarshipTypeCode = 17070, Name = "Scholarship 17070", Arabic_Name = "Scholarship 17070", HiringFromMonths = 18 });
+            ScholarshipTypeDto dto;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                dto = Service<IScholarshipTypeAppService>(scope).GetById(17070);
+            }
+            dto.Name = "Renamed 17070";
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IScholarshipTypeAppService>(scope).Save(dto, 17070);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var type = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<ScholarshipType>().Single(p => p.ScholarshipTypeCode == 17070);
+                Assert.Equal(("Renamed 17070", 18), (type.Name, type.HiringFromMonths));
             }
         }
 

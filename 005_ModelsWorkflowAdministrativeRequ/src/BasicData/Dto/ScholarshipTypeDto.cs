@@ -5,5 +5,6 @@ namespace Models.Workflow.BasicData.Dto
         public int ScholarshipTypeCode { get; set; }
         public string Name { get; set; }
         public string Arabic_Name { get; set; }
+        public int HiringFromMonths { get; set; }
     }
 }
