@@ -22,7 +22,7 @@ namespace BLL.Workflow.Mapping
                 .ForMember(d => d.FingerPrintRequestSignature, o => o.MapFrom(s => s.FingerPrintRequestSignatures));
             CreateMap<FingerPrintRequestSignature, FingerPrintRequestSignatureDto>().ReverseMap();
             CreateMap<PermissionRequestSignature, PermissionRequestSignatureDto>().ReverseMap();
-            CreateMap<VacationRequest, CombinedVacationRequestDto>().ForMember(d => d.DaysCount, o => o.Ignore()).ReverseMap();
+            CreateMap<VacationRequest, CombinedVacationRequestDto>().ReverseMap();
             CreateMap<VacationRequestSignature, CombinedVacationRequestSignatureDto>().ReverseMap();
             CreateMap<WF_ChangeDayoffRequestSignature, ChangeDayoffRequestSignatureDto>().ReverseMap();
             CreateMap<WF_ChangeDayoffRequestSignature, ChangeDayoffRequestSignatureWithNavigationDto>().ReverseMap();

@@ -256,6 +256,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             }).ToList();
 
 
+            // The mapped count is the first row's; the unit's count is the sum of its rows.
+            combinedVacationDto.DaysCount = 0;
             foreach (var item in combinedVacationDto.CombinedVacationsRequestDetails)
             {
                 combinedVacationDto.DaysCount += item.DaysCount;
