@@ -298,6 +298,32 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task ApprovedCombinedVacationWithADisclaimerOpensTheDisclaimer()
+        {
+            Setup(17050, 11);
+            Setup(17060, (int)RequestType.HaveDisclaimerRequest);
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" }, new WfEmployeeTrack { EmployeeCode = 17050, RequestTypeId = (int)RequestType.HaveDisclaimerRequest, TrackId = 17060 });
+            var dto = Vacation(17050, 240, DateTime.Today.AddDays(1));
+            dto.IsHaveDisclaimer = true;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ICombinedVacationRequestAppService>(scope).SaveVacationRequest(dto);
+            }
+            var unit = (long)dto.UnitNumber;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<ICombinedVacationsRequestSignatureAppService>(scope);
+                var signature = (await signatures.GetCombinedVacationsRequestSignature(unit)).Single();
+                signatures.SaveSignature(new CombinedVacationRequestSignatureDto { VacationRequestSignatureId = signature.VacationRequestSignatureId, VacationRequestId = signature.VacationRequestId, UserId = 17051, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var disclaimer = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.RequestCode == unit && p.RequestTypeId == (int)RequestType.VacationsRequest);
+                Assert.Equal(17061, disclaimer.UserCode);
+            }
+        }
+
+        [Fact]
         public void RenamedScholarshipTypeKeepsItsHiringMonths()
         {
             Save(new ScholarshipType { ScholarshipTypeCode = 17070, Name = "Scholarship 17070", Arabic_Name = "Scholarship 17070", HiringFromMonths = 18 });

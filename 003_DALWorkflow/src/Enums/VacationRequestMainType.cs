@@ -4,6 +4,6 @@ namespace DAL.Workflow
     {
         RequestHeader = 0,
         RequestHeaderCancel = 1,
-        WithoutTickets = 2
+        WithoutTickets = 0
     }
 }
