@@ -324,6 +324,30 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public async Task CombinedVacationIsApprovedWithMailOn()
+        {
+            Setup(17080, 11);
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" });
+            var dto = Vacation(17080, 240, DateTime.Today.AddDays(1));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ICombinedVacationRequestAppService>(scope).SaveVacationRequest(dto);
+            }
+            var unit = (long)dto.UnitNumber;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<ICombinedVacationsRequestSignatureAppService>(scope);
+                signatures.SendMailData = HeaderData.SendMailData(true, false);
+                var signature = (await signatures.GetCombinedVacationsRequestSignature(unit)).Single();
+                Assert.Equal(0, signatures.SaveSignature(new CombinedVacationRequestSignatureDto { VacationRequestSignatureId = signature.VacationRequestSignatureId, VacationRequestId = signature.VacationRequestId, UserId = 17081, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, (await Service<ICombinedVacationRequestAppService>(scope).GetById(unit)).DepartmentApproval);
+            }
+        }
+
+        [Fact]
         public void RenamedScholarshipTypeKeepsItsHiringMonths()
         {
             Save(new ScholarshipType { ScholarshipTypeCode = 17070, Name = "Scholarship 17070", Arabic_Name = "Scholarship 17070", HiringFromMonths = 18 });

@@ -17,7 +17,7 @@ namespace DAL.Workflow
         Accept = 1,
         Inverse = 3,
         Refused = 2,
-        Completed = 8,
+        Completed = 1,
         RefusedFromSignatory = 9,
         Started = 0,
         New = 0,
