@@ -12,7 +12,10 @@ using DAL.Workflow;
 using DAL.Workflow.Entities.BasicData;
 using DAL.Workflow.Models;
 using BLL.Workflow._IAppServices.AttendanceRequests;
+using BLL.Workflow._IAppServices.BasicData;
 using Models.Workflow;
+using Models.Workflow.BasicData.Dto;
+using Models.Workflow.Resource;
 using SharedKernel.Global;
 using Models.Workflow.AdministrativeRequests.Dto;
 using Models.Workflow.AttendanceRequests.Dto;
@@ -119,18 +122,23 @@ namespace Workflow.Tests
         public void ChangeDayOffRequestIsFiledReadSearchedAndRemoved()
         {
             Setup(4000, 12, ("WFCheckDayOffDependOn", "3"));
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new ChangeDayoffRequestDto { EmployeeId = 4000, RequestDate = DateTime.Today, RecordAddBy = 4000, RecordAddDate = DateTime.Now };
+                Service<IChangeDayOffRequestAppService>(scope).SaveChangeDayOffRequest(dto);
+                id = dto.ChangeDayoffRequestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IChangeDayOffRequestAppService>(scope);
-                var dto = new ChangeDayoffRequestDto { EmployeeId = 4000, RequestDate = DateTime.Today, RecordAddBy = 4000, RecordAddDate = DateTime.Now };
-                service.SaveChangeDayOffRequest(dto);
-                var id = dto.ChangeDayoffRequestId.Value;
+                var found = service.GetAll(new RequestSearchDto { SrchEmployeeId = 4000, SrchUserId = 4000, DeptPending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } }).Items.Single(p => p.ChangeDayoffRequestId == id);
+                Assert.True(found.IsEdit);
+                Assert.Equal("Employee 4001", found.UserPendingName);
                 var saved = service.GetById(id);
                 Assert.Equal(4000, saved.TrackCode);
                 Assert.Equal(4001, saved.ChangeDayoffRequestSignatureCodeNavigation.Single().UserId);
                 Assert.NotNull(service.GetDetails(id));
-                var page = service.GetAll(new RequestSearchDto { SrchEmployeeId = 4000, SrchUserId = 4000, DeptPending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageIndex = 1, PageSize = 10 } });
-                Assert.True(page.Items.Single(p => p.ChangeDayoffRequestId == id).IsEdit);
                 var twice = Assert.Throws<CustomException>(() => service.SaveChangeDayOffRequest(new ChangeDayoffRequestDto { EmployeeId = 4000, RequestDate = DateTime.Today, RecordAddBy = 4000, RecordAddDate = DateTime.Now }));
                 service.SaveChangeDayOffRequest(new ChangeDayoffRequestDto { ChangeDayoffRequestId = id, EmployeeId = 4000, TrackCode = 4000, RequestDate = DateTime.Today.AddDays(3), RecordAddBy = 4000, RecordAddDate = saved.RecordAddDate, RecordLastChangeBy = 4000 });
                 Assert.Equal(DateTime.Today.AddDays(3), service.GetWithOutSigById(id).RequestDate);
@@ -145,16 +153,22 @@ namespace Workflow.Tests
         public async Task FingerPrintRequestIsFiledReadSearchedAndRemoved()
         {
             Setup(4010, 7, ("WFStartPeriodTransaction", "1"));
-            Save(new FingerPrintType { FingerPrintTypeCode = 4010, RequestMaxNumberInMonth = 2 });
+            Save(new FingerPrintType { FingerPrintTypeCode = 4010, Name = "Finger print 4010", Arabic_Name = "Finger print 4010", RequestMaxNumberInMonth = 2 });
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new FingerPrintRequestDto { EmployeeId = 4010, FingerPrintTypeCode = 4010, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4010, RecordAddDate = DateTime.Now };
+                await Service<IFingerPrintRequestAppService>(scope).SaveFingerPrintRequest(dto);
+                id = dto.FingerPrintRequestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IFingerPrintRequestAppService>(scope);
-                var dto = new FingerPrintRequestDto { EmployeeId = 4010, FingerPrintTypeCode = 4010, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4010, RecordAddDate = DateTime.Now };
-                await service.SaveFingerPrintRequest(dto);
-                var id = dto.FingerPrintRequestId.Value;
+                var details = await service.GetDetails(id);
+                Assert.Equal("Position 4010", details.PositionName);
+                Assert.Equal("Finger print 4010", details.FingerPrintTypeName);
                 var saved = await service.GetById(id);
                 Assert.Equal(4011, saved.FingerPrintRequestSignatures.Single().UserId);
-                Assert.Equal("Position 4010", (await service.GetDetails(id)).PositionName);
                 Assert.NotNull(service.GetWithOutSigById(id));
                 var page = service.GetAll(Search(4010));
                 Assert.Contains(page.Items, p => p.FingerPrintRequestId == id);
@@ -168,14 +182,19 @@ namespace Workflow.Tests
         {
             Setup(4020, 16);
             Save(new TimePermissionsKind { ComeLateOrOutEarly = 1, Name = "Kind 1", Arabic_Name = "Kind 1" }, new TimePermissionsType { TimePermissionCode = 4020, Name = "Permission", Arabic_Name = "Permission" });
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 0, 0), TimeTo = new TimeSpan(10, 0, 0), TotalMinutes = 60, Reason = "Errand", AddBy = 4020, AddDate = DateTime.Now };
+                await Service<IPermissionRequestAppService>(scope).SavePermissionRequest(dto);
+                id = dto.PermissionRequestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IPermissionRequestAppService>(scope);
-                var dto = new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 0, 0), TimeTo = new TimeSpan(10, 0, 0), TotalMinutes = 60, Reason = "Errand", AddBy = 4020, AddDate = DateTime.Now };
-                await service.SavePermissionRequest(dto);
-                var id = dto.PermissionRequestId.Value;
                 var saved = await service.GetById(id);
                 Assert.Equal(4020, saved.TrackCode);
+                Assert.Equal((DateTime.Today.Year, DateTime.Today.Month), ((int)saved.PYear, (int)saved.Period));
                 Assert.NotNull(await service.GetDetails(id));
                 Assert.Contains((await service.GetAll(Search(4020))).Items, p => p.PermissionRequestId == id);
                 await Assert.ThrowsAsync<CustomException>(() => service.SavePermissionRequest(new PermissionRequestDto { EmployeeId = 4020, TimePermissionCode = 4020, ComeLateOrOutEarly = 1, PermissionsDate = DateTime.Today, TimeFrom = new TimeSpan(9, 30, 0), TimeTo = new TimeSpan(10, 30, 0), TotalMinutes = 60, Reason = "Again", AddBy = 4020, AddDate = DateTime.Now }));
@@ -188,14 +207,21 @@ namespace Workflow.Tests
         {
             Setup(4030, (int)RequestType.CompensationDayOfRequest, ("WFStartPeriodTransaction", "1"));
             Save(new FactorType { FactorTypeCode = 1, Name = "Factor 1", Arabic_Name = "Factor 1" }, new CompensationAllowanceType { CompensationAllowanceTypeCode = 4030, Name = "Allowance", Arabic_Name = "Allowance", FactorTypeCode = 1, Factor = 1.5 });
+            long id;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var dto = new CompensationRequestForADayOfRestDto { EmployeeCode = 4030, CompensationAllowanceTypeCode = 4030, RequestDate = DateTime.Today, RequestReason = "Worked", RecordAddBy = 4030, RecordAddDate = DateTime.Now };
+                await Service<ICompensationDayOfRequestAppService>(scope).SaveCompensationDayOfRequest(dto);
+                id = dto.CompensationRequestForADayOfRestId.Value;
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<ICompensationDayOfRequestAppService>(scope);
-                var dto = new CompensationRequestForADayOfRestDto { EmployeeCode = 4030, CompensationAllowanceTypeCode = 4030, RequestDate = DateTime.Today, RequestReason = "Worked", RecordAddBy = 4030, RecordAddDate = DateTime.Now };
-                await service.SaveCompensationDayOfRequest(dto);
-                var id = dto.CompensationRequestForADayOfRestId.Value;
-                Assert.Equal(1.5, service.GetById(id).Factor);
-                Assert.NotNull(service.GetDetails(id));
+                Assert.Equal("Allowance", service.GetDetails(id).CompensationAllowanceTypeName);
+                var saved = service.GetById(id);
+                Assert.Equal(1.5, saved.Factor);
+                // WFStartPeriodTransaction 1: every day belongs to the next month's payroll period.
+                Assert.Equal((DateTime.Today.AddMonths(1).Year, DateTime.Today.AddMonths(1).Month), ((int)saved.PYear, (int)saved.Period));
                 Assert.Contains(service.GetAll(Search(4030)).Items, p => p.CompensationRequestForADayOfRestId == id);
                 Assert.Throws<CustomException>(() => service.Remove(id, 4031));
                 Assert.True(service.Remove(id, 4030) > 0);
@@ -229,6 +255,117 @@ namespace Workflow.Tests
         {
             var detail = new CombinedVacationsRequestDetailDto { VacationTypeId = type, FromDate = from, ToDate = from.AddDays(1), DaysCount = 2 };
             return new CombinedVacationRequestDto { EmployeeId = employee, AddBy = employee, AddDate = DateTime.Now, CombinedVacationsRequestDetails = new System.Collections.Generic.List<CombinedVacationsRequestDetailDto> { detail } };
+        }
+
+        [Fact]
+        public async Task CombinedVacationOfTwoDetailsCountsItsDaysOnceAndIsNeitherEditedNorRemovedOnceApproved()
+        {
+            Setup(17040, 11);
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" });
+            var from = DateTime.Today.AddDays(1);
+            var dto = Vacation(17040, 240, from);
+            dto.CombinedVacationsRequestDetails.Add(new CombinedVacationsRequestDetailDto { VacationTypeId = 240, FromDate = from.AddDays(4), ToDate = from.AddDays(5), DaysCount = 2 });
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ICombinedVacationRequestAppService>(scope).SaveVacationRequest(dto);
+            }
+            var unit = (long)dto.UnitNumber;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ICombinedVacationRequestAppService>(scope);
+                Assert.Equal(4d, (await service.GetById(unit)).DaysCount);
+                Assert.Equal(4d, (await service.GetDetails(unit)).DaysCount);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<ICombinedVacationsRequestSignatureAppService>(scope);
+                var signature = (await signatures.GetCombinedVacationsRequestSignature(unit)).Single();
+                Assert.Equal(0, signatures.SaveSignature(new CombinedVacationRequestSignatureDto { VacationRequestSignatureId = signature.VacationRequestSignatureId, VacationRequestId = signature.VacationRequestId, UserId = 17041, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<ICombinedVacationRequestAppService>(scope);
+                var edit = Vacation(17040, 240, from.AddDays(10));
+                edit.UnitNumber = unit;
+                edit.ModifiedBy = 17040;
+                Assert.Equal(WorkflowCommonRes.MsgCantEditRequestHaveAction, (await Assert.ThrowsAsync<CustomException>(() => service.SaveVacationRequest(edit))).Message);
+                Assert.Equal(WorkflowCommonRes.MsgCantDeleteRequestHaveAction, (await Assert.ThrowsAsync<CustomException>(() => service.Remove(unit, 17040))).Message);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(4d, (await Service<ICombinedVacationRequestAppService>(scope).GetById(unit)).DaysCount);
+            }
+        }
+
+        [Fact]
+        public async Task ApprovedCombinedVacationWithADisclaimerOpensTheDisclaimer()
+        {
+            Setup(17050, 11);
+            Setup(17060, (int)RequestType.HaveDisclaimerRequest);
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" }, new WfEmployeeTrack { EmployeeCode = 17050, RequestTypeId = (int)RequestType.HaveDisclaimerRequest, TrackId = 17060 });
+            var dto = Vacation(17050, 240, DateTime.Today.AddDays(1));
+            dto.IsHaveDisclaimer = true;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ICombinedVacationRequestAppService>(scope).SaveVacationRequest(dto);
+            }
+            var unit = (long)dto.UnitNumber;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<ICombinedVacationsRequestSignatureAppService>(scope);
+                var signature = (await signatures.GetCombinedVacationsRequestSignature(unit)).Single();
+                signatures.SaveSignature(new CombinedVacationRequestSignatureDto { VacationRequestSignatureId = signature.VacationRequestSignatureId, VacationRequestId = signature.VacationRequestId, UserId = 17051, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now });
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var disclaimer = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.RequestCode == unit && p.RequestTypeId == (int)RequestType.VacationsRequest);
+                Assert.Equal(17061, disclaimer.UserCode);
+            }
+        }
+
+        [Fact]
+        public async Task CombinedVacationIsApprovedWithMailOn()
+        {
+            Setup(17080, 11);
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" });
+            var dto = Vacation(17080, 240, DateTime.Today.AddDays(1));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                await Service<ICombinedVacationRequestAppService>(scope).SaveVacationRequest(dto);
+            }
+            var unit = (long)dto.UnitNumber;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var signatures = Service<ICombinedVacationsRequestSignatureAppService>(scope);
+                signatures.SendMailData = HeaderData.SendMailData(true, false);
+                var signature = (await signatures.GetCombinedVacationsRequestSignature(unit)).Single();
+                Assert.Equal(0, signatures.SaveSignature(new CombinedVacationRequestSignatureDto { VacationRequestSignatureId = signature.VacationRequestSignatureId, VacationRequestId = signature.VacationRequestId, UserId = 17081, Approved = 1, SignatureComment = "Done", SignatureDate = DateTime.Now }));
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, (await Service<ICombinedVacationRequestAppService>(scope).GetById(unit)).DepartmentApproval);
+            }
+        }
+
+        [Fact]
+        public void RenamedScholarshipTypeKeepsItsHiringMonths()
+        {
+            Save(new ScholarshipType { ScholarshipTypeCode = 17070, Name = "Scholarship 17070", Arabic_Name = "Scholarship 17070", HiringFromMonths = 18 });
+            ScholarshipTypeDto dto;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                dto = Service<IScholarshipTypeAppService>(scope).GetById(17070);
+            }
+            dto.Name = "Renamed 17070";
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IScholarshipTypeAppService>(scope).Save(dto, 17070);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var type = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<ScholarshipType>().Single(p => p.ScholarshipTypeCode == 17070);
+                Assert.Equal(("Renamed 17070", 18), (type.Name, type.HiringFromMonths));
+            }
         }
 
         [Fact]
