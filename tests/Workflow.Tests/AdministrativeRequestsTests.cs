@@ -57,6 +57,30 @@ namespace Workflow.Tests
             return (employee, signer, track);
         }
 
+        /// <summary>A second step on the track: a specified user (type 15), employee and user employee + 2.</summary>
+        private int SpecifiedStep(int employee, int track)
+        {
+            int user = employee + 2;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<UserType>(15) == null)
+                {
+                    context.Add(new UserType { UserTypeCode = 15, Name = "User type 15", ArabicName = "User type 15" });
+                }
+                TestData.Employee(context, user);
+                context.Add(new WfTrackDetail { TrackId = track, StepNumber = 2, UserTypeId = 15, UserId = user });
+                context.SaveChanges();
+            }
+            return user;
+        }
+
+        /// <summary>The user's signatures waiting on pending requests.</summary>
+        private static RequestSearchDto Inbox(int user)
+        {
+            return new RequestSearchDto { SrchUserId = user, DeptPending = true, SignaturePending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageSize = 10 } };
+        }
+
         /// <summary>A lookup row the request points at, added when missing.</summary>
         private void Lookup<T>(object key, T row) where T : class
         {
@@ -371,6 +395,53 @@ namespace Workflow.Tests
             {
                 Assert.Equal(1, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
                 Assert.Throws<CustomException>(() => Service<IPenaltyRequestSignaturesAppService>(scope).SaveSignature(new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = signer, Approved = 1 }));
+            }
+        }
+    
+        [Fact]
+        public void PenaltyRequestIsEditedAndWaitsForEachStepOfItsTrackAndADuplicateIsRefused()
+        {
+            var (employee, manager, track) = Setup(1300, 13, 1, 16000);
+            var specified = SpecifiedStep(employee, track);
+            Template(2);
+            Notices(13, 45, 46, 47);
+            Lookup((short)16000, new DAL.Workflow.Entities.BasicData.PenaltiesList { PenaltyCode = 16000, Name = "Absence", Arabic_Name = "Absence", AmountValue = 1 });
+            var dto = new PenaltyRequestDto { EmployeeCode = employee, PenaltyCode = 16000, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, DiscountByDay = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IPenaltyRequestAppService>(scope, employee).SavePenaltyRequest(dto);
+            }
+            var code = dto.PenaltyRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPenaltyRequestAppService>(scope, employee);
+                var edit = service.GetById(code);
+                edit.ModifiedBy = employee;
+                edit.Comment = "Edited";
+                service.SavePenaltyRequest(edit);
+            }
+            List<DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature> signatures;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPenaltyRequestAppService>(scope, employee);
+                Assert.Equal("Edited", service.GetDetails(code).Comment);
+                var again = new PenaltyRequestDto { EmployeeCode = employee, PenaltyCode = 16000, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, DiscountByDay = 1 };
+                Assert.Throws<CustomException>(() => service.SavePenaltyRequest(again));
+                Assert.Contains(Service<IPenaltyRequestSignaturesAppService>(scope).GetRequestSignaturesByUser(Inbox(manager)).Items, p => p.PenaltyRequestCode == code);
+                signatures = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature>().Where(p => p.PenaltyRequestCode == code).OrderBy(p => p.StepNumber).ToList();
+                Assert.Equal(new[] { manager, specified }, signatures.Select(p => p.UserCode));
+            }
+            foreach (var signature in signatures)
+            {
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Assert.Equal(0, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
+                    Service<IPenaltyRequestSignaturesAppService>(scope, signature.UserCode).SaveSignature(new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = signature.UserCode, Approved = 1, SignatureDate = DateTime.Now });
+                }
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
             }
         }
     

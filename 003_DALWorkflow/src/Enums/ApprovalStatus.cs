@@ -7,7 +7,7 @@ namespace DAL.Workflow
     {
         Accepted = 1,
         Rejected = 2,
-        NotApproved = 2,
+        NotApproved = 0,
         Approved = 1
     }
 }

@@ -2,6 +2,6 @@ namespace DAL.Workflow
 {
     public enum TurnStatus
     {
-        BlackTurn = 1
+        BlackTurn = 2
     }
 }

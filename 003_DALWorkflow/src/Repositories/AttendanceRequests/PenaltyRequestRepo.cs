@@ -71,8 +71,10 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
                 .Include(p => p.TrackCodeNavigation)
                 .Include(p => p.WFPenaltyRequestSignature)
                 .Include(p => p.DepartmentApprovalStatusNavigation)
+                .Include(p => p.HRApprovalStatusNavigation)
                 .Include(p => p.EmployeesCodeNavigation)
                 .Include(p => p.CreatorUserNavigation)
+                .Include(p => p.PenaltiesListNavigation)
                 .FirstOrDefault(p => p.PenaltyRequestCode == id);
         }
 
