@@ -539,6 +539,59 @@ namespace Workflow.Tests
             }
         }
 
+        [Fact]
+        public void AirTicketRequestIsEditedSignedAlongItsTrackAndCancelledPending()
+        {
+            var (employee, manager, track) = Setup(1301, 1, 1, 16001);
+            var specified = SpecifiedStep(employee, track);
+            Template(41);
+            Template(1);
+            Template(2);
+            Template(110);
+            Notices(1, Enumerable.Range(1, 80).ToArray());
+            Lookup(16001, new DAL.Workflow.Entities.BasicData.AirTicketCondition { AirTicketConditionCode = 16001, Name = "One way", Arabic_Name = "One way" });
+            Lookup(16001, new DAL.Workflow.Entities.BasicData.Airlines { AirlineCode = 16001, Name = "Air", Arabic_Name = "Air" });
+            Lookup(16001, new AirTicketDue { AirTicketDueCode = 16001, EmployeeCode = employee, AirlineCode = 16001 });
+            var dto = new AirTicketRequestDto { EmployeeCode = employee, TicketFromDate = DateTime.Today.AddDays(10), TicketToDate = DateTime.Today.AddDays(20), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, AirTicketConditionCode = 16001, GoingAirlineCode = 16001, AdultsCount = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IAirTicketRequestAppService>(scope, employee).SaveAirTicketRequest(dto).Wait();
+            }
+            var code = dto.AirTicketRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IAirTicketRequestAppService>(scope, employee);
+                var edit = service.GetById(code).Result;
+                edit.ModifiedBy = employee;
+                edit.AdultsCount = 2;
+                service.SaveAirTicketRequest(edit).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var read = Service<IAirTicketRequestAppService>(scope).GetById(code).Result;
+                Assert.Equal(2, read.AdultsCount);
+                Assert.Contains(Service<IAirTicketRequestSignaturesAppService>(scope).GetRequestSignaturesByUser(Inbox(manager)).Items, p => p.AirTicketRequestCode == code);
+                foreach (var signature in read.AirTicketRequestSignatures.OrderBy(p => p.AirTicketRequestSignatureCode))
+                {
+                    Service<IAirTicketRequestSignaturesAppService>(scope, signature.UserCode).SaveSignature(new AirTicketRequestSignatureDto { AirTicketRequestSignatureCode = signature.AirTicketRequestSignatureCode, AirTicketRequestCode = code, UserCode = signature.UserCode, Approved = 1, SignatureDate = DateTime.Now });
+                }
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IAirTicketRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IAirTicketRequestAppService>(scope, employee).CancelRequest(code, employee, DateTime.Now);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var cancel = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.WF_AirTicketRequest>().Include(p => p.AirTicketRequestSignatures).Single(p => p.CancelRequestNumber == code);
+                Assert.Equal(0, cancel.DepartmentApproval);
+                Assert.Equal(new byte[] { 0, 0 }, cancel.AirTicketRequestSignatures.Select(p => p.Approved));
+            }
+        }
+
         /// <summary>Sets a config value for the test's run and gives back the old one (null when there was none).</summary>
         private string Config(string key, string value)
         {

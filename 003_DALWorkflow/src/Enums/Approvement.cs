@@ -7,6 +7,6 @@ namespace DAL.Workflow
     {
         Approved = 1,
         Rejected = 2,
-        NotAccept = 2
+        NotAccept = 0
     }
 }

@@ -2,7 +2,7 @@ namespace DAL.Workflow
 {
     public enum Turn
     {
-        CurrentTurn = 1,
+        CurrentTurn = 0,
         NextTurn = 2,
         Taken = 3,
         NotificationOnly = 4,
