@@ -667,6 +667,32 @@ namespace Workflow.Tests
         }
 
         [Fact]
+        public void ResignationRequestWaitsForItsFirstStepShowsItsDetailsAndASecondIsRefused()
+        {
+            var (employee, manager, track) = Setup(1302, 9, 1, 16002);
+            var specified = SpecifiedStep(employee, track);
+            Template(116);
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            Lookup(16002, new DAL.Workflow.Entities.BasicData.ResignationReason { ResignationCode = 16002, Name = "Moving", Arabic_Name = "Moving" });
+            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), ResignationReasonCode = 16002, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+            }
+            var code = dto.ResignationRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResignationRequestAppService>(scope, employee);
+                Assert.Equal("Moving", service.GetDetails(code).Result.ResignationReasonName);
+                var second = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(40), ResignationReasonCode = 16002, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+                Assert.ThrowsAsync<CustomException>(() => service.SaveResignationRequest(second)).Wait();
+                var step2 = service.GetById(code).Result.ResignationRequestSignatures.Single(p => p.UserCode == specified);
+                var early = new ResignationRequestSignatureDto { ResignationRequestSignatureCode = step2.ResignationRequestSignatureCode, ResignationRequestCode = code, UserCode = specified, Approved = 1, SignatureDate = DateTime.Now };
+                Assert.Equal(Models.Workflow.Resource.WorkflowCommonRes.SignatureNotPendingYourTurn, Assert.Throws<CustomException>(() => Service<IResignationRequestSignaturesAppService>(scope, specified).SaveSignature(early)).Message);
+            }
+        }
+
+        [Fact]
         public void ApprovedResignationOpensADisclaimerThatIsSigned()
         {
             var (employee, signer, track) = Setup(23, 9, 15, 3123);

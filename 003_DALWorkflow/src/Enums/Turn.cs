@@ -6,6 +6,6 @@ namespace DAL.Workflow
         NextTurn = 2,
         Taken = 3,
         NotificationOnly = 4,
-        NotInTurn = 5
+        NotInTurn = 2
     }
 }

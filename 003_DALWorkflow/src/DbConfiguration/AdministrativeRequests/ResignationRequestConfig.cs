@@ -9,6 +9,7 @@ namespace DAL.Workflow.DbConfiguration
         public void Configure(EntityTypeBuilder<ResignationRequest> builder)
         {
             builder.HasKey(e => e.ResignationRequestCode);
+            builder.Property(e => e.HRApproval).HasDefaultValue((byte)0);
             builder.HasOne(d => d.EmployeesCodeNavigation).WithMany().HasForeignKey(d => d.EmployeeCode);
             builder.HasOne(d => d.CreatorUserNavigation).WithMany().HasForeignKey(d => d.CreatedBy);
             builder.HasOne(d => d.DepartmentApprovalStatusNavigation).WithMany().HasForeignKey(d => d.DepartmentApproval);

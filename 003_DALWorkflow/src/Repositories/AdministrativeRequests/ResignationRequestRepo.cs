@@ -146,7 +146,7 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
         {
             return _context.Set<ResignationRequest>().Where(p => p.EmployeeCode == entity.EmployeeCode
                 && p.ResignationRequestCode != entity.ResignationRequestCode
-                && p.MainType == 0 && p.DepartmentApproval != 2 && p.Closed != true);
+                && p.MainType == (byte)RequestSubmitType.Save && p.DepartmentApproval != 2 && p.Closed != true);
         }
     }
 }
