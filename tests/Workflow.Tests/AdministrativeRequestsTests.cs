@@ -746,10 +746,12 @@ namespace Workflow.Tests
         }
     
         [Fact]
-        public void OverTimeRequestApprovedByTheDepartmentIsSignedAlongItsFinalTrack()
+        public void OverTimeRequestIsSignedAlongBothStepsOfItsTrackThenAlongItsFinalTrack()
         {
-            var (employee, signer, track) = Setup(25, 5, 1, 3125);
-            var (_, finalSigner, finalTrack) = Setup(26, 5, 15, 3126);
+            var (employee, manager, track) = Setup(1303, 5, 1, 16003);
+            var specified = SpecifiedStep(employee, track);
+            var (other, finalManager, finalTrack) = Setup(1304, 5, 2, 16004);
+            var finalSpecified = SpecifiedStep(other, finalTrack);
             foreach (var code in new[] { 90, 91, 92, 93, 94, 95, 124, 143, 144, 145 })
             {
                 Template(code);
@@ -757,33 +759,55 @@ namespace Workflow.Tests
             Notices(5, Enumerable.Range(1, 80).ToArray());
             Notices(6, Enumerable.Range(1, 80).ToArray());
             OverTimeSettings();
-            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-25", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Find<SecurityUser>(finalManager).UserTypeCode = 2;
+                context.SaveChanges();
+            }
+            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-1303", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, FinalApprovalTrackCode = finalTrack, RecordAddBy = employee, RecordAddDate = DateTime.Now };
             using (var scope = _factory.Services.CreateScope())
             {
                 Service<IOverTimeRequestAppService>(scope, employee).SaveOverTimeRequest(dto, 0).Wait();
-                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
-                context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequest>().Single(p => p.OverTimeRequestId == dto.OverTimeRequestId.Value).FinalApprovalTrackCode = finalTrack;
-                context.SaveChanges();
             }
             var id = dto.OverTimeRequestId.Value;
             var old = Config("WFOverTimeFinalRequired", "true");
             try
             {
+                List<OverTimeRequestSignatureDto> signatures;
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    var signature = Service<IOverTimeRequestAppService>(scope).GetById(id).Result.WfOverTimeRequestSignatures.Single();
-                    Service<IOverTimeRequestSignaturesAppService>(scope, signer).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = id, UserId = signer, Approved = 1, SignatureDate = DateTime.Now });
+                    var read = Service<IOverTimeRequestAppService>(scope).GetById(id).Result;
+                    Assert.Equal(1.5, read.Factor);
+                    Assert.NotEqual(0, read.Period);
+                    signatures = read.WfOverTimeRequestSignatures.OrderBy(p => p.OverTimeRequestSignatureId).ToList();
+                    Assert.Equal(new[] { manager, specified }, signatures.Select(p => p.UserId));
+                }
+                foreach (var signature in signatures)
+                {
+                    using (var scope = _factory.Services.CreateScope())
+                    {
+                        Service<IOverTimeRequestSignaturesAppService>(scope, signature.UserId).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = id, UserId = signature.UserId, Approved = 1, SignatureDate = DateTime.Now });
+                    }
+                }
+                List<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature> finals;
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(id).Result.DepartmentApproval);
+                    Assert.Contains(Service<IOverTimeRequestFinalSignaturesAppService>(scope).GetOverTimeRequestFinalSignaturesByUser(Inbox(finalManager)).Items, p => p.OverTimeRequestId == id);
+                    finals = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Where(p => p.OverTimeRequestId == id).OrderBy(p => p.StepNumber).ToList();
+                    Assert.Equal(new[] { finalManager, finalSpecified }, finals.Select(p => p.UserId));
+                }
+                foreach (var final in finals)
+                {
+                    using (var scope = _factory.Services.CreateScope())
+                    {
+                        Service<IOverTimeRequestFinalSignaturesAppService>(scope, final.UserId).SaveOverTimeFinalSignature(new OverTimeRequestFinalSignatureDto { OverTimeRequestFinalSignatureId = final.OverTimeRequestFinalSignatureId, OverTimeRequestId = id, UserId = final.UserId, Approved = 1, SignatureDate = DateTime.Now, CostCenter = "CC1" });
+                    }
                 }
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    var final = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id);
-                    Assert.Equal(finalSigner, final.UserId);
-                    Service<IOverTimeRequestFinalSignaturesAppService>(scope, finalSigner).SaveOverTimeFinalSignature(new OverTimeRequestFinalSignatureDto { OverTimeRequestFinalSignatureId = final.OverTimeRequestFinalSignatureId, OverTimeRequestId = id, UserId = finalSigner, Approved = 1, SignatureDate = DateTime.Now, CostCenter = "CC1" });
-                }
-                using (var scope = _factory.Services.CreateScope())
-                {
-                    var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
-                    Assert.Equal(1, context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id).Approved);
+                    Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(id).Result.FinalApproval);
                 }
             }
             finally

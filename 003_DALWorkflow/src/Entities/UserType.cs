@@ -13,9 +13,11 @@ namespace DAL.Workflow.Entities
         /// Codes of the user types that the services name by role when they walk a track.
         /// </summary>
         public const int Employee = (int)PersonalUserType.Employee;
-        public const int EmployeeManager = (int)PersonalUserType.DirectManager;
+        // EmployeeManager and Custom name the steps that the overtime chains leave out, so they
+        // take codes that no signer type uses (PersonalUserType ends at 40, UserTypes at 46).
+        public const int EmployeeManager = 48;
         public const int Finance = (int)PersonalUserType.FCManager;
-        public const int Custom = (int)PersonalUserType.SpecifiedUser;
+        public const int Custom = 47;
         public const int InHand = (int)PersonalUserType.GeneralType;
         public const int RequestOwner = (int)PersonalUserType.EmployeeRequest;
         public const int Creator = (int)PersonalUserType.EmployeeRequest;

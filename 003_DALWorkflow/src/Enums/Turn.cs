@@ -4,8 +4,8 @@ namespace DAL.Workflow
     {
         CurrentTurn = 0,
         NextTurn = 2,
-        Taken = 3,
-        NotificationOnly = 4,
+        Taken = 1,
+        NotificationOnly = 2,
         NotInTurn = 2
     }
 }

@@ -354,7 +354,14 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     EmployeeCode = entityRequestDto.EmployeeId,
                     RequestDate = entityRequestDto.RequestDate,
                     CurrentUserCode = dto.UserId,
-                    NotificationTemplateCode=GetNotificationTemplateForRequest(dto.Approved)
+                    NotificationTemplateCode=GetNotificationTemplateForRequest(dto.Approved),
+                    FirebaseRequestDataDto = new FirebaseRequestDataDto
+                    {
+                        RequestId = dto.OverTimeRequestId,
+                        SignatureId = _unitOfWork.OverTimeRequestFinalSignatureRepo.GetAll(dto.OverTimeRequestId).Where(p => p.UserId == NextUserId && p.Turn == 0).Select(p => p.OverTimeRequestFinalSignatureId).FirstOrDefault(),
+                        RequestStatus = NextUserId > 0 ? (byte)Approved.pending : dto.Approved,
+                        RequestType = (int)RequestType.Overtime
+                    }
                 };                
                 SendFirebaseNotification(requestDto, firebaseNotification);
                 // Complete comes after the notifications, so a notification failure undoes the

@@ -20,8 +20,10 @@ namespace DAL.Workflow.Entities.AdministrativeRequests
         public string RequestDateToHijri { get; set; }
         public TimeSpan? TimeFrom { get; set; }
         public TimeSpan? TimeTo { get; set; }
+        public bool IsNextDay { get; set; }
         public double MinutesCount { get; set; }
         public double? HoursCount { get; set; }
+        public double Factor { get; set; }
         public double? MinutesCountAfterFactor { get; set; }
         public double? HoursCountAfterFactor { get; set; }
         public double? Cost { get; set; }
@@ -33,9 +35,13 @@ namespace DAL.Workflow.Entities.AdministrativeRequests
         public int TrackCode { get; set; }
         public int? FinalApprovalTrackCode { get; set; }
         public byte DepartmentApproval { get; set; }
+        public byte? HRApproval { get; set; }
+        public byte FinalApproval { get; set; }
         public string HRApprovalComment { get; set; }
         public long? CancelRequestNumber { get; set; }
         public bool? Closed { get; set; }
+        public short PYear { get; set; }
+        public byte Period { get; set; }
         public byte MainType { get; set; }
         public int RecordAddBy { get; set; }
         public DateTime RecordAddDate { get; set; }

@@ -37,7 +37,8 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
 
         /// <summary>
         /// Records one final decision (1 approve, 2 refuse, 3 send back a step) with its actual
-        /// minutes and returns the user id of the next signer, 0 when none.
+        /// minutes and returns the user id of the next signer, 0 when none. The last approval, or
+        /// a refusal, is the request's final decision.
         /// </summary>
         public int SaveOverTimeFinalSignatures(OverTimeRequestFinalSignature entity, List<long> overTimeRequestFinalSignatureCodes = null)
         {
@@ -100,6 +101,14 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
                         nextUserCode = SaveOverTimeFinalSignatures(next, overTimeRequestFinalSignatureCodes);
                     }
                 }
+                else if (!remain)
+                {
+                    request.FinalApproval = entity.Approved;
+                }
+            }
+            else if (entity.Approved == 2)
+            {
+                request.FinalApproval = entity.Approved;
             }
             _context.ChangeTracker.DetectChanges();
             return nextUserCode;
@@ -137,14 +146,14 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
                 .WhereIf(searchModel.ToCreationDate.HasValue, p => p.OverTimeRequestCodeNavigation.RecordAddDate.Date <= searchModel.ToCreationDate)
                 .WhereIf(searchModel.FromRequestDate.HasValue, p => p.OverTimeRequestCodeNavigation.RequestDate >= searchModel.FromRequestDate)
                 .WhereIf(searchModel.ToRequestDate.HasValue, p => p.OverTimeRequestCodeNavigation.RequestDate <= searchModel.ToRequestDate)
-                .Where(p => (searchModel.DeptPending && p.OverTimeRequestCodeNavigation.DepartmentApproval == 0)
-                    || (searchModel.DeptAccepted && p.OverTimeRequestCodeNavigation.DepartmentApproval == 1)
-                    || (searchModel.DeptRefused && p.OverTimeRequestCodeNavigation.DepartmentApproval == 2))
+                .Where(p => (searchModel.DeptPending && p.OverTimeRequestCodeNavigation.FinalApproval == 0)
+                    || (searchModel.DeptAccepted && p.OverTimeRequestCodeNavigation.FinalApproval == 1)
+                    || (searchModel.DeptRefused && p.OverTimeRequestCodeNavigation.FinalApproval == 2))
                 .WhereIf(searchModel.SrchEmployeeId.HasValue, p => p.OverTimeRequestCodeNavigation.EmployeeId == searchModel.SrchEmployeeId)
                 .WhereIf(!string.IsNullOrEmpty(searchModel.SrchSection), p => p.OverTimeRequestCodeNavigation.EmployeeCodeNavigation.SectionCode == searchModel.SrchSection)
                 .WhereIf(searchModel.SignaturePendingHaveOldSignature, p => p.Approved == 0
                     && _context.OverTimeRequestFinalSignatures.Any(x => x.OverTimeRequestId == p.OverTimeRequestId && x.UserId == p.UserId && x.Approved == 1))
-                .Where(p => (searchModel.SignaturePending && p.Approved == 0 && p.OverTimeRequestCodeNavigation.DepartmentApproval == 0)
+                .Where(p => (searchModel.SignaturePending && p.Approved == 0 && p.OverTimeRequestCodeNavigation.FinalApproval == 0)
                     || (searchModel.SignatureAccepted && p.Approved == 1)
                     || (searchModel.SignatureRefused && p.Approved == 2))
                 .ToPagingResult(searchModel.PagingRequest);
@@ -164,7 +173,7 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
 
         public int GetCountByUser(int userId)
         {
-            return _context.OverTimeRequestFinalSignatures.Count(p => p.Turn == 0 && p.UserId == userId && p.OverTimeRequestCodeNavigation.DepartmentApproval == 0);
+            return _context.OverTimeRequestFinalSignatures.Count(p => p.Turn == 0 && p.UserId == userId && p.OverTimeRequestCodeNavigation.FinalApproval == 0);
         }
 
         public List<OverTimeRequestFinalSignature> GetAll(long id)

@@ -27,6 +27,7 @@ namespace Models.Workflow.AdministrativeRequests.Dto
         public byte DependOn { get; set; }
         public string RequestReason { get; set; }
         public int TrackCode { get; set; }
+        public int? FinalApprovalTrackCode { get; set; }
         public byte DepartmentApproval { get; set; }
         public byte? HRApproval { get; set; }
         public byte FinalApproval { get; set; }
