@@ -293,14 +293,22 @@ namespace Workflow.Tests
         }
 
         [Fact]
-        public void MedicalInsuranceRequestIsFiledAndADuplicateRefused()
+        public void MedicalInsuranceRequestIsFiledEditedKeepingAFamilyMemberAndADuplicateRefused()
         {
             Lookup(1, new DAL.Workflow.Entities.AdministrativeRequests.MedicalInsuranceRequestStatus { MedicalInsuranceRequestStatusCode = 1, Name = "Himself", Arabic_Name = "Himself" });
-            var filed = File(9, 54, d => d.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 1 }, (s, d) => Service<IMedicalInsuranceRequestAppService>(s).Add(d, out _));
+            Lookup(3, new DAL.Workflow.Entities.AdministrativeRequests.MedicalInsuranceRequestStatus { MedicalInsuranceRequestStatusCode = 3, Name = "Himself and family", Arabic_Name = "Himself and family" });
+            var filed = File(9, 54, d => d.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 3, MedicalInsuranceRequestFamilyMembers = new List<MedicalInsuranceRequestFamilyMemberDto> { new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "A" }, new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "B" } } }, (s, d) => Service<IMedicalInsuranceRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var edit = Service<IMedicalInsuranceRequestAppService>(scope).GetById(filed.Code).Result;
+                edit.ModifiedBy = filed.Employee;
+                edit.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers = new List<MedicalInsuranceRequestFamilyMemberDto> { new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "A" }, new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "C" } };
+                Service<IMedicalInsuranceRequestAppService>(scope, filed.Employee).Edit(edit, out _);
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IMedicalInsuranceRequestAppService>(scope);
-                Assert.Equal(1, service.GetById(filed.Code).Result.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode);
+                Assert.Equal(new[] { "A", "C" }, service.GetById(filed.Code).Result.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Select(p => p.IdNumber).OrderBy(p => p));
                 Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
                 var again = Request(54, filed.Employee, 3009);
                 again.RequestDate = DateTime.Today.AddDays(1);

@@ -55,7 +55,10 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
                 if (match == null)
                     members.Remove(old);
                 else
+                {
+                    match.MasterRequestCode = entity.MasterRequestCode;
                     _context.Entry(old).CurrentValues.SetValues(match);
+                }
             }
             foreach (var member in entity.MedicalInsuranceRequestFamilyMembers.Where(p => !row.MedicalInsuranceRequestFamilyMembers.Any(o => o.IdNumber == p.IdNumber)).ToList())
             {
