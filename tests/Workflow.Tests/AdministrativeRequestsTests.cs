@@ -349,6 +349,7 @@ namespace Workflow.Tests
             {
                 var service = Service<IResidenceRequestAppService>(scope);
                 Assert.Equal("P1", service.GetById(filed.Code).Result.ResidenceRequestNavigations.PaymentNo);
+                Assert.Equal("Employee " + filed.Signer, service.GetDetails(filed.Code).Result.UserPendingName);
                 Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
                 var unpaid = Request(37, filed.Employee, 3011);
                 unpaid.RequestDate = DateTime.Today.AddDays(1);

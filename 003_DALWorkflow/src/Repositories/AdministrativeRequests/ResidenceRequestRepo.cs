@@ -29,9 +29,12 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
             return IncludeDetails(GetMasterRequestById(id)).FirstOrDefault();
         }
 
+        /// <summary>
+        /// The details name the pending signer, so each signature's user comes with its employee.
+        /// </summary>
         public new WfMasterRequest GetDetails(int id)
         {
-            return IncludeDetails(base.GetDetails(id)).FirstOrDefault();
+            return IncludeDetails(base.GetDetails(id)).Include(p => p.WfMasterRequestsSignatures).ThenInclude(p => p.UserCodeNavigation).ThenInclude(p => p.EmployeeCodeNavigation).FirstOrDefault();
         }
 
         public WfMasterRequest GetWithOutSigById(int id)
