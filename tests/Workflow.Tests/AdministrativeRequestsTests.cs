@@ -702,10 +702,11 @@ namespace Workflow.Tests
         }
 
         [Fact]
-        public void ApprovedResignationOpensADisclaimerThatIsSigned()
+        public void ApprovedResignationOpensADisclaimerThatIsSignedAlongItsTrack()
         {
-            var (employee, signer, track) = Setup(23, 9, 15, 3123);
-            var (_, clearer, disclaimerTrack) = Setup(24, 10, 15, 3124);
+            var (employee, signer, track) = Setup(1305, 9, 15, 16005);
+            var (other, _, disclaimerTrack) = Setup(1306, 10, 1, 16006);
+            var clearer = SpecifiedStep(other, disclaimerTrack);
             Template(116);
             foreach (var code in new[] { 1, 2, 3, 4, 5, 6 })
             {
@@ -733,19 +734,22 @@ namespace Workflow.Tests
                     var signature = Service<IResignationRequestAppService>(scope).GetById(requestCode).Result.ResignationRequestSignatures.Single();
                     Service<IResignationRequestSignaturesAppService>(scope, signer).SaveSignature(new ResignationRequestSignatureDto { ResignationRequestSignatureCode = signature.ResignationRequestSignatureCode, ResignationRequestCode = requestCode, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
                 }
-                DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature disclaimer;
+                List<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature> disclaimers;
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    disclaimer = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.RequestCode == requestCode && p.RequestTypeId == 9);
-                    Assert.Equal(clearer, disclaimer.UserCode);
+                    disclaimers = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Where(p => p.RequestCode == requestCode && p.RequestTypeId == 9).OrderBy(p => p.StepNumber).ToList();
+                    Assert.Equal(new[] { signer, clearer }, disclaimers.Select(p => p.UserCode));
+                }
+                foreach (var disclaimer in disclaimers)
+                {
+                    using (var scope = _factory.Services.CreateScope())
+                    {
+                        Service<IDisclaimerSignaturesAppService>(scope, disclaimer.UserCode).SaveDisclaimerSignature(new DisclaimerSignatureDto { DisclaimerRequestSignatureCode = disclaimer.DisclaimerRequestSignatureCode, RequestCode = requestCode, RequestTypeId = 9, UserCode = disclaimer.UserCode, Approved = 1, SignatureDate = DateTime.Now });
+                    }
                 }
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    Service<IDisclaimerSignaturesAppService>(scope, clearer).SaveDisclaimerSignature(new DisclaimerSignatureDto { DisclaimerRequestSignatureCode = disclaimer.DisclaimerRequestSignatureCode, RequestCode = requestCode, RequestTypeId = 9, UserCode = clearer, Approved = 1, SignatureDate = DateTime.Now });
-                }
-                using (var scope = _factory.Services.CreateScope())
-                {
-                    Assert.Equal(1, scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.DisclaimerRequestSignatureCode == disclaimer.DisclaimerRequestSignatureCode).Approved);
+                    Assert.All(scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Where(p => p.RequestCode == requestCode && p.RequestTypeId == 9), p => Assert.Equal(1, p.Approved));
                 }
             }
             finally
