@@ -667,8 +667,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 // or to the branch folder on local disk.
                 if (Convert.ToBoolean(isAzureWorked))
                 {
-                    workFlowFolder =
-                         ApplicationContext.AppConfiguration.WorkFlowFolder + "/" + nameof(AirTicketRequestRes.AirTicketOffer);
+                    workFlowFolder = ApplicationContext.AppConfiguration.WorkFlowFolder ?? "";
                     intLogFolder = model.AirTicketOfferCode.GetValueOrDefault();
                     // This uses the seven-digit padded offer code, for example 42 becomes
                     // "0000042", matching the folder used when reading and removing.
