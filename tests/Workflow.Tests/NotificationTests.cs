@@ -82,14 +82,14 @@ namespace Workflow.Tests
                 {
                     context.Add(new EmailTemplate { EmailTemplateTypeCode = 19, Subject = "Target request", Body = "A target request of @Model.RequestDate" });
                 }
-                if (context.Find<UserType>(UserType.Custom) == null)
+                if (context.Find<UserType>(15) == null)
                 {
-                    context.Add(new UserType { UserTypeCode = UserType.Custom, Name = "Specified user", ArabicName = "Specified user" });
+                    context.Add(new UserType { UserTypeCode = 15, Name = "Specified user", ArabicName = "Specified user" });
                 }
                 TestData.Employee(context, requester);
                 TestData.Employee(context, signer);
                 context.Add(new WfTrack { TrackId = requester, TrackName = "Track " + requester, TrackNameEn = "Track " + requester, RequestTypeId = TargetRequestType, IsOrdered = true });
-                context.Add(new WfTrackDetail { TrackId = requester, StepNumber = 1, UserTypeId = UserType.Custom, UserId = signer });
+                context.Add(new WfTrackDetail { TrackId = requester, StepNumber = 1, UserTypeId = 15, UserId = signer });
                 context.Add(new WfEmployeeTrack { EmployeeCode = requester, RequestTypeId = TargetRequestType, TrackId = requester });
                 context.Find<SecurityUser>(signer).MobileLang = "en";
                 context.Find<SecurityUser>(requester).UserTypeCode = (int)UserGroups.HRStaff;
