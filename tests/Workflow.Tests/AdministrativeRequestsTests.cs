@@ -580,6 +580,8 @@ namespace Workflow.Tests
                 var read = Service<IAirTicketRequestAppService>(scope).GetById(code).Result;
                 Assert.Equal(2, read.AdultsCount);
                 Assert.Contains(Service<IAirTicketRequestSignaturesAppService>(scope).GetRequestSignaturesByUser(Inbox(manager)).Items, p => p.AirTicketRequestCode == code);
+                var roundTrip = new AirTicketOfferDto { AirTicketRequestCode = code, AirTicketConditionCode = 7, GoingFromDate = DateTime.Today.AddDays(10), GoingToDate = DateTime.Today.AddDays(11), BackFromDate = DateTime.Today.AddDays(10), BackToDate = DateTime.Today.AddDays(20), AirlinesCompanyCode = 16001, AdultPrice = 1 };
+                Assert.Equal(Models.Workflow.AdministrativeRequests.Resource.AirTicketRequestRes.BackFromDateGreaterThanGoingToDate, Assert.ThrowsAsync<CustomException>(() => Service<IAirTicketRequestSignaturesAppService>(scope, manager).AirTicketOfferSave(roundTrip)).Result.Message);
                 foreach (var signature in read.AirTicketRequestSignatures.OrderBy(p => p.AirTicketRequestSignatureCode))
                 {
                     Service<IAirTicketRequestSignaturesAppService>(scope, signature.UserCode).SaveSignature(new AirTicketRequestSignatureDto { AirTicketRequestSignatureCode = signature.AirTicketRequestSignatureCode, AirTicketRequestCode = code, UserCode = signature.UserCode, Approved = 1, SignatureDate = DateTime.Now });

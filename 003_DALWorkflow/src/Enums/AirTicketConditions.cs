@@ -2,6 +2,6 @@ namespace DAL.Workflow
 {
     public enum AirTicketConditions
     {
-        RoundTrip = 1
+        RoundTrip = 7
     }
 }
