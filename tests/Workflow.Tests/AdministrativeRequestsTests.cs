@@ -57,6 +57,30 @@ namespace Workflow.Tests
             return (employee, signer, track);
         }
 
+        /// <summary>A second step on the track: a specified user (type 15), employee and user employee + 2.</summary>
+        private int SpecifiedStep(int employee, int track)
+        {
+            int user = employee + 2;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                if (context.Find<UserType>(15) == null)
+                {
+                    context.Add(new UserType { UserTypeCode = 15, Name = "User type 15", ArabicName = "User type 15" });
+                }
+                TestData.Employee(context, user);
+                context.Add(new WfTrackDetail { TrackId = track, StepNumber = 2, UserTypeId = 15, UserId = user });
+                context.SaveChanges();
+            }
+            return user;
+        }
+
+        /// <summary>The user's signatures waiting on pending requests.</summary>
+        private static RequestSearchDto Inbox(int user)
+        {
+            return new RequestSearchDto { SrchUserId = user, DeptPending = true, SignaturePending = true, PagingRequest = new DALTATO.ExtensionMethods.Paging.PagingRequest { PageSize = 10 } };
+        }
+
         /// <summary>A lookup row the request points at, added when missing.</summary>
         private void Lookup<T>(object key, T row) where T : class
         {
@@ -269,14 +293,22 @@ namespace Workflow.Tests
         }
 
         [Fact]
-        public void MedicalInsuranceRequestIsFiledAndADuplicateRefused()
+        public void MedicalInsuranceRequestIsFiledEditedKeepingAFamilyMemberAndADuplicateRefused()
         {
             Lookup(1, new DAL.Workflow.Entities.AdministrativeRequests.MedicalInsuranceRequestStatus { MedicalInsuranceRequestStatusCode = 1, Name = "Himself", Arabic_Name = "Himself" });
-            var filed = File(9, 54, d => d.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 1 }, (s, d) => Service<IMedicalInsuranceRequestAppService>(s).Add(d, out _));
+            Lookup(3, new DAL.Workflow.Entities.AdministrativeRequests.MedicalInsuranceRequestStatus { MedicalInsuranceRequestStatusCode = 3, Name = "Himself and family", Arabic_Name = "Himself and family" });
+            var filed = File(9, 54, d => d.MedicalInsuranceRequest = new MedicalInsuranceRequestDto { MedicalInsuranceRequestStatusCode = 3, MedicalInsuranceRequestFamilyMembers = new List<MedicalInsuranceRequestFamilyMemberDto> { new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "A" }, new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "B" } } }, (s, d) => Service<IMedicalInsuranceRequestAppService>(s).Add(d, out _));
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var edit = Service<IMedicalInsuranceRequestAppService>(scope).GetById(filed.Code).Result;
+                edit.ModifiedBy = filed.Employee;
+                edit.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers = new List<MedicalInsuranceRequestFamilyMemberDto> { new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "A" }, new MedicalInsuranceRequestFamilyMemberDto { IdNumber = "C" } };
+                Service<IMedicalInsuranceRequestAppService>(scope, filed.Employee).Edit(edit, out _);
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IMedicalInsuranceRequestAppService>(scope);
-                Assert.Equal(1, service.GetById(filed.Code).Result.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode);
+                Assert.Equal(new[] { "A", "C" }, service.GetById(filed.Code).Result.MedicalInsuranceRequest.MedicalInsuranceRequestFamilyMembers.Select(p => p.IdNumber).OrderBy(p => p));
                 Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
                 var again = Request(54, filed.Employee, 3009);
                 again.RequestDate = DateTime.Today.AddDays(1);
@@ -317,6 +349,7 @@ namespace Workflow.Tests
             {
                 var service = Service<IResidenceRequestAppService>(scope);
                 Assert.Equal("P1", service.GetById(filed.Code).Result.ResidenceRequestNavigations.PaymentNo);
+                Assert.Equal("Employee " + filed.Signer, service.GetDetails(filed.Code).Result.UserPendingName);
                 Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
                 var unpaid = Request(37, filed.Employee, 3011);
                 unpaid.RequestDate = DateTime.Today.AddDays(1);
@@ -371,6 +404,53 @@ namespace Workflow.Tests
             {
                 Assert.Equal(1, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
                 Assert.Throws<CustomException>(() => Service<IPenaltyRequestSignaturesAppService>(scope).SaveSignature(new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = signer, Approved = 1 }));
+            }
+        }
+    
+        [Fact]
+        public void PenaltyRequestIsEditedAndWaitsForEachStepOfItsTrackAndADuplicateIsRefused()
+        {
+            var (employee, manager, track) = Setup(1300, 13, 1, 16000);
+            var specified = SpecifiedStep(employee, track);
+            Template(2);
+            Notices(13, 45, 46, 47);
+            Lookup((short)16000, new DAL.Workflow.Entities.BasicData.PenaltiesList { PenaltyCode = 16000, Name = "Absence", Arabic_Name = "Absence", AmountValue = 1 });
+            var dto = new PenaltyRequestDto { EmployeeCode = employee, PenaltyCode = 16000, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, DiscountByDay = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IPenaltyRequestAppService>(scope, employee).SavePenaltyRequest(dto);
+            }
+            var code = dto.PenaltyRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPenaltyRequestAppService>(scope, employee);
+                var edit = service.GetById(code);
+                edit.ModifiedBy = employee;
+                edit.Comment = "Edited";
+                service.SavePenaltyRequest(edit);
+            }
+            List<DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature> signatures;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IPenaltyRequestAppService>(scope, employee);
+                Assert.Equal("Edited", service.GetDetails(code).Comment);
+                var again = new PenaltyRequestDto { EmployeeCode = employee, PenaltyCode = 16000, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, DiscountByDay = 1 };
+                Assert.Throws<CustomException>(() => service.SavePenaltyRequest(again));
+                Assert.Contains(Service<IPenaltyRequestSignaturesAppService>(scope).GetRequestSignaturesByUser(Inbox(manager)).Items, p => p.PenaltyRequestCode == code);
+                signatures = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature>().Where(p => p.PenaltyRequestCode == code).OrderBy(p => p.StepNumber).ToList();
+                Assert.Equal(new[] { manager, specified }, signatures.Select(p => p.UserCode));
+            }
+            foreach (var signature in signatures)
+            {
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Assert.Equal(0, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
+                    Service<IPenaltyRequestSignaturesAppService>(scope, signature.UserCode).SaveSignature(new PenaltyRequestSignatureDto { PenaltyRequestSignatureCode = signature.PenaltyRequestSignatureCode, PenaltyRequestCode = code, UserCode = signature.UserCode, Approved = 1, SignatureDate = DateTime.Now });
+                }
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IPenaltyRequestAppService>(scope).GetById(code).DepartmentApproval);
             }
         }
     
@@ -468,6 +548,61 @@ namespace Workflow.Tests
             }
         }
 
+        [Fact]
+        public void AirTicketRequestIsEditedSignedAlongItsTrackAndCancelledPending()
+        {
+            var (employee, manager, track) = Setup(1301, 1, 1, 16001);
+            var specified = SpecifiedStep(employee, track);
+            Template(41);
+            Template(1);
+            Template(2);
+            Template(110);
+            Notices(1, Enumerable.Range(1, 80).ToArray());
+            Lookup(16001, new DAL.Workflow.Entities.BasicData.AirTicketCondition { AirTicketConditionCode = 16001, Name = "One way", Arabic_Name = "One way" });
+            Lookup(16001, new DAL.Workflow.Entities.BasicData.Airlines { AirlineCode = 16001, Name = "Air", Arabic_Name = "Air" });
+            Lookup(16001, new AirTicketDue { AirTicketDueCode = 16001, EmployeeCode = employee, AirlineCode = 16001 });
+            var dto = new AirTicketRequestDto { EmployeeCode = employee, TicketFromDate = DateTime.Today.AddDays(10), TicketToDate = DateTime.Today.AddDays(20), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, AirTicketConditionCode = 16001, GoingAirlineCode = 16001, AdultsCount = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IAirTicketRequestAppService>(scope, employee).SaveAirTicketRequest(dto).Wait();
+            }
+            var code = dto.AirTicketRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IAirTicketRequestAppService>(scope, employee);
+                var edit = service.GetById(code).Result;
+                edit.ModifiedBy = employee;
+                edit.AdultsCount = 2;
+                service.SaveAirTicketRequest(edit).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var read = Service<IAirTicketRequestAppService>(scope).GetById(code).Result;
+                Assert.Equal(2, read.AdultsCount);
+                Assert.Contains(Service<IAirTicketRequestSignaturesAppService>(scope).GetRequestSignaturesByUser(Inbox(manager)).Items, p => p.AirTicketRequestCode == code);
+                var roundTrip = new AirTicketOfferDto { AirTicketRequestCode = code, AirTicketConditionCode = 7, GoingFromDate = DateTime.Today.AddDays(10), GoingToDate = DateTime.Today.AddDays(11), BackFromDate = DateTime.Today.AddDays(10), BackToDate = DateTime.Today.AddDays(20), AirlinesCompanyCode = 16001, AdultPrice = 1 };
+                Assert.Equal(Models.Workflow.AdministrativeRequests.Resource.AirTicketRequestRes.BackFromDateGreaterThanGoingToDate, Assert.ThrowsAsync<CustomException>(() => Service<IAirTicketRequestSignaturesAppService>(scope, manager).AirTicketOfferSave(roundTrip)).Result.Message);
+                foreach (var signature in read.AirTicketRequestSignatures.OrderBy(p => p.AirTicketRequestSignatureCode))
+                {
+                    Service<IAirTicketRequestSignaturesAppService>(scope, signature.UserCode).SaveSignature(new AirTicketRequestSignatureDto { AirTicketRequestSignatureCode = signature.AirTicketRequestSignatureCode, AirTicketRequestCode = code, UserCode = signature.UserCode, Approved = 1, SignatureDate = DateTime.Now });
+                }
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Assert.Equal(1, Service<IAirTicketRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IAirTicketRequestAppService>(scope, employee).CancelRequest(code, employee, DateTime.Now);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var cancel = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.WF_AirTicketRequest>().Include(p => p.AirTicketRequestSignatures).Single(p => p.CancelRequestNumber == code);
+                Assert.Equal(0, cancel.DepartmentApproval);
+                Assert.Equal(new byte[] { 0, 0 }, cancel.AirTicketRequestSignatures.Select(p => p.Approved));
+            }
+        }
+
         /// <summary>Sets a config value for the test's run and gives back the old one (null when there was none).</summary>
         private string Config(string key, string value)
         {
@@ -543,10 +678,37 @@ namespace Workflow.Tests
         }
 
         [Fact]
-        public void ApprovedResignationOpensADisclaimerThatIsSigned()
+        public void ResignationRequestWaitsForItsFirstStepShowsItsDetailsAndASecondIsRefused()
         {
-            var (employee, signer, track) = Setup(23, 9, 15, 3123);
-            var (_, clearer, disclaimerTrack) = Setup(24, 10, 15, 3124);
+            var (employee, manager, track) = Setup(1302, 9, 1, 16002);
+            var specified = SpecifiedStep(employee, track);
+            Template(116);
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            Lookup(16002, new DAL.Workflow.Entities.BasicData.ResignationReason { ResignationCode = 16002, Name = "Moving", Arabic_Name = "Moving" });
+            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), ResignationReasonCode = 16002, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
+            }
+            var code = dto.ResignationRequestCode.Value;
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IResignationRequestAppService>(scope, employee);
+                Assert.Equal("Moving", service.GetDetails(code).Result.ResignationReasonName);
+                var second = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(40), ResignationReasonCode = 16002, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, MainType = 1 };
+                Assert.ThrowsAsync<CustomException>(() => service.SaveResignationRequest(second)).Wait();
+                var step2 = service.GetById(code).Result.ResignationRequestSignatures.Single(p => p.UserCode == specified);
+                var early = new ResignationRequestSignatureDto { ResignationRequestSignatureCode = step2.ResignationRequestSignatureCode, ResignationRequestCode = code, UserCode = specified, Approved = 1, SignatureDate = DateTime.Now };
+                Assert.Equal(Models.Workflow.Resource.WorkflowCommonRes.SignatureNotPendingYourTurn, Assert.Throws<CustomException>(() => Service<IResignationRequestSignaturesAppService>(scope, specified).SaveSignature(early)).Message);
+            }
+        }
+
+        [Fact]
+        public void ApprovedResignationOpensADisclaimerThatIsSignedAlongItsTrack()
+        {
+            var (employee, signer, track) = Setup(1305, 9, 15, 16005);
+            var (other, _, disclaimerTrack) = Setup(1306, 10, 1, 16006);
+            var clearer = SpecifiedStep(other, disclaimerTrack);
             Template(116);
             foreach (var code in new[] { 1, 2, 3, 4, 5, 6 })
             {
@@ -574,19 +736,22 @@ namespace Workflow.Tests
                     var signature = Service<IResignationRequestAppService>(scope).GetById(requestCode).Result.ResignationRequestSignatures.Single();
                     Service<IResignationRequestSignaturesAppService>(scope, signer).SaveSignature(new ResignationRequestSignatureDto { ResignationRequestSignatureCode = signature.ResignationRequestSignatureCode, ResignationRequestCode = requestCode, UserCode = signer, Approved = 1, SignatureDate = DateTime.Now });
                 }
-                DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature disclaimer;
+                List<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature> disclaimers;
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    disclaimer = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.RequestCode == requestCode && p.RequestTypeId == 9);
-                    Assert.Equal(clearer, disclaimer.UserCode);
+                    disclaimers = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Where(p => p.RequestCode == requestCode && p.RequestTypeId == 9).OrderBy(p => p.StepNumber).ToList();
+                    Assert.Equal(new[] { signer, clearer }, disclaimers.Select(p => p.UserCode));
+                }
+                foreach (var disclaimer in disclaimers)
+                {
+                    using (var scope = _factory.Services.CreateScope())
+                    {
+                        Service<IDisclaimerSignaturesAppService>(scope, disclaimer.UserCode).SaveDisclaimerSignature(new DisclaimerSignatureDto { DisclaimerRequestSignatureCode = disclaimer.DisclaimerRequestSignatureCode, RequestCode = requestCode, RequestTypeId = 9, UserCode = disclaimer.UserCode, Approved = 1, SignatureDate = DateTime.Now });
+                    }
                 }
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    Service<IDisclaimerSignaturesAppService>(scope, clearer).SaveDisclaimerSignature(new DisclaimerSignatureDto { DisclaimerRequestSignatureCode = disclaimer.DisclaimerRequestSignatureCode, RequestCode = requestCode, RequestTypeId = 9, UserCode = clearer, Approved = 1, SignatureDate = DateTime.Now });
-                }
-                using (var scope = _factory.Services.CreateScope())
-                {
-                    Assert.Equal(1, scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Single(p => p.DisclaimerRequestSignatureCode == disclaimer.DisclaimerRequestSignatureCode).Approved);
+                    Assert.All(scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.DisclaimerRequestSignature>().Where(p => p.RequestCode == requestCode && p.RequestTypeId == 9), p => Assert.Equal(1, p.Approved));
                 }
             }
             finally
@@ -596,10 +761,12 @@ namespace Workflow.Tests
         }
     
         [Fact]
-        public void OverTimeRequestApprovedByTheDepartmentIsSignedAlongItsFinalTrack()
+        public void OverTimeRequestIsSignedAlongBothStepsOfItsTrackThenAlongItsFinalTrack()
         {
-            var (employee, signer, track) = Setup(25, 5, 1, 3125);
-            var (_, finalSigner, finalTrack) = Setup(26, 5, 15, 3126);
+            var (employee, manager, track) = Setup(1303, 5, 1, 16003);
+            var specified = SpecifiedStep(employee, track);
+            var (other, finalManager, finalTrack) = Setup(1304, 5, 2, 16004);
+            var finalSpecified = SpecifiedStep(other, finalTrack);
             foreach (var code in new[] { 90, 91, 92, 93, 94, 95, 124, 143, 144, 145 })
             {
                 Template(code);
@@ -607,33 +774,55 @@ namespace Workflow.Tests
             Notices(5, Enumerable.Range(1, 80).ToArray());
             Notices(6, Enumerable.Range(1, 80).ToArray());
             OverTimeSettings();
-            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-25", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Find<SecurityUser>(finalManager).UserTypeCode = 2;
+                context.SaveChanges();
+            }
+            var dto = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-1303", RequestDate = DateTime.Today, TimeFrom = TimeSpan.FromHours(17), TimeTo = TimeSpan.FromHours(19), Factor = 1.5, TrackCode = track, FinalApprovalTrackCode = finalTrack, RecordAddBy = employee, RecordAddDate = DateTime.Now };
             using (var scope = _factory.Services.CreateScope())
             {
                 Service<IOverTimeRequestAppService>(scope, employee).SaveOverTimeRequest(dto, 0).Wait();
-                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
-                context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequest>().Single(p => p.OverTimeRequestId == dto.OverTimeRequestId.Value).FinalApprovalTrackCode = finalTrack;
-                context.SaveChanges();
             }
             var id = dto.OverTimeRequestId.Value;
             var old = Config("WFOverTimeFinalRequired", "true");
             try
             {
+                List<OverTimeRequestSignatureDto> signatures;
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    var signature = Service<IOverTimeRequestAppService>(scope).GetById(id).Result.WfOverTimeRequestSignatures.Single();
-                    Service<IOverTimeRequestSignaturesAppService>(scope, signer).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = id, UserId = signer, Approved = 1, SignatureDate = DateTime.Now });
+                    var read = Service<IOverTimeRequestAppService>(scope).GetById(id).Result;
+                    Assert.Equal(1.5, read.Factor);
+                    Assert.NotEqual(0, read.Period);
+                    signatures = read.WfOverTimeRequestSignatures.OrderBy(p => p.OverTimeRequestSignatureId).ToList();
+                    Assert.Equal(new[] { manager, specified }, signatures.Select(p => p.UserId));
+                }
+                foreach (var signature in signatures)
+                {
+                    using (var scope = _factory.Services.CreateScope())
+                    {
+                        Service<IOverTimeRequestSignaturesAppService>(scope, signature.UserId).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = id, UserId = signature.UserId, Approved = 1, SignatureDate = DateTime.Now });
+                    }
+                }
+                List<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature> finals;
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(id).Result.DepartmentApproval);
+                    Assert.Contains(Service<IOverTimeRequestFinalSignaturesAppService>(scope).GetOverTimeRequestFinalSignaturesByUser(Inbox(finalManager)).Items, p => p.OverTimeRequestId == id);
+                    finals = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Where(p => p.OverTimeRequestId == id).OrderBy(p => p.StepNumber).ToList();
+                    Assert.Equal(new[] { finalManager, finalSpecified }, finals.Select(p => p.UserId));
+                }
+                foreach (var final in finals)
+                {
+                    using (var scope = _factory.Services.CreateScope())
+                    {
+                        Service<IOverTimeRequestFinalSignaturesAppService>(scope, final.UserId).SaveOverTimeFinalSignature(new OverTimeRequestFinalSignatureDto { OverTimeRequestFinalSignatureId = final.OverTimeRequestFinalSignatureId, OverTimeRequestId = id, UserId = final.UserId, Approved = 1, SignatureDate = DateTime.Now, CostCenter = "CC1" });
+                    }
                 }
                 using (var scope = _factory.Services.CreateScope())
                 {
-                    var final = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id);
-                    Assert.Equal(finalSigner, final.UserId);
-                    Service<IOverTimeRequestFinalSignaturesAppService>(scope, finalSigner).SaveOverTimeFinalSignature(new OverTimeRequestFinalSignatureDto { OverTimeRequestFinalSignatureId = final.OverTimeRequestFinalSignatureId, OverTimeRequestId = id, UserId = finalSigner, Approved = 1, SignatureDate = DateTime.Now, CostCenter = "CC1" });
-                }
-                using (var scope = _factory.Services.CreateScope())
-                {
-                    var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
-                    Assert.Equal(1, context.Set<DAL.Workflow.Entities.AdministrativeRequests.OverTimeRequestFinalSignature>().Single(p => p.OverTimeRequestId == id).Approved);
+                    Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(id).Result.FinalApproval);
                 }
             }
             finally

@@ -2,10 +2,10 @@ namespace DAL.Workflow
 {
     public enum Turn
     {
-        CurrentTurn = 1,
+        CurrentTurn = 0,
         NextTurn = 2,
-        Taken = 3,
-        NotificationOnly = 4,
-        NotInTurn = 5
+        Taken = 1,
+        NotificationOnly = 2,
+        NotInTurn = 2
     }
 }
