@@ -98,8 +98,8 @@ namespace DAL.Workflow.Repositories
             if (requestType == null || !requestDateTime.HasValue)
                 return true;
             var requestDate = requestDateTime.Value.Date;
-            return !(requestType.SubmitBeforRequestDate.HasValue && requestDate > DateTime.Today.AddDays(requestType.SubmitBeforRequestDate.Value))
-                && !(requestType.SubmitAfterRequestDate.HasValue && requestDate < DateTime.Today.AddDays(-requestType.SubmitAfterRequestDate.Value));
+            return !(requestType.SubmitBeforRequestDate > 0 && requestDate < DateTime.Today.AddDays(-requestType.SubmitBeforRequestDate.Value))
+                && !(requestType.SubmitAfterRequestDate > 0 && requestDate > DateTime.Today.AddDays(requestType.SubmitAfterRequestDate.Value));
         }
 
         public WfRequestType GetRequestTypeById(int id)

@@ -912,7 +912,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                         var userMail = GetEmployeeByUserType(loanRequest.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId);
                         if (userMail == null || userMail.UserId == 0)
                         {
-                            throw new CustomException(ValidationMessageRes.MsgEmployeeInTrackNotFound);
+                            throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(trackDetail.UserTypeId)));
                         }
 
                         loanRequestSignatures.Add(new LoanRequestSignature
