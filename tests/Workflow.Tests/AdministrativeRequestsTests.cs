@@ -454,6 +454,37 @@ namespace Workflow.Tests
             }
         }
     
+        [Fact]
+        public void PenaltyAndResignationChainsKeepTheirEmployeeAndRequesterSteps()
+        {
+            var (employee, _, track) = Setup(1307, 13, 0, 16007);
+            var specified = SpecifiedStep(employee, track);
+            Template(2);
+            Notices(13, 45, 46, 47);
+            Lookup((short)16000, new DAL.Workflow.Entities.BasicData.PenaltiesList { PenaltyCode = 16000, Name = "Absence", Arabic_Name = "Absence", AmountValue = 1 });
+            var penalty = new PenaltyRequestDto { EmployeeCode = employee, PenaltyCode = 16000, PenaltyDate = DateTime.Today, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, DiscountByDay = 1 };
+            var (resigning, requester, resignationTrack) = Setup(1308, 9, (int)DAL.Workflow.PersonalUserType.EmployeeRequest, 16008);
+            var resignationSpecified = SpecifiedStep(resigning, resignationTrack);
+            Template(116);
+            Notices(9, Enumerable.Range(1, 80).ToArray());
+            Lookup(16002, new DAL.Workflow.Entities.BasicData.ResignationReason { ResignationCode = 16002, Name = "Moving", Arabic_Name = "Moving" });
+            var resignation = new ResignationRequestDto { EmployeeCode = resigning, ResignationDate = DateTime.Today.AddDays(30), ResignationReasonCode = 16002, TrackCode = resignationTrack, CreatedBy = resigning, CreationDate = DateTime.Now, MainType = 1 };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Find<SecurityUser>(requester).UserTypeCode = (int)DAL.Workflow.PersonalUserType.EmployeeRequest;
+                context.SaveChanges();
+                Service<IPenaltyRequestAppService>(scope, employee).SavePenaltyRequest(penalty);
+                Service<IResignationRequestAppService>(scope, resigning).SaveResignationRequest(resignation).Wait();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                Assert.Equal(new[] { employee, specified }, context.Set<DAL.Workflow.Entities.AdministrativeRequests.PenaltyRequestSignature>().Where(p => p.PenaltyRequestCode == penalty.PenaltyRequestCode).OrderBy(p => p.StepNumber).Select(p => p.UserCode));
+                Assert.Equal(new[] { requester, resignationSpecified }, context.Set<DAL.Workflow.Entities.AdministrativeRequests.ResignationRequestSignature>().Where(p => p.ResignationRequestCode == resignation.ResignationRequestCode).OrderBy(p => p.StepNumber).Select(p => p.UserCode));
+            }
+        }
+
         /// <summary>The overtime settings the filing reads, added when missing.</summary>
         private void OverTimeSettings()
         {
