@@ -214,13 +214,13 @@ namespace Workflow.Tests
         [Fact]
         public void MaintenanceRequestIsFiledAndReadBack()
         {
-            Lookup(3003, new DAL.Workflow.Entities.BasicData.MaintenanceType { MaintenanceTypeCode = 3003 });
+            Lookup(3003, new DAL.Workflow.Entities.BasicData.MaintenanceType { MaintenanceTypeCode = 3003, Name = "Plumbing", Arabic_Name = "Plumbing" });
             var filed = File(3, 3, d => d.MaintenancesRequestNavigations = new MaintenancesRequestDto { MaintenanceTypeCode = 3003 }, (s, d) => Service<IMaintenanceRequestAppService>(s).Add(d));
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IMaintenanceRequestAppService>(scope);
                 Assert.Equal(3003, service.GetById(filed.Code).MaintenancesRequestNavigations.MaintenanceTypeCode);
-                Assert.NotNull(service.GetDetails(filed.Code));
+                Assert.Equal("Plumbing", service.GetDetails(filed.Code).MaintenancesRequestNavigations.WFMaintenanceTypeCodeNavigation.Name);
                 Assert.Contains(service.GetAll(Search(filed.Employee)).Items, p => p.MasterRequestCode == filed.Code);
             }
         }
@@ -535,7 +535,10 @@ namespace Workflow.Tests
             var (employee, signer, track) = Setup(16, 9);
             Template(116);
             Notices(9, Enumerable.Range(1, 80).ToArray());
-            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now };
+            // The program runs with no branch configured (BranchId 0); attachment folders need one.
+            ConnectionManager.Branch ??= new DAL.Workflow.Models.BranchModel { BranchId = 1, DCenterFolderName = "branch" };
+            var content = Convert.ToBase64String(new byte[] { 1, 2, 3 });
+            var dto = new ResignationRequestDto { EmployeeCode = employee, ResignationDate = DateTime.Today.AddDays(30), PostingDate = DateTime.Today.AddDays(1), AttachementFilePath = "letter.pdf", FileBase64 = content, TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now };
             using (var scope = _factory.Services.CreateScope())
             {
                 Service<IResignationRequestAppService>(scope, employee).SaveResignationRequest(dto).Wait();
@@ -543,7 +546,7 @@ namespace Workflow.Tests
             using (var scope = _factory.Services.CreateScope())
             {
                 var read = Service<IResignationRequestAppService>(scope).GetById(dto.ResignationRequestCode.Value).Result;
-                Assert.Equal(DateTime.Today.AddDays(30), read.ResignationDate);
+                Assert.Equal((DateTime.Today.AddDays(30), DateTime.Today.AddDays(1), content), (read.ResignationDate, read.PostingDate, read.FileBase64));
             }
         }
     

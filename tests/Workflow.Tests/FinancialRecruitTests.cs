@@ -302,11 +302,18 @@ namespace Workflow.Tests
             {
                 var context = Service<WorkflowContext>(scope);
                 context.Add(new FinancialPaymentType { FinancialPaymentTypeCode = 5070, Name = "Invoice", Arabic_Name = "Invoice" });
+                context.Add(new WfCostCenter { CostCenterCode = 5070, Name = "Cost 5070", Arabic_Name = "Cost 5070" });
+                // Details name the employee's position, section and department.
+                context.Add(new Department { DepartmentCode = "P5070", Name = "P5070", ArabicName = "P5070" });
+                context.Add(new Section { SectionCode = "P5070", Name = "P5070", ArabicName = "P5070", DepartmentCode = "P5070", ManagerCode = 5071 });
+                context.Add(new Position { PositionCode = "P5070", Name = "P5070", ArabicName = "P5070" });
+                var staff = context.Find<Employee>(5070);
+                staff.SectionCode = staff.DepartmentCode = staff.PositionCode = "P5070";
                 context.SaveChanges();
             }
             var dto = Request(41, 5070);
             dto.TrackCode = 5070;
-            dto.FinancialPaymentRequestNavigations = new FinancialPaymentRequestDto { FinancialPaymentTypeCode = 5070, InvoiceNumber = "INV-1", InvoiceAmount = 250 };
+            dto.FinancialPaymentRequestNavigations = new FinancialPaymentRequestDto { FinancialPaymentTypeCode = 5070, InvoiceNumber = "INV-1", InvoiceAmount = 250, CostCenterCode = 5070 };
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IFinancialPaymentRequestAppService>(scope, 5070);
@@ -314,6 +321,11 @@ namespace Workflow.Tests
                 var saved = await service.GetById(dto.MasterRequestCode.Value);
                 Assert.Equal("INV-1", saved.FinancialPaymentRequestNavigations.InvoiceNumber);
                 Assert.Equal(5071, Assert.Single(saved.WfMasterRequestsSignatures).UserCode);
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var service = Service<IFinancialPaymentRequestAppService>(scope, 5070);
+                Assert.Equal("Cost 5070", (await service.GetDetails(dto.MasterRequestCode.Value)).FinancialPaymentRequestNavigations.CostCenterName);
                 Assert.Contains((await service.GetAll(new RequestSearchDto { SrchEmployeeId = 5070, PagingRequest = new PagingRequest { PageSize = 10 } })).Items, p => p.MasterRequestCode == dto.MasterRequestCode);
                 await Assert.ThrowsAnyAsync<Exception>(() => service.Remove(dto.MasterRequestCode.Value, 5071));
                 Assert.True(await service.Remove(dto.MasterRequestCode.Value, 5070) > 0);

@@ -34,6 +34,7 @@ namespace DAL.Workflow.Models
         public long? CancelRequestNumber { get; set; }
         public int AddBy { get; set; }
         public DateTime AddDate { get; set; }
+        public string AddDateHijri { get; set; }
         public int? LastChangeBy { get; set; }
         public string AttachementFilePath { get; set; }
 

@@ -45,6 +45,7 @@ namespace DAL.Workflow.Entities.AdministrativeRequests
         public byte MainType { get; set; }
         public int RecordAddBy { get; set; }
         public DateTime RecordAddDate { get; set; }
+        public string AddDateHijri { get; set; }
         public int? RecordLastChangeBy { get; set; }
         public string FileName { get; set; }
 

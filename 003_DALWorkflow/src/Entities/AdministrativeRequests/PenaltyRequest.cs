@@ -34,6 +34,7 @@ namespace DAL.Workflow.Entities.AdministrativeRequests
         public byte MainType { get; set; }
         public int CreatedBy { get; set; }
         public DateTime CreationDate { get; set; }
+        public string CreationDateHijri { get; set; }
         public int? ModifiedBy { get; set; }
 
         public virtual Employee EmployeesCodeNavigation { get; set; }

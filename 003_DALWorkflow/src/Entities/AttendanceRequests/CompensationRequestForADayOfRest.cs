@@ -25,10 +25,12 @@ namespace DAL.Workflow.Entities.AttendanceRequests
         public byte? BalanceFactorTypeCode { get; set; }
         public string CostCenter { get; set; }
         public string RequestReason { get; set; }
+        public byte RequesStatus { get; set; }
         public byte Period { get; set; }
         public short PYear { get; set; }
         public byte MainType { get; set; }
         public byte DepartmentApproval { get; set; }
+        public byte HRApproval { get; set; }
         public string HRApprovalComment { get; set; }
         public byte FinalApproval { get; set; }
         public DateTime? FinalApprovalDate { get; set; }
@@ -36,6 +38,7 @@ namespace DAL.Workflow.Entities.AttendanceRequests
         public long? CancelRequestNumber { get; set; }
         public int RecordAddBy { get; set; }
         public DateTime RecordAddDate { get; set; }
+        public string AddDateHijri { get; set; }
         public int? RecordLastChangeBy { get; set; }
 
         public virtual Employee EmployeeCodeNavigation { get; set; }

@@ -27,6 +27,7 @@ namespace DAL.Workflow.Entities.AttendanceRequests
         public long? CancelRequestNumber { get; set; }
         public int RecordAddBy { get; set; }
         public DateTime RecordAddDate { get; set; }
+        public string AddDateHijri { get; set; }
         public int? RecordLastChangeBy { get; set; }
 
         public virtual Employee EmployeeCodeNavigation { get; set; }

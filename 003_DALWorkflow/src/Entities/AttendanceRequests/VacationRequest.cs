@@ -23,6 +23,7 @@ namespace DAL.Workflow.Entities.AttendanceRequests
         public TimeSpan? TimeTo { get; set; }
         public bool ShowVacationTime { get; set; }
         public int DaysCount { get; set; }
+        public double EffectDaysCount { get; set; }
         public string MissionPlace { get; set; }
         public int? MissionPlaceCode { get; set; }
         public int? Period { get; set; }

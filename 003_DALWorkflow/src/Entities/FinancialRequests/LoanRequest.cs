@@ -25,6 +25,7 @@ namespace DAL.Workflow.Entities.FinancialRequests
         public int TrackCode { get; set; }
         public int MainType { get; set; }
         public byte DepartmentApproval { get; set; }
+        public byte HRApproval { get; set; }
         public string HRApprovalComment { get; set; }
         public bool Closed { get; set; }
         public long? CancelRequestNumber { get; set; }

@@ -26,6 +26,7 @@ namespace DAL.Workflow.Entities.RecruitRequests
         public int MainType { get; set; }
         public byte DepartmentApproval { get; set; }
         public byte? HRApproval { get; set; }
+        public bool? Canceled { get; set; }
         public bool Closed { get; set; }
         public long? CancelRequestNumber { get; set; }
         public string FileName { get; set; }
