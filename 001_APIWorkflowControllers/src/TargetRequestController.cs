@@ -118,6 +118,7 @@ namespace API.Workflow.Controllers
             }
         }
 
+        [DALTATOAuthorizationAction()]
         [HttpPost]
         [Route("UpdateTargetRequest")]
         public async Task<IActionResult> UpdateTargetRequest([FromBody] WfMasterRequestDto value)
