@@ -606,7 +606,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
                     }
 
-                    if (UserDataes is not null)
+                    if (UserDataes is not null && UserDataes.UserId != 0)
                     {
                         lstSignatures.Add(new WF_AirTicketRequestSignature
                         {
