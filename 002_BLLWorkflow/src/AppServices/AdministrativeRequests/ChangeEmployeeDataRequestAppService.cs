@@ -292,14 +292,14 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 try
                 {
-                    // No matching employee gives null. Any query error is swallowed, and the
-                    // caller gets an empty EmployeeDto instead.
+                    // No matching employee gives null. Any query error is raised to the
+                    // caller as a CustomException.
                     employees = conn.Query<EmployeeDto>(query.ToString(), (new { employeeCode })).FirstOrDefault();
                     return employees;
                 }
                 catch (Exception ex)
                 {
-                    return employees;
+                    throw new CustomException(ex.Message.ToString());
                 }
             }
 
