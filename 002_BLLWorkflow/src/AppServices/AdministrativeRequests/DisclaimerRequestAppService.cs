@@ -111,9 +111,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     counter += 1;
                 }
 
-                // A step whose lookup returned a user with UserId 0 still gets a signature row,
-                // because only a null result is left out.
-                if (otherEmployeeTrack != null)
+                // A step whose lookup returned no user, or a user with UserId 0, gets no
+                // signature row.
+                if (otherEmployeeTrack != null && otherEmployeeTrack.UserId != 0)
                 {
                     disclaimerRequestSignatures.Add(new DisclaimerRequestSignature
                     {
