@@ -85,6 +85,10 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             var entityList = _unitOfWork.DisclaimerRequestSignatureRepo
                 .GetDisclaimerRequestSignatures(requestCode);
             disclaimerRequestSignaturelist = _mapper.Map<List<DisclaimerSignatureDto>>(entityList);
+            if (entityList == null || entityList.FirstOrDefault() == null)
+            {
+                throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
+            }
 
             if (entityList.FirstOrDefault().RequestTypeId == (byte)eRequestType.Resignation)
             {
