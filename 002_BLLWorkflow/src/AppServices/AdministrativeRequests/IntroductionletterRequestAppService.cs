@@ -112,18 +112,17 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             WfMasterRequest masterRequest = _unitOfWork.IntroductionletterRequestRepo.GetDetails(id);
             if (masterRequest == null)
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
-            // Assumes the employee navigation is loaded and that the position, section and
-            // department all exist; a missing lookup throws a NullReferenceException when its name
-            // is read below.
+            // Assumes the employee navigation is loaded; a missing position, section or
+            // department leaves its name null below.
             Position position = _unitOfWork.WfCommenRepo.GetPositionByCode(masterRequest.EmployeeCodeNavigation.PositionCode);
             Section section = _unitOfWork.WfCommenRepo.GetSection(masterRequest.EmployeeCodeNavigation.SectionCode);
             Department department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(masterRequest.EmployeeCodeNavigation.DepartmentCode);
             var mappedReuestResult = _mapper.Map<WfMasterRequestDto>(masterRequest);
             // Names are chosen by the current application language: Arabic names for Arabic,
             // English names otherwise.
-            mappedReuestResult.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name;
-            mappedReuestResult.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name;
-            mappedReuestResult.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name;
+            mappedReuestResult.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name;
+            mappedReuestResult.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name;
+            mappedReuestResult.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name;
 
             if (mappedReuestResult == null)
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
