@@ -367,8 +367,12 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                             // slash. For "1445/12/03" this gives year 1445 and month 12.
                             overTimeRequest.PYear = (Convert.ToInt16(overTimeRequest.RequestDateHijri.Substring(0, 4)));
                             byte month = Convert.ToByte(overTimeRequest.RequestDateHijri.Substring(5, overTimeRequest.RequestDateHijri.LastIndexOf("/") - 5));
-                            // A period change wraps month 12 to 1. In this branch PYear is taken
-                            // from the string as is.
+                            // A period change wraps month 12 to 1 and moves PYear to the next
+                            // year.
+                            if (isChangePeriod && month == 12)
+                            {
+                                overTimeRequest.PYear++;
+                            }
                             month = isChangePeriod ? (month == 12 ? (byte)1 : (byte)(month + 1)) : month;
                             overTimeRequest.Period = month;
                         }
@@ -619,11 +623,11 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // exception.
             double SalaryForHour = salary.GetValueOrDefault() / monthelyWorkingDay / dailyWorkingHours;
 
-            // Minutes are TimeTo minus TimeFrom. A negative difference is clamped to 0, and
-            // IsNextDay adds 1440 minutes afterwards. For example, 18:00 to 21:30 gives 210
+            // Minutes are TimeTo minus TimeFrom. Without IsNextDay a negative difference is
+            // clamped to 0; IsNextDay adds 1440 minutes. For example, 18:00 to 21:30 gives 210
             // minutes and 3.5 hours.
             var TotalMinutes = (overTimeRequest.TimeTo.TotalMinutes - overTimeRequest.TimeFrom.TotalMinutes);
-            if (TotalMinutes < 0)
+            if (TotalMinutes < 0 && !overTimeRequest.IsNextDay)
             {
                 TotalMinutes = 0;
             }
@@ -754,7 +758,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     var overTimeDate = overTimeRequest.RequestDate;
                     // Attendance eligibility is checked for every day in the range, including both
                     // ends. The first failing day stops the request.
-                    while (overTimeDate <= overTimeRequest.RequestDateTo)
+                    while (overTimeDate <= (overTimeRequest.RequestDateTo ?? overTimeRequest.RequestDate))
                     {
 
                         var employeeOverTimeAttandace = _unitOfWork.EmployeeRepo.GetEmployeeOverTimeMinutes(overTimeRequest.EmployeeId, overTimeDate, startPeriodTransaction);
@@ -966,7 +970,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                             skipped++;
                         }
                     }
-                    if (employee1 != null)
+                    if (employee1 != null && employee1.UserId != 0)
                     {
 
                         model.Add(new OverTimeRequestSignature()
@@ -1049,7 +1053,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
 
                         }
-                        if (employee1 != null)
+                        if (employee1 != null && employee1.UserId != 0)
                         {
 
                             model.Add(new OverTimeRequestSignature()
@@ -1064,6 +1068,11 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                         }
                     }
 
+                }
+                if (model.Any())
+                {
+                    entity.WfOverTimeRequestSignatures = model;
+                    _unitOfWork.OverTimeRequestRepo.SaveRequestSignatures(entity);
                 }
             }
             catch (Exception)
