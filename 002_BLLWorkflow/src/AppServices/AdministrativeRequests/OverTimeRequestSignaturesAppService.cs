@@ -549,7 +549,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
                 #endregion
 
-                if (employee2 is not null)
+                if (employee2 is not null && employee2.UserId != 0)
                     overTimeRequestFinalSignatures.Add(new OverTimeRequestFinalSignature()
                     {
                         UserId = employee2.UserId,
