@@ -669,7 +669,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                         skippedCount++;
                     }
 
-                    if (empOtherStep != null)
+                    if (empOtherStep != null && empOtherStep.UserId != 0)
                     {
                         signatures.Add(new PenaltyRequestSignature()
                         {
