@@ -194,9 +194,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             var day = Convert.ToInt32(DateTime.Now.Day);
             if (PERPERIODMONTH > day)
             {
-                // The start day must exist in the current month, so values above 28 can throw in
-                // short months.
-                dtBeginDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, PERPERIODMONTH).AddMonths(-1);
+                // A start day past the end of last month is taken as that month's last day.
+                dtBeginDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).AddMonths(-1);
+                dtBeginDate = dtBeginDate.AddDays(Math.Min(PERPERIODMONTH, DateTime.DaysInMonth(dtBeginDate.Year, dtBeginDate.Month)) - 1);
                 dtEndDate = dtBeginDate.AddMonths(1);
             }
             else
@@ -214,9 +214,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             var beginDateF = beginDate.Date;
             var endDateF = endDate.Date;
 
-            // Both ends are inclusive, so a penalty dated exactly on the boundary day counts in
-            // both adjacent periods. Closed requests are left out; Closed null counts as open.
-            decimal? result = _unitOfWork.PenaltyRequestRepo.GetAll().Where(p => p.PenaltyRequestCode != penaltyRequestCode && p.EmployeeCode == employeeCode && p.PenaltyDate >= beginDateF && p.PenaltyDate <= endDateF && p.Closed != true).Select(p => p.DiscountByDay).Sum();
+            // The end is exclusive, so a penalty dated on the boundary day counts only in the
+            // period it starts. Closed requests are left out; Closed null counts as open.
+            decimal? result = _unitOfWork.PenaltyRequestRepo.GetAll().Where(p => p.PenaltyRequestCode != penaltyRequestCode && p.EmployeeCode == employeeCode && p.PenaltyDate >= beginDateF && p.PenaltyDate < endDateF && p.Closed != true).Select(p => p.DiscountByDay).Sum();
 
             // Sum over no rows gives null, reported as zero days.
             return result ?? 0;
@@ -238,8 +238,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             if (maximumPenaltiesPerMonth > penaltiesDaysPerMonth)
                 return false;
 
-            discountByDayNextMonth = penaltiesDaysPerMonth - maximumPenaltiesPerMonth;
-            // If other requests already exceed the cap, this value can go negative.
+            discountByDayNextMonth = Math.Min(penaltiesDaysPerMonth - maximumPenaltiesPerMonth, discountByDay);
+            // At most the new penalty's days move, so this value does not go negative.
             discountByDayMonth = discountByDay - discountByDayNextMonth;
             return penaltiesDaysPerMonth > maximumPenaltiesPerMonth;
         }
