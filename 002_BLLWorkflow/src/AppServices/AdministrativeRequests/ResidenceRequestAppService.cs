@@ -567,7 +567,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                                                        NationalityCode = e.NationalityCode,
                                                        DivisionCode = e.DivisionCode,
                                                        HiringDate = e.HiringDate,
-                                                       EstablishmentCode = employeeLaborOfficeLst.Where(w => w.EmployeeCode == e.EmployeeCode).FirstOrDefault().EstablishmentCode,
+                                                       EstablishmentCode = employeeLaborOfficeLst.Where(w => w.EmployeeCode == e.EmployeeCode).FirstOrDefault()?.EstablishmentCode,
                                                        HiringDateHijri = e.HiringDateHijri,
                                                        DivisionName = divisions.Where(p => p.DivisionCode == e.DivisionCode).Select(p => isArabicLanguage ? p.ArabicName : p.Name).FirstOrDefault(),
                                                        NationalityName = nationalities.Where(p => p.NationalityCode == e.NationalityCode)
