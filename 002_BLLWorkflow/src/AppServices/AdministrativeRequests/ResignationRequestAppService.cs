@@ -300,7 +300,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     var alternateReceiveEmail = Convert.ToString(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.AlternateReceiveEmail)));
                     lstMailAddresses.ForEach(x => x.EMail = alternateReceiveEmail);
                 }
-                var actionBy = model.ResignationRequestCode.HasValue ? model.ModifiedBy.GetValueOrDefault() : model.CreatedBy;
+                var actionBy = model.ResignationRequestCode.HasValue ? model.ModifiedBy ?? model.CreatedBy : model.CreatedBy;
                 SendMail(model, actionBy, lstMailAddresses, EmailTemplateCodes.ResignationAction);
             }
         }
@@ -495,9 +495,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                         stepCount++;
                     }
 
-                    // An employee found with UserId 0 on a skippable step is still added, with
-                    // UserCode 0.
-                    if (itemEmployee != null)
+                    // An employee found with UserId 0 on a skippable step is skipped like a
+                    // missing one.
+                    if (itemEmployee != null && itemEmployee.UserId != 0)
                     {
                         ResignationRequestSignature.Add(new ResignationRequestSignature
                         {
