@@ -153,7 +153,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 EmployeeCode = resignationRequest.EmployeeCode,
                 RequestDate = resignationRequest.CreationDate,
                 CurrentUserCode = dto.UserCode,
-                NotificationTemplateCode = (int)NotificationTemplate.ResignationRequestApprovedOrInverse,
+                NotificationTemplateCode = GetNotificationTemplateForRequest(dto.Approved),
                 FirebaseRequestDataDto = new FirebaseRequestDataDto
                 {
                     RequestId = dto.ResignationRequestCode,
