@@ -447,9 +447,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                             }
                         }
 
-                        // An entry whose user id is 0 but not null still gets a signature row
-                        // here, unlike the unordered branch, which skips it.
-                        if (emp2 != null)
+                        // An entry whose user id is 0 gets no signature row here, as in the
+                        // unordered branch.
+                        if (emp2 != null && emp2.UserId != 0)
                         {
                             crDayOff.Add(new WF_ChangeDayoffRequestSignature
                             {
