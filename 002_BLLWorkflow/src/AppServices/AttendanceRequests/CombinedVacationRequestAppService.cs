@@ -1648,7 +1648,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             }
             if (vacationBalanceSource == (int)VacBalanceSource.Branch)
             {
-                balance = GetBalanceByVacationBalance(year, employeeCode, vacationCollectCode, monthBalance, days, balanceDate);
+                balance = GetBalanceByVacationBalance(year, employeeCode, vacationCollectCode, currentMonth, days, balanceDate);
             }
             return balance;
         }
@@ -1997,7 +1997,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                         }
                         skippedUsersNumber++;
                     }
-                    if (userMail != null)
+                    if (userMail != null && userMail.UserId != 0)
                     {
                         // Later steps are shifted down by the number of skipped steps so the
                         // numbering stays continuous. If steps 1-4 exist and step 3 is skipped,
@@ -2093,7 +2093,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                         }
                         skippedUsersNumber++;
                     }
-                    if (userMail != null)
+                    if (userMail != null && userMail.UserId != 0)
                     {
                         signaturesList.Add(new VacationRequestSignature
                         {
@@ -2119,7 +2119,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         #region Cancel Request
         public async Task CancelRequest(long id, int actionBy, DateTime actionDate)
         {
-            using (TransactionScope scope = new TransactionScope())
+            using (TransactionScope scope = new TransactionScope(TransactionScopeAsyncFlowOption.Enabled))
             {
                 using (var conn = new SqlConnection(ApplicationContext.ConnectionManager.BranchConnectionString))
                 {
@@ -2280,16 +2280,16 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     switch (vacationCollectCode)
                     {
                         case (byte)VacationCollectCode.Annuals:
-                            anualAfter = anual - item.DaysCount;
+                            anualAfter = anual - combinedVacation.Where(d => _unitOfWork.WfCommenRepo.GetVacationCollectCode(d.VacationTypeId) == vacationCollectCode).Sum(d => d.DaysCount);
                             break;
                         case (byte)VacationCollectCode.DaysOff:
-                            dayOffAfter = dayOff - item.DaysCount;
+                            dayOffAfter = dayOff - combinedVacation.Where(d => _unitOfWork.WfCommenRepo.GetVacationCollectCode(d.VacationTypeId) == vacationCollectCode).Sum(d => d.DaysCount);
                             break;
                         case (byte)VacationCollectCode.Holidays:
-                            holidayAfter = holiday - item.DaysCount;
+                            holidayAfter = holiday - combinedVacation.Where(d => _unitOfWork.WfCommenRepo.GetVacationCollectCode(d.VacationTypeId) == vacationCollectCode).Sum(d => d.DaysCount);
                             break;
                         case (byte)VacationCollectCode.Other:
-                            otherAfter = other - item.DaysCount;
+                            otherAfter = other - combinedVacation.Where(d => _unitOfWork.WfCommenRepo.GetVacationCollectCode(d.VacationTypeId) == vacationCollectCode).Sum(d => d.DaysCount);
                             break;
                         default:
                             IsVacationCollectCodeValid = false;
@@ -2318,7 +2318,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
         public void SendNotification(CombinedVacationRequestDto combinedVacationRequestDto, List<EmployeeDto> lstMailAddresses, List<int> userIdz)
         {
-            var SignatureId = _unitOfWork.PermissionRequestSignatureRepo.GetSignatureIdForNotificationFirstSign(combinedVacationRequestDto.VacationRequestId.GetValueOrDefault());
+            var SignatureId = _unitOfWork.CombinedVacationsRequestSignatureRepo.GetSignatureIdForNotificationFirstSign(combinedVacationRequestDto.VacationRequestId.GetValueOrDefault());
 
             var firebaseNotification = new FirebaseNotificationCommenDto
             {
