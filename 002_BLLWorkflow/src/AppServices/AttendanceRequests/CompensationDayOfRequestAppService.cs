@@ -163,12 +163,12 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     if (compensationRequestForADayOfRest.CompensationRequestForADayOfRestId != null)
                     {
                         actionBy = Convert.ToInt32(compensationRequestForADayOfRest.RecordLastChangeBy);
-                        Edit(compensationRequestForADayOfRest);
+                        lstMailAddresses = Edit(compensationRequestForADayOfRest);
                     }
                     else
                     {
                         actionBy = compensationRequestForADayOfRest.RecordAddBy;
-                        Add(compensationRequestForADayOfRest);
+                        lstMailAddresses = Add(compensationRequestForADayOfRest);
                     }
                 }
             }
@@ -427,7 +427,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                             countNotExist++;
                     }
                     #endregion
-                    if (employeeDtoRest != null)
+                    if (employeeDtoRest != null && employeeDtoRest.UserId != 0)
                     {
                         signatures.Add(new CompensationRequestForADayOfRestSignature()
                         {
