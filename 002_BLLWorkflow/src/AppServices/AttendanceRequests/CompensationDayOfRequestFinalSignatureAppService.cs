@@ -421,8 +421,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
                 }
 
-                // An employee with UserId 0 that is not null still gets a signature row here.
-                if (emp6 != null)
+                // Only a resolved employee with a real user id gets a signature row here.
+                if (emp6 != null && emp6.UserId != 0)
                 {
                     {
                         compensationRequestFinalDayRestSignatures.Add(new CompensationRequestFinalDayRestSignature
@@ -497,10 +497,11 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 workFromAttendance = _unitOfWork.EmployeeRepo
                     .GetEmployeeWorkMinutes(compensationRequestDto.EmployeeCode, compensationRequestDto.RequestDate, StartPeriodTransaction, out string timeInActual, out string timeOutActual);
 
-                // The attendance repository returns minutes, so the display value is divided by 60
-                // (e.g. 450 minutes shows as 7.5 hours), but the undivided value is what later
+                // The attendance repository returns minutes, so the value is divided by 60
+                // (e.g. 450 minutes shows as 7.5 hours), and that hour value is what later
                 // goes into the compensation calculation.
-                compensationRequestFinalDayRestSignatureDto.WorkFromAttandance = workFromAttendance / 60;
+                workFromAttendance = workFromAttendance / 60;
+                compensationRequestFinalDayRestSignatureDto.WorkFromAttandance = workFromAttendance;
                 compensationRequestFinalDayRestSignatureDto.AcTimeIn = timeInActual;
                 compensationRequestFinalDayRestSignatureDto.AcTimeOut = timeOutActual;
             }
