@@ -371,9 +371,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     if (!(item.Skippable)) throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(item.UserTypeId)));
                     pLus += 1;
                 }
-                // A signer that resolves with UserId 0 adds to pLus and is still stored with
-                // UserId 0. Only a null result leaves the row out.
-                if (drs1 != null)
+                // A signer that is null or resolves with UserId 0 adds to pLus and leaves the
+                // row out.
+                if (drs1 != null && drs1.UserId != 0)
                 {
                     finalSigntures.Add(new CompensationRequestFinalDayRestSignature
                     {
