@@ -195,12 +195,12 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     if (fingerPrintRequest.FingerPrintRequestId != null)
                     {
                         actionBy = fingerPrintRequest.RecordLastChangeBy.GetValueOrDefault();
-                        this.Edit(fingerPrintRequest);
+                        lstMailAddresses = this.Edit(fingerPrintRequest);
                     }
                     else
                     {
                         actionBy = fingerPrintRequest.RecordAddBy;
-                        this.Add(fingerPrintRequest);
+                        lstMailAddresses = this.Add(fingerPrintRequest);
                     }
                 }
             }
@@ -493,7 +493,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                         // skipped, step 3 is saved as 2 and step 4 as 3.
                         skippableCount++;
                     }
-                    if (item2 != null)
+                    if (item2 != null && item2.UserId != 0)
                     {
                         lstSignatures.Add(new FingerPrintRequestSignature
                         {
