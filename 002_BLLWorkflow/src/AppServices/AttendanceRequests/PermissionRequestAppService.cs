@@ -267,6 +267,10 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     }
                     else if (isHijri)
                     {
+                        if (string.IsNullOrEmpty(permissionRequest.PermissionsDateHijri))
+                        {
+                            permissionRequest.PermissionsDateHijri = DateUtilities.ConvertDateToHijri(permissionRequest.PermissionsDate);
+                        }
                         permissionRequest.PYear = Convert.ToInt16(permissionRequest.PermissionsDateHijri.Substring(0, 4));
                         permissionRequest.Period = Convert.ToByte(permissionRequest.PermissionsDateHijri.Substring(5, permissionRequest.PermissionsDateHijri.LastIndexOf("/") - 5));
                     }
@@ -274,9 +278,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     {
                         permissionRequest.AddDateHijri = DateUtilities.ConvertDateToHijri(permissionRequest.AddDate);
                     }
-                    // This runs after the period is read from PermissionsDateHijri. An empty Hijri
-                    // date in Hijri mode therefore fails at Substring before it would be filled
-                    // here.
+                    // In Hijri mode an empty Hijri date is already filled before the period is
+                    // read. Otherwise it is filled here.
                     if (string.IsNullOrEmpty(permissionRequest.PermissionsDateHijri))
                     {
                         permissionRequest.PermissionsDateHijri = DateUtilities.ConvertDateToHijri(permissionRequest.PermissionsDate);
@@ -804,9 +807,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                             throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(wfTrackDetail.UserTypeId)));
                         }
                     }
-                    // emp2 can be non-null but have UserId 0 when the step is skippable, and it is
-                    // still added here with UserId 0.
-                    if (emp2 != null)
+                    // A skipped step, where emp2 is null or has UserId 0, adds no signature.
+                    if (emp2 != null && emp2.UserId != 0)
                     {
                         listSignature.Add(new PermissionRequestSignature()
                         {
