@@ -287,6 +287,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             {
                 bool isFromAppraisalRequest = masterRequest.BonusesRequestNavigations.IsFromAppraisal;
                 bool checkedBonusTypeValidation = true;
+                masterRequest.BonusesRequestNavigations.BonusMonth = (byte)masterRequest.RequestDate.Value.Month;
+                masterRequest.BonusesRequestNavigations.BonusYear = (Int16)masterRequest.RequestDate.Value.Year;
                 if(!isFromAppraisalRequest)
                 {
                     checkedBonusTypeValidation = CheckBonusTypeValidation(masterRequest);
@@ -296,8 +298,6 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 {
                     bool isEdit = masterRequest.MasterRequestCode.HasValue;
                     List<EmployeeDto> lstMailAddresses = new List<EmployeeDto>();
-                    masterRequest.BonusesRequestNavigations.BonusMonth = (byte)masterRequest.RequestDate.Value.Month;
-                    masterRequest.BonusesRequestNavigations.BonusYear = (Int16)masterRequest.RequestDate.Value.Year;
 
                     if (isFromAppraisalRequest)
                     {
