@@ -837,9 +837,9 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                             skippableCounter++;
                         }
                     }
-                    // A skippable step whose lookup returned an object with UserId 0 still gets a
-                    // signature row with UserId 0. Only a null result adds no row.
-                    if (mailInfo != null)
+                    // A skippable step whose lookup returned null or an object with UserId 0 adds
+                    // no signature row.
+                    if (mailInfo != null && mailInfo.UserId != 0)
                     {
                         loanRequestSignatures.Add(new LoanRequestSignature
                         {
@@ -989,7 +989,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             if (mappingEntity.IsFromMobile)
             {
                 // The mobile flag is taken from the original request.
-                SendNotification(mappingEntity, lstMailAddresses, userIdz);
+                SendNotification(loanRequest, lstMailAddresses, userIdz);
             }
 
         }
@@ -1041,12 +1041,12 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
         #endregion
         /// <summary>
-        /// This uses the permission-request signature repository to look up the signature id for a
+        /// This uses the loan-request signature repository to look up the signature id for a
         /// loan cancellation.
         /// </summary>
         public void SendNotification(LoanRequestDto loanRequestDto, List<EmployeeDto> lstMailAddresses, List<int> userIdz)
         {
-            var signatureId = _unitOfWork.PermissionRequestSignatureRepo.GetSignatureIdForNotificationFirstSign(loanRequestDto.LoanRequestId.GetValueOrDefault());
+            var signatureId = _unitOfWork.LoanRequestSignatureRepo.GetSignatureIdForNotificationFirstSign(loanRequestDto.LoanRequestId.GetValueOrDefault());
             var firebaseNotification = new FirebaseNotificationCommenDto
             {
                 UserIdz = userIdz,
