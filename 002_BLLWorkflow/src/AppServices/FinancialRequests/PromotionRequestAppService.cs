@@ -67,7 +67,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 SendMail(promotionRequestDto, actionBy, lstMailAddresses, EmailTemplateCodes.PromotionRequestCancelation);
                 if (overTimeRequestDto.IsFromMobile)
                 {
-                    SendNotification(overTimeRequestDto, lstMailAddresses, userIdz);
+                    SendNotification(promotionRequestDto, lstMailAddresses, userIdz);
                 }
             }
             else
@@ -233,7 +233,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                     CreatedBy = result.CreatedBy,
                     CostCenter = result.CostCenter,
                     LocationName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? result.LocationCodeNavgation.ArabicName : result.LocationCodeNavgation.Name,
-                    OldLocationName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? oldLocation.ArabicName : oldLocation.Name,
+                    OldLocationName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? oldLocation?.ArabicName : oldLocation?.Name,
                     SectionCode = result.SectionCode,
                     OldSectionCode = oldSection.SectionCode,
                     PositionCode = result.PositionCode,
@@ -577,9 +577,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
                     }
 
-                    // A signer returned with UserId 0 still gets a signature row; only a null
-                    // result adds none.
-                    if (employeeByUserType2 != null)
+                    // A signer that is null or has UserId 0 gets no signature row.
+                    if (employeeByUserType2 != null && employeeByUserType2.UserId != 0)
                     {
                         requestSignatures.Add(new PromotionRequestSignature
                         {
