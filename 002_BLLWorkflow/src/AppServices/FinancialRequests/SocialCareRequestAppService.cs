@@ -346,8 +346,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
         /// <summary>
         /// This works out the same figures as the save validation but does not throw, so the caller
-        /// can show the remaining balance before submitting. It has the same null-detail failure
-        /// when no row matches the grade.
+        /// can show the remaining balance before submitting. When no row matches the grade, the
+        /// due value and instalment count are taken as zero.
         /// </summary>
         public SocialCareEmpCheckDataDto GetEmpDataBySocialCareTypeCode(int employeeCode, int socialCareTypeCode, 
             int? masterRequestCode, int year)
@@ -357,8 +357,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             SocialCareTypeDetials socialCareTypeDetial = _unitOfWork.SocialCareTypeRepo.GetById(socialCareTypeCode).SocialCareTypeDetialsNavigation
                               .Where(p => p.LevelCode == levelCode).FirstOrDefault();
 
-            double computedTotalCost = socialCareTypeDetial.DueValue;
-            int maxInstallmentsCount = socialCareTypeDetial.MaxInstallmentsCount;
+            double computedTotalCost = socialCareTypeDetial?.DueValue ?? 0;
+            int maxInstallmentsCount = socialCareTypeDetial?.MaxInstallmentsCount ?? 0;
 
             double totalCostCompleted = _unitOfWork.SocialCareRequestRepo.GetRequestSumCostForEmployee(employeeCode,
                 masterRequestCode, socialCareTypeCode, year);
