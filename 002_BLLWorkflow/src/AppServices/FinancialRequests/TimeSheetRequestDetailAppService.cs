@@ -150,21 +150,20 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             timeSheetRequest = timeSheetRequest.Where(p => p.MainType == 0 && p.Canceled != true && p.DepartmentApproval != 2)
                                                     .Where(p => model.MasterRequestCode == null || !(p.MasterRequestCode == model.MasterRequestCode))
                                                     .Where(p => p.RequestTypeCode == model.RequestTypeCode).ToList();
+            var allTimeSheetRequests = timeSheetRequest;
 
 
 
-            // Each detail line narrows the same prior-request list, so later lines only count
-            // requests that also carry every earlier line's effect type; on the first failing line
-            // the method returns with its message.
+            // Each detail line is checked against the full prior-request list for its own effect
+            // type; on the first failing line the method returns with its message.
             foreach (var timeSheetReques in model.TimeSheetRequestDetail)
             {
                 // monthEffect is null when the detail's effect type code is not in the monthly
                 // effect type list; the checks below read it without a null test.
                 var monthEffect = monthlyEffectTypes.FirstOrDefault(x => x.MonthlyEffectTypeCode == timeSheetReques.MonthlyEffectTypeCode);
-                // Re-filters the already narrowed list rather than the full history, so the count
-                // check for this effect type sees only requests matching all effect types checked
-                // so far.
-                timeSheetRequest = timeSheetRequest.Where(x => x.TimeSheetRequestDetail.Any(a => a.MonthlyEffectTypeCode == timeSheetReques.MonthlyEffectTypeCode)).ToList();
+                // Filters the full history, so the count check for this effect type sees every
+                // request carrying this effect type.
+                timeSheetRequest = allTimeSheetRequests.Where(x => x.TimeSheetRequestDetail.Any(a => a.MonthlyEffectTypeCode == timeSheetReques.MonthlyEffectTypeCode)).ToList();
                 if (timeSheetRequest != null && timeSheetRequest.Count > 0)
                 {
                     // Type 1 counts only requests dated inside the period from DtBeginDate for the
