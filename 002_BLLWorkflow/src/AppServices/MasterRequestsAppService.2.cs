@@ -53,7 +53,7 @@ namespace BLL.Workflow.AppServices
                     // "0000000".
                     FinalPath = model.MasterRequestCode.GetValueOrDefault().ToString("0000000");
                     _azureStorageManagement = new AzureStorageManagement(AzureServicePlanEnum.Plan1, storageFolder, FinalPath, model.RequestTypeCode.ToString("000"));
-                    model.WfMasterRequestsFiles.ForEach(async p =>
+                    foreach (var p in model.WfMasterRequestsFiles)
                     {
                         // Only entries that carry new base64 content are uploaded. The others are
                         // assumed to be in storage already.
@@ -69,7 +69,7 @@ namespace BLL.Workflow.AppServices
                             DeleteFileFromTemp(p.FileName);
                         }
 
-                    });
+                    }
                 }
                 else
                 {
