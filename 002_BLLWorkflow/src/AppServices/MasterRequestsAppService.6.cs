@@ -452,10 +452,10 @@ namespace BLL.Workflow.AppServices
                 signatoryEmployee = createdByEmployee;
             }
 
-            // Unlike the other three request kinds, the employee details here are looked up from
-            // the signatory's code rather than the request's EmployeeCode, so the name,
-            // department, position and level in this email follow the signatory.
-            var employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(signatoryEmployee.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
+            // As with the other three request kinds, the employee details here are looked up from
+            // the request's EmployeeCode, so the name, department, position and level in this
+            // email follow the requester.
+            var employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(masterRequest.EmployeeCode.GetValueOrDefault(), ApplicationContext.AppConfiguration.CurrentLanguage);
 
             EmailTemplateCodes emailTemplateCode;
             switch (emptype)
