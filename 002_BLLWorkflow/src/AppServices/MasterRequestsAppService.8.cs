@@ -490,7 +490,7 @@ namespace BLL.Workflow.AppServices
                     emailTemplatesCodes = EmailTemplateCodes.BackToWorkRequestToUnitManager;
                     break;
                 case (int)WFEmployeeTypes.SectionManager:
-                    emailTemplatesCodes = EmailTemplateCodes.FinancialPaymentHrRequestGeneralToSectionManager;
+                    emailTemplatesCodes = EmailTemplateCodes.BackToWorkRequestToManagers;
                     break;
                 default:
                     emailTemplatesCodes = EmailTemplateCodes.BackToWorkRequestToEmployee;
