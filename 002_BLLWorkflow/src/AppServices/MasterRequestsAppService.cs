@@ -429,9 +429,9 @@ namespace BLL.Workflow.AppServices
                             }
                         }
 
-                        // A skippable step whose user resolved with UserId 0 (not null) still adds
-                        // a signature row with UserCode 0. Only a null result drops the row.
-                        if (emp2 != null)
+                        // A skippable step whose user is null or resolved with UserId 0 adds no
+                        // signature row.
+                        if (emp2 != null && emp2.UserId != 0)
                         {
                             lstOfMasterRequestSignature.Add(new WfMasterRequestsSignature()
                             {
