@@ -456,10 +456,10 @@ namespace BLL.Workflow.AppServices
                     var internalPath = model.MasterRequestCode.ToString("0000000");
                     AzureStorageManagement _azureStorageManagement =
                         new AzureStorageManagement(AzureServicePlanEnum.WorkFlow, account, internalPath, model.RequestTypeCode.ToString("000"));
-                    // The async lambda passed to ForEach is fire-and-forget: uploads and temp
-                    // deletions can still be running when this method returns and Commit runs, and
-                    // upload exceptions do not reach the caller.
-                    model.MasterRequestsSignatureFiles.ForEach(async p =>
+                    // Each upload and temp deletion is awaited in turn, so all of them finish
+                    // before this method returns and Commit runs, and upload exceptions reach the
+                    // caller.
+                    foreach (var p in model.MasterRequestsSignatureFiles)
                     {
                         if (!string.IsNullOrEmpty(p.Filebase64))
                         {
@@ -473,7 +473,7 @@ namespace BLL.Workflow.AppServices
 
                             DeleteFileFromTemp(p.FileName);
                         }
-                    });
+                    }
                 }
                 else
                 {
@@ -604,9 +604,11 @@ namespace BLL.Workflow.AppServices
                 dto.UpdateRequestExtraProperty.TransferRequestCostCenter != "")
             {
                 var transferRequestFromDepartmentRepo = _unitOfWork.TransferRequestFromDepartmentRepo.GetById(dto.MasterRequestCode);
-
-                transferRequestFromDepartmentRepo.TransferRequestNavigations.CostCenter = dto.UpdateRequestExtraProperty?.TransferRequestCostCenter;
-                _unitOfWork.TransferRequestFromDepartmentRepo.Edit(transferRequestFromDepartmentRepo.TransferRequestNavigations);
+                if (transferRequestFromDepartmentRepo.MainType != (byte)MainType.Canceled)
+                {
+                    transferRequestFromDepartmentRepo.TransferRequestNavigations.CostCenter = dto.UpdateRequestExtraProperty?.TransferRequestCostCenter;
+                    _unitOfWork.TransferRequestFromDepartmentRepo.Edit(transferRequestFromDepartmentRepo.TransferRequestNavigations);
+                }
 
             }
             // 6. Employee Delegation
