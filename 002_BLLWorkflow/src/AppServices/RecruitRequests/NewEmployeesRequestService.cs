@@ -90,7 +90,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
 
             if (entity.IsFromMobile)
             {
-                SendNotification(entity, lstMailAddresses, userIdz);
+                SendNotification(newEmployeesRequestDto, lstMailAddresses, userIdz);
             }
 
             #endregion Mobile Notifications
@@ -323,12 +323,12 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                 if (newEmployeesRequest.NewEmployeesRequestCode != null)
                 {
                     createdBy = newEmployeesRequest.ModifiedBy.GetValueOrDefault();
-                    Edit(newEmployeesRequest, actioBy);
+                    lstMailAddresses = Edit(newEmployeesRequest, actioBy);
                 }
                 else
                 {
                     createdBy = newEmployeesRequest.CreatedBy;
-                    Add(newEmployeesRequest, actioBy);
+                    lstMailAddresses = Add(newEmployeesRequest, actioBy);
                 }
             }
             catch (Exception ex)
@@ -493,7 +493,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                         roundsWithoutEmployees++;
                     }
 
-                    if (nextEmp != null)
+                    if (nextEmp != null && nextEmp.UserId != 0)
                     {
                         signatures.Add(new WF_NewEmployeesRequestSignature
                         {
@@ -581,7 +581,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
             var template = _mapper.Map<EmailTemplateDto>(dbTemplate);
             var position = _unitOfWork.WfCommenRepo.GetPositionByCode(model.PositionCode);
             var fields = GetTemplateFields(model, lstMailAddresses, employee, currentEmployee, position);
-            dbTemplate.Body = dbTemplate.Body.RazorParse(fields);
+            template.Body = template.Body.RazorParse(fields);
 
             if (template.SubjectAppendCode != null)
             {
@@ -698,7 +698,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
         /// SaveAttachment
         /// </summary>
         /// <param name="model"></param>
-        private async void SaveAttachment(NewEmployeesRequestDto model)
+        private void SaveAttachment(NewEmployeesRequestDto model)
         {
             if (!string.IsNullOrEmpty(model.FileName) && !string.IsNullOrEmpty(model.FileBase64) && IsPlainFileName(model.FileName))
             {
@@ -712,8 +712,8 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                     var saveFolder = model.NewEmployeesRequestCode.GetValueOrDefault().ToString("0000000");
                     var azureStorageManagement = new AzureStorageManagement(AzureServicePlanEnum.Plan1, workFlowFolder, saveFolder, ((int)RequestType.NewEmployees).ToString("000"));
                     var stream = new MemoryStream(fileBuffer);
-                    await azureStorageManagement.DeleteFolder();
-                    await azureStorageManagement.UploadFile(model.FileName, stream);
+                    azureStorageManagement.DeleteFolder().GetAwaiter().GetResult();
+                    azureStorageManagement.UploadFile(model.FileName, stream).GetAwaiter().GetResult();
 
                     #endregion Azure
                 }
