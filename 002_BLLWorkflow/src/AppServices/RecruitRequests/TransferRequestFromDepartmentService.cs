@@ -89,10 +89,10 @@ namespace BLL.Workflow.AppServices.RecruitRequests
             result.TransferRequestNavigations.OldPositionName = currentLang == true ? result.TransferRequestNavigations.OldPositionCodeNavigation.Arabic_Name : result.TransferRequestNavigations.OldPositionCodeNavigation.Name;
             result.TransferRequestNavigations.OldSectionName = currentLang == true ? result.TransferRequestNavigations.OldSectionCodeNavigation.ArabicName : result.TransferRequestNavigations.OldSectionCodeNavigation.Name;
 
-            // Reads the level code from the entity rather than the mapped DTO, so it is the
-            // request's own level even after the parent swap above; an unknown code makes
+            // Reads the level code from the mapped DTO, so it comes from the same record as the
+            // other fields after the parent swap above; an unknown code makes
             // FirstOrDefault return null and the next line throw.
-            var oldLevel = _unitOfWork.WfCommenRepo.GetLevel(data.TransferRequestNavigations.OldLevelCode)
+            var oldLevel = _unitOfWork.WfCommenRepo.GetLevel(result.TransferRequestNavigations.OldLevelCode)
                           .FirstOrDefault();
             result.TransferRequestNavigations.OldLevelName = currentLang == true ? oldLevel.Arabic_Name : oldLevel.Name;
 
@@ -122,15 +122,14 @@ namespace BLL.Workflow.AppServices.RecruitRequests
             var oldLevel = _unitOfWork.WfCommenRepo.GetLevelByCode(result.TransferRequestNavigations.OldLevelCode);
             var newLevel = _unitOfWork.WfCommenRepo.GetLevelByCode(result.TransferRequestNavigations.NewLevelCode);
 
-            // The old cost centre may be missing and is read with "?."; the new one below is
-            // dereferenced directly and must exist.
+            // The old and new cost centres may be missing and are read with "?.".
             var oldCostCenter = _unitOfWork.WfCommenRepo.GetCostCenterById(result.TransferRequestNavigations.CostCenter);
             var newCostCenter = _unitOfWork.WfCommenRepo.GetCostCenterById(result.TransferRequestNavigations.NewCostCenter);
 
             result.TransferRequestNavigations.OldLevelName = currentLang == true ? oldLevel.Arabic_Name : oldLevel.Name;
             result.TransferRequestNavigations.NewLevelName = currentLang == true ? newLevel.Arabic_Name : newLevel.Name;
             result.TransferRequestNavigations.CostCenterName = currentLang == true ? oldCostCenter?.LookupNameAr : oldCostCenter?.LookupName;
-            result.TransferRequestNavigations.NewCostCenterName = currentLang == true ? newCostCenter.LookupNameAr : newCostCenter.LookupName;
+            result.TransferRequestNavigations.NewCostCenterName = currentLang == true ? newCostCenter?.LookupNameAr : newCostCenter?.LookupName;
 
 
 
