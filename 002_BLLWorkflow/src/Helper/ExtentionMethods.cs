@@ -370,9 +370,9 @@ namespace BLL.Workflow.Helper
                         // images get different ids as long as their src positions differ. For
                         // example, src at 10 gives "pic10".
                         var cid = ("pic" + i.ToString());
-                        // Replace swaps every occurrence of the src text in the whole body, not
-                        // just this tag, so a repeated image path becomes one cid reference.
-                        body = body.Replace(src, "cid:" + cid);
+                        // Only this tag's src text is swapped for the cid reference, so a repeated
+                        // image path in a later tag still holds its own path.
+                        body = body.Substring(0, start2) + "cid:" + cid + body.Substring(end);
                         // The file is loaded from physicalPath plus only the file name of src, so
                         // physicalPath must end with a separator. Every image is labelled
                         // image/jpeg whatever its extension.
