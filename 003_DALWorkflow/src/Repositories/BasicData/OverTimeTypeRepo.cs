@@ -380,7 +380,7 @@ namespace DAL.Workflow.Repositories.BasicData
                 check_flag = true;
                 // For band 10 this overwrites the band 9 minutes and pay. So when both evening
                 // bands match, only band 10 enters the blend.
-                OvertimeTimeSong = OvertimeTypesN.ToTime - timeTo;
+                OvertimeTimeSong = timeTo - OvertimeTypesN.FromTime;
                 lb2 = OvertimeTimeSong.Value.TotalMinutes * OvertimeTypesN.Factor;
             }
             else if (OvertimeTypesN != null && OvertimeTypesN.FromTime <= timeFrom && OvertimeTypesN.ToTime >= timeFrom)
