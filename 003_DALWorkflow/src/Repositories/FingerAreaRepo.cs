@@ -209,8 +209,8 @@ namespace DAL.Workflow.Repositories
 
         /// <summary>
         /// Returns the area codes assigned directly to the employee, plus the areas whose
-        /// AreaConditions match that employee. An empty list means none applied or a query failed,
-        /// because the catch swallows every error.
+        /// AreaConditions match that employee. An empty list means none applied; a query failure
+        /// is rethrown to the caller.
         /// </summary>
         public List<int?> EmployeeFingerArea(int employeeCode)
         {
@@ -251,6 +251,7 @@ namespace DAL.Workflow.Repositories
             }
             catch (Exception ex)
             {
+                throw;
             }
             return new List<int?>();
         }
