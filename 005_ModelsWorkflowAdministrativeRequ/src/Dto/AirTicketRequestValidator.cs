@@ -25,10 +25,10 @@ namespace Models.Workflow.AdministrativeRequests.Dto
             });
 
             RuleFor(x => x.AdultsCount).NotNull().WithMessage(AirTicketRequestRes.AdultsCountRequired).GreaterThan(0).WithMessage(AirTicketRequestRes.AdultsCountRequired);
-            // Each count must be at least 1, so a request with no children or no infants fails
+            // Each count may be 0, so a request with no children or no infants passes
             // validation.
-            RuleFor(x => x.ChildrensCount).NotNull().WithMessage(AirTicketRequestRes.ChildrensCountRequired).GreaterThan(0).WithMessage(AirTicketRequestRes.ChildrensCountRequired);
-            RuleFor(x => x.InfantsCount).NotNull().WithMessage(AirTicketRequestRes.InfantsCountRequired).GreaterThan(0).WithMessage(AirTicketRequestRes.InfantsCountRequired);
+            RuleFor(x => x.ChildrensCount).NotNull().WithMessage(AirTicketRequestRes.ChildrensCountRequired).GreaterThanOrEqualTo(0).WithMessage(AirTicketRequestRes.ChildrensCountRequired);
+            RuleFor(x => x.InfantsCount).NotNull().WithMessage(AirTicketRequestRes.InfantsCountRequired).GreaterThanOrEqualTo(0).WithMessage(AirTicketRequestRes.InfantsCountRequired);
         }
     }
 
