@@ -46,7 +46,7 @@ namespace DALTATO.Firebase
 
                     // The body is already a JSON string, so the service receives it as given by
                     // the Newtonsoft serializer, including null members.
-                    request.AddJsonBody(serlizedRequest);
+                    request.AddParameter("application/json", serlizedRequest, ParameterType.RequestBody);
                     var response = await client.ExecuteAsync(request);
 
                     // The reply body is read as a response model whatever the HTTP status, so a
