@@ -489,10 +489,10 @@ namespace BLL.Workflow.AppServices {
                     // and deleting.
                     var requestId = requestCode.ToString("0000000");
                     _azureStorageManagement = new AzureStorageManagement(AzureServicePlanEnum.Plan1, workFlowFolder, requestId, requestType.ToString("000"));
-                    // The lambda is async void under List.ForEach, so the method can return before
-                    // uploads finish, and an upload failure is not seen by the caller; each temp
-                    // file is deleted after its own upload completes.
-                    requestsFile.ForEach(async p =>
+                    // Each upload is awaited in turn, so all finish before the method returns and
+                    // an upload failure reaches the caller; each temp file is deleted after its own
+                    // upload completes.
+                    await requestsFile.ForEachAsync(async p =>
                     {
                         if (!string.IsNullOrEmpty(p.Filebase64))
                         {

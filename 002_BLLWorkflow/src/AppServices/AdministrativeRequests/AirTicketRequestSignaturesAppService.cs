@@ -675,7 +675,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
                     AzureStorageManagement _azureStorageManagement = new AzureStorageManagement
                         (AzureServicePlanEnum.Plan1, workFlowFolder, logFolder, nameof(AirTicketRequestRes.AirTicketOffer));
-                    model.WfAirTicketOfferFiles.ForEach(async p =>
+                    await model.WfAirTicketOfferFiles.ForEachAsync(async p =>
                     {
                         // Only entries carrying Base64 content are uploaded. The rest are left as
                         // stored.
