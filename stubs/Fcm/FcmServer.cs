@@ -57,9 +57,7 @@ namespace Fcm
             {
                 body = reader.ReadToEnd();
             }
-            // The sender serialises the message itself and posts it as a JSON string.
-            var token = JToken.Parse(body);
-            var message = token.Type == JTokenType.String ? JObject.Parse((string)token) : (JObject)token;
+            var message = JObject.Parse(body);
             Received.Enqueue(message);
 
             var ids = message["registration_ids"]?.Values<string>().ToList() ?? new System.Collections.Generic.List<string>();
