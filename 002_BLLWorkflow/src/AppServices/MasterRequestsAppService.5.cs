@@ -59,8 +59,8 @@ namespace BLL.Workflow.AppServices
             string EmployeeNameAr;
             string EmployeeName;
             // The recipient names come from the mailing list, not from the request owner. The out
-            // order here is English first, Arabic second.
-            GetReceiverUser(firebaseNotifDto.MailingList, out EmployeeName, out EmployeeNameAr);
+            // order is Arabic first, English second.
+            GetReceiverUser(firebaseNotifDto.MailingList, out EmployeeNameAr, out EmployeeName);
 
             #endregion
 
@@ -141,7 +141,7 @@ namespace BLL.Workflow.AppServices
             }
             #region Get recepiton user 
             string EmployeeNameAr;
-            string EmployeeName; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out EmployeeName, out EmployeeNameAr);
+            string EmployeeName; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out EmployeeNameAr, out EmployeeName);
 
             #endregion
             var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
