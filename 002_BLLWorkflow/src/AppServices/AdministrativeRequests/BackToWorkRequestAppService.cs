@@ -92,9 +92,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             var position = _unitOfWork.WfCommenRepo.GetPositionByCode(result.EmployeeCodeNavigation.PositionCode);
             // Labels follow the current language: the Arabic name when Arabic is selected,
             // otherwise the default name.
-            mappingResData.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name;
-            mappingResData.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name;
-            mappingResData.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name;
+            mappingResData.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name;
+            mappingResData.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name;
+            mappingResData.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name;
 
             return mappingResData;
         }

@@ -115,9 +115,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             return new WfMasterRequestDto()
             {
                 EmployeeName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? masterRequestDto.EmployeeCodeNavigation.Arabic_Name : masterRequestDto.EmployeeCodeNavigation.Name,
-                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name,
-                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name,
-                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name,
+                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name,
+                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name,
+                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name,
                 HaveAnyApproval = masterRequestDto.WfMasterRequestsSignatures.Any(s => s.Approved == (int)RequestStatus.Approved || s.Approved == (int)RequestStatus.rejected),
                 DepartmentApprovalName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? masterRequestDto.WfRequestStatus.RequestStatusName : masterRequestDto.WfRequestStatus.RequestStatusNameEn,
                 EmployeeCode = masterRequestDto.EmployeeCode,

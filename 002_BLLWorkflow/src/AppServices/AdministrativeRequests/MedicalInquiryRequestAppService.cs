@@ -102,9 +102,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             var sectionDTO = _unitOfWork.WfCommenRepo.GetSection(result.EmployeeCodeNavigation.SectionCode);
             var departmentDto = _unitOfWork.WfCommenRepo.GetDepartmentByCode(result.EmployeeCodeNavigation.DepartmentCode);
 
-            masterRequestDto.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? titleDto.ArabicName : titleDto.Name;
-            masterRequestDto.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? sectionDTO.ArabicName : sectionDTO.Name;
-            masterRequestDto.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? departmentDto.ArabicName : departmentDto.Name;
+            masterRequestDto.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? titleDto?.ArabicName : titleDto?.Name;
+            masterRequestDto.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? sectionDTO?.ArabicName : sectionDTO?.Name;
+            masterRequestDto.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? departmentDto?.ArabicName : departmentDto?.Name;
             UpdateCancelRequestBusiness(masterRequestDto);
             return masterRequestDto;
         }

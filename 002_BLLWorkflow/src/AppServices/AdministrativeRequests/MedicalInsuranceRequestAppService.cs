@@ -107,9 +107,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 var section = _unitOfWork.WfCommenRepo.GetSection(entity.EmployeeCodeNavigation.SectionCode);
                 var department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(entity.EmployeeCodeNavigation.DepartmentCode);
 
-                wfMasterRequestDto.PositionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? position.ArabicName : position.Name;
-                wfMasterRequestDto.SectionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? section.ArabicName : section.Name;
-                wfMasterRequestDto.DepartmentName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? department.ArabicName : department.Name;
+                wfMasterRequestDto.PositionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? position?.ArabicName : position?.Name;
+                wfMasterRequestDto.SectionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? section?.ArabicName : section?.Name;
+                wfMasterRequestDto.DepartmentName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? department?.ArabicName : department?.Name;
             }
 
             // Attachments are loaded only when a file name is present. The configuration value

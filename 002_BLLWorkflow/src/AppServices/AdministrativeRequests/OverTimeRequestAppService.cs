@@ -181,9 +181,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 EmployeeId = overTimeRequest.EmployeeId,
                 EmployeeName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? overTimeRequest.EmployeeCodeNavigation.ArabicName : overTimeRequest.EmployeeCodeNavigation.Name,
-                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name,
-                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name,
-                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name,
+                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name,
+                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name,
+                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name,
                 RequestDate = overTimeRequest.RequestDate,
                 RequestDateHijri = overTimeRequest.RequestDateHijri,
                 RequestDateTo = overTimeRequest.RequestDateTo,

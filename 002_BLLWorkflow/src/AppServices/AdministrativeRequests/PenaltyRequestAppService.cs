@@ -206,15 +206,15 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                             : entity.EmployeesCodeNavigation.Name,
                     PositionName =
                         ConfigApplicationContext.CurrentLanguage == Languages.Arabic
-                            ? position.ArabicName
-                            : position.Name,
+                            ? position?.ArabicName
+                            : position?.Name,
                     SectionName =
                         ConfigApplicationContext.CurrentLanguage == Languages.Arabic
-                            ? section.ArabicName
-                            : section.Name,
+                            ? section?.ArabicName
+                            : section?.Name,
                     DepartmentName = ConfigApplicationContext.CurrentLanguage == Languages.Arabic
-                        ? department.ArabicName
-                        : department.Name,
+                        ? department?.ArabicName
+                        : department?.Name,
                     PenaltyDate = entity.PenaltyDate,
                     PenaltyDateHijri = entity.PenaltyDateHijri,
                     HaveAnyApproval = entity.WFPenaltyRequestSignature.Any(s => s.Approved == (int)ApprovalStatus.Accepted || s.Approved == (int)ApprovalStatus.Rejected),

@@ -75,14 +75,13 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
 
             var dto = _mapper.Map<WfMasterRequestDto>(entity);
-            // Position, section and department are assumed to exist; a missing one throws when its
-            // name is read.
+            // A missing position, section or department leaves its name null.
             var positionEntity = _unitOfWork.WfCommenRepo.GetPositionByCode(entity.EmployeeCodeNavigation.PositionCode);
             var Section = _unitOfWork.WfCommenRepo.GetSection(entity.EmployeeCodeNavigation.SectionCode);
             var Department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(entity.EmployeeCodeNavigation.DepartmentCode);
-            dto.PositionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? positionEntity.ArabicName : positionEntity.Name;
-            dto.SectionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? Section.ArabicName : Section.Name;
-            dto.DepartmentName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? Department.ArabicName : Department.Name;
+            dto.PositionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? positionEntity?.ArabicName : positionEntity?.Name;
+            dto.SectionName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? Section?.ArabicName : Section?.Name;
+            dto.DepartmentName = (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic) ? Department?.ArabicName : Department?.Name;
 
             UpdateCancelRequestBusiness(dto);
             return dto;

@@ -64,9 +64,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             Entities.Department department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(data.EmployeeCodeNavigation.DepartmentCode);
 
             bool isArabic = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic;
-            result.PositionName = isArabic ? position.ArabicName : position.Name;
-            result.SectionName = isArabic ? section.ArabicName : section.Name;
-            result.DepartmentName = isArabic ? department.ArabicName : department.Name;
+            result.PositionName = isArabic ? position?.ArabicName : position?.Name;
+            result.SectionName = isArabic ? section?.ArabicName : section?.Name;
+            result.DepartmentName = isArabic ? department?.ArabicName : department?.Name;
             return result;
         }
 

@@ -222,9 +222,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 EmployeeCode = masterRequestDto.EmployeeCode,
                 EmployeeName = isArabicLanguage ? masterRequestDto.EmployeeCodeNavigation.Arabic_Name : masterRequestDto.EmployeeCodeNavigation.Name,
-                PositionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name,
-                SectionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name,
-                DepartmentName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name,
+                PositionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name,
+                SectionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name,
+                DepartmentName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name,
                 HaveAnyApproval = masterRequestDto.WfMasterRequestsSignatures.Any(s => s.Approved == (byte)ApproveStatus.Approved || s.Approved == (byte)ApproveStatus.Reject),
                 DepartmentApprovalName = isArabicLanguage ? masterRequestDto.WfRequestStatus.RequestStatusName : masterRequestDto.WfRequestStatus.RequestStatusNameEn,
                 UserPendingName = masterRequestDto.DepartmentApproval == (int)ApproveStatus.NotComplete ? masterRequestDto.WfMasterRequestsSignatures.Where(w => w.Turn == 0 && w.Approved == 0).Select(m => isArabicLanguage ? m.UserCodeNavigation.EmployeeCodeNavigation.Arabic_Name : m.UserCodeNavigation.EmployeeCodeNavigation.Name).FirstOrDefault() : string.Empty,

@@ -88,9 +88,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             // Any language other than Arabic falls back to the default name; a missing position,
             // section or department throws.
-            result.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? position.ArabicName : position.Name;
-            result.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? section.ArabicName : section.Name;
-            result.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? department.ArabicName : department.Name;
+            result.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? position?.ArabicName : position?.Name;
+            result.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? section?.ArabicName : section?.Name;
+            result.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? department?.ArabicName : department?.Name;
 
             UpdateCancelRequestBusiness(result);
             return result;

@@ -147,9 +147,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 EmployeeName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? vacationRequest.EmployeeCodeNavigation.ArabicName : vacationRequest.EmployeeCodeNavigation.Name,
 
                 AddByName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? vacationRequest.CreatedByNavigation.Arabic_Name : vacationRequest.CreatedByNavigation.Name,
-                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? Position.ArabicName : Position.Name,
-                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? Section.ArabicName : Section.Name,
-                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? Department.ArabicName : Department.Name,
+                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? Position?.ArabicName : Position?.Name,
+                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? Section?.ArabicName : Section?.Name,
+                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? Department?.ArabicName : Department?.Name,
                 HaveAnyApproval = vacationRequest.VacationRequestSignatures.Any(s => s.Approved == 1 || s.Approved == 2),
                 AddDate = vacationRequest.AddDate,
                 AddDateHijri = vacationRequest.AddDateHijri,

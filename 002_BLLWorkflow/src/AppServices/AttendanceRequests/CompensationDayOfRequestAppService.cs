@@ -69,9 +69,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
                 EmployeeCode = compensationDayOfRequest.EmployeeCode,
                 EmployeeName = IsEnLang ? compensationDayOfRequest.EmployeeCodeNavigation.ArabicName : compensationDayOfRequest.EmployeeCodeNavigation.Name,
-                PositionName = (ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.English ? Position.ArabicName : Position.Name),
-                SectionName = (ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.English ? Section.ArabicName : Section.Name),
-                DepartmentName = (ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.English ? Department.ArabicName : Department.Name),
+                PositionName = (ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.English ? Position?.ArabicName : Position?.Name),
+                SectionName = (ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.English ? Section?.ArabicName : Section?.Name),
+                DepartmentName = (ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.English ? Department?.ArabicName : Department?.Name),
 
                 AddByName = IsEnLang
                             ? compensationDayOfRequest.CreatedByNavigation.Arabic_Name

@@ -119,11 +119,11 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 EmployeeName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? fingerPrintRequest.EmployeeCodeNavigation.Arabic_Name :
                                      fingerPrintRequest.EmployeeCodeNavigation.Name,
                 PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ?
-                                     position.ArabicName : position.Name,
+                                     position?.ArabicName : position?.Name,
                 SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ?
-                                section.ArabicName : section.Name,
+                                section?.ArabicName : section?.Name,
                 DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ?
-                                department.ArabicName : department.Name,
+                                department?.ArabicName : department?.Name,
                 RequestDate = fingerPrintRequest.RequestDate,
                 RequestDateHijri = fingerPrintRequest.RequestDateHijri,
                 HaveAnyApproval = fingerPrintRequest.FingerPrintRequestSignatures.Any(s => s.Approved == 1 || s.Approved == 2),

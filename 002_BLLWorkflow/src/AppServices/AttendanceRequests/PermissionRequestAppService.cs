@@ -80,9 +80,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             {
                 EmployeeId = entity.EmployeeId,
                 EmployeeName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? entity.EmployeeCodeNavigation.ArabicName : entity.EmployeeCodeNavigation.Name,
-                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name,
-                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name,
-                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name,
+                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name,
+                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name,
+                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name,
                 PermissionType = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? permissionType.Arabic_Name : permissionType.Name,
                 PermissionKind = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? permissionKind.Arabic_Name : permissionKind.Name,
                 PermissionsDate = entity.PermissionsDate,

@@ -130,9 +130,9 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 .Select(m => ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? m.UserCodeNavigation.EmployeeCodeNavigation.Arabic_Name : m.UserCodeNavigation.EmployeeCodeNavigation.Name).FirstOrDefault() : string.Empty,
 
                 RequestDate = masterRequestDto.RequestDate,
-                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name,
-                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name,
-                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name,
+                PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name,
+                SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name,
+                DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name,
                 RequestDateHijri = masterRequestDto.RequestDateHijri,
                 MasterRequestCode = masterRequestDto.MasterRequestCode,
                 TrackCode = masterRequestDto.TrackCode,
@@ -168,9 +168,9 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             var section = _unitOfWork.WfCommenRepo.GetSection(masterRequest.EmployeeCodeNavigation.SectionCode);
             var department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(masterRequest.EmployeeCodeNavigation.DepartmentCode);
 
-            masterRequestDto.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position.ArabicName : position.Name;
-            masterRequestDto.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section.ArabicName : section.Name;
-            masterRequestDto.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department.ArabicName : department.Name;
+            masterRequestDto.PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? position?.ArabicName : position?.Name;
+            masterRequestDto.SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? section?.ArabicName : section?.Name;
+            masterRequestDto.DepartmentName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? department?.ArabicName : department?.Name;
             if (masterRequestDto != null && masterRequestDto.MainType > 0)
             {
                 masterRequestDto.BonusesRequestNavigations = masterRequestDto.ParentRequestNavigation.BonusesRequestNavigations;

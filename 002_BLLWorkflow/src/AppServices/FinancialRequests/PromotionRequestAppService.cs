@@ -240,9 +240,9 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                     CurrentPositionCode = currentPosition.PositionCode,
 
                     SectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? result.SectionCodeNavgation.ArabicName : result.SectionCodeNavgation.Name,
-                    OldSectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? oldSection.ArabicName : oldSection.Name,
+                    OldSectionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? oldSection?.ArabicName : oldSection?.Name,
                     PositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? result.PositionCodeNavgation.ArabicName : result.PositionCodeNavgation.Name,
-                    CurrentPositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? currentPosition.ArabicName : currentPosition.Name,
+                    CurrentPositionName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? currentPosition?.ArabicName : currentPosition?.Name,
                     LevelName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? result.LevelCodeNavigationCodeNavgation.Arabic_Name : result.LevelCodeNavigationCodeNavgation.Name,
                     OldLevelName = ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic ? oldLevel.Arabic_Name : oldLevel.Name,
                     TrackIsOrdered = result.TrackCodeNavgation.IsOrdered,

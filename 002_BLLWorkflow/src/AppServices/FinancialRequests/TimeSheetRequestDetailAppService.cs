@@ -88,9 +88,9 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             var section = _unitOfWork.WfCommenRepo.GetSection(entity.EmployeeCodeNavigation.SectionCode);
             var Department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(entity.EmployeeCodeNavigation.DepartmentCode);
 
-            wfMasterRequestDto.PositionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? position.ArabicName : position.Name;
-            wfMasterRequestDto.SectionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? section.ArabicName : section.Name;
-            wfMasterRequestDto.DepartmentName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? Department.ArabicName : Department.Name;
+            wfMasterRequestDto.PositionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? position?.ArabicName : position?.Name;
+            wfMasterRequestDto.SectionName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? section?.ArabicName : section?.Name;
+            wfMasterRequestDto.DepartmentName = DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage == DAL.Workflow.Languages.Arabic ? Department?.ArabicName : Department?.Name;
 
             return wfMasterRequestDto;
         }
