@@ -674,11 +674,11 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
             // The period starts on day WFStartPeriodTransaction of the closing month and ends the
             // day before that day in the next month. Example: with day 21 and closing month 3, the
-            // period runs from 21/3 to 20/4. A day number past the month's length makes the
-            // constructor throw.
-            DateTime monthStartDate = new(year, month, dayNum);
+            // period runs from 21/3 to 20/4. A day number past the month's length is taken as
+            // the month's last day.
+            DateTime monthStartDate = new(year, month, Math.Min(dayNum, DateTime.DaysInMonth(year, month)));
 
-            DateTime monthEndDateTemp = new(year, month, dayNum);
+            DateTime monthEndDateTemp = monthStartDate;
             monthEndDateTemp = monthEndDateTemp.AddMonths(1);
             DateTime monthEndDate = monthEndDateTemp.AddDays(-1);
 

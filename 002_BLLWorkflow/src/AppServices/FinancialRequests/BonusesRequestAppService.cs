@@ -419,14 +419,14 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             DateTime dtBeginDate;
             if (startPeriodTransaction > currentDay)
             {
-                DateTime dateTime = new DateTime(DateTime.Now.Year, srchPeriod, startPeriodTransaction);
+                DateTime dateTime = new DateTime(DateTime.Now.Year, srchPeriod, Math.Min(startPeriodTransaction, DateTime.DaysInMonth(DateTime.Now.Year, srchPeriod)));
                 DateTime date = dateTime.AddMonths(-1);
                 dtBeginDate = date;
                 dtEndDate = date.AddMonths(1).AddDays(-1.0);
             }
             else
             {
-                DateTime dateTime = new DateTime(DateTime.Now.Year, srchPeriod, startPeriodTransaction);
+                DateTime dateTime = new DateTime(DateTime.Now.Year, srchPeriod, Math.Min(startPeriodTransaction, DateTime.DaysInMonth(DateTime.Now.Year, srchPeriod)));
                 dtBeginDate = dateTime;
                 dtEndDate = dateTime.AddMonths(1).AddDays(-1.0);
             }
