@@ -417,7 +417,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         {
             _unitOfWork.LogData = LogData;
             var vacationRequest = _unitOfWork.CombinedVacationRequestRepo.GetWithSigByUnitNum(unitNumber);
-            if (vacationRequest == null)
+            if (vacationRequest == null || !vacationRequest.Any())
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
 
             // Deleting follows the edit rules: no approved or rejected signature, a plain request,
