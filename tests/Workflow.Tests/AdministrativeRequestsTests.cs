@@ -523,9 +523,16 @@ namespace Workflow.Tests
                 Assert.ThrowsAsync<CustomException>(() => service.SaveOverTimeRequest(tooLong, 0)).Wait();
                 Service<IOverTimeRequestSignaturesAppService>(scope, signer).SaveSignature(new OverTimeRequestSignatureDto { OverTimeRequestSignatureId = signature.OverTimeRequestSignatureId, OverTimeRequestId = code, UserId = signer, Approved = 1, SignatureDate = DateTime.Now });
             }
+            // An overnight request counts the hours from its start to its end on the next day.
+            var overnight = new OverTimeRequestDto { EmployeeId = employee, SectionCode = "H2-15", RequestDate = DateTime.Today.AddDays(-2), TimeFrom = TimeSpan.FromHours(22), TimeTo = TimeSpan.FromHours(1), IsNextDay = true, Factor = 1, TrackCode = track, RecordAddBy = employee, RecordAddDate = DateTime.Now };
+            using (var scope = _factory.Services.CreateScope())
+            {
+                Service<IOverTimeRequestAppService>(scope, employee).SaveOverTimeRequest(overnight, 0).Wait();
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 Assert.Equal(1, Service<IOverTimeRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
+                Assert.Equal(3, Service<IOverTimeRequestAppService>(scope).GetById(overnight.OverTimeRequestId.Value).Result.HoursCount);
             }
         }
     

@@ -157,10 +157,23 @@ namespace Workflow.Tests
             long id;
             using (var scope = _factory.Services.CreateScope())
             {
+                Service<WorkflowContext>(scope).Find<WfRequestType>(7).SendEmailNotification = true;
+                Service<WorkflowContext>(scope).SaveChanges();
                 var dto = new FingerPrintRequestDto { EmployeeId = 4010, FingerPrintTypeCode = 4010, RequestDate = DateTime.Today, RequestTime = new TimeSpan(8, 0, 0), RecordAddBy = 4010, RecordAddDate = DateTime.Now };
-                await Service<IFingerPrintRequestAppService>(scope).SaveFingerPrintRequest(dto);
+                var filing = Service<IFingerPrintRequestAppService>(scope);
+                ((ISendMailData)filing).SendMailData = HeaderData.SendMailData(true, false);
+                await filing.SaveFingerPrintRequest(dto);
                 id = dto.FingerPrintRequestId.Value;
             }
+            // The filing mails the track's first signer.
+            var mail = await NotificationTests.Poll(() =>
+            {
+                using (var scope = _factory.Services.CreateScope())
+                {
+                    return Service<WorkflowContext>(scope).Set<EmailNotificationLog>().AsNoTracking().FirstOrDefault(p => p.TransactionCode == id && p.RequestTypeId == 7);
+                }
+            });
+            Assert.Equal("employee4011@example.test", mail.ToUsers);
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<IFingerPrintRequestAppService>(scope);

@@ -153,7 +153,7 @@ namespace Workflow.Tests
             ConnectionManager.SetPayrollConnectionString();
         }
 
-        private static async Task<T> Poll<T>(Func<T> read) where T : class
+        internal static async Task<T> Poll<T>(Func<T> read) where T : class
         {
             for (var i = 0; i < 100; i++)
             {
