@@ -260,7 +260,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                         }
                         else
                         {
-                            actionBy = (int)airTicketRequest.CreatedBy;
+                            actionBy = airTicketRequest.CreatedBy;
                             lstMailAddresses = Add(airTicketRequest);
                         }
                     }
@@ -427,7 +427,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             // Users holding the IgnoreCurrentDateValidations operation skip all date-window
             // checks.
-            if (!_unitOfWork.WfCommenRepo.CheckAuthorization((int)airTicketRequest.CreatedBy, (int)Operations.IgnoreCurrentDateValidations))
+            if (!_unitOfWork.WfCommenRepo.CheckAuthorization(airTicketRequest.CreatedBy, (int)Operations.IgnoreCurrentDateValidations))
             {
                 CheckRequestDateIsValid(airTicketRequest);
             }
@@ -715,7 +715,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         private WF_AirTicketRequest ResetCancelRequest(AirTicketRequestDto dto, int id, int actionBy, DateTime actionDate)
         {
             dto.AirTicketRequestCode = null;
-            dto.MainType = (byte)(int)MainTypes.Canceled;
+            dto.MainType = (byte)MainTypes.Canceled;
             dto.Closed = false;
             dto.CancelRequestNumber = id;
             dto.CreationDate = actionDate;

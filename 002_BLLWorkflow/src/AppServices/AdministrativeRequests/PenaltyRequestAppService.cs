@@ -89,7 +89,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         public void SendNotification(PenaltyRequestDto penaltyRequestDto, List<EmployeeDto> lstMailAddresses, List<int> userIdz)
         {
-            var signatureId = _unitOfWork.PenaltyRequestSignaturesRepo.GetSignatureIdForNotificationFirstSign((long) penaltyRequestDto.PenaltyRequestCode.GetValueOrDefault());
+            var signatureId = _unitOfWork.PenaltyRequestSignaturesRepo.GetSignatureIdForNotificationFirstSign(penaltyRequestDto.PenaltyRequestCode.GetValueOrDefault());
             var firebaseNotificationCommenDto = new FirebaseNotificationCommenDto
             {
                 UserIdz = userIdz,
@@ -98,7 +98,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 NotificationTemplateCode = (int)MobileNotificationTemplateCode.NotificationForCancelationWFPenalty,
                 FirebaseRequestDataDto = new FirebaseRequestDataDto
                 {
-                    RequestId = (long) penaltyRequestDto.PenaltyRequestCode.GetValueOrDefault(),
+                    RequestId = penaltyRequestDto.PenaltyRequestCode.GetValueOrDefault(),
                     SignatureId = signatureId,
                     RequestType = 13,
                     RequestStatus = (int)RequestStatus.Pending
@@ -147,8 +147,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             {
                 // Each item costs two more repository calls, one for signatures and one for the
                 // cancel check.
-                p.HaveAnyApproval = _unitOfWork.PenaltyRequestSignaturesRepo.GetPenaltyRequestSignature((long)p.PenaltyRequestCode.GetValueOrDefault()).Any(s => s.Approved == (int)ApprovalStatus.Accepted || s.Approved == (int)ApprovalStatus.Rejected);
-                p.TrackCanceledExist = _unitOfWork.PenaltyRequestRepo.TrackCanceledExist((long)p.PenaltyRequestCode.GetValueOrDefault());
+                p.HaveAnyApproval = _unitOfWork.PenaltyRequestSignaturesRepo.GetPenaltyRequestSignature(p.PenaltyRequestCode.GetValueOrDefault()).Any(s => s.Approved == (int)ApprovalStatus.Accepted || s.Approved == (int)ApprovalStatus.Rejected);
+                p.TrackCanceledExist = _unitOfWork.PenaltyRequestRepo.TrackCanceledExist(p.PenaltyRequestCode.GetValueOrDefault());
                 // Only requests created by the searching user are marked editable.
                 if (p.CreatedBy == search.SrchUserId)
                 {
@@ -442,7 +442,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             if (model.IsFromMobile)
             {
                 // This matches the block in SendNotification except for the template code.
-                var signatureId = _unitOfWork.PenaltyRequestSignaturesRepo.GetSignatureIdForNotificationFirstSign((long) model.PenaltyRequestCode.GetValueOrDefault());
+                var signatureId = _unitOfWork.PenaltyRequestSignaturesRepo.GetSignatureIdForNotificationFirstSign(model.PenaltyRequestCode.GetValueOrDefault());
                 var firebaseNotificationCommenDto = new FirebaseNotificationCommenDto
                 {
                     UserIdz = userIdz,
@@ -451,7 +451,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     NotificationTemplateCode = (int)MobileNotificationTemplateCode.AddWFPenaltyRequest,
                     FirebaseRequestDataDto = new FirebaseRequestDataDto
                     {
-                        RequestId = (long) model.PenaltyRequestCode.GetValueOrDefault(),
+                        RequestId = model.PenaltyRequestCode.GetValueOrDefault(),
                         SignatureId = signatureId,
                         RequestType = 13,
                         RequestStatus = (int)RequestStatus.Pending
@@ -493,7 +493,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 EmailTemplateDto = GetEmailTemplateForRequest(penaltyRequest, emailTemplateCodes, lstMailAddresses, actionBy),
                 ActionBy = actionBy,
                 lstMailAddresses = lstMailAddresses,
-                RequestId = (long)penaltyRequest.PenaltyRequestCode.GetValueOrDefault(),
+                RequestId = penaltyRequest.PenaltyRequestCode.GetValueOrDefault(),
                 TrackCode = penaltyRequest.TrackCode,
                 RequestTypeId = 13
             };

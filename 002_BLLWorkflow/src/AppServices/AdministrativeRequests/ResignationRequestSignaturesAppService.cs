@@ -210,7 +210,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             // When no case matches, emailTemplate stays a fresh EmailTemplateDto and its Body is
             // parsed as it is.
-            switch ((byte)emptype)
+            switch (emptype)
             {
                 case ((byte)EmployeeType.Production):
                     {
@@ -338,7 +338,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             var emailTemplate = new EmailTemplateDto();
 
-            switch ((byte)emptype)
+            switch (emptype)
             {
                 case ((byte)EmployeeType.Production):
                     {
