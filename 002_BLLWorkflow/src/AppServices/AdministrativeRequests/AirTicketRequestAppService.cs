@@ -542,8 +542,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // First throws when the track has no non-employee step.
             var trackDetail = trackHeader.WfTrackDetails.Where(p => p.UserTypeId != Convert.ToInt32(UserTypes.Emp))
                               .OrderBy(p => p.StepNumber).First();
-            int? orgEmpByType = 0;
-            orgEmpByType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
+            int? orgEmpByType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
             var lineMngMailAddress = GetEmployeeByUserType(orgEmpByType, trackDetail.UserTypeId, trackDetail.UserId);
 
             // The first approver is mandatory, with no skip allowed, even when the track marks
@@ -587,8 +586,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
                 foreach (var ignsname in nextignsnames)
                 {
-                    int? orgEmpByTypes = 0;
-                    orgEmpByTypes = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, ignsname.UserTypeId, ignsname.UserId);
+                    int? orgEmpByTypes = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, ignsname.UserTypeId, ignsname.UserId);
 
                     var UserDataes = GetEmployeeByUserType(orgEmpByTypes, ignsname.UserTypeId, ignsname.UserId);
 

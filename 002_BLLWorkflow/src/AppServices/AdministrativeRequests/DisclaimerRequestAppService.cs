@@ -47,9 +47,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 wfTrack.WfTrackDetails.Where(p => p.UserTypeId != (int)WfUserType.T_ExceptionalSet)
                     .OrderBy(p => p.StepNumber)
                     .First();
-            int? userType = 0;
-            
-            userType = _unitOfWork.EmployeeRepo.GetEmployeeType(disclaimerRequestDto.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? userType = _unitOfWork.EmployeeRepo.GetEmployeeType(disclaimerRequestDto.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
 
             var firstTrackEmployee = GetEmployeeByUserType(userType, trackDetail.UserTypeId, trackDetail.UserId);
             if (firstTrackEmployee == null || firstTrackEmployee.UserId == 0)

@@ -81,10 +81,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         /// </summary>
         public async Task<List<DisclaimerSignatureDto>> GetDisclaimerRequestSignatures(int requestCode)
         {
-            var disclaimerRequestSignaturelist = new List<DisclaimerSignatureDto>();
             var entityList = _unitOfWork.DisclaimerRequestSignatureRepo
                 .GetDisclaimerRequestSignatures(requestCode);
-            disclaimerRequestSignaturelist = _mapper.Map<List<DisclaimerSignatureDto>>(entityList);
+            var disclaimerRequestSignaturelist = _mapper.Map<List<DisclaimerSignatureDto>>(entityList);
             if (entityList == null || entityList.FirstOrDefault() == null)
             {
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
@@ -133,16 +132,15 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             var requestDetails = _unitOfWork.CombinedVacationRequestRepo.GetById(id);
             var vacationTypeList = _unitOfWork.WfCommenRepo.GetVacationType();
             var missionPlace = _unitOfWork.WfCommenRepo.GetMissionPlace();
-            var replacementEmployee = new DAL.Workflow.Entities.Employee();
             // GetById is called even without a replacement employee; the null code becomes 0. The
             // loaded employee is used only when ReplacementEmployeeCode is set.
-            replacementEmployee = _unitOfWork.EmployeeRepo.GetById(requestDetails.ReplacementEmployeeCode.GetValueOrDefault());
+            var replacementEmployee = _unitOfWork.EmployeeRepo.GetById(requestDetails.ReplacementEmployeeCode.GetValueOrDefault());
 
             var requestDto = _mapper.Map<CombinedVacationRequestDto>(requestDetails);
             var combinedVacationsRequestDetails = _unitOfWork.CombinedVacationRequestRepo.
                 CombinedVacationsRequestDetails(requestDetails.UnitNumber);
 
-            var resultResponse = new CombinedVacationRequestDto
+            var result = new CombinedVacationRequestDto
             {
                 EmployeeId = requestDetails.EmployeeId,
                 EmployeeName = ApplicationContext.AppConfiguration.CurrentLanguage == (Languages)SharedKernel.Language.Arabic
@@ -204,7 +202,6 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     Period = s.Period,
                 }).ToList(),
             };
-            var result = resultResponse;
             // DaysCount is the sum over all detail lines. For example, lines of 3 and 2 days give
             // 5. A null MissionPlaceCode or Period is written as "0" in the string fields.
             foreach (var item in result.CombinedVacationsRequestDetails)

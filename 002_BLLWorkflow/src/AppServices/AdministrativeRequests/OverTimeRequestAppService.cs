@@ -916,8 +916,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // The first step is the lowest-numbered non-Custom step. A track with no such step
             // throws from First.
             WfTrackDetail trackDetail = track.WfTrackDetails.Where(p => p.UserTypeId != (int)UserType.Custom).OrderBy(p => p.StepNumber).First();
-            int? userType = 0;
-            userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
             EmployeeDto employee = GetEmployeeByUserType(userType, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (employee == null || employee.UserId == 0)
@@ -955,8 +954,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
                 foreach (var item in track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)UserType.Custom))
                 {
-                    int? userType1 = 0;
-                    userType1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, item.UserTypeId, item.UserId, "");
+                    int? userType1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, item.UserTypeId, item.UserId, "");
                     EmployeeDto employee1 = GetEmployeeByUserType(userType1, item.UserTypeId, item.UserId);
                     if (employee1 == null || employee1.UserId == 0)
                     {

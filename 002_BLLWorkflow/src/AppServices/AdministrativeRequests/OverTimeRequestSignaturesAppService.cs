@@ -481,8 +481,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // Employee-manager steps are excluded. The lowest remaining step becomes the first
             // final signer, and First() throws if no such step exists.
             WfTrackDetail trackDetail = FinalPOCTrack.WfTrackDetails.Where(p => p.UserTypeId != (int)UserType.EmployeeManager).OrderBy(p => p.StepNumber).First();
-            int? userType = new int?(0);
-            userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId);
+            int? userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId);
             EmployeeDto employee = GetEmployeeByUserType(userType, trackDetail.UserTypeId, trackDetail.UserId);
 
 
@@ -530,7 +529,6 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // steps.
             foreach (WfTrackDetail track in FinalPOCTrack.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)UserType.EmployeeManager))
             {
-                userType = new int?(0);
                 userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, track.UserTypeId, track.UserId);
                 EmployeeDto employee2 = GetEmployeeByUserType(userType, track.UserTypeId, track.UserId);
 

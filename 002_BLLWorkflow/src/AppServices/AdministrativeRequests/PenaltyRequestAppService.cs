@@ -604,8 +604,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // The first approver is the lowest-numbered track step whose user type is not
             // Employee; First() throws when a track has no such step.
             var trackDetail = track.WfTrackDetails.Where(p => p.UserTypeId != (int)UserType.Employee).OrderBy(p => p.StepNumber).First();
-            int? employeeType = 0;
-            employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId,
+            int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId,
                 trackDetail.UserId, "");
 
             var firstStepEmployee = GetEmployeeByUserType(employeeType, trackDetail.UserTypeId,
@@ -656,8 +655,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 foreach (var wfTrackDetail in track.WfTrackDetails.Where(p =>
                     p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)UserType.Employee))
                 {
-                    int? empType = 0;
-                    empType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, wfTrackDetail.UserTypeId, wfTrackDetail.UserId, "");
+                    int? empType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, wfTrackDetail.UserTypeId, wfTrackDetail.UserId, "");
                     var empOtherStep = GetEmployeeByUserType(empType, wfTrackDetail.UserTypeId, wfTrackDetail.UserId);
                     if (empOtherStep == null || empOtherStep.UserId == 0)
                     {

@@ -447,8 +447,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // First throws if the track has only Creator steps.
             var trackDetail = track.WfTrackDetails.Where(p => p.UserTypeId != (byte)UserType.Creator).OrderBy(p => p.StepNumber).First();
 
-            int? employeeType = 0;
-            employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
+            int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
             var employee = GetEmployeeByUserType(employeeType, trackDetail.UserTypeId, trackDetail.UserId);
             if (employee == null || employee.UserId == 0)
             {
@@ -480,8 +479,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 // enumeration order.
                 foreach (var itemTrackDetail in track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (byte)UserType.Creator))
                 {
-                    int? employeeTypeNext = 0;
-                    employeeTypeNext = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, itemTrackDetail.UserTypeId, itemTrackDetail.UserId);
+                    int? employeeTypeNext = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, itemTrackDetail.UserTypeId, itemTrackDetail.UserId);
                     var itemEmployee = GetEmployeeByUserType(employeeTypeNext, itemTrackDetail.UserTypeId, itemTrackDetail.UserId);
                     if (itemEmployee == null || itemEmployee.UserId == 0)
                     {
