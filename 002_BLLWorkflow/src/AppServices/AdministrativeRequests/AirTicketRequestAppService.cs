@@ -137,14 +137,14 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 throw new DALTATO.Exceptions.NotExistException(ValidationMessageRes.MsgRequestNotExist);
             }
 
-            var resignationDto = _mapper.Map<AirTicketRequestDto>(entity);
-            if (!string.IsNullOrEmpty(resignationDto.FileName))
+            var airTicketRequestDto = _mapper.Map<AirTicketRequestDto>(entity);
+            if (!string.IsNullOrEmpty(airTicketRequestDto.FileName))
             {
                 bool _isAzureWorked = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.WFWorkedAzure)));
-                await GetAttachment(resignationDto, _isAzureWorked);
+                await GetAttachment(airTicketRequestDto, _isAzureWorked);
             }
 
-            return resignationDto;
+            return airTicketRequestDto;
         }
 
         /// <summary>
@@ -580,22 +580,22 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     UserTypeCode = trackDetail.UserTypeId
                 });
 
-                var nextignsnames = (from p in trackHeader.WfTrackDetails
+                var nextTrackDetails = (from p in trackHeader.WfTrackDetails
                                      where p.StepNumber > trackDetail.StepNumber && p.UserTypeId != Convert.ToInt32(UserTypes.Emp)
                                      select p).ToList();
 
-                foreach (var ignsname in nextignsnames)
+                foreach (var nextTrackDetail in nextTrackDetails)
                 {
-                    int? orgEmpByTypes = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, ignsname.UserTypeId, ignsname.UserId);
+                    int? orgEmpByTypes = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, nextTrackDetail.UserTypeId, nextTrackDetail.UserId);
 
-                    var UserDataes = GetEmployeeByUserType(orgEmpByTypes, ignsname.UserTypeId, ignsname.UserId);
+                    var nextStepEmployee = GetEmployeeByUserType(orgEmpByTypes, nextTrackDetail.UserTypeId, nextTrackDetail.UserId);
 
-                    if (UserDataes is null || UserDataes.UserId == 0)
+                    if (nextStepEmployee is null || nextStepEmployee.UserId == 0)
                     {
                         // A missing approver stops the save unless the step is skippable.
-                        if (!ignsname.Skippable)
+                        if (!nextTrackDetail.Skippable)
                         {
-                            throw new DALTATO.Exceptions.CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(ignsname.UserTypeId)));
+                            throw new DALTATO.Exceptions.CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(nextTrackDetail.UserTypeId)));
                         }
                         // Each skipped step shifts later step numbers down so they stay
                         // consecutive. With steps 1, 2, 3 and step 2 skipped, step 3 is saved as
@@ -604,16 +604,16 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
                     }
 
-                    if (UserDataes is not null && UserDataes.UserId != 0)
+                    if (nextStepEmployee is not null && nextStepEmployee.UserId != 0)
                     {
                         lstSignatures.Add(new WF_AirTicketRequestSignature
                         {
-                            UserCode = UserDataes.UserId,
-                            StepNumber = ignsname.StepNumber - skipCount,
+                            UserCode = nextStepEmployee.UserId,
+                            StepNumber = nextTrackDetail.StepNumber - skipCount,
                             Approved = (byte)Approvement.NotAccept,
                             Turn = (int)Turn.NextTurn,
                             AirTicketRequestCode = entity.AirTicketRequestCode,
-                            UserTypeCode = ignsname.UserTypeId
+                            UserTypeCode = nextTrackDetail.UserTypeId
                         });
                     }
                 }

@@ -290,10 +290,10 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         public AirTicketRequestSignatureDto GetSignatureById(int airTicketRequestSignatureId)
         {
-            WF_AirTicketRequestSignature mappedSignature =
+            WF_AirTicketRequestSignature signature =
                 _unitOfWork.AirTicketRequestSignatureRepo.GetSignatureById(airTicketRequestSignatureId);
 
-            return _mapper.Map<AirTicketRequestSignatureDto>(mappedSignature);
+            return _mapper.Map<AirTicketRequestSignatureDto>(signature);
         }
 
         public async Task<List<AirTicketRequestSignatureDto>> GetAirTicketRequestsSignatures(int id)

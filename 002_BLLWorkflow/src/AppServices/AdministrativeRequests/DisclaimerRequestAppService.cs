@@ -38,7 +38,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             , RequestType requestType)
         {
             var employeeList = new List<EmployeeDto>();
-            var createUserId = disclaimerRequestDto.EmployeeCode;
+            var requestEmployeeCode = disclaimerRequestDto.EmployeeCode;
             var wfTrack = _unitOfWork.TrackRepo.GetById(disclaimerRequestDto.DisclaimerTrackCode);
             var disclaimerRequestSignatures = new List<DisclaimerRequestSignature>();
             var counter = 0;
@@ -61,7 +61,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // keep their resolved user.
             var firstTrackEmployeeDelegation = MapFromEmpDelegation(
                 _unitOfWork.EmployeeDelegationRepo.GetDelegatorUserId(disclaimerRequestDto.CreationDate
-                    , firstTrackEmployee.EmployeeCode, requestType, createUserId));
+                    , firstTrackEmployee.EmployeeCode, requestType, requestEmployeeCode));
 
             // A delegation that resolves to user 0 is treated the same as a missing approver.
             if (firstTrackEmployeeDelegation != null && firstTrackEmployeeDelegation.UserId == 0)
@@ -73,11 +73,11 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             employeeList.Add(firstTrackEmployeeDelegation ?? firstTrackEmployee);
 
-            var employeeCode = firstTrackEmployeeDelegation?.UserId ?? firstTrackEmployee.UserId;
+            var userCode = firstTrackEmployeeDelegation?.UserId ?? firstTrackEmployee.UserId;
 
             disclaimerRequestSignatures.Add(new DisclaimerRequestSignature
             {
-                UserCode = employeeCode,
+                UserCode = userCode,
                 StepNumber = trackDetail.StepNumber,
                 Turn = 0,
                 Approved = 0,

@@ -91,7 +91,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         /// Any storage or read error is swallowed, and the caller gets an empty string instead of
         /// the file content.
         /// </summary>
-        private async Task<string> GetAttachmentAzure(int permissionRequestId, string attachementFilePath)
+        private async Task<string> GetAttachmentAzure(int overTimeRequestId, string attachementFilePath)
         {
             try
             {
@@ -99,7 +99,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
                 // The share path uses the request id padded to 7 digits and the request type
                 // padded to 3. For example, id 42 becomes "0000042".
-                string requestId = permissionRequestId.ToString("0000000");
+                string requestId = overTimeRequestId.ToString("0000000");
 
                 var requestTypeFolder = ((int)RequestType.OverTimeRequest).ToString("000");
 
@@ -117,10 +117,10 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         }
 
-        private string GetAttachmentNotAzure(int permissionRequestId, string attachementFilePath)
+        private string GetAttachmentNotAzure(int overTimeRequestId, string attachementFilePath)
         {
             LocalStorageManagement local = new LocalStorageManagement();
-            string folderName = local.GetWorkFlowPathAttachment(permissionRequestId, RequestType.OverTimeRequest);
+            string folderName = local.GetWorkFlowPathAttachment(overTimeRequestId, RequestType.OverTimeRequest);
             string filePath = Path.Combine(folderName, attachementFilePath);
             // A file name that resolves outside the request's folder, for example one with "..",
             // returns empty instead of being read.
@@ -1106,20 +1106,20 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // A cancel is stored as a new request (MainType 1) that points to the original through
             // CancelRequestNumber. It restarts both approvals as waiting and carries no
             // attachment.
-            OverTimeRequest vacationCanceled = ResetCancelRequest(dto, id, actionBy, actionDate);
-            _unitOfWork.OverTimeRequestRepo.Add(vacationCanceled);
+            OverTimeRequest canceledRequest = ResetCancelRequest(dto, id, actionBy, actionDate);
+            _unitOfWork.OverTimeRequestRepo.Add(canceledRequest);
             // The original is marked cancelled in the same commit as the new cancel request and
             // its signatures.
             _unitOfWork.OverTimeRequestRepo.SetBaseRequestCanceled(id);
 
             List<int> userIdz;
 
-            SaveOverTimeRequestSignatures(vacationCanceled, true,  out lstMailAddresses, out userIdz);
+            SaveOverTimeRequestSignatures(canceledRequest, true,  out lstMailAddresses, out userIdz);
 
             _unitOfWork.Commit();
 
 
-            var overTimeRequestDto = _mapper.Map<OverTimeRequestDto>(vacationCanceled);
+            var overTimeRequestDto = _mapper.Map<OverTimeRequestDto>(canceledRequest);
             SendMail(overTimeRequestDto, actionBy, lstMailAddresses, DAL.Workflow.EmailTemplateCodes.SendMailToOverTimeRequestCanceled);
         }
 

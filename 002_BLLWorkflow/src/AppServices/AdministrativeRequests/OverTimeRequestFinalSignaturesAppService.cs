@@ -313,8 +313,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         public string GetOvertimeDependOnType(int lookupCode)
         {
             // An unknown lookup code leaves FirstOrDefault null, and the next line then throws.
-            var list = LookupResources.GetOvertimeDependOnType().Where(p => p.LookupCode == lookupCode).FirstOrDefault();
-            return list.LookupName;
+            var lookup = LookupResources.GetOvertimeDependOnType().Where(p => p.LookupCode == lookupCode).FirstOrDefault();
+            return lookup.LookupName;
         }
 
         
@@ -342,17 +342,17 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 // Complete and the save is rolled back.
                 _unitOfWork.Commit();
                 
-                var entityRequestDto = _unitOfWork.OverTimeRequestRepo.GetById(dto.OverTimeRequestId);
-                var requestDto = _mapper.Map<OverTimeRequestDto>(entityRequestDto);
+                var overTimeRequestEntity = _unitOfWork.OverTimeRequestRepo.GetById(dto.OverTimeRequestId);
+                var requestDto = _mapper.Map<OverTimeRequestDto>(overTimeRequestEntity);
                 SendMail(dto, NextUserId, requestDto);
                 
                 var firebaseNotification = new FirebaseNotificationCommenDto()
                 {
                     RequestType = (int)RequestType.Overtime,
                     NextUserId = NextUserId,                    
-                    AddBy = entityRequestDto.RecordAddBy,
-                    EmployeeCode = entityRequestDto.EmployeeId,
-                    RequestDate = entityRequestDto.RequestDate,
+                    AddBy = overTimeRequestEntity.RecordAddBy,
+                    EmployeeCode = overTimeRequestEntity.EmployeeId,
+                    RequestDate = overTimeRequestEntity.RequestDate,
                     CurrentUserCode = dto.UserId,
                     NotificationTemplateCode=GetNotificationTemplateForRequest(dto.Approved),
                     FirebaseRequestDataDto = new FirebaseRequestDataDto

@@ -67,18 +67,18 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             }
             // The stored signature is reloaded by id, so the checks below use the database state
             // rather than what the client sent. A missing id becomes 0.
-            var ss = GetSignatureById(dto.OverTimeRequestSignatureId.GetValueOrDefault());
+            var signature = GetSignatureById(dto.OverTimeRequestSignatureId.GetValueOrDefault());
             // Only a signature that is still waiting for its owner may be signed. A signature
             // already taken, or one kept only for notification, is rejected.
-            if (ss.Turn == (int)Turn.Taken)
+            if (signature.Turn == (int)Turn.Taken)
             {
                 throw new CustomException(WorkflowCommonRes.SignatureActionTaken);
             }
-            else if (ss.Turn == (int)Turn.NotificationOnly)
+            else if (signature.Turn == (int)Turn.NotificationOnly)
             {
                 throw new CustomException(WorkflowCommonRes.SignatureNotPendingYourTurn);
             }
-            else if (ss.UserId != dto.UserId)
+            else if (signature.UserId != dto.UserId)
             {
                 throw new CustomException(WorkflowCommonRes.SignatureNotPendingInThisUser);
             }
@@ -427,9 +427,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         public async Task<List<OverTimeRequestSignatureDto>> GetOverTimeRequestsSignatures(long id)
         {
             List<OverTimeRequestSignature> result = _unitOfWork.OverTimeRequestSignatureRepo.GetOverTimeRequestsSignatures(id); ;
-            var Big_Imag = _unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.WFWorkedAzure));
+            var isAzureWorkedValue = _unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.WFWorkedAzure));
 
-            bool _isAzureWorked = Convert.ToBoolean(Big_Imag);
+            bool _isAzureWorked = Convert.ToBoolean(isAzureWorkedValue);
 
             await result.ForEachAsync(async x =>
             {

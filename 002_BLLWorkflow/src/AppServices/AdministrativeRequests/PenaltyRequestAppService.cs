@@ -618,18 +618,18 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             // If the first-step employee has delegated this request type on the creation date, the
             // delegate signs and receives mail instead.
-            var employeeSnakeToCheckForDelegation = MapFromEmpDelegation(_unitOfWork.EmployeeDelegationRepo.GetDelegatorUserId(entity.CreationDate,
+            var delegateEmployee = MapFromEmpDelegation(_unitOfWork.EmployeeDelegationRepo.GetDelegatorUserId(entity.CreationDate,
                 firstStepEmployee.EmployeeCode, DAL.Workflow.RequestType.WFPenaltyRequest, requestEmployeeCode));
 
             // A delegation record without a user id counts as an unresolvable approver, the same
             // as a missing first-step employee.
-            if (employeeSnakeToCheckForDelegation != null && employeeSnakeToCheckForDelegation.UserId == 0)
+            if (delegateEmployee != null && delegateEmployee.UserId == 0)
             {
                 throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(trackDetail.UserTypeId)));
             }
 
             //add first step in mailing list
-            lstMailAddresses.Add(employeeSnakeToCheckForDelegation ?? firstStepEmployee);
+            lstMailAddresses.Add(delegateEmployee ?? firstStepEmployee);
 
             // On edit, signatures are rebuilt only when the
             // WFDeleteSignatureAndAddInRequestModified parameter is true; otherwise the existing
@@ -637,8 +637,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             if (isAdd || applySignatureChanges)
             {
                 //add employee to first level of track with usercode = request employee code
-                var firstTrackSignatureUserId = employeeSnakeToCheckForDelegation != null
-                    ? employeeSnakeToCheckForDelegation.UserId
+                var firstTrackSignatureUserId = delegateEmployee != null
+                    ? delegateEmployee.UserId
                     : firstStepEmployee.UserId;
 
                 signatures.Add(new PenaltyRequestSignature()

@@ -539,8 +539,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // For the Residence type, permits expiring on or before the given date are listed, or
             // on or before today when no date is given. For the PassPort type, only employees with
             // no expiry date recorded are listed.
-            bool vatCode = search.ResidenceTypeCode == (int)enResidenceType.Residence;
-            bool passPortCode = search.ResidenceTypeCode == (int)enResidenceType.PassPort;
+            bool isResidenceType = search.ResidenceTypeCode == (int)enResidenceType.Residence;
+            bool isPassPortType = search.ResidenceTypeCode == (int)enResidenceType.PassPort;
 
             var requestEmployeeCodes = _unitOfWork.ResidenceRequestRepo.GetRequestEmployeeCodes(search.ResidenceTypeCode);
 
@@ -548,10 +548,10 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // employees returned by GetEmployees for this user, division and status appear in the
             // result.
             return _unitOfWork.ResidenceRequestRepo.GetEmployeeExtend()
-                                                   .WhereIf(vatCode && search.ResidenceExpireDate != null, p => p.ResidenceExpireDate <= search.ResidenceExpireDate)
-                                                   .WhereIf(vatCode && search.ResidenceExpireDate == null, p => p.ResidenceExpireDate <= DateTime.Today)
+                                                   .WhereIf(isResidenceType && search.ResidenceExpireDate != null, p => p.ResidenceExpireDate <= search.ResidenceExpireDate)
+                                                   .WhereIf(isResidenceType && search.ResidenceExpireDate == null, p => p.ResidenceExpireDate <= DateTime.Today)
                                                    .WhereIf(search.establishmentCodeList != null, p => establishmentEmpCode.Contains(p.EmployeeExtendCode))
-                                                   .WhereIf(passPortCode, p => p.ResidenceExpireDate == null)
+                                                   .WhereIf(isPassPortType, p => p.ResidenceExpireDate == null)
                                                    .ToList()
                                                    .Join(employee, ex => ex.EmployeeExtendCode, e => e.EmployeeCode, (ex, e) => new EmployeeDto
                                                    {
@@ -577,8 +577,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         public List<ResidenceTypeDto> GetResidenceType()
         {
-            var residencyFeeEntity = _unitOfWork.ResidenceTypeRepo.GetAll();
-            return _mapper.Map<List<ResidenceTypeDto>>(residencyFeeEntity);
+            var residenceTypeEntity = _unitOfWork.ResidenceTypeRepo.GetAll();
+            return _mapper.Map<List<ResidenceTypeDto>>(residenceTypeEntity);
         }
 
         /// <summary>

@@ -122,11 +122,11 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         }
         public ResignationRequestDto GetWithOutSigById(int id)
         {
-            var checkPermissionData = _unitOfWork.ResignationRequestRepo.GetWithOutSigById(id);
+            var entity = _unitOfWork.ResignationRequestRepo.GetWithOutSigById(id);
 
-            if (checkPermissionData != null)
+            if (entity != null)
             {
-                return _mapper.Map<ResignationRequestDto>(checkPermissionData);
+                return _mapper.Map<ResignationRequestDto>(entity);
             }
 
             throw new NotExistException(Models.Workflow.Resource.ValidationMessageRes.MsgRequestNotExist);
@@ -556,9 +556,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 SendNotification(cancelModelDto, lstMailAddresses, userIdz);
             }
         }
-        public void SendNotification(ResignationRequestDto permissionDto, List<EmployeeDto> lstMailAddresses, List<int> userIdz)
+        public void SendNotification(ResignationRequestDto resignationRequestDto, List<EmployeeDto> lstMailAddresses, List<int> userIdz)
         {
-            long signatureId = _unitOfWork.ResignationRequestSignatureRepo.GetSignatureIdForNotificationFirstSign(permissionDto.ResignationRequestCode.GetValueOrDefault());
+            long signatureId = _unitOfWork.ResignationRequestSignatureRepo.GetSignatureIdForNotificationFirstSign(resignationRequestDto.ResignationRequestCode.GetValueOrDefault());
             FirebaseNotificationCommenDto firebaseNotificationCommen = new FirebaseNotificationCommenDto
             {
                 UserIdz = userIdz,
@@ -567,13 +567,13 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 NotificationTemplateCode = (int)MobileNotificationTemplateEnum.ActionResignation,
                 FirebaseRequestDataDto = new FirebaseRequestDataDto
                 {
-                    RequestId = permissionDto.ResignationRequestCode.GetValueOrDefault(),
+                    RequestId = resignationRequestDto.ResignationRequestCode.GetValueOrDefault(),
                     SignatureId = signatureId,
                     RequestType = (int)RequestType.Resignation,
                     RequestStatus = 0
                 }
             };
-            SendFirebaseNotification(permissionDto, firebaseNotificationCommen);
+            SendFirebaseNotification(resignationRequestDto, firebaseNotificationCommen);
         }
         private ResignationRequest ResetCancelRequest(ResignationRequestDto dto, int id, int actionBy, DateTime actionDate)
         {

@@ -87,11 +87,11 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             // request has a clearance track, its department approval is Approved and its main type
             // is Straightforward; otherwise mailingList stays empty and no clearance mail goes out
             // below.
-            var isWorked = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.WFAddDisclaimerRequestAfterResignationApproval)));
+            var addDisclaimerAfterApproval = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.WFAddDisclaimerRequestAfterResignationApproval)));
             var resignationRequest = _unitOfWork.ResignationRequestRepo.GetById(dto.ResignationRequestCode);
 
             var mailingList = new List<EmployeeDto>();
-            if (isWorked && resignationRequest.DisclaimerTrackCode > 0)
+            if (addDisclaimerAfterApproval && resignationRequest.DisclaimerTrackCode > 0)
             {
                 if (resignationRequest.DepartmentApproval == (int)RequestApprovalStatus.Approved && resignationRequest.MainType == (int)ResignationType.Straightforward)
                 {
@@ -411,12 +411,12 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         {
             var _searchDto = _mapper.Map<RequestSearchModel>(searchDto);
 
-            PagingResult<ResignationRequestSignature> resignationRequest = _unitOfWork.ResignationRequestSignatureRepo.GetResignationRequestSignaturesByUser(_searchDto);
+            PagingResult<ResignationRequestSignature> signatures = _unitOfWork.ResignationRequestSignatureRepo.GetResignationRequestSignaturesByUser(_searchDto);
 
             // An empty page is reported as NotExistException instead of an empty result.
-            if (resignationRequest.Count <= 0)
+            if (signatures.Count <= 0)
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
-            return _mapper.Map<PagingResult<ResignationRequestSignatureDto>>(resignationRequest);
+            return _mapper.Map<PagingResult<ResignationRequestSignatureDto>>(signatures);
         }
 
         public ResignationRequestSignatureDto GetSignatureById(int resignationRequestSignatureId)
