@@ -322,11 +322,11 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         private int GetNotificationTemplateForRequest(byte Approved)
         {
             if ((byte)eActions.Approve == Approved)
-                return 62;
+                return (int)NotificationTemplateCodes.DisclaimerRequestAccept;
             else if ((byte)eActions.Reject == Approved)
-                return 63;
+                return (int)NotificationTemplateCodes.DisclaimerRequestRefuse;
             else
-                return 61;
+                return (int)NotificationTemplateCodes.DisclaimerRequestSending;
         }
 
         /// <summary>
@@ -380,8 +380,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             if (SendMailData.IsSendMail)
             {
                 // Get the employee of the user who is acting
-                var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, dto.UserCode);
-                var employee = GetEmployeeByUserType(currentUserEmpType, 15, dto.UserCode);
+                var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserCode);
+                var employee = GetEmployeeByUserType(currentUserEmpType, (int)UserTypes.SpecificUser, dto.UserCode);
 
                 // Get the employee that request is for him
                 var requestEmployeeCode = 0;
@@ -517,8 +517,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         /// </summary>
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(ResignationRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode);
-            var employee = GetEmployeeByUserType(currentUserEmpType, 15, firebaseNotification.CurrentUserCode);
+            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
+            var employee = GetEmployeeByUserType(currentUserEmpType, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             var requestEmployee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeCode,
                 ApplicationContext.AppConfiguration.CurrentLanguage);
             var requestDate = requestDto.ResignationDate.ToString("yyyy-MM-dd");
@@ -541,8 +541,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         }
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(CombinedVacationRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode);
-            var employee = GetEmployeeByUserType(currentUserEmpType, 15, firebaseNotification.CurrentUserCode);
+            var currentUserEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
+            var employee = GetEmployeeByUserType(currentUserEmpType, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             var requestEmployee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeId,
                 ApplicationContext.AppConfiguration.CurrentLanguage);
             // For vacation requests, the mobile date is the request's add date, not the vacation

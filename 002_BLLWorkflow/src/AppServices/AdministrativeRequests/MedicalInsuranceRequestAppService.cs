@@ -79,7 +79,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     else
                     {
                         // Approved values 1 and 2 both count as an approval having been given.
-                        p.HaveAnyApproval = _unitOfWork.MasterRequestRepo.GetMasterRequestsSignatures(p.MasterRequestCode.GetValueOrDefault()).Any(s => s.Approved == 1 || s.Approved == 2);
+                        p.HaveAnyApproval = _unitOfWork.MasterRequestRepo.GetMasterRequestsSignatures(p.MasterRequestCode.GetValueOrDefault()).Any(s => s.Approved == (byte)EnumRequestApproved.Yes || s.Approved == (byte)EnumRequestApproved.No);
                         p.TrackCanceledExist = _unitOfWork.MasterRequestRepo.TrackCanceledExist(p.MasterRequestCode.GetValueOrDefault());
                         // IsEdit is set only when the search names a user and that user created
                         // the request. With no SrchUserId, the flag stays unset even when

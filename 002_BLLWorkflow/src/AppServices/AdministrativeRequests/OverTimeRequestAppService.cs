@@ -1226,7 +1226,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(OverTimeRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var typeUser = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode, "");
+            var typeUser = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode, "");
 
             SecurityUser securityUser = _unitOfWork.SecurityUserRepo.GetById(requestDto.RecordAddBy);
             Employee currentEmployee = _unitOfWork.EmployeeRepo.GetById(securityUser.EmployeeCode.GetValueOrDefault());

@@ -122,7 +122,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             // DependOn 0 keeps the attendance-based times and minutes; any other value may replace
             // them with the linked vacation or permission period.
-            if (overTimeRequest.DependOn != 0)
+            if (overTimeRequest.DependOn != (byte)OverTimeDependOn.DependOnAttendance)
             {
                 CheckOverTimeDependOn(overTimeRequest, ref overTimeTo, ref overTimeFrom, ref overMinutes, ref msgOverTimeDependOn,
                     ref dependOnTimeFrom, ref dependOnTimeTo, shiftToTime);
@@ -239,7 +239,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         private void CheckOverTimeDependOn(OverTimeRequestDto overTimeRequest, ref string overTimeTo, ref string overTimeFrom, ref double overMinutes,
             ref string msgOverTimeDependOn, ref string dependOnTimeFrom, ref string dependOnTimeTo, string shiftToTimeStr)
         {
-            if (overTimeRequest.DependOn == 1)
+            if (overTimeRequest.DependOn == (byte)OverTimeDependOn.DependOnVacationTime)
             {
                 var vacationRequest = _unitOfWork.CombinedVacationRequestRepo.CheckIfEmpHaveVacationByTime(overTimeRequest.EmployeeId,
                     overTimeRequest.RequestDate, overTimeRequest.RequestDateTo.GetValueOrDefault());
@@ -254,7 +254,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 // crossing midnight gives a negative count. Example: 14:00 to 16:30 gives 150.
                 overMinutes = vacationRequest.TimeTo.GetValueOrDefault().TotalMinutes - vacationRequest.TimeFrom.GetValueOrDefault().TotalMinutes;
             }
-            else if (overTimeRequest.DependOn == 2)
+            else if (overTimeRequest.DependOn == (byte)OverTimeDependOn.DependOnMissionPermission)
             {
                 var PermissionReques = _unitOfWork.PermissionRequestRepo.checkIfEmpHavePermissionsRequest(overTimeRequest.EmployeeId, overTimeRequest.RequestDate);
                 if (PermissionReques == null)
@@ -453,8 +453,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
             if (SendMailData.IsSendMail)
             {
                 // The signer is resolved from dto.UserId using the fixed arguments 0 and 15.
-                var empType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, dto.UserId);
-                var employee = base.GetEmployeeByUserType(empType, 15, dto.UserId);
+                var empType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserId);
+                var employee = base.GetEmployeeByUserType(empType, (int)UserTypes.SpecificUser, dto.UserId);
                 SignatureMailDto signatureMailDto = new SignatureMailDto()
                 {
                     EmployeeId = requestDto.EmployeeId,
@@ -522,8 +522,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(OverTimeRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var empType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode);
-            var employee = base.GetEmployeeByUserType(empType, 15, firebaseNotification.CurrentUserCode);
+            var empType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
+            var employee = base.GetEmployeeByUserType(empType, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             var employeeEntity = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeId, DAL.Workflow.ApplicationContext.AppConfiguration.CurrentLanguage);
             var entity = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             var response = _mapper.Map<MobileNotificationTemplateDto>(entity);

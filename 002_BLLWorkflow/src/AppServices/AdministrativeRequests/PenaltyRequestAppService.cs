@@ -100,7 +100,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 {
                     RequestId = penaltyRequestDto.PenaltyRequestCode.GetValueOrDefault(),
                     SignatureId = signatureId,
-                    RequestType = 13,
+                    RequestType = (int)RequestType.Penalty,
                     RequestStatus = (int)RequestStatus.Pending
                 }
             };
@@ -453,7 +453,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     {
                         RequestId = model.PenaltyRequestCode.GetValueOrDefault(),
                         SignatureId = signatureId,
-                        RequestType = 13,
+                        RequestType = (int)RequestType.Penalty,
                         RequestStatus = (int)RequestStatus.Pending
                     }
                 };
@@ -495,7 +495,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 lstMailAddresses = lstMailAddresses,
                 RequestId = penaltyRequest.PenaltyRequestCode.GetValueOrDefault(),
                 TrackCode = penaltyRequest.TrackCode,
-                RequestTypeId = 13
+                RequestTypeId = (int)RequestType.Penalty
             };
             SendRequestMail(mailSendingModel);
         }

@@ -251,8 +251,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
             // 15 is passed as given to both lookups; the signer may come back null, and the
             // templates then show an empty signatory name.
-            var signatoryType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, dto.UserCode, "");
-            EmployeeDto signatoryEmployee = GetEmployeeByUserType(signatoryType, 15, dto.UserCode);
+            var signatoryType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserCode, "");
+            EmployeeDto signatoryEmployee = GetEmployeeByUserType(signatoryType, (int)UserTypes.SpecificUser, dto.UserCode);
 
             var signatureModel = new SignatureMailDto
             {
@@ -335,8 +335,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(PenaltyRequestDto penaltyRequest, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var signatoryType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode, "");
-            EmployeeDto signatoryEmployee = GetEmployeeByUserType(signatoryType, 15, firebaseNotification.CurrentUserCode);
+            var signatoryType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode, "");
+            EmployeeDto signatoryEmployee = GetEmployeeByUserType(signatoryType, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
 
             var employee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(penaltyRequest.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
 

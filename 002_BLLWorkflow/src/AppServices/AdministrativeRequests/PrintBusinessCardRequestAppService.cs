@@ -59,7 +59,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     }
                     // Approved 1 or 2 counts as an existing approval action; a missing
                     // MasterRequestCode is looked up as 0.
-                    p.HaveAnyApproval = _unitOfWork.MasterRequestRepo.GetMasterRequestsSignatures(p.MasterRequestCode.GetValueOrDefault()).Any(s => s.Approved == 1 || s.Approved == 2);
+                    p.HaveAnyApproval = _unitOfWork.MasterRequestRepo.GetMasterRequestsSignatures(p.MasterRequestCode.GetValueOrDefault()).Any(s => s.Approved == (byte)EnumRequestApproved.Yes || s.Approved == (byte)EnumRequestApproved.No);
                     p.TrackCanceledExist = _unitOfWork.MasterRequestRepo.TrackCanceledExist(p.MasterRequestCode.GetValueOrDefault());
                     // Only the creator gets IsEdit; it is never reset to false here.
                     if (p.CreatedBy == search.SrchUserId)

@@ -183,9 +183,9 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         {
             // The arguments 0, 15 and "" are passed as they stand in every employee-type lookup in
             // this class.
-            var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, dto.UserCode, "");
+            var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserCode, "");
             var resignationRequest = _unitOfWork.ResignationRequestRepo.GetWithOutSigById(dto.ResignationRequestCode);
-            var signatoryEmployee = GetEmployeeByUserType(emptype, 15, dto.UserCode);
+            var signatoryEmployee = GetEmployeeByUserType(emptype, (int)UserTypes.SpecificUser, dto.UserCode);
 
             var requestDto = _mapper.Map<ResignationRequestDto>(resignationRequest);
             // Clearance date in the template is the resignation date, formatted yyyy-MM-dd, e.g.
@@ -311,8 +311,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         {
             if (SendMailData.IsSendMail)
             {
-                var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, dto.UserCode, "");
-                var signatoryEmployee = GetEmployeeByUserType(emptype, 15, dto.UserCode);
+                var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserCode, "");
+                var signatoryEmployee = GetEmployeeByUserType(emptype, (int)UserTypes.SpecificUser, dto.UserCode);
 
                 var signatureMailDto = new SignatureMailDto
                 {
@@ -477,8 +477,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         }
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(ResignationRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode, "");
-            var signatoryEmployee = GetEmployeeByUserType(emptype, 15, firebaseNotification.CurrentUserCode);
+            var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode, "");
+            var signatoryEmployee = GetEmployeeByUserType(emptype, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             var employee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
 
             var notificationTemplate = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
@@ -491,8 +491,8 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
 
         private MobileNotificationTemplateDto GetNotificationTemplateForRequestDis(DisclaimerRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
-            var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode, "");
-            var signatoryEmployee = GetEmployeeByUserType(emptype, 15, firebaseNotification.CurrentUserCode);
+            var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode, "");
+            var signatoryEmployee = GetEmployeeByUserType(emptype, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             // For the clearance push the date shown is the request creation date, while the
             // clearance email uses the resignation date.
             var disclaimerDate = requestDto.CreationDate.ToString("yyyy-MM-dd");
