@@ -1050,7 +1050,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
         private void VacationCalculationWaysforFirstMonthsAfterHiring(CombinedVacationRequestDto vacationRequest, byte vacationCollectCode)
         {
-            var checkBalanceResult = CheckVacationMonthHaveBalance(vacationRequest.EmployeeId, vacationRequest.FromDate, (byte)vacationCollectCode);
+            var checkBalanceResult = CheckVacationMonthHaveBalance(vacationRequest.EmployeeId, vacationRequest.FromDate, vacationCollectCode);
             if (!checkBalanceResult)
             {
                 throw new CustomException(CombinedVacationRequestRes.MsgEmployeeNotHaveVacationBalanceInThisMonth);
@@ -1956,7 +1956,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
             //Get Employee Delegation for delegator user// 
             var departmentManagerEmpDelegation = _unitOfWork.EmployeeDelegationRepo.
-                   GetDelegatorUserId(entity.AddDate, currentUserMail.EmployeeCode, (RequestType)RequestType.VacationRequest, employeeId);
+                   GetDelegatorUserId(entity.AddDate, currentUserMail.EmployeeCode, RequestType.VacationRequest, employeeId);
             var empployeeDeget = MapFromEmpDelegation(departmentManagerEmpDelegation);
             // A delegation that resolves to no user is rejected. A valid delegate replaces the
             // first signer in both the mail list and the signature.
@@ -2054,7 +2054,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
             //Get Employee Delegation for delegator user// 
             var departmentManagerEmpDelegation = _unitOfWork.EmployeeDelegationRepo.
-                   GetDelegatorUserId(entity.AddDate, replacementUserMail.EmployeeCode, (RequestType)RequestType.VacationRequest, employeeId);
+                   GetDelegatorUserId(entity.AddDate, replacementUserMail.EmployeeCode, RequestType.VacationRequest, employeeId);
             var empployeeDeget = MapFromEmpDelegation(departmentManagerEmpDelegation);
             if (empployeeDeget != null && empployeeDeget.UserId == 0)
             {

@@ -377,7 +377,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var DeleteSignatureAndAddInRequestModified = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(DAL.Workflow.ConfigParametersKeys.WFDeleteSignatureAndAddInRequestModified)));
 
             lstMailAddresses = new List<EmployeeDto>();
-            int? employeecode = (int?)entity.EmployeeCode;
+            int? employeecode = entity.EmployeeCode;
             userIdz = new List<int>();
             var track = _unitOfWork.TrackRepo.GetById(entity.TrackCode);
             var signatures = new List<CompensationRequestForADayOfRestSignature>();

@@ -750,7 +750,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             lstMailAddresses = new List<EmployeeDto>();
             int? EmpTypeId = entity.EmployeeId;
             userIdz = new List<int>();
-            WfTrack trackEntity = this._unitOfWork.TrackRepo.GetById((int)entity.TrackCode);
+            WfTrack trackEntity = this._unitOfWork.TrackRepo.GetById(entity.TrackCode);
             List<PermissionRequestSignature> listSignature = new List<PermissionRequestSignature>();
             int actionStepNo = 0;
             // First throws if the track has no details left once type 22 is left out.
@@ -915,7 +915,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var securityUser = this._unitOfWork.SecurityUserRepo.GetById(requestDto.AddBy);
             var currentEmployee = _unitOfWork.EmployeeRepo.GetById(securityUser.EmployeeCode.GetValueOrDefault());
             var permissionType = _unitOfWork.WfCommenRepo.GetTimePermissionsType().First(a => a.TimePermissionCode == requestDto.TimePermissionCode);
-            var result = this._unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)firebaseNotification.NotificationTemplateCode, (int)firebaseNotification.RequestType);
+            var result = this._unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             var emailTemplateDto = this._mapper.Map<MobileNotificationTemplateDto>(result);
             var templateField = GetTemplateFields(requestDto, firebaseNotification.MailingList, employee, securityUser, currentEmployee, permissionType);
             emailTemplateDto.Body = emailTemplateDto.Body.RazorParse(templateField);

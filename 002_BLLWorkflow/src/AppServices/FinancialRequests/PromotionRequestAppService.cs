@@ -47,7 +47,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             List<EmployeeDto> lstMailAddresses;
             List<int> userIdz;
             var request = _unitOfWork.PromotionRequestRepo.GetWithOutSigById(id);
-            var requestIsCancled = _unitOfWork.PromotionRequestRepo.TrackCanceledExist((long)id);
+            var requestIsCancled = _unitOfWork.PromotionRequestRepo.TrackCanceledExist(id);
             // Only the creator may cancel, and only once the department has approved an original
             // request (MainType 0) that has not already been cancelled; every other case reports
             // the request as missing.
