@@ -102,8 +102,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var Position = _unitOfWork.WfCommenRepo.GetPositionByCode(vacationRequest.EmployeeCodeNavigation.PositionCode);
             var Section = _unitOfWork.WfCommenRepo.GetSection(vacationRequest.EmployeeCodeNavigation.SectionCode);
             var Department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(vacationRequest.EmployeeCodeNavigation.DepartmentCode);
-            var replacementEmployee = new Employee();
-            replacementEmployee = _unitOfWork.EmployeeRepo.GetById(vacationRequest.ReplacementEmployeeCode.GetValueOrDefault());
+            var replacementEmployee = _unitOfWork.EmployeeRepo.GetById(vacationRequest.ReplacementEmployeeCode.GetValueOrDefault());
 
             var combinedVacationDto = _mapper.Map<CombinedVacationRequestDto>(vacationRequest);
             var combinedVacationsRequestDetails = _unitOfWork.CombinedVacationRequestRepo
@@ -1945,8 +1944,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var trackDetail = track.WfTrackDetails.Where(p => p.UserTypeId != (int)UserTypeEnum.CurrentEmployeeBossfromAttend)
                                   .OrderBy(p => p.StepNumber).First();
 
-            int? employeeType = new int?(0);
-            employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
 
             var currentUserMail = GetEmployeeByUserType(employeeType, trackDetail.UserTypeId, trackDetail.UserId);
             if (currentUserMail == null || currentUserMail.UserId == 0)
@@ -1983,8 +1981,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
                 foreach (var step in track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)UserTypeEnum.CurrentEmployeeBossfromAttend))
                 {
-                    int? employeeTypeNext = new int?(0);
-                    employeeTypeNext = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, step.UserTypeId, step.UserId, "");
+                    int? employeeTypeNext = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, step.UserTypeId, step.UserId, "");
 
                     var userMail = GetEmployeeByUserType(employeeTypeNext, step.UserTypeId, step.UserId);
                     if (userMail == null || userMail.UserId == 0)
@@ -2081,8 +2078,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
                 foreach (var step in track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)UserTypeEnum.CurrentEmployeeBossfromAttend))
                 {
-                    int? employeeType = new int?(0);
-                    employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, step.UserTypeId, step.UserId, "");
+                    int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, step.UserTypeId, step.UserId, "");
 
                     var userMail = GetEmployeeByUserType(employeeType, step.UserTypeId, step.UserId);
                     if (userMail == null || userMail.UserId == 0)

@@ -341,8 +341,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var trackDetail = lstTrack.WfTrackDetails
                 .Where(p => p.UserTypeId != (int)AppConstants.UserType.CEO).OrderBy(p => p.StepNumber).First();
 
-            int? emptype1 = 0;
-            emptype1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? emptype1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
             EmployeeDto final = GetEmployeeByUserType(emptype1, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (final == null || final.UserId == 0)
@@ -377,8 +376,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // Example: steps 2,3,4 with step 3 skipped become 2 and 3.
             foreach (var tDet in lstTrack.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)AppConstants.UserType.CEO))
             {
-                int? emptype = 0;
-                emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, tDet.UserTypeId, tDet.UserId, "");
+                int? emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, tDet.UserTypeId, tDet.UserId, "");
 
                 EmployeeDto emp6 = GetEmployeeByUserType(emptype, tDet.UserTypeId, tDet.UserId);
                 // Implement Skip user
@@ -458,9 +456,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         {
 
             CompensationRequestFinalDayRestSignatureDto compensationRequestFinalDayRestSignatureDto =
-                new CompensationRequestFinalDayRestSignatureDto();
-
-            compensationRequestFinalDayRestSignatureDto = GetFinalSignatureById(finalSigId);
+                GetFinalSignatureById(finalSigId);
 
             long compensationRequestId = compensationRequestFinalDayRestSignatureDto.CompensationRequestForADayOfRestId;
 

@@ -95,8 +95,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             _unitOfWork.Commit();
             //Send Mails
             
-            CompensationRequestForADayOfRest requestEntity = null;
-            requestEntity = _unitOfWork.CompensationDayOfRequestRepo.GetById(dto.CompensationRequestForADayOfRestId);
+            CompensationRequestForADayOfRest requestEntity = _unitOfWork.CompensationDayOfRequestRepo.GetById(dto.CompensationRequestForADayOfRestId);
             var requestDto = _mapper.Map<CompensationRequestForADayOfRestDto>(requestEntity);
             var trackCode = requestEntity.FinalApprovalTrackCode ?? default;
             List<EmployeeDto> lstMailAddresses = new List<EmployeeDto>();
@@ -327,9 +326,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // The first final step is the lowest-numbered non-creator track detail. It alone
             // starts with Turn Pending, and First throws when the track has no non-creator step.
             var trackDetail = track.WfTrackDetails.Where(p => p.UserTypeId != (int)UserTypes.Creator).OrderBy(p => p.StepNumber).First();
-            int? DepCode = 0;
-
-            DepCode = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
+            int? DepCode = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId);
             var drs = GetEmployeeByUserType(DepCode, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (drs == null || drs.UserId == 0)
@@ -358,10 +355,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // where step 3 has no signer and is skippable give stored steps 2 and 3.
             foreach (var item in track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)UserTypes.Creator ))
             {
-                int? DepCode1 = 0;
-
-
-                DepCode1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId);
+                int? DepCode1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId);
 
                 var drs1 = GetEmployeeByUserType(DepCode1, item.UserTypeId, item.UserId);
                 // A step whose signer cannot be resolved throws unless the track marks it

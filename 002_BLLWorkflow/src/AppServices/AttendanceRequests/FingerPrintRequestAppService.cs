@@ -418,8 +418,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                              .Where(p => p.UserTypeId != (int)UserTypes.AlternativeManager)
                             .OrderBy(p => p.StepNumber).First();
 
-            int? empTypeCode = 0;
-            empTypeCode = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? empTypeCode = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
             var t = GetEmployeeByUserType(empTypeCode, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (t == null || t.UserId == 0)
@@ -472,8 +471,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
                 foreach (var item in trackUsersExceptFirstStep)
                 {
-                    int? empTypeCode2 = 0;
-                    empTypeCode2 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, item.UserTypeId, item.UserId, "");
+                    int? empTypeCode2 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, item.UserTypeId, item.UserId, "");
 
                     var item2 = GetEmployeeByUserType(empTypeCode2, item.UserTypeId, item.UserId);
                     if (item2 == null || item2.UserId == 0)
@@ -678,8 +676,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // the month's last day.
             DateTime monthStartDate = new(year, month, Math.Min(dayNum, DateTime.DaysInMonth(year, month)));
 
-            DateTime monthEndDateTemp = monthStartDate;
-            monthEndDateTemp = monthEndDateTemp.AddMonths(1);
+            DateTime monthEndDateTemp = monthStartDate.AddMonths(1);
             DateTime monthEndDate = monthEndDateTemp.AddDays(-1);
 
             return employeeRequests.Count(p => (p.FingerPrintTypeCode == model.FingerPrintTypeCode) && (p.EmployeeId == model.EmployeeId)

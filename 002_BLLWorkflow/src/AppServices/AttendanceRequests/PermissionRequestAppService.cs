@@ -755,8 +755,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             int actionStepNo = 0;
             // First throws if the track has no details left once type 22 is left out.
             WfTrackDetail trackDetail = trackEntity.WfTrackDetails.Where(p => p.UserTypeId != 22).OrderBy(p => p.StepNumber).First();
-            int? EmployeeTypeId = 0;
-            EmployeeTypeId = this._unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? EmployeeTypeId = this._unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
             var emp = GetEmployeeByUserType(EmployeeTypeId, trackDetail.UserTypeId, trackDetail.UserId);
             if (emp == null || emp.UserId == 0)
             {
@@ -790,7 +789,6 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     && p.UserTypeId != 22).ToList();
                 foreach (var wfTrackDetail in LstTrackDetails)
                 {
-                    EmployeeTypeId = 0;
                     EmployeeTypeId = this._unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, wfTrackDetail.UserTypeId, wfTrackDetail.UserId, "");
                     var emp2 = GetEmployeeByUserType(EmployeeTypeId, wfTrackDetail.UserTypeId, wfTrackDetail.UserId);
                     if (emp2 == null || emp2.UserId == 0)

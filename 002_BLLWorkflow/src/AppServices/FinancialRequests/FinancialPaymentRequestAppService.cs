@@ -182,9 +182,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             Section section = _unitOfWork.WfCommenRepo.GetSection(masterRequest.EmployeeCodeNavigation.SectionCode);
             Department department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(masterRequest.EmployeeCodeNavigation.DepartmentCode);
 
-            var DepartmentApprovalName = string.Empty;
-
-            DepartmentApprovalName = isArabicLanguage ? masterRequestDto.WfRequestStatus.RequestStatusName
+            var DepartmentApprovalName = isArabicLanguage ? masterRequestDto.WfRequestStatus.RequestStatusName
                           : masterRequestDto.WfRequestStatus.RequestStatusNameEn;
 
             // Names a pending approver only while the department status is the one checked here.

@@ -786,8 +786,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             // The first step is the lowest step number that is not held by the application
             // manager. First throws if the track has no such step.
             var trackDetail = track.WfTrackDetails.Where(p => p.UserTypeId != (int)Trackers.ApplicationManager).OrderBy(p => p.StepNumber).First();
-            int? userType = new int?(0);
-            userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId);
+            int? userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId);
             var mail = GetEmployeeByUserType(userType, trackDetail.UserTypeId, trackDetail.UserId);
             if (mail == null || mail.UserId == 0)
             {
@@ -821,8 +820,6 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 var remainingTrackDetails = track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)Trackers.ApplicationManager);
                 foreach (var trackDetailItem in remainingTrackDetails)
                 {
-                    userType = new int?(0);
-
                     userType = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetailItem.UserTypeId, trackDetailItem.UserId);
 
                     var mailInfo = GetEmployeeByUserType(userType, trackDetailItem.UserTypeId, trackDetailItem.UserId);

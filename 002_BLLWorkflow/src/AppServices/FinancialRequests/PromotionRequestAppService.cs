@@ -518,8 +518,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                                                     .First();
 
 
-            int? drr = 0;
-            drr = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? drr = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
             EmployeeDto employeeByUserType = GetEmployeeByUserType(drr, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (employeeByUserType == null || employeeByUserType.UserId == 0)
@@ -555,10 +554,9 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
                 var NextSteps = track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (short)UserTypes.CreatedBy);
 
-                int? efds = 0;
                 foreach (var item in NextSteps)
                 {
-                    efds = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId, "");
+                    int? efds = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId, "");
                     EmployeeDto employeeByUserType2 = GetEmployeeByUserType(efds, item.UserTypeId, item.UserId);
 
                     

@@ -441,8 +441,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
 
             #region employees need to save at first
 
-            int? employeeType = new int?(0);
-            employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(user.EmployeeCode ?? 0, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(user.EmployeeCode ?? 0, trackDetail.UserTypeId, trackDetail.UserId, "");
             var currentUserEmp = GetEmployeeByUserType(employeeType, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (currentUserEmp == null || currentUserEmp.UserId == 0)
@@ -478,8 +477,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                 });
                 foreach (var item in track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (byte)UserType.Finance))
                 {
-                    int? empType = new int?(0);
-                    empType = _unitOfWork.EmployeeRepo.GetEmployeeType(user.EmployeeCode ?? 0, item.UserTypeId, item.UserId, "");
+                    int? empType = _unitOfWork.EmployeeRepo.GetEmployeeType(user.EmployeeCode ?? 0, item.UserTypeId, item.UserId, "");
 
                     var nextEmp = GetEmployeeByUserType(empType, item.UserTypeId, item.UserId);
 
