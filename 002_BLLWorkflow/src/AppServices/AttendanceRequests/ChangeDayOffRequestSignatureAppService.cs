@@ -238,8 +238,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         {
             // The signatory's name is resolved as an individual approver; the receiver is left
             // empty in push templates, so ReceiverUserName fields render as empty strings.
-            int? empTypeValue = _unitOfWork.EmployeeRepo.GetEmployeeType((int)ApprovalSetupStepAndApproverType.Individual, 15, firebaseNotification.CurrentUserCode);
-            EmployeeDto signatoryEmployee = GetEmployeeByUserType(empTypeValue, 15, firebaseNotification.CurrentUserCode);
+            int? empTypeValue = _unitOfWork.EmployeeRepo.GetEmployeeType((int)ApprovalSetupStepAndApproverType.Individual, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
+            EmployeeDto signatoryEmployee = GetEmployeeByUserType(empTypeValue, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
 
             EmployeeInfo employee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(request.EmployeeId, ApplicationContext.AppConfiguration.CurrentLanguage);
 
@@ -278,8 +278,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // When mail sending is off, no template lookups happen at all.
             if (SendMailData.IsSendMail)
             {
-                int? empTypeValue = _unitOfWork.EmployeeRepo.GetEmployeeType((int)ApprovalSetupStepAndApproverType.Individual, 15, dto.UserId);
-                EmployeeDto signatoryEmployee = GetEmployeeByUserType(empTypeValue, 15, dto.UserId);
+                int? empTypeValue = _unitOfWork.EmployeeRepo.GetEmployeeType((int)ApprovalSetupStepAndApproverType.Individual, (int)UserTypes.SpecificUser, dto.UserId);
+                EmployeeDto signatoryEmployee = GetEmployeeByUserType(empTypeValue, (int)UserTypes.SpecificUser, dto.UserId);
 
                 SignatureMailDto Signature = new SignatureMailDto
                 {

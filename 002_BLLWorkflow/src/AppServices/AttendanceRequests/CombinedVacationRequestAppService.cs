@@ -122,7 +122,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     requestsFileDto = new List<RequestsFileDto>();
                 // The single legacy file stored on the request is added to the list under request
                 // type code 11, alongside the files from the files table.
-                requestsFileDto.Add(new RequestsFileDto { RequestId = id, RequestTypeCode = 11, Filebase64 = vacationRequestFileName, FileName = vacationRequest.FileName });
+                requestsFileDto.Add(new RequestsFileDto { RequestId = id, RequestTypeCode = (int)RequestType.VacationRequest, Filebase64 = vacationRequestFileName, FileName = vacationRequest.FileName });
             }
 
             // Min and Max throw when the unit has no detail rows.
@@ -279,7 +279,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 vacationRequestFileName = await GetAttachment(result.UnitNumber, result.FileName, isAzureWorked);
                 if (requestsFileDto == null)
                     requestsFileDto = new List<RequestsFileDto>();
-                requestsFileDto.Add(new RequestsFileDto { RequestId = id, RequestTypeCode = 11, Filebase64 = vacationRequestFileName, FileName = result.FileName });
+                requestsFileDto.Add(new RequestsFileDto { RequestId = id, RequestTypeCode = (int)RequestType.VacationRequest, Filebase64 = vacationRequestFileName, FileName = result.FileName });
             }
 
             combinedVacationDto.RequestsFiles = requestsFileDto;
@@ -330,7 +330,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 var vacationRequestFileName = await GetAttachment(result.UnitNumber, result.FileName, isAzureWorked);
                 if (requestsFileDto == null)
                     requestsFileDto = new List<RequestsFileDto>();
-                requestsFileDto.Add(new RequestsFileDto { RequestId = id, RequestTypeCode = 11, Filebase64 = vacationRequestFileName, FileName = result.FileName });
+                requestsFileDto.Add(new RequestsFileDto { RequestId = id, RequestTypeCode = (int)RequestType.VacationRequest, Filebase64 = vacationRequestFileName, FileName = result.FileName });
             }
             return combinedVacationDto;
         }
@@ -595,7 +595,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             {
                 // The track must be valid for request type 11, the same code this class stores on
                 // its legacy single attachment.
-                var isValidTrack = _unitOfWork.WfCommenRepo.CheckIsValidTrack(vacationRequest.EmployeeId, 11, vacationRequest.TrackCode);
+                var isValidTrack = _unitOfWork.WfCommenRepo.CheckIsValidTrack(vacationRequest.EmployeeId, (int)RequestType.VacationRequest, vacationRequest.TrackCode);
                 if (!isValidTrack)
                 {
                     throw new CustomException(WorkflowCommonRes.MsgTrackNotValidWithRequestType);

@@ -477,7 +477,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         private CompensationRequestForADayOfRest ResetCancelRequest(CompensationRequestForADayOfRestDto dto, long id, int actionBy, DateTime actionDate)
         {
             dto.CompensationRequestForADayOfRestId = null;
-            dto.MainType = 1;
+            dto.MainType = (byte)MainTypes.Cancelation;
             dto.Closed = false;
             dto.CancelRequestNumber = id;
             dto.RecordAddDate = actionDate;

@@ -140,10 +140,10 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             if (SendMailData.IsSendMail)
             {
                 var empType = _unitOfWork.EmployeeRepo.GetEmployeeType(0,
-                    15
+                    (int)UserTypes.SpecificUser
                     , dto.UserId);
 
-                var signatoryEmployee = GetEmployeeByUserType(empType, 15, dto.UserId);
+                var signatoryEmployee = GetEmployeeByUserType(empType, (int)UserTypes.SpecificUser, dto.UserId);
 
                 var emailTemplateDto = new SignatureMailDto()
                 {
@@ -296,12 +296,12 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             FirebaseNotificationCommenDto firebaseNotification)
         {
             var empType = _unitOfWork.EmployeeRepo.GetEmployeeType(0,
-                15
+                (int)UserTypes.SpecificUser
                 , firebaseNotification.CurrentUserCode);
 
             // Here the signatory is the user who just signed (CurrentUserCode), not the next
             // signer.
-            var signatoryEmployee = GetEmployeeByUserType(empType, 15,
+            var signatoryEmployee = GetEmployeeByUserType(empType, (int)UserTypes.SpecificUser,
                 firebaseNotification.CurrentUserCode);
             var employee = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.EmployeeId,
                 ApplicationContext.AppConfiguration.CurrentLanguage);

@@ -38,7 +38,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
         }
         public async Task<PagingResult<WfMasterRequestDto>> GetAll(RequestSearchDto search)
         {
-            search.SrchRequestType = 15; 
+            search.SrchRequestType = (int)RequestType.Bonus; 
             var requestSearchModel = _mapper.Map<RequestSearchModel>(search);
             var bonusesRequests = _unitOfWork.BonusesRequestRepo.GetAll(requestSearchModel);
             if (bonusesRequests.Count == 0)

@@ -90,7 +90,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             // The request type is fixed to 65 here, so this list only returns requests of that
             // type whatever the caller sends. An empty page is raised as "request not exist" and
             // is not returned as an empty list.
-            search.SrchRequestType = 65;
+            search.SrchRequestType = (int)RequestType.SocialCareRequest;
             var searchModel = _mapper.Map<RequestSearchModel>(search);
             var result = (_unitOfWork.SocialCareRequestRepo as IMasterRequestCommonRepo).GetAll(searchModel);
             if (result.Count == 0)

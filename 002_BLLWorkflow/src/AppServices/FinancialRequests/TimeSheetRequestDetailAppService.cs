@@ -169,11 +169,11 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                     // Type 1 counts only requests dated inside the period from DtBeginDate for the
                     // request's month; type 2 counts the request's calendar year; any other value
                     // counts all matching history.
-                    if (monthEffect.MaxRequestCountType == 1)
+                    if (monthEffect.MaxRequestCountType == (int)MaxRequestCountType.Month)
                     {
                         timeSheetRequest = timeSheetRequest.Where(p => p.RequestDate.Date >= beginDate.Date).Where(p => p.RequestDate.Date <= endDate.Date).ToList();
                     }
-                    else if (monthEffect.MaxRequestCountType == 2)
+                    else if (monthEffect.MaxRequestCountType == (int)MaxRequestCountType.Year)
                     {
                         var current_year = model.RequestDate.GetValueOrDefault().Year;
                         timeSheetRequest = timeSheetRequest.Where(p => p.RequestDate.Year == current_year).ToList();

@@ -36,7 +36,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
         {
             // Forces the search to request type 26 whatever the caller sent, so only new-job
             // requests come back.
-            search.SrchRequestType = 26;
+            search.SrchRequestType = (int)RequestType.NewJobRequest;
 
             var model = _mapper.Map<RequestSearchModel>(search);
 
