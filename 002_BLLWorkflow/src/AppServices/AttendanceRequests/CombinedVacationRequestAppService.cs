@@ -928,7 +928,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     }
                 }
             }
-            var isHaveDiscloisOldHi = true;
+            var isAllHolidays = true;
             // Each splittable detail is cut into runs of consecutive days: holidays first, then
             // days off, then ordinary days. An annual leave from Thursday to Sunday with Friday
             // and Saturday off becomes Thursday as annual (1 day), Friday to Saturday as day off
@@ -970,7 +970,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                         }
                         else if (employeeDayOffs.Contains(dayOfWeek))
                         {
-                            isHaveDiscloisOldHi = false;
+                            isAllHolidays = false;
                             var dayOffRequestDetail = SetVacationsRequestDetail(vacation, dayOffVacationCode);
                             vacation.FromDate = vacation.FromDate.AddDays(1);
                             dayOfWeek = DateUtilities.GetDayOfWeek(vacation.FromDate);
@@ -992,7 +992,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                         else
                         {
                             //add Any Vacation type on day
-                            isHaveDiscloisOldHi = false;
+                            isAllHolidays = false;
                             var vacationRequestDetail = SetVacationsRequestDetail(vacation, vacation.VacationTypeId);
                             vacation.FromDate = vacation.FromDate.AddDays(1);
                             dayOfWeek = DateUtilities.GetDayOfWeek(vacation.FromDate);
@@ -1014,14 +1014,14 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 }
                 else
                 {
-                    isHaveDiscloisOldHi = false;
+                    isAllHolidays = false;
                     multiVacation.Add(vacation);
                 }
             }
             // The flag stays true only when every day of every splittable detail was a holiday and
             // no detail was left whole. Such a request is rejected unless every detail is already
             // of the holiday type.
-            if (isHaveDiscloisOldHi && vacationRequest.CombinedVacationsRequestDetails.Any(p => p.VacationTypeId != holidayVacationCode))
+            if (isAllHolidays && vacationRequest.CombinedVacationsRequestDetails.Any(p => p.VacationTypeId != holidayVacationCode))
             {
                 throw new CustomException(CombinedVacationRequestRes.MsgCantSplitVacationCouseVacationType);
             }
@@ -1382,7 +1382,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var periodStartYear = 0;
             var periodStartMonth = 0;
             var periodStartDay = 0;
-            var periodEndDate = 0;
+            var periodEndYear = 0;
             var periodEndMonth = 0;
             var periodEndDay = 0;
             // Builds the yearly window that the maximum-days rule counts in. When the start day is
@@ -1395,7 +1395,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 periodStartYear = dateVacationDate.Year - 1;
                 periodStartMonth = 12;
                 periodStartDay = startPeriodTransaction;
-                periodEndDate = dateVacationDate.Year;
+                periodEndYear = dateVacationDate.Year;
                 periodEndMonth = 12;
                 periodEndDay = startPeriodTransaction - 1;
             }
@@ -1404,7 +1404,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 periodStartYear = dateVacationDate.Year;
                 periodStartMonth = 12;
                 periodStartDay = startPeriodTransaction;
-                periodEndDate = dateVacationDate.Year + 1;
+                periodEndYear = dateVacationDate.Year + 1;
                 periodEndMonth = 12;
                 periodEndDay = startPeriodTransaction - 1;
             }
@@ -1413,7 +1413,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 periodStartYear = dateVacationDate.Year - 1;
                 periodStartMonth = 12;
                 periodStartDay = startPeriodTransaction;
-                periodEndDate = dateVacationDate.Year;
+                periodEndYear = dateVacationDate.Year;
                 periodEndMonth = 12;
                 periodEndDay = startPeriodTransaction - 1;
             }
@@ -1422,7 +1422,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 periodStartYear = dateVacationDate.Year;
                 periodStartMonth = 1;
                 periodStartDay = startPeriodTransaction;
-                periodEndDate = dateVacationDate.Year;
+                periodEndYear = dateVacationDate.Year;
                 periodEndMonth = 12;
                 periodEndDay = 31;
             }
@@ -1430,7 +1430,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // startPeriodTransaction must be a valid day of the month (1..31), otherwise the
             // DateTime constructor throws.
             var dateFromPreviousYear = new DateTime(periodStartYear, periodStartMonth, periodStartDay);
-            var dateToCurrentYear = new DateTime(periodEndDate, periodEndMonth, periodEndDay);
+            var dateToCurrentYear = new DateTime(periodEndYear, periodEndMonth, periodEndDay);
 
             // This overwrites the request's FromDate/ToDate with the window. The save loop sets
             // them again from the item right after this check runs.
@@ -1557,10 +1557,10 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         #endregion
         public bool CheckDifferentMonth(CombinedVacationRequestDto model)
         {
-            var moths = model.CombinedVacationsRequestDetails.Select(p => p.Period).ToList();
+            var periods = model.CombinedVacationsRequestDetails.Select(p => p.Period).ToList();
             // Needs at least one detail with a Period. First() or .Value throws otherwise.
-            var firstVal = moths.First().Value;
-            return moths.Any(x => x.Value != firstVal);
+            var firstVal = periods.First().Value;
+            return periods.Any(x => x.Value != firstVal);
         }
 
         #endregion
@@ -1740,10 +1740,10 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // start day of 21: 2023-03-25 gives 03-21 and a result of 5. 2023-03-10 gives 02-21
             // and a result of 18. January wraps back to December of the year before.
             var val = (int)(balanceDate.Date - dateInConfig.Date).TotalDays + 1;
-            var projectIntegrateionLevel = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo
+            var ignorePlacementVacationBalance = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo
                                                       .GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.VacIgnorePlacementVacationBalance)));
             // When this flag is set, any positive count is replaced by a full 30-day month.
-            if (projectIntegrateionLevel && val > 0)
+            if (ignorePlacementVacationBalance && val > 0)
                 val = 30;
             return val;
         }
@@ -1955,20 +1955,20 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             //Get Employee Delegation for delegator user// 
             var departmentManagerEmpDelegation = _unitOfWork.EmployeeDelegationRepo.
                    GetDelegatorUserId(entity.AddDate, currentUserMail.EmployeeCode, RequestType.VacationRequest, employeeId);
-            var empployeeDeget = MapFromEmpDelegation(departmentManagerEmpDelegation);
+            var delegateEmployee = MapFromEmpDelegation(departmentManagerEmpDelegation);
             // A delegation that resolves to no user is rejected. A valid delegate replaces the
             // first signer in both the mail list and the signature.
-            if (empployeeDeget != null && empployeeDeget.UserId == 0)
+            if (delegateEmployee != null && delegateEmployee.UserId == 0)
             {
                 throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(trackDetail.UserTypeId)));
             }
-            lstMailAddresses.Add(empployeeDeget ?? currentUserMail);
+            lstMailAddresses.Add(delegateEmployee ?? currentUserMail);
 
             // Signatures are rebuilt on add, or on edit when the config asks for signatures to be
             // replaced. Otherwise an edit only collects the first signer's address for mail.
             if (isAdd | deleteSignatureAndAddInRequestModified)
             {
-                int currentEmpUserId = empployeeDeget?.UserId ?? currentUserMail.UserId;
+                int currentEmpUserId = delegateEmployee?.UserId ?? currentUserMail.UserId;
                 signaturesList.Add(new VacationRequestSignature
                 {
                     UserId = currentEmpUserId,
@@ -2052,18 +2052,18 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             //Get Employee Delegation for delegator user// 
             var departmentManagerEmpDelegation = _unitOfWork.EmployeeDelegationRepo.
                    GetDelegatorUserId(entity.AddDate, replacementUserMail.EmployeeCode, RequestType.VacationRequest, employeeId);
-            var empployeeDeget = MapFromEmpDelegation(departmentManagerEmpDelegation);
-            if (empployeeDeget != null && empployeeDeget.UserId == 0)
+            var delegateEmployee = MapFromEmpDelegation(departmentManagerEmpDelegation);
+            if (delegateEmployee != null && delegateEmployee.UserId == 0)
             {
                 throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, replacementUserMail.Name));
             }
-            lstMailAddresses.Add(empployeeDeget ?? replacementUserMail);
+            lstMailAddresses.Add(delegateEmployee ?? replacementUserMail);
 
             // Unlike the normal path, replacement signatures are only created on add and there is
             // no config override.
             if (isAdd)
             {
-                int currentEmpUserId = empployeeDeget?.UserId ?? replacementUserMail.UserId;
+                int currentEmpUserId = delegateEmployee?.UserId ?? replacementUserMail.UserId;
                 // The replacement signs first, at step 0, in place of the track's first step. The
                 // loop below adds only the steps after that first step.
                 signaturesList.Add(new VacationRequestSignature
@@ -2152,11 +2152,11 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             if (orgVacationRequest == null)
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
 
-            var isNotValid = _unitOfWork.CombinedVacationRequestRepo.TrackCanceledExist(id);
+            var isTrackCanceledExist = _unitOfWork.CombinedVacationRequestRepo.TrackCanceledExist(id);
             // Only an accredited request header created by the same user, with no cancel already
             // on record, can be cancelled. Anything else is reported as not found.
             if (orgVacationRequest.DepartmentApproval != (byte)DepartmentApprovals.Accredit || orgVacationRequest.MainType != (byte)VacationRequestMainType.RequestHeader ||
-                orgVacationRequest.AddBy != actionBy || isNotValid)
+                orgVacationRequest.AddBy != actionBy || isTrackCanceledExist)
             {
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
             }
@@ -2192,8 +2192,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 var newId = Add(orgVacationRequest);
                 if (orgVacationRequest.VacationRequestId == null)
                 {
-                    var breakpoint = _unitOfWork.CombinedVacationRequestRepo.CheckVacationRequestIdIsFound(item.VacationRequestId);
-                    if (breakpoint)
+                    var isOriginalRequestFound = _unitOfWork.CombinedVacationRequestRepo.CheckVacationRequestIdIsFound(item.VacationRequestId);
+                    if (isOriginalRequestFound)
                         orgVacationRequest.VacationRequestId = newId;
                 }
                 _unitOfWork.CombinedVacationRequestRepo.SetBaseRequestCanceled(item.VacationRequestId);

@@ -83,14 +83,14 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 throw new CustomException(WorkflowCommonRes.SignatureNotPendingInThisUser);
             }
 
-            var compensationRequestFinalDayRestSignature1 =
+            var previousSignature =
                 _unitOfWork.CompensationDayOfRequestFinalSignatureRepo.GetCompensationRequestFinalSignaturePrevious(
                     dto.CompensationRequestFinalDayRestSignatureId);
 
             // Once an earlier signer set a positive day factor, this signer must not send zero, so
             // the agreed amount cannot be silently wiped.
-            if (compensationRequestFinalDayRestSignature1 != null
-                && compensationRequestFinalDayRestSignature1.CompensationDayAfterFactor > default(double)
+            if (previousSignature != null
+                && previousSignature.CompensationDayAfterFactor > default(double)
                 && dto.CompensationDayAfterFactor == default(double))
             {
                 throw new CustomException(CompensationForADayOfRestRequestRes.MsgCompensationDayAfterFactorValidation);
@@ -327,10 +327,10 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         public List<EmployeeDto> SaveCompensationRequestFinalSignatures(CompensationRequestForADayOfRest entity, out List<EmployeeDto> lstMailAddresses)
         {
             lstMailAddresses = new List<EmployeeDto>();
-            int? requestIdParameter = entity.EmployeeCode;
+            int? requestEmployeeCode = entity.EmployeeCode;
 
             #region Track Related
-            WfTrack lstTrack = _unitOfWork.TrackRepo.GetById(entity.FinalApprovalTrackCode.GetValueOrDefault());
+            WfTrack track = _unitOfWork.TrackRepo.GetById(entity.FinalApprovalTrackCode.GetValueOrDefault());
 
             List<CompensationRequestFinalDayRestSignature> compensationRequestFinalDayRestSignatures = new List<CompensationRequestFinalDayRestSignature>();
 
@@ -338,7 +338,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
             // The chain starts at the lowest step that is not a CEO step; First throws if the
             // track has no such step, and a null track fails on WfTrackDetails.
-            var trackDetail = lstTrack.WfTrackDetails
+            var trackDetail = track.WfTrackDetails
                 .Where(p => p.UserTypeId != (int)AppConstants.UserType.CEO).OrderBy(p => p.StepNumber).First();
 
             int? emptype1 = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
@@ -350,7 +350,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             }
             // A delegation active on the request's add date replaces the first signer; a
             // delegation that resolves to user 0 is treated as a missing signer.
-            EmployeeDto finalReplacement = MapFromEmpDelegation(_unitOfWork.EmployeeDelegationRepo.GetDelegatorUserId(entity.RecordAddDate, final.EmployeeCode, RequestType.CompensationDay,requestIdParameter));
+            EmployeeDto finalReplacement = MapFromEmpDelegation(_unitOfWork.EmployeeDelegationRepo.GetDelegatorUserId(entity.RecordAddDate, final.EmployeeCode, RequestType.CompensationDay,requestEmployeeCode));
             if (finalReplacement != null && finalReplacement.UserId == 0)
             {
                 throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(trackDetail.UserTypeId)));
@@ -374,17 +374,17 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             // Later steps keep the track's order, except that each skipped, unresolved step lowers
             // the step number of the following signers by one so numbering stays continuous.
             // Example: steps 2,3,4 with step 3 skipped become 2 and 3.
-            foreach (var tDet in lstTrack.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)AppConstants.UserType.CEO))
+            foreach (var tDet in track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (int)AppConstants.UserType.CEO))
             {
                 int? emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, tDet.UserTypeId, tDet.UserId, "");
 
-                EmployeeDto emp6 = GetEmployeeByUserType(emptype, tDet.UserTypeId, tDet.UserId);
+                EmployeeDto stepEmployee = GetEmployeeByUserType(emptype, tDet.UserTypeId, tDet.UserId);
                 // Implement Skip user
-                if ((emp6 == null || emp6.UserId == 0) && tDet.Skippable == false)
+                if ((stepEmployee == null || stepEmployee.UserId == 0) && tDet.Skippable == false)
                 {
                     throw new CustomException(string.Format(ValidationMessageRes.MsgEmployeeInTrackNotFound, GetUserTypeName(tDet.UserTypeId)));
                 }
-                else if (emp6 == null || emp6.UserId == 0)
+                else if (stepEmployee == null || stepEmployee.UserId == 0)
                 {
                     /*if there is a question in the future about why we add this condition, 
                     these is the answer: 
@@ -420,12 +420,12 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 }
 
                 // Only a resolved employee with a real user id gets a signature row here.
-                if (emp6 != null && emp6.UserId != 0)
+                if (stepEmployee != null && stepEmployee.UserId != 0)
                 {
                     {
                         compensationRequestFinalDayRestSignatures.Add(new CompensationRequestFinalDayRestSignature
                         {
-                            UserId = emp6.UserId,
+                            UserId = stepEmployee.UserId,
                             StepNumber = tDet.StepNumber - skippedUserforStepNUmber,
                             Approved = (byte)AppConstants.ExceptionRequestExceptionType.None,
                             Turn = (int)SignatureTurn.NextTurn,

@@ -75,8 +75,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 throw new NotExistException(ValidationMessageRes.MsgRequestNotExist);
             }
 
-            var resignationDto = _mapper.Map<FingerPrintRequestDto>(FingerPrint);
-            if (!string.IsNullOrEmpty(resignationDto.FileName))
+            var fingerPrintRequestDto = _mapper.Map<FingerPrintRequestDto>(FingerPrint);
+            if (!string.IsNullOrEmpty(fingerPrintRequestDto.FileName))
             {
                 // The WFWorkedAzure config value picks the storage: true reads from Azure file
                 // shares, false from local disk. It must match the setting used when the file was
@@ -84,9 +84,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 bool _isAzureWorked = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey
                     (Convert.ToString(ConfigParametersKeys.WFWorkedAzure)));
 
-                await GetAttachment(resignationDto, _isAzureWorked);
+                await GetAttachment(fingerPrintRequestDto, _isAzureWorked);
             }
-            return resignationDto;
+            return fingerPrintRequestDto;
         }
         public async Task<FingerPrintRequestDto> GetDetails(long id)
         {

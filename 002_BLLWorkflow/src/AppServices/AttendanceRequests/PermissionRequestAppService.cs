@@ -126,9 +126,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             try
             {
                 var AzureFolder = ApplicationContext.AppConfiguration.WorkFlowFolder ?? "";
-                var EmployeeCode = permissionRequestId.ToString("0000000");
+                var requestFolderName = permissionRequestId.ToString("0000000");
                 var _azureStorageManagement = new AzureStorageManagement(BLL.Workflow.Helper.AzureServicePlanEnum.Plan1,
-                                        AzureFolder, EmployeeCode, ((int)RequestType.Permissions).ToString("000"));
+                                        AzureFolder, requestFolderName, ((int)RequestType.Permissions).ToString("000"));
                 var content = await _azureStorageManagement.ReadFile(attachementFilePath);
                 string _fileBase64 = Convert.ToBase64String(content, 0, content.Length);
                 return _fileBase64;
@@ -214,9 +214,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 if (_isAzureWorked)
                 {
                     var AzureFolder = ApplicationContext.AppConfiguration.WorkFlowFolder ?? "";
-                    var EmployeeCode = (permissionDto.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
+                    var requestFolderName = (permissionDto.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
                     var _azureStorageManagement = new AzureStorageManagement(BLL.Workflow.Helper.AzureServicePlanEnum.Plan1,
-                                            AzureFolder, EmployeeCode, ((int)RequestType.Permissions).ToString("000"));
+                                            AzureFolder, requestFolderName, ((int)RequestType.Permissions).ToString("000"));
                     await _azureStorageManagement.DeleteFolder();
                 }
                 else
@@ -360,9 +360,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 if (_isAzureWorked)
                 {
                     var AzureFolder = ApplicationContext.AppConfiguration.WorkFlowFolder ?? "";
-                    var EmployeeCode = (model.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
+                    var requestFolderName = (model.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
                     var _azureStorageManagement = new AzureStorageManagement(BLL.Workflow.Helper.AzureServicePlanEnum.Plan1,
-                                                        AzureFolder, EmployeeCode, ((int)RequestType.Permissions).ToString("000"));
+                                                        AzureFolder, requestFolderName, ((int)RequestType.Permissions).ToString("000"));
 
                     // The old folder content is deleted before the upload, so a request keeps at
                     // most one attachment in cloud storage.

@@ -145,7 +145,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
 
                 var signatoryEmployee = GetEmployeeByUserType(empType, (int)UserTypes.SpecificUser, dto.UserId);
 
-                var emailTemplateDto = new SignatureMailDto()
+                var signatureMailDto = new SignatureMailDto()
                 {
                     EmployeeId = requestDto.EmployeeId,
                     RequestCreatedBy = requestDto.AddBy,
@@ -159,7 +159,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     emailTemplate = GetEmailTemplateForRequest(requestDto, dto.Approved, signatoryEmployee, null),
                     sendingEmailTemplate = userCode > 0 ? GetEmailTemplateForRequest(requestDto, 0, signatoryEmployee, null) : null,
                 };
-                SendSignaturedMail(emailTemplateDto);
+                SendSignaturedMail(signatureMailDto);
             }
         }
 
