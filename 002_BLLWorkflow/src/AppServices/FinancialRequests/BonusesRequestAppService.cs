@@ -406,8 +406,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                     var year = model.BonusesRequestNavigations.BonusYear;
                     bonusesRequest = bonusesRequest.Where(p => p.RequestDate.Value.Year == year);
                 }
-                var leaveRequestsCount = bonusesRequest.Count();
-                return leaveRequestsCount;
+                var bonusRequestsCount = bonusesRequest.Count();
+                return bonusRequestsCount;
             }
             catch (Exception) { }
             return 0;

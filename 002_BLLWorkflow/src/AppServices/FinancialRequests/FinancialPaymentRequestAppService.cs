@@ -389,8 +389,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
                 // On edit the sender is ModifiedBy, with 0 when it is null. On add it is
                 // CreatedBy.
-                int modifiedBy = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
-                checkAndSendEmail(masterRequest, lstMailAddresses, modifiedBy, (int)RequestActionTypes.Send, null);
+                int actionBy = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
+                checkAndSendEmail(masterRequest, lstMailAddresses, actionBy, (int)RequestActionTypes.Send, null);
 
             }
             catch (Exception e)

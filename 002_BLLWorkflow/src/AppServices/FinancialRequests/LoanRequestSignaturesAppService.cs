@@ -270,8 +270,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             var result = _unitOfWork.LoanRequestSignatureRepo.GetLoanRequestsSignatures(id);
             // Convert.ToBoolean accepts "True" or "False" in any case and null as false; any other
             // text throws FormatException.
-            var testss = _unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(System.Convert.ToString(DAL.Workflow.ConfigParametersKeys.WFWorkedAzure));
-            bool _isAzureWorked = System.Convert.ToBoolean(testss);
+            var configValue = _unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(System.Convert.ToString(DAL.Workflow.ConfigParametersKeys.WFWorkedAzure));
+            bool _isAzureWorked = System.Convert.ToBoolean(configValue);
 
             await (result).ForEachAsync(async x =>
             {

@@ -53,10 +53,10 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             // the request as missing.
             if (request != null && request.DepartmentApproval == 1 && request.MainType == 0 && request.CreatedBy == actionBy && !requestIsCancled)
             {
-                var overTimeRequestDto = _mapper.Map<PromotionRequestDto>(request);
+                var originalRequestDto = _mapper.Map<PromotionRequestDto>(request);
                 // Cancelling adds a new cancellation request pointing back to the original, which
                 // then needs its own signature chain.
-                var entity = ResetCancelRequest(overTimeRequestDto, id, actionBy, actionDate);
+                var entity = ResetCancelRequest(originalRequestDto, id, actionBy, actionDate);
                 _unitOfWork.PromotionRequestRepo.Add(entity);
                 // The base request is flagged before signatures are saved and committed together,
                 // so the new record and the flag are stored in one commit.
@@ -65,7 +65,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 _unitOfWork.Commit();
                 var promotionRequestDto = _mapper.Map<PromotionRequestDto>(entity);
                 SendMail(promotionRequestDto, actionBy, lstMailAddresses, EmailTemplateCodes.PromotionRequestCancelation);
-                if (overTimeRequestDto.IsFromMobile)
+                if (originalRequestDto.IsFromMobile)
                 {
                     SendNotification(promotionRequestDto, lstMailAddresses, userIdz);
                 }
@@ -518,8 +518,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                                                     .First();
 
 
-            int? drr = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
-            EmployeeDto employeeByUserType = GetEmployeeByUserType(drr, trackDetail.UserTypeId, trackDetail.UserId);
+            int? employeeTypeId = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
+            EmployeeDto employeeByUserType = GetEmployeeByUserType(employeeTypeId, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (employeeByUserType == null || employeeByUserType.UserId == 0)
             {
@@ -556,8 +556,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
                 foreach (var item in NextSteps)
                 {
-                    int? efds = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId, "");
-                    EmployeeDto employeeByUserType2 = GetEmployeeByUserType(efds, item.UserTypeId, item.UserId);
+                    int? nextEmployeeTypeId = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId, "");
+                    EmployeeDto employeeByUserType2 = GetEmployeeByUserType(nextEmployeeTypeId, item.UserTypeId, item.UserId);
 
                     
                     // A missing approver fails the whole save unless the step is skippable; a

@@ -83,9 +83,9 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             // out, so a failure while sending does not undo the saved signature.
             _unitOfWork.Commit();
 
-            var PromotionRequest = _unitOfWork.PromotionRequestRepo.GetById(dto.PromotionRequestCode);
+            var promotionRequest = _unitOfWork.PromotionRequestRepo.GetById(dto.PromotionRequestCode);
 
-            var requestDto = _mapper.Map<PromotionRequestDto>(PromotionRequest);
+            var requestDto = _mapper.Map<PromotionRequestDto>(promotionRequest);
 
             this.SendMail(dto, userCode, requestDto);
 

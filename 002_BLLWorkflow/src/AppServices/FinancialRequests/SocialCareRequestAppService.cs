@@ -227,8 +227,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 await SaveAttachmentListFiles(masterRequest);
 
                 // The notification sender is the modifier on edit and the creator on add.
-                var empCode = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
-                checkAndSendEmail(masterRequest, lstMailAddresses, empCode, 1, null);
+                var actionBy = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
+                checkAndSendEmail(masterRequest, lstMailAddresses, actionBy, 1, null);
 
             }
             catch (Exception ex)
