@@ -42,9 +42,9 @@ namespace BLL.Workflow.AppServices.BasicData
 
             // Vacancies are budget minus actual, e.g. 10 budgeted and 7 filled give 3;
             // overstaffing gives a negative count.
-            var vcCount = budget - actual;
+            var vacanciesCount = budget - actual;
 
-            return new BudgetDto { Budget1 = budget, Actual = actual, VacanciesCount = vcCount };
+            return new BudgetDto { Budget1 = budget, Actual = actual, VacanciesCount = vacanciesCount };
         }
 
     }

@@ -537,8 +537,8 @@ namespace BLL.Workflow.AppServices.RecruitRequests
             dto.CreatedBy = actionBy;
             dto.DepartmentApproval = 0;
             dto.HRApproval = 0;
-            var newSecurityItem = _mapper.Map<WF_NewEmployeesRequest>(dto);
-            return newSecurityItem;
+            var cancelRequest = _mapper.Map<WF_NewEmployeesRequest>(dto);
+            return cancelRequest;
         }
 
         /// <summary>
@@ -573,12 +573,12 @@ namespace BLL.Workflow.AppServices.RecruitRequests
         /// <returns></returns>
         private EmailTemplateDto GetEmailTemplateForRequest(NewEmployeesRequestDto model, EmailTemplateCodes emailTemplateCodes, List<EmployeeDto> lstMailAddresses, int userCode)
         {
-            var employee = _unitOfWork.SecurityUserRepo.GetById(userCode);
-            var currentEmployee = _unitOfWork.EmployeeRepo.GetById(employee.EmployeeCode ?? 0);
+            var securityUser = _unitOfWork.SecurityUserRepo.GetById(userCode);
+            var currentEmployee = _unitOfWork.EmployeeRepo.GetById(securityUser.EmployeeCode ?? 0);
             var dbTemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((byte)emailTemplateCodes, null, null);
             var template = _mapper.Map<EmailTemplateDto>(dbTemplate);
             var position = _unitOfWork.WfCommenRepo.GetPositionByCode(model.PositionCode);
-            var fields = GetTemplateFields(model, lstMailAddresses, employee, currentEmployee, position);
+            var fields = GetTemplateFields(model, lstMailAddresses, securityUser, currentEmployee, position);
             template.Body = template.Body.RazorParse(fields);
 
             if (template.SubjectAppendCode != null)
@@ -773,12 +773,12 @@ namespace BLL.Workflow.AppServices.RecruitRequests
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(NewEmployeesRequestDto requestDto,
             FirebaseNotificationCommenDto firebaseNotification)
         {
-            var employee = _unitOfWork.SecurityUserRepo.GetById(requestDto.CreatedBy);
-            var currentEmployee = _unitOfWork.EmployeeRepo.GetById(employee.EmployeeCode ?? 0);
+            var securityUser = _unitOfWork.SecurityUserRepo.GetById(requestDto.CreatedBy);
+            var currentEmployee = _unitOfWork.EmployeeRepo.GetById(securityUser.EmployeeCode ?? 0);
             var dbTemplate = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             var template = _mapper.Map<MobileNotificationTemplateDto>(dbTemplate);
             var position = _unitOfWork.WfCommenRepo.GetPositionByCode(requestDto.PositionCode);
-            var fields = GetTemplateFields(requestDto, firebaseNotification.MailingList, employee, currentEmployee, position);
+            var fields = GetTemplateFields(requestDto, firebaseNotification.MailingList, securityUser, currentEmployee, position);
             template.Body = template.Body.RazorParse(fields);
             template.Arabic_Body = template.Arabic_Body.RazorParse(fields);
             return template;

@@ -150,7 +150,7 @@ namespace BLL.Workflow.AppServices.RecruitRequests
             {
                 var currentUser = _unitOfWork.EmployeeRepo.GetEmployeeType(0, EmployeeTypeRequestTypeCode, dto.UserCode, "");
                 // The signing employee's details feed the signatory names in the template fields.
-                var faultyEmployee = GetEmployeeByUserType(currentUser, EmployeeTypeRequestTypeCode, dto.UserCode);
+                var signatoryEmployee = GetEmployeeByUserType(currentUser, EmployeeTypeRequestTypeCode, dto.UserCode);
 
                 var sendInfo = new SignatureMailDto
                 {
@@ -162,8 +162,8 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                     TrackCode = requestDto.TrackCode,
                     Approved = dto.Approved,
                     DepartmentApproval = requestDto.DepartmentApproval,
-                    emailTemplate = GetEmailTemplateForRequest(requestDto, dto.Approved, faultyEmployee, null),
-                    sendingEmailTemplate = userCode > 0 ? GetEmailTemplateForRequest(requestDto, 0, faultyEmployee, null) : null
+                    emailTemplate = GetEmailTemplateForRequest(requestDto, dto.Approved, signatoryEmployee, null),
+                    sendingEmailTemplate = userCode > 0 ? GetEmailTemplateForRequest(requestDto, 0, signatoryEmployee, null) : null
                 };
                 SendSignaturedMail(sendInfo);
             }
@@ -350,13 +350,13 @@ namespace BLL.Workflow.AppServices.RecruitRequests
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(NewEmployeesRequestDto requestDto, FirebaseNotificationCommenDto firebaseNotification)
         {
             var currentUser = _unitOfWork.EmployeeRepo.GetEmployeeType(0, EmployeeTypeRequestTypeCode, firebaseNotification.CurrentUserCode, "");
-            var faultyEmployee = GetEmployeeByUserType(currentUser, EmployeeTypeRequestTypeCode, firebaseNotification.CurrentUserCode);
+            var signatoryEmployee = GetEmployeeByUserType(currentUser, EmployeeTypeRequestTypeCode, firebaseNotification.CurrentUserCode);
 
             var creator = _unitOfWork.EmployeeRepo.GetEmployeeInfo(requestDto.CreatedBy, ApplicationContext.AppConfiguration.CurrentLanguage);
             var notificationTemplate = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             var mobileNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(notificationTemplate);
 
-            var fields = GetTemplateFields(requestDto, faultyEmployee, null);
+            var fields = GetTemplateFields(requestDto, signatoryEmployee, null);
             mobileNotificationTemplateDto.Body = mobileNotificationTemplateDto.Body.RazorParse(fields);
             mobileNotificationTemplateDto.Arabic_Body = mobileNotificationTemplateDto.Arabic_Body.RazorParse(fields);
 

@@ -280,9 +280,9 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                 // only then.
                 await SaveAttachment(masterRequest);
                 // Mail is sent as the modifier on edit and as the creator on add.
-                var empCode = isEdit ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
+                var actionBy = isEdit ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
 
-                checkAndSendEmail(masterRequest, lstMailAddresses, empCode);
+                checkAndSendEmail(masterRequest, lstMailAddresses, actionBy);
             }
             catch (Exception ex)
             {

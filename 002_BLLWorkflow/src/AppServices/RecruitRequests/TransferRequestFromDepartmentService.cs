@@ -175,8 +175,8 @@ namespace BLL.Workflow.AppServices.RecruitRequests
                 // linked requests, or when the caller did not create it.
                 if (masterRequest.MasterRequestCode != null)
                 {
-                    var d = _unitOfWork.TransferRequestFromDepartmentRepo.GetDetails(masterRequest.MasterRequestCode.GetValueOrDefault());
-                    if (masterRequest.HaveAnyApproval || d.MainType != RequestLinkType.MainRequest || d.CreatedBy != actionByRequest)
+                    var existingRequest = _unitOfWork.TransferRequestFromDepartmentRepo.GetDetails(masterRequest.MasterRequestCode.GetValueOrDefault());
+                    if (masterRequest.HaveAnyApproval || existingRequest.MainType != RequestLinkType.MainRequest || existingRequest.CreatedBy != actionByRequest)
                     {
                         throw new CustomException(WorkflowCommonRes.MsgCantEditRequestHaveAction);
                     }
