@@ -377,7 +377,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var DeleteSignatureAndAddInRequestModified = Convert.ToBoolean(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(DAL.Workflow.ConfigParametersKeys.WFDeleteSignatureAndAddInRequestModified)));
 
             lstMailAddresses = new List<EmployeeDto>();
-            int? employeecode = (int?)entity.EmployeeCode;
+            int? employeecode = entity.EmployeeCode;
             userIdz = new List<int>();
             var track = _unitOfWork.TrackRepo.GetById(entity.TrackCode);
             var signatures = new List<CompensationRequestForADayOfRestSignature>();
@@ -477,7 +477,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         private CompensationRequestForADayOfRest ResetCancelRequest(CompensationRequestForADayOfRestDto dto, long id, int actionBy, DateTime actionDate)
         {
             dto.CompensationRequestForADayOfRestId = null;
-            dto.MainType = 1;
+            dto.MainType = (byte)MainTypes.Cancelation;
             dto.Closed = false;
             dto.CancelRequestNumber = id;
             dto.RecordAddDate = actionDate;

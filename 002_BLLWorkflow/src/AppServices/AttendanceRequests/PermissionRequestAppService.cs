@@ -126,9 +126,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             try
             {
                 var AzureFolder = ApplicationContext.AppConfiguration.WorkFlowFolder ?? "";
-                var EmployeeCode = permissionRequestId.ToString("0000000");
+                var requestFolderName = permissionRequestId.ToString("0000000");
                 var _azureStorageManagement = new AzureStorageManagement(BLL.Workflow.Helper.AzureServicePlanEnum.Plan1,
-                                        AzureFolder, EmployeeCode, ((int)RequestType.Permissions).ToString("000"));
+                                        AzureFolder, requestFolderName, ((int)RequestType.Permissions).ToString("000"));
                 var content = await _azureStorageManagement.ReadFile(attachementFilePath);
                 string _fileBase64 = Convert.ToBase64String(content, 0, content.Length);
                 return _fileBase64;
@@ -214,9 +214,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 if (_isAzureWorked)
                 {
                     var AzureFolder = ApplicationContext.AppConfiguration.WorkFlowFolder ?? "";
-                    var EmployeeCode = (permissionDto.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
+                    var requestFolderName = (permissionDto.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
                     var _azureStorageManagement = new AzureStorageManagement(BLL.Workflow.Helper.AzureServicePlanEnum.Plan1,
-                                            AzureFolder, EmployeeCode, ((int)RequestType.Permissions).ToString("000"));
+                                            AzureFolder, requestFolderName, ((int)RequestType.Permissions).ToString("000"));
                     await _azureStorageManagement.DeleteFolder();
                 }
                 else
@@ -360,9 +360,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                 if (_isAzureWorked)
                 {
                     var AzureFolder = ApplicationContext.AppConfiguration.WorkFlowFolder ?? "";
-                    var EmployeeCode = (model.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
+                    var requestFolderName = (model.PermissionRequestId.GetValueOrDefault()).ToString("0000000");
                     var _azureStorageManagement = new AzureStorageManagement(BLL.Workflow.Helper.AzureServicePlanEnum.Plan1,
-                                                        AzureFolder, EmployeeCode, ((int)RequestType.Permissions).ToString("000"));
+                                                        AzureFolder, requestFolderName, ((int)RequestType.Permissions).ToString("000"));
 
                     // The old folder content is deleted before the upload, so a request keeps at
                     // most one attachment in cloud storage.
@@ -750,13 +750,12 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             lstMailAddresses = new List<EmployeeDto>();
             int? EmpTypeId = entity.EmployeeId;
             userIdz = new List<int>();
-            WfTrack trackEntity = this._unitOfWork.TrackRepo.GetById((int)entity.TrackCode);
+            WfTrack trackEntity = this._unitOfWork.TrackRepo.GetById(entity.TrackCode);
             List<PermissionRequestSignature> listSignature = new List<PermissionRequestSignature>();
             int actionStepNo = 0;
             // First throws if the track has no details left once type 22 is left out.
             WfTrackDetail trackDetail = trackEntity.WfTrackDetails.Where(p => p.UserTypeId != 22).OrderBy(p => p.StepNumber).First();
-            int? EmployeeTypeId = 0;
-            EmployeeTypeId = this._unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
+            int? EmployeeTypeId = this._unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, trackDetail.UserTypeId, trackDetail.UserId, "");
             var emp = GetEmployeeByUserType(EmployeeTypeId, trackDetail.UserTypeId, trackDetail.UserId);
             if (emp == null || emp.UserId == 0)
             {
@@ -790,7 +789,6 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     && p.UserTypeId != 22).ToList();
                 foreach (var wfTrackDetail in LstTrackDetails)
                 {
-                    EmployeeTypeId = 0;
                     EmployeeTypeId = this._unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeId, wfTrackDetail.UserTypeId, wfTrackDetail.UserId, "");
                     var emp2 = GetEmployeeByUserType(EmployeeTypeId, wfTrackDetail.UserTypeId, wfTrackDetail.UserId);
                     if (emp2 == null || emp2.UserId == 0)
@@ -915,7 +913,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             var securityUser = this._unitOfWork.SecurityUserRepo.GetById(requestDto.AddBy);
             var currentEmployee = _unitOfWork.EmployeeRepo.GetById(securityUser.EmployeeCode.GetValueOrDefault());
             var permissionType = _unitOfWork.WfCommenRepo.GetTimePermissionsType().First(a => a.TimePermissionCode == requestDto.TimePermissionCode);
-            var result = this._unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)firebaseNotification.NotificationTemplateCode, (int)firebaseNotification.RequestType);
+            var result = this._unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             var emailTemplateDto = this._mapper.Map<MobileNotificationTemplateDto>(result);
             var templateField = GetTemplateFields(requestDto, firebaseNotification.MailingList, employee, securityUser, currentEmployee, permissionType);
             emailTemplateDto.Body = emailTemplateDto.Body.RazorParse(templateField);

@@ -38,7 +38,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
         }
         public async Task<PagingResult<WfMasterRequestDto>> GetAll(RequestSearchDto search)
         {
-            search.SrchRequestType = 15; 
+            search.SrchRequestType = (int)RequestType.Bonus; 
             var requestSearchModel = _mapper.Map<RequestSearchModel>(search);
             var bonusesRequests = _unitOfWork.BonusesRequestRepo.GetAll(requestSearchModel);
             if (bonusesRequests.Count == 0)
@@ -406,8 +406,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                     var year = model.BonusesRequestNavigations.BonusYear;
                     bonusesRequest = bonusesRequest.Where(p => p.RequestDate.Value.Year == year);
                 }
-                var leaveRequestsCount = bonusesRequest.Count();
-                return leaveRequestsCount;
+                var bonusRequestsCount = bonusesRequest.Count();
+                return bonusRequestsCount;
             }
             catch (Exception) { }
             return 0;

@@ -182,9 +182,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             Section section = _unitOfWork.WfCommenRepo.GetSection(masterRequest.EmployeeCodeNavigation.SectionCode);
             Department department = _unitOfWork.WfCommenRepo.GetDepartmentByCode(masterRequest.EmployeeCodeNavigation.DepartmentCode);
 
-            var DepartmentApprovalName = string.Empty;
-
-            DepartmentApprovalName = isArabicLanguage ? masterRequestDto.WfRequestStatus.RequestStatusName
+            var DepartmentApprovalName = isArabicLanguage ? masterRequestDto.WfRequestStatus.RequestStatusName
                           : masterRequestDto.WfRequestStatus.RequestStatusNameEn;
 
             // Names a pending approver only while the department status is the one checked here.
@@ -391,8 +389,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
                 // On edit the sender is ModifiedBy, with 0 when it is null. On add it is
                 // CreatedBy.
-                int modifiedBy = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
-                checkAndSendEmail(masterRequest, lstMailAddresses, modifiedBy, (int)RequestActionTypes.Send, null);
+                int actionBy = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
+                checkAndSendEmail(masterRequest, lstMailAddresses, actionBy, (int)RequestActionTypes.Send, null);
 
             }
             catch (Exception e)

@@ -47,16 +47,16 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             List<EmployeeDto> lstMailAddresses;
             List<int> userIdz;
             var request = _unitOfWork.PromotionRequestRepo.GetWithOutSigById(id);
-            var requestIsCancled = _unitOfWork.PromotionRequestRepo.TrackCanceledExist((long)id);
+            var requestIsCancled = _unitOfWork.PromotionRequestRepo.TrackCanceledExist(id);
             // Only the creator may cancel, and only once the department has approved an original
             // request (MainType 0) that has not already been cancelled; every other case reports
             // the request as missing.
             if (request != null && request.DepartmentApproval == 1 && request.MainType == 0 && request.CreatedBy == actionBy && !requestIsCancled)
             {
-                var overTimeRequestDto = _mapper.Map<PromotionRequestDto>(request);
+                var originalRequestDto = _mapper.Map<PromotionRequestDto>(request);
                 // Cancelling adds a new cancellation request pointing back to the original, which
                 // then needs its own signature chain.
-                var entity = ResetCancelRequest(overTimeRequestDto, id, actionBy, actionDate);
+                var entity = ResetCancelRequest(originalRequestDto, id, actionBy, actionDate);
                 _unitOfWork.PromotionRequestRepo.Add(entity);
                 // The base request is flagged before signatures are saved and committed together,
                 // so the new record and the flag are stored in one commit.
@@ -65,7 +65,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 _unitOfWork.Commit();
                 var promotionRequestDto = _mapper.Map<PromotionRequestDto>(entity);
                 SendMail(promotionRequestDto, actionBy, lstMailAddresses, EmailTemplateCodes.PromotionRequestCancelation);
-                if (overTimeRequestDto.IsFromMobile)
+                if (originalRequestDto.IsFromMobile)
                 {
                     SendNotification(promotionRequestDto, lstMailAddresses, userIdz);
                 }
@@ -518,9 +518,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                                                     .First();
 
 
-            int? drr = 0;
-            drr = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
-            EmployeeDto employeeByUserType = GetEmployeeByUserType(drr, trackDetail.UserTypeId, trackDetail.UserId);
+            int? employeeTypeId = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, trackDetail.UserTypeId, trackDetail.UserId, "");
+            EmployeeDto employeeByUserType = GetEmployeeByUserType(employeeTypeId, trackDetail.UserTypeId, trackDetail.UserId);
 
             if (employeeByUserType == null || employeeByUserType.UserId == 0)
             {
@@ -555,11 +554,10 @@ namespace BLL.Workflow.AppServices.FinancialRequests
 
                 var NextSteps = track.WfTrackDetails.Where(p => p.StepNumber > trackDetail.StepNumber && p.UserTypeId != (short)UserTypes.CreatedBy);
 
-                int? efds = 0;
                 foreach (var item in NextSteps)
                 {
-                    efds = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId, "");
-                    EmployeeDto employeeByUserType2 = GetEmployeeByUserType(efds, item.UserTypeId, item.UserId);
+                    int? nextEmployeeTypeId = _unitOfWork.EmployeeRepo.GetEmployeeType(entity.EmployeeCode, item.UserTypeId, item.UserId, "");
+                    EmployeeDto employeeByUserType2 = GetEmployeeByUserType(nextEmployeeTypeId, item.UserTypeId, item.UserId);
 
                     
                     // A missing approver fails the whole save unless the step is skippable; a

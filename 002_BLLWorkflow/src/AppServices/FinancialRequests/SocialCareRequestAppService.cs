@@ -90,7 +90,7 @@ namespace BLL.Workflow.AppServices.FinancialRequests
             // The request type is fixed to 65 here, so this list only returns requests of that
             // type whatever the caller sends. An empty page is raised as "request not exist" and
             // is not returned as an empty list.
-            search.SrchRequestType = 65;
+            search.SrchRequestType = (int)RequestType.SocialCareRequest;
             var searchModel = _mapper.Map<RequestSearchModel>(search);
             var result = (_unitOfWork.SocialCareRequestRepo as IMasterRequestCommonRepo).GetAll(searchModel);
             if (result.Count == 0)
@@ -227,8 +227,8 @@ namespace BLL.Workflow.AppServices.FinancialRequests
                 await SaveAttachmentListFiles(masterRequest);
 
                 // The notification sender is the modifier on edit and the creator on add.
-                var empCode = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
-                checkAndSendEmail(masterRequest, lstMailAddresses, empCode, 1, null);
+                var actionBy = id > 0 ? masterRequest.ModifiedBy.GetValueOrDefault() : masterRequest.CreatedBy;
+                checkAndSendEmail(masterRequest, lstMailAddresses, actionBy, 1, null);
 
             }
             catch (Exception ex)
