@@ -252,9 +252,9 @@ namespace BLL.Workflow.AppServices
                 {
                     // Each item's Filebase64 is filled in place, so the caller's DTO carries the
                     // file content afterwards.
-                    var returnFileStream = await _azureStorageManagement.ReadFile(item.FileName);
-                    var bytes = Convert.ToBase64String(returnFileStream, 0, returnFileStream.Length);
-                    item.Filebase64 = bytes;
+                    var fileBytes = await _azureStorageManagement.ReadFile(item.FileName);
+                    var fileBase64 = Convert.ToBase64String(fileBytes, 0, fileBytes.Length);
+                    item.Filebase64 = fileBase64;
                 }
             }
             catch (Exception e)
@@ -264,23 +264,23 @@ namespace BLL.Workflow.AppServices
         /// <summary>
         /// GetAttachmentNotAzureListFiles
         /// </summary>
-        /// <param name="wfMasterRequestsFile"></param>
+        /// <param name="masterRequestDto"></param>
         /// <param name="requestTypeCode"></param>
         /// <param name="masterRequestCode"></param>
-        private void GetAttachmentNotAzureListFiles(WfMasterRequestDto wfMasterRequestsFile, int requestTypeCode, int? masterRequestCode)
+        private void GetAttachmentNotAzureListFiles(WfMasterRequestDto masterRequestDto, int requestTypeCode, int? masterRequestCode)
         {
             var _localStorageManagement = new LocalStorageManagement();
             var destinationPath = _localStorageManagement.GetWorkFlowPathAttachment(masterRequestCode.GetValueOrDefault(), (RequestType)requestTypeCode);
-            wfMasterRequestsFile.WfMasterRequestsFiles.ForEach(p =>
+            masterRequestDto.WfMasterRequestsFiles.ForEach(p =>
             {
                 var filepath = Path.Combine(destinationPath, p.FileName);
                 // Files that are missing on disk, or whose names point outside the folder, keep
                 // their current Filebase64 value.
                 if (IsInsideFolder(destinationPath, p.FileName) && File.Exists(filepath))
                 {
-                    var returnFileStream = _localStorageManagement.ReadFile(filepath);
-                    var bytes = Convert.ToBase64String(returnFileStream, 0, returnFileStream.Length);
-                    p.Filebase64 = bytes;
+                    var fileBytes = _localStorageManagement.ReadFile(filepath);
+                    var fileBase64 = Convert.ToBase64String(fileBytes, 0, fileBytes.Length);
+                    p.Filebase64 = fileBase64;
                 }
             });
         }
@@ -586,22 +586,22 @@ namespace BLL.Workflow.AppServices
 
             // A configuration value selects which hierarchy level names are shown. If it matches
             // none of the three levels, HirarchyName and HirarchyNameAr stay unset.
-            var withEmployeeData = Convert.ToInt32(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.WFHirarchyTypeRealated)));
+            var hierarchyType = Convert.ToInt32(_unitOfWork.ConfigParametersRepo.GetConfigParameterValueByKey(Convert.ToString(ConfigParametersKeys.WFHirarchyTypeRealated)));
 
             var financialRequestsBasicDataDto = new FinancialPaymentHrRequestFields();
-            if (withEmployeeData == (int)HirarchyType.Division)
+            if (hierarchyType == (int)HirarchyType.Division)
             {
                 var divisionnDto = _unitOfWork.WfCommenRepo.GetDivision(financialPaymentHrDto.FinancialPaymentHrRequestNavigations.HirarchyCode);
                 financialRequestsBasicDataDto.HirarchyName = divisionnDto.Name;
                 financialRequestsBasicDataDto.HirarchyNameAr = divisionnDto.ArabicName;
             }
-            if (withEmployeeData == (int)HirarchyType.Section)
+            if (hierarchyType == (int)HirarchyType.Section)
             {
                 var sectionDto = _unitOfWork.WfCommenRepo.GetSectionByCode(financialPaymentHrDto.FinancialPaymentHrRequestNavigations.HirarchyCode);
                 financialRequestsBasicDataDto.HirarchyName = sectionDto.Name;
                 financialRequestsBasicDataDto.HirarchyNameAr = sectionDto.ArabicName;
             }
-            if (withEmployeeData == (int)HirarchyType.Department)
+            if (hierarchyType == (int)HirarchyType.Department)
             {
                 var departmentDto = _unitOfWork.WfCommenRepo.GetDepartmentByCode(financialPaymentHrDto.FinancialPaymentHrRequestNavigations.HirarchyCode);
                 financialRequestsBasicDataDto.HirarchyName = departmentDto.Name;

@@ -440,16 +440,16 @@ namespace BLL.Workflow.AppServices
 
             // The full status list is loaded once and searched twice below, once for the Arabic
             // name and once for the English name, by the request's status code.
-            List<MedicalInsuranceRequestStatus> arabicmedicalInsuranceRequestStatus = _unitOfWork.MedicalInsuranceRequestRepo.GetMedicalInsuranceRequestStatus();
+            List<MedicalInsuranceRequestStatus> medicalInsuranceRequestStatuses = _unitOfWork.MedicalInsuranceRequestRepo.GetMedicalInsuranceRequestStatus();
 
             #endregion
 
             #region Replace Email Template Fields
             MedicalInsuranceRegisterRequestFields field = new MedicalInsuranceRegisterRequestFields
             {
-                MedicalInsuranceRequestStatusAr = arabicmedicalInsuranceRequestStatus.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
+                MedicalInsuranceRequestStatusAr = medicalInsuranceRequestStatuses.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
                                                     .Select(p => p.Arabic_Name).FirstOrDefault()
-                                        , MedicalInsuranceRequestStatusEn = arabicmedicalInsuranceRequestStatus.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
+                                        , MedicalInsuranceRequestStatusEn = medicalInsuranceRequestStatuses.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
                                                     .Select(p => p.Name).FirstOrDefault()
                                         , EmployeeName = EmployeeInfo.English_Name
                                         , EmployeeNameAr = EmployeeInfo.Arabic_Name

@@ -270,7 +270,7 @@ namespace BLL.Workflow.AppServices
             GetReceiverUser(firebaseNotificationCommenDto.MailingList, out string ReceiverUserNameAr, out string ReceiverUserNameEn);
             // The card language is matched by LookupCode against the lookup list, giving both its
             // Arabic and English names.
-            var PrintBusinessCardRequestFormTypeCode = BLL.Workflow.Helper.LookupResources.GetCardLanguage().FirstOrDefault(x => x.LookupCode == masterRequest.PrintBusinessCardRequest.CardLanguageCode);
+            var cardLanguage = BLL.Workflow.Helper.LookupResources.GetCardLanguage().FirstOrDefault(x => x.LookupCode == masterRequest.PrintBusinessCardRequest.CardLanguageCode);
 
             var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(notificationType, masterRequest.RequestTypeCode);
             var notificationTempalte = _mapper.Map<MobileNotificationTemplateDto>(template);
@@ -278,8 +278,8 @@ namespace BLL.Workflow.AppServices
             var requestFields = new PrintBusinessCardRequestFields
             {
                 Quantity = masterRequest.PrintBusinessCardRequest.Quantity.ToString(),
-                CardLanguageAr = PrintBusinessCardRequestFormTypeCode.LookupNameAr,
-                CardLanguageEn = PrintBusinessCardRequestFormTypeCode.LookupName,
+                CardLanguageAr = cardLanguage.LookupNameAr,
+                CardLanguageEn = cardLanguage.LookupName,
                 RequestDate = masterRequest.RequestDate.GetValueOrDefault().ToString("yyyy-MM-dd"),
                 RequestContent = masterRequest.Notes,
                 EmployeeName = empInfo.English_Name,

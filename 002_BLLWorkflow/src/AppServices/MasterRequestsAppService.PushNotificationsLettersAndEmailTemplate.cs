@@ -56,11 +56,11 @@ namespace BLL.Workflow.AppServices
                     break;
             }
             #region Get recepiton user 
-            string EmployeeNameAr;
-            string EmployeeName;
+            string receiverUserNameAr;
+            string receiverUserNameEn;
             // The recipient names come from the mailing list, not from the request owner. The out
             // order is Arabic first, English second.
-            GetReceiverUser(firebaseNotifDto.MailingList, out EmployeeNameAr, out EmployeeName);
+            GetReceiverUser(firebaseNotifDto.MailingList, out receiverUserNameAr, out receiverUserNameEn);
 
             #endregion
 
@@ -96,8 +96,8 @@ namespace BLL.Workflow.AppServices
                 PositionNameAr = employeeinfo.PositionNameAr,
                 SignatoryName = firebaseNotifDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotifDto.CurrentEmployeeDto.English_Name,
                 SignatoryNameAr = firebaseNotifDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotifDto.CurrentEmployeeDto.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr,
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr,
                 SignatureLink = signatureLink
 
             };
@@ -140,8 +140,8 @@ namespace BLL.Workflow.AppServices
                     break;
             }
             #region Get recepiton user 
-            string EmployeeNameAr;
-            string EmployeeName; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out EmployeeNameAr, out EmployeeName);
+            string receiverUserNameAr;
+            string receiverUserNameEn; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out receiverUserNameAr, out receiverUserNameEn);
 
             #endregion
             var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
@@ -167,8 +167,8 @@ namespace BLL.Workflow.AppServices
                 PositionNameAr = employeeinfo.PositionNameAr,
                 SignatoryName = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.English_Name,
                 SignatoryNameAr = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr,
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr,
                 SignatureLink = signatureLink
 
             };
@@ -220,8 +220,8 @@ namespace BLL.Workflow.AppServices
                     break;
             }
             #region Get recepiton user 
-            string EmployeeNameAr;
-            string EmployeeName; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out EmployeeNameAr, out EmployeeName);
+            string receiverUserNameAr;
+            string receiverUserNameEn; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out receiverUserNameAr, out receiverUserNameEn);
 
             #endregion
             // The template is chosen by the notification code and the request type code of the
@@ -255,8 +255,8 @@ namespace BLL.Workflow.AppServices
                 SignatureLink = signatureLink,
                 SignatoryName = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.English_Name,
                 SignatoryNameAr = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr
             };
 
             // The English and Arabic bodies are rendered separately from the same model. Title
@@ -455,7 +455,7 @@ namespace BLL.Workflow.AppServices
 
 
             var emailTemplateDto = _mapper.Map<EmailTemplateDto>(emailtemplate);
-            GetReceiverUser(lstMailAddresses, out string EmployeeNameAr, out string EmployeeName);
+            GetReceiverUser(lstMailAddresses, out string receiverUserNameAr, out string receiverUserNameEn);
             #region get request signature Link
             string signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             #endregion
@@ -480,8 +480,8 @@ namespace BLL.Workflow.AppServices
                 SignatureLink = signatureLink,
                 SignatoryName = signatoryEmployee == null ? string.Empty : signatoryEmployee.English_Name,
                 SignatoryNameAr = signatoryEmployee == null ? string.Empty : signatoryEmployee.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr
             };
 
             emailTemplateDto.Body = emailTemplateDto.Body.RazorParse(requestDto);
@@ -571,7 +571,7 @@ namespace BLL.Workflow.AppServices
             }
 
             var emailTemplateDto = _mapper.Map<EmailTemplateDto>(emailtemplate);
-            GetReceiverUser(lstMailAddresses, out string EmployeeNameAr, out string EmployeeName);
+            GetReceiverUser(lstMailAddresses, out string receiverUserNameAr, out string receiverUserNameEn);
             #region get request signature Link
             string signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             #endregion
@@ -591,8 +591,8 @@ namespace BLL.Workflow.AppServices
                 PositionNameAr = employeeinfo.PositionNameAr,
                 SignatoryName = signatoryEmployee == null ? string.Empty : signatoryEmployee.English_Name,
                 SignatoryNameAr = signatoryEmployee == null ? string.Empty : signatoryEmployee.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr,
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr,
                 SignatureLink = signatureLink
             };
 

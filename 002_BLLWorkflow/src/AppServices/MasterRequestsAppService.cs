@@ -235,11 +235,11 @@ namespace BLL.Workflow.AppServices
                 }
             }
 
-            var om = _unitOfWork.MasterRequestRepo.GetById(entity.MasterRequestCode);
+            var storedRequest = _unitOfWork.MasterRequestRepo.GetById(entity.MasterRequestCode);
             // An edit is refused once any signature has Approved 1 or 2, when MainType is
             // non-zero, or when the editor is not the creator. The stored row is read here for
             // that reason, not the incoming DTO.
-            if (om.WfMasterRequestsSignatures.Any(s => s.Approved == 1 || s.Approved == 2) || om.MainType != 0 || om.CreatedBy != entity.ModifiedBy)
+            if (storedRequest.WfMasterRequestsSignatures.Any(s => s.Approved == 1 || s.Approved == 2) || storedRequest.MainType != 0 || storedRequest.CreatedBy != entity.ModifiedBy)
             {
                 throw new CustomException(WorkflowCommonRes.MsgCantEditRequestHaveAction);
             }
@@ -260,11 +260,11 @@ namespace BLL.Workflow.AppServices
             // Calc Hijri Date
             if (string.IsNullOrEmpty(dto.CreationDateHijri))
             {
-                entity.CreationDateHijri = DateUtilities.ConvertDateToHijri(om.CreationDate, 0);
+                entity.CreationDateHijri = DateUtilities.ConvertDateToHijri(storedRequest.CreationDate, 0);
             }
 
             // CreationDate always comes from the stored row, so a client cannot change it on edit.
-            entity.CreationDate = om.CreationDate;
+            entity.CreationDate = storedRequest.CreationDate;
 
             _unitOfWork.MasterRequestRepo.Edit(entity);
 

@@ -603,24 +603,24 @@ namespace BLL.Workflow.AppServices
             if (dto.RequestTypeCode == (int)RequestType.TransferRequestFromDepartment && dto.UpdateRequestExtraProperty != null &&
                 dto.UpdateRequestExtraProperty.TransferRequestCostCenter != "")
             {
-                var transferRequestFromDepartmentRepo = _unitOfWork.TransferRequestFromDepartmentRepo.GetById(dto.MasterRequestCode);
-                if (transferRequestFromDepartmentRepo.MainType != (byte)MainType.Canceled)
+                var transferRequest = _unitOfWork.TransferRequestFromDepartmentRepo.GetById(dto.MasterRequestCode);
+                if (transferRequest.MainType != (byte)MainType.Canceled)
                 {
-                    transferRequestFromDepartmentRepo.TransferRequestNavigations.CostCenter = dto.UpdateRequestExtraProperty?.TransferRequestCostCenter;
-                    _unitOfWork.TransferRequestFromDepartmentRepo.Edit(transferRequestFromDepartmentRepo.TransferRequestNavigations);
+                    transferRequest.TransferRequestNavigations.CostCenter = dto.UpdateRequestExtraProperty?.TransferRequestCostCenter;
+                    _unitOfWork.TransferRequestFromDepartmentRepo.Edit(transferRequest.TransferRequestNavigations);
                 }
 
             }
             // 6. Employee Delegation
             if (dto.RequestTypeCode == (int)RequestType.EmployeeDelegationRequest)
             {
-                var employeeDelegationRequestRepo =
+                var employeeDelegationRequest =
                     _unitOfWork.EmployeeDelegationRequestRepo.GetEmployeeDelegationRequest(dto.MasterRequestCode);
 
                 // The delegation is activated through a direct SQL update on the branch database
                 // only once the whole request is approved; this update is not part of the unit of
                 // work Commit.
-                if (employeeDelegationRequestRepo.DepartmentApproval == (byte)DepartmentApproval.Approved)
+                if (employeeDelegationRequest.DepartmentApproval == (byte)DepartmentApproval.Approved)
                 {
                     try
                     {
@@ -631,7 +631,7 @@ namespace BLL.Workflow.AppServices
                         var queryString = $"Update {tableName} set RowStatusCode=1 where DelegationId=@DelegationId ";
                         var parameters = new Dictionary<string, object>
                         {
-                            { "DelegationId", employeeDelegationRequestRepo.EmployeeDelegationRequestNavigations.DelegationId }
+                            { "DelegationId", employeeDelegationRequest.EmployeeDelegationRequestNavigations.DelegationId }
                         };
                         DapperDataLayer.Query<string>(ApplicationContext.ConnectionManager.BranchConnectionString,
                             queryString, parameters);

@@ -52,19 +52,19 @@ namespace BLL.Workflow.AppServices {
                     {
                         // A non-numeric entry in the comma list throws FormatException here,
                         // before any mail is sent.
-                        var userTypesz = track.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
-                        foreach (var item in userTypesz)
+                        var userTypes = track.SendEmailAfterTrackToUserTypes.Split(',').Select(int.Parse).ToList();
+                        foreach (var item in userTypes)
                         {
                             var empTypeId = _unitOfWork.EmployeeRepo.GetEmployeeType(model.EmployeeId ?? 0, item, null);
-                            var sendMailUserd = GetEmployeeByUserType(empTypeId, item, null);
+                            var recipient = GetEmployeeByUserType(empTypeId, item, null);
                             // A missing recipient aborts the whole signature unless the track
                             // allows skipping, and mails already sent in this loop are not
                             // recalled.
-                            if (sendMailUserd == null && !track.SkippSendEmailAfterTrack)
+                            if (recipient == null && !track.SkippSendEmailAfterTrack)
                                 throw new CustomException(WorkflowCommonRes.MsgCantSaveSignatureBecauseSendEmailAfterTrackToUserTypeNotExist);
-                            if (sendMailUserd != null)
+                            if (recipient != null)
                             {
-                                List<EmployeeDto> bccMailingList = new List<EmployeeDto> { sendMailUserd };
+                                List<EmployeeDto> bccMailingList = new List<EmployeeDto> { recipient };
                                 UpdateMailingList(bccMailingList, alternateReceiveEmail);
                                 ExtentionMethods.SendMailWithEmbeddedImagesAsync((RequestType)model.RequestTypeId, model.TrackCode, bccMailingList, null, null, emailTemplate.Subject, emailTemplate.Body, model.RequestId, model.UserId, SendMailData.IsSendMail);
                             }
@@ -82,7 +82,7 @@ namespace BLL.Workflow.AppServices {
                     }
                 }
 
-                int? userIdz = null;
+                int? requesterUserId = null;
                 if (model.EmployeeId != null && model.EmployeeId != 0)
                 {
                     //Notification to Requester employee
@@ -91,9 +91,9 @@ namespace BLL.Workflow.AppServices {
                     UpdateMailingList(_toMailingList, alternateReceiveEmail);
                     ExtentionMethods.SendMailWithEmbeddedImagesAsync((RequestType)model.RequestTypeId, model.TrackCode, _toMailingList, null, null, emailTemplate.Subject, emailTemplate.Body, model.RequestId, model.UserId, SendMailData.IsSendMail);
 
-                    // userIdz stays null when there is no employee, and the requester-user checks
+                    // requesterUserId stays null when there is no employee, and the requester-user checks
                     // below then compare null with RequestCreatedBy.
-                    userIdz = _unitOfWork.SecurityUserRepo.GetUserIdByEmployeeCode(model.EmployeeId ?? 0);
+                    requesterUserId = _unitOfWork.SecurityUserRepo.GetUserIdByEmployeeCode(model.EmployeeId ?? 0);
                     // Approved 1 and 2 both trigger the in-app notice; going by the branches
                     // below, 2 also mails the creator at once, and 1 mails the creator only on the
                     // final step.
@@ -103,7 +103,7 @@ namespace BLL.Workflow.AppServices {
                         if (model.IsHaveFinal == false)
                         {
                             var clientDateTime = GetClientDateTime(DateTime.UtcNow);
-                            SendWorkFlowNotificationToUser(clientDateTime, (int)model.RequestId, emailTemplate, userIdz ?? 0, model.UserId);
+                            SendWorkFlowNotificationToUser(clientDateTime, (int)model.RequestId, emailTemplate, requesterUserId ?? 0, model.UserId);
                         }
                     }
                 }
@@ -111,7 +111,7 @@ namespace BLL.Workflow.AppServices {
                 {
                     // Skipped when the requester employee's user is the creator, so the same
                     // person is not mailed twice.
-                    if (userIdz != model.RequestCreatedBy)
+                    if (requesterUserId != model.RequestCreatedBy)
                     {
                         //Notification to Requester user
                         int? empTypeIdRequester = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, model.RequestCreatedBy);
@@ -136,7 +136,7 @@ namespace BLL.Workflow.AppServices {
                 {
                     if (model.Approved == 1)
                     {
-                        if (userIdz != model.RequestCreatedBy)
+                        if (requesterUserId != model.RequestCreatedBy)
                         {
                             //Notification to Requester user
                             int? empTypeIdRequester = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, model.RequestCreatedBy);
