@@ -66,7 +66,7 @@ namespace BLL.Workflow.AppServices
 
             // A template is identified by the pair of notification code and request type. The same
             // notification code can therefore hold different texts for different request types.
-            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
+            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, masterRequest.RequestTypeCode);
 
             MobileNotificationTemplateDto mobileNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(template);
             #region get request signature Link
@@ -144,7 +144,7 @@ namespace BLL.Workflow.AppServices
             string receiverUserNameEn; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out receiverUserNameAr, out receiverUserNameEn);
 
             #endregion
-            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
+            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, masterRequest.RequestTypeCode);
             MobileNotificationTemplateDto mobileNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(template);
             #region get request signature Link
             string signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
@@ -226,7 +226,7 @@ namespace BLL.Workflow.AppServices
             #endregion
             // The template is chosen by the notification code and the request type code of the
             // reloaded request.
-            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
+            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, masterRequest.RequestTypeCode);
 
             MobileNotificationTemplateDto firebaseNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(template);
 
@@ -449,7 +449,7 @@ namespace BLL.Workflow.AppServices
             else
             {
                 // The lookup is by template code and employee level. A missing level is sent as 0.
-                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, (byte?)employeeinfo.LevelCode.GetValueOrDefault(), null);
+                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, employeeinfo.LevelCode.GetValueOrDefault(), null);
 
             }
 
@@ -566,7 +566,7 @@ namespace BLL.Workflow.AppServices
             {
                 // The template is chosen by code plus the request owner's level. A null level
                 // becomes 0.
-                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, (byte?)employeeinfo.LevelCode.GetValueOrDefault(), null);
+                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, employeeinfo.LevelCode.GetValueOrDefault(), null);
 
             }
 
