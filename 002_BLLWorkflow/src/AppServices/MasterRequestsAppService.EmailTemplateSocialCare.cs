@@ -52,8 +52,6 @@ namespace BLL.Workflow.AppServices
             //if the executive is needed to be overridden : just for the general manager
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new Models.Workflow.EmployeeDto();
-
                 signatoryEmployee = signatory;
             }
 

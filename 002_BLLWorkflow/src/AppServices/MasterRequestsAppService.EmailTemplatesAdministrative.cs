@@ -84,7 +84,6 @@ namespace BLL.Workflow.AppServices
             // signatory was supplied.
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 
@@ -221,7 +220,6 @@ namespace BLL.Workflow.AppServices
             var createdByEmployee = GetEmployeeByUserType(signatoryEmployeeCode, (byte)UserType.RequestOwner, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 
@@ -328,7 +326,6 @@ namespace BLL.Workflow.AppServices
             var createdByEmployee = GetEmployeeByUserType(signatoryEmployeeCode, (byte)UserType.RequestOwner, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 
@@ -448,7 +445,6 @@ namespace BLL.Workflow.AppServices
             var createdByEmployee = GetEmployeeByUserType(signatoryEmployeeCode, (byte)UserType.RequestOwner, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 

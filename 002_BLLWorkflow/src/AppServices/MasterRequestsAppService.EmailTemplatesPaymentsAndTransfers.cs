@@ -45,7 +45,6 @@ namespace BLL.Workflow.AppServices
             // are filled with the creator's names rather than left empty.
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdEmp;
             }
             // Employee details are read in the current application language, which decides the
@@ -161,7 +160,6 @@ namespace BLL.Workflow.AppServices
             EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdEmp;
             }
             EmployeeInfo employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(createdEmp.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
@@ -259,7 +257,6 @@ namespace BLL.Workflow.AppServices
             EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdEmp;
             }
             EmployeeInfo employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(createdEmp.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
@@ -352,7 +349,6 @@ namespace BLL.Workflow.AppServices
             EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdEmp;
             }
             EmployeeInfo employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(createdEmp.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
@@ -474,7 +470,6 @@ namespace BLL.Workflow.AppServices
             EmployeeDto createdEmp = GetEmployeeByUserType(emp, (byte)RequestType.MedicalInsurance, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdEmp;
             }
             EmployeeInfo employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(createdEmp.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);

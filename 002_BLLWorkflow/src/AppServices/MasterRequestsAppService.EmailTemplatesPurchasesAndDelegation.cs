@@ -63,7 +63,6 @@ namespace BLL.Workflow.AppServices
             // into the template below come from the creator in either case.
             if(signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 
@@ -209,7 +208,6 @@ namespace BLL.Workflow.AppServices
             // fields below use the creator directly.
             if(signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 
@@ -343,7 +341,6 @@ namespace BLL.Workflow.AppServices
 
             if(signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 
@@ -504,7 +501,6 @@ namespace BLL.Workflow.AppServices
 
             if(signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 
@@ -625,7 +621,6 @@ namespace BLL.Workflow.AppServices
 
             if(signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = createdByEmployee;
             }
 

@@ -36,7 +36,6 @@ namespace BLL.Workflow.AppServices
             var employee = GetEmployeeByUserType(emType, (int)UserGroups.HRStaff, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = employee;
             
         }
@@ -159,7 +158,6 @@ namespace BLL.Workflow.AppServices
             var employee = GetEmployeeByUserType(emType, (int)UserGroups.HRStaff, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = employee;
             
         }
@@ -273,7 +271,6 @@ namespace BLL.Workflow.AppServices
             var employee = GetEmployeeByUserType(emType, (int)UserGroups.HRStaff, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = employee;
             
         }
@@ -375,7 +372,6 @@ namespace BLL.Workflow.AppServices
             var employee = GetEmployeeByUserType(emType, (int)UserGroups.HRStaff, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = employee;
 
             }
@@ -470,7 +466,6 @@ namespace BLL.Workflow.AppServices
             var employee = GetEmployeeByUserType(emType, (int)UserGroups.HRStaff, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = employee;
             
         }
@@ -567,7 +562,6 @@ namespace BLL.Workflow.AppServices
             var employee = GetEmployeeByUserType(emType, (int)UserGroups.HRStaff, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = employee;
             
         }

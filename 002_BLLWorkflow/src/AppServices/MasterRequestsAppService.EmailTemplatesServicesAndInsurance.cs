@@ -172,7 +172,6 @@ namespace BLL.Workflow.AppServices
             EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = emp;
             }
             // Employee details here come from the creator's record, not from the request's
@@ -289,7 +288,6 @@ namespace BLL.Workflow.AppServices
             EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = emp;
             }
             // Employee details here come from the creator's record. They decide the template level
@@ -394,7 +392,6 @@ namespace BLL.Workflow.AppServices
             EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = emp;
             }
             // Employee details here come from the creator's record.

@@ -531,8 +531,6 @@ namespace BLL.Workflow.AppServices
             // passed.
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
-
                 signatoryEmployee = managerEmp;
             }
 
