@@ -43,11 +43,11 @@ namespace BLL.Workflow.AppServices
                 masterRequest.ParentRequestNavigation = null;
             }
 
-            var requesterEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15,
+            var requesterEmpType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser,
                masterRequest.CreatedBy, "");
 
             //Get the managers because they are general managers
-            var signatory = GetEmployeeByUserType(requesterEmpType, 15, masterRequest.CreatedBy);
+            var signatory = GetEmployeeByUserType(requesterEmpType, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
 
             //if the executive is needed to be overridden : just for the general manager
             if (signatoryEmployee == null)

@@ -56,8 +56,8 @@ namespace BLL.Workflow.AppServices
             // The creator is resolved by first getting their user type and then looking the
             // employee up through that type, so both calls must use the same request type and user
             // code.
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: (int)UserTypes.SpecificUser, userId: masterRequest.CreatedBy);
 
             // With no signatory given, the creator stands in as the signatory. The names written
             // into the template below come from the creator in either case.
@@ -201,8 +201,8 @@ namespace BLL.Workflow.AppServices
                 masterRequest.ParentRequestNavigation = null;
             }
             
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: (int)UserTypes.SpecificUser, userId: masterRequest.CreatedBy);
 
             // A missing signatory is replaced by the creator, but the signatory names in the
             // fields below use the creator directly.
@@ -336,8 +336,8 @@ namespace BLL.Workflow.AppServices
                 masterRequest.ParentRequestNavigation = null;
             }
 
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: (int)UserTypes.SpecificUser, userId: masterRequest.CreatedBy);
 
             if(signatoryEmployee == null)
             {
@@ -496,8 +496,8 @@ namespace BLL.Workflow.AppServices
                 masterRequest.ParentRequestNavigation = null;
             }
             
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: (int)UserTypes.SpecificUser, userId: masterRequest.CreatedBy);
 
             if(signatoryEmployee == null)
             {
@@ -616,8 +616,8 @@ namespace BLL.Workflow.AppServices
             // handling, so the DTO holds only master level data.
             masterRequest = this._mapper.Map<WfMasterRequest, WfMasterRequestDto>(_unitOfWork.MasterRequestRepo.GetById(masterRequest.MasterRequestCode.GetValueOrDefault()));
             
-            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: 15, userId: masterRequest.CreatedBy);
+            var                     creatorEmpType      = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var                     createdByEmployee   = GetEmployeeByUserType(employeeTypeId: creatorEmpType, userType: (int)UserTypes.SpecificUser, userId: masterRequest.CreatedBy);
 
             if(signatoryEmployee == null)
             {

@@ -35,8 +35,8 @@ namespace BLL.Workflow.AppServices
 
             // The creator of the request is resolved to an employee record. That record is the
             // fallback signatory below.
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             // When no signatory is passed, the creator signs. The new EmployeeDto is replaced on
             // the next line, so the signatory is whatever GetEmployeeByUserType returned, null
             // included.
@@ -168,8 +168,8 @@ namespace BLL.Workflow.AppServices
                 }
             #region get Employee
 
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
                 signatoryEmployee = emp;
@@ -284,8 +284,8 @@ namespace BLL.Workflow.AppServices
 
             #region get Employee
 
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
                 signatoryEmployee = emp;
@@ -388,8 +388,8 @@ namespace BLL.Workflow.AppServices
 
             #region get Employee
 
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
                 signatoryEmployee = emp;

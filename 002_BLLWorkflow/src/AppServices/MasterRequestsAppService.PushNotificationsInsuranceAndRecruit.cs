@@ -45,8 +45,8 @@ namespace BLL.Workflow.AppServices
             // The employee shown in the message is resolved from the user who created the request,
             // not from the request's EmployeeCode, with the type lookup done first because
             // GetEmployeeByUserType needs it.
-            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var employeeDto = GetEmployeeByUserType(employeeType, 15, masterRequest.CreatedBy);
+            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var employeeDto = GetEmployeeByUserType(employeeType, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             // Employee names, department, section and position are read in the current application
             // language, while the template receives both the Arabic and English fields.
             var employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(employeeDto.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
@@ -197,8 +197,8 @@ namespace BLL.Workflow.AppServices
 
             }
 
-            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var employeeDto = GetEmployeeByUserType(employeeType, 15, masterRequest.CreatedBy);
+            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var employeeDto = GetEmployeeByUserType(employeeType, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
 
             // Employee info is loaded here even though NewJobRequestFields has no employee fields,
@@ -258,8 +258,8 @@ namespace BLL.Workflow.AppServices
             }
 
 
-            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var employeeDto = GetEmployeeByUserType(employeeType, 15, masterRequest.CreatedBy);
+            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var employeeDto = GetEmployeeByUserType(employeeType, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             var employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(employeeDto.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
             NotificationTemplateCodes notificationTemplateCodes;
@@ -322,8 +322,8 @@ namespace BLL.Workflow.AppServices
 
             }
 
-            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy);
-            var employeeDto = GetEmployeeByUserType(employeeType, 15, masterRequest.CreatedBy);
+            var employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
+            var employeeDto = GetEmployeeByUserType(employeeType, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             var signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             var employeeInfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(employeeDto.EmployeeCode, ApplicationContext.AppConfiguration.CurrentLanguage);
             NotificationTemplateCodes notificationTemplateCodes;

@@ -114,8 +114,8 @@ namespace BLL.Workflow.AppServices {
                     if (requesterUserId != model.RequestCreatedBy)
                     {
                         //Notification to Requester user
-                        int? empTypeIdRequester = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, model.RequestCreatedBy);
-                        var requesterUser = GetEmployeeByUserType(empTypeIdRequester, 15, model.RequestCreatedBy);
+                        int? empTypeIdRequester = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, model.RequestCreatedBy);
+                        var requesterUser = GetEmployeeByUserType(empTypeIdRequester, (int)UserTypes.SpecificUser, model.RequestCreatedBy);
                         List<EmployeeDto> _requesterUser = new List<EmployeeDto> { requesterUser };
                         UpdateMailingList(_requesterUser, alternateReceiveEmail);
                         ExtentionMethods.SendMailWithEmbeddedImagesAsync((RequestType)model.RequestTypeId, model.TrackCode, _requesterUser, null, null, emailTemplate.Subject, emailTemplate.Body, model.RequestId, model.UserId, SendMailData.IsSendMail);
@@ -126,8 +126,8 @@ namespace BLL.Workflow.AppServices {
                 if (NextUserTrackCode != 0)
                 {
                     //Notification to Next User
-                    int? empTypeIdNext = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, NextUserTrackCode);
-                    var NextUser = GetEmployeeByUserType(empTypeIdNext, 15, NextUserTrackCode);
+                    int? empTypeIdNext = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, NextUserTrackCode);
+                    var NextUser = GetEmployeeByUserType(empTypeIdNext, (int)UserTypes.SpecificUser, NextUserTrackCode);
                     List<EmployeeDto> _nextUser = new List<EmployeeDto> { NextUser };
                     UpdateMailingList(_nextUser, alternateReceiveEmail);
                     ExtentionMethods.SendMailWithEmbeddedImagesAsync((RequestType)model.RequestTypeId, model.TrackCode, _nextUser, null, null, sendingEmailTemplate.Subject, sendingEmailTemplate.Body, model.RequestId, model.UserId, SendMailData.IsSendMail);
@@ -139,8 +139,8 @@ namespace BLL.Workflow.AppServices {
                         if (requesterUserId != model.RequestCreatedBy)
                         {
                             //Notification to Requester user
-                            int? empTypeIdRequester = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, model.RequestCreatedBy);
-                            var requesterUser = GetEmployeeByUserType(empTypeIdRequester, 15, model.RequestCreatedBy);
+                            int? empTypeIdRequester = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, model.RequestCreatedBy);
+                            var requesterUser = GetEmployeeByUserType(empTypeIdRequester, (int)UserTypes.SpecificUser, model.RequestCreatedBy);
                             List<EmployeeDto> _requesterUser = new List<EmployeeDto> { requesterUser };
                             UpdateMailingList(_requesterUser, alternateReceiveEmail);
                             ExtentionMethods.SendMailWithEmbeddedImagesAsync((RequestType)model.RequestTypeId, model.TrackCode, _requesterUser, null, null, emailTemplate.Subject, emailTemplate.Body, model.RequestId, model.UserId, SendMailData.IsSendMail);
@@ -240,7 +240,7 @@ namespace BLL.Workflow.AppServices {
                     }
                 }
             }
-            if (userType == 15)
+            if (userType == (int)UserTypes.SpecificUser)
             {
                 if (employeeTypeId == null || employeeTypeId == 0 || employeeTypeId == null)
                     return MapFromSecurityUser(_unitOfWork.EmployeeRepo.GetEmployeeTargetByUser(userId));
@@ -268,7 +268,7 @@ namespace BLL.Workflow.AppServices {
                     }
                 }
             }
-            if (userType == 15)
+            if (userType == (int)UserTypes.SpecificUser)
             {
                 if (employeeTypeId == null || employeeTypeId == 0 || employeeTypeId == null)
                     return MapFromSecurityUser(_unitOfWork.EmployeeRepo.GetEmployeeTargetByUser(userId, connection));
