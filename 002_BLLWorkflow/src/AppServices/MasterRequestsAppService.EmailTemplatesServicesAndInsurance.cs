@@ -35,8 +35,8 @@ namespace BLL.Workflow.AppServices
 
             // The creator of the request is resolved to an employee record. That record is the
             // fallback signatory below.
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             // When no signatory is passed, the creator signs. The new EmployeeDto is replaced on
             // the next line, so the signatory is whatever GetEmployeeByUserType returned, null
             // included.
@@ -168,11 +168,10 @@ namespace BLL.Workflow.AppServices
                 }
             #region get Employee
 
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = emp;
             }
             // Employee details here come from the creator's record, not from the request's
@@ -285,11 +284,10 @@ namespace BLL.Workflow.AppServices
 
             #region get Employee
 
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = emp;
             }
             // Employee details here come from the creator's record. They decide the template level
@@ -390,11 +388,10 @@ namespace BLL.Workflow.AppServices
 
             #region get Employee
 
-            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, masterRequest.CreatedBy, "");
-            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, 15, masterRequest.CreatedBy);
+            var IDofEmployee = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, masterRequest.CreatedBy, "");
+            EmployeeDto emp = GetEmployeeByUserType(IDofEmployee, (int)UserTypes.SpecificUser, masterRequest.CreatedBy);
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
                 signatoryEmployee = emp;
             }
             // Employee details here come from the creator's record.
@@ -440,16 +437,16 @@ namespace BLL.Workflow.AppServices
 
             // The full status list is loaded once and searched twice below, once for the Arabic
             // name and once for the English name, by the request's status code.
-            List<MedicalInsuranceRequestStatus> arabicmedicalInsuranceRequestStatus = _unitOfWork.MedicalInsuranceRequestRepo.GetMedicalInsuranceRequestStatus();
+            List<MedicalInsuranceRequestStatus> medicalInsuranceRequestStatuses = _unitOfWork.MedicalInsuranceRequestRepo.GetMedicalInsuranceRequestStatus();
 
             #endregion
 
             #region Replace Email Template Fields
             MedicalInsuranceRegisterRequestFields field = new MedicalInsuranceRegisterRequestFields
             {
-                MedicalInsuranceRequestStatusAr = arabicmedicalInsuranceRequestStatus.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
+                MedicalInsuranceRequestStatusAr = medicalInsuranceRequestStatuses.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
                                                     .Select(p => p.Arabic_Name).FirstOrDefault()
-                                        , MedicalInsuranceRequestStatusEn = arabicmedicalInsuranceRequestStatus.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
+                                        , MedicalInsuranceRequestStatusEn = medicalInsuranceRequestStatuses.Where(p => p.MedicalInsuranceRequestStatusCode == masterRequest.MedicalInsuranceRequest.MedicalInsuranceRequestStatusCode)
                                                     .Select(p => p.Name).FirstOrDefault()
                                         , EmployeeName = EmployeeInfo.English_Name
                                         , EmployeeNameAr = EmployeeInfo.Arabic_Name

@@ -56,17 +56,17 @@ namespace BLL.Workflow.AppServices
                     break;
             }
             #region Get recepiton user 
-            string EmployeeNameAr;
-            string EmployeeName;
+            string receiverUserNameAr;
+            string receiverUserNameEn;
             // The recipient names come from the mailing list, not from the request owner. The out
             // order is Arabic first, English second.
-            GetReceiverUser(firebaseNotifDto.MailingList, out EmployeeNameAr, out EmployeeName);
+            GetReceiverUser(firebaseNotifDto.MailingList, out receiverUserNameAr, out receiverUserNameEn);
 
             #endregion
 
             // A template is identified by the pair of notification code and request type. The same
             // notification code can therefore hold different texts for different request types.
-            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
+            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, masterRequest.RequestTypeCode);
 
             MobileNotificationTemplateDto mobileNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(template);
             #region get request signature Link
@@ -96,8 +96,8 @@ namespace BLL.Workflow.AppServices
                 PositionNameAr = employeeinfo.PositionNameAr,
                 SignatoryName = firebaseNotifDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotifDto.CurrentEmployeeDto.English_Name,
                 SignatoryNameAr = firebaseNotifDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotifDto.CurrentEmployeeDto.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr,
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr,
                 SignatureLink = signatureLink
 
             };
@@ -140,11 +140,11 @@ namespace BLL.Workflow.AppServices
                     break;
             }
             #region Get recepiton user 
-            string EmployeeNameAr;
-            string EmployeeName; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out EmployeeNameAr, out EmployeeName);
+            string receiverUserNameAr;
+            string receiverUserNameEn; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out receiverUserNameAr, out receiverUserNameEn);
 
             #endregion
-            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
+            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, masterRequest.RequestTypeCode);
             MobileNotificationTemplateDto mobileNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(template);
             #region get request signature Link
             string signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
@@ -167,8 +167,8 @@ namespace BLL.Workflow.AppServices
                 PositionNameAr = employeeinfo.PositionNameAr,
                 SignatoryName = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.English_Name,
                 SignatoryNameAr = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr,
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr,
                 SignatureLink = signatureLink
 
             };
@@ -220,13 +220,13 @@ namespace BLL.Workflow.AppServices
                     break;
             }
             #region Get recepiton user 
-            string EmployeeNameAr;
-            string EmployeeName; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out EmployeeNameAr, out EmployeeName);
+            string receiverUserNameAr;
+            string receiverUserNameEn; GetReceiverUser(firebaseNotificationCommenDto.MailingList, out receiverUserNameAr, out receiverUserNameEn);
 
             #endregion
             // The template is chosen by the notification code and the request type code of the
             // reloaded request.
-            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, (int)masterRequest.RequestTypeCode);
+            var template = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest((int)notificationTemplateCode, masterRequest.RequestTypeCode);
 
             MobileNotificationTemplateDto firebaseNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(template);
 
@@ -255,8 +255,8 @@ namespace BLL.Workflow.AppServices
                 SignatureLink = signatureLink,
                 SignatoryName = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.English_Name,
                 SignatoryNameAr = firebaseNotificationCommenDto.CurrentEmployeeDto == null ? string.Empty : firebaseNotificationCommenDto.CurrentEmployeeDto.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr
             };
 
             // The English and Arabic bodies are rendered separately from the same model. Title
@@ -449,13 +449,13 @@ namespace BLL.Workflow.AppServices
             else
             {
                 // The lookup is by template code and employee level. A missing level is sent as 0.
-                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, (byte?)employeeinfo.LevelCode.GetValueOrDefault(), null);
+                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, employeeinfo.LevelCode.GetValueOrDefault(), null);
 
             }
 
 
             var emailTemplateDto = _mapper.Map<EmailTemplateDto>(emailtemplate);
-            GetReceiverUser(lstMailAddresses, out string EmployeeNameAr, out string EmployeeName);
+            GetReceiverUser(lstMailAddresses, out string receiverUserNameAr, out string receiverUserNameEn);
             #region get request signature Link
             string signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             #endregion
@@ -480,8 +480,8 @@ namespace BLL.Workflow.AppServices
                 SignatureLink = signatureLink,
                 SignatoryName = signatoryEmployee == null ? string.Empty : signatoryEmployee.English_Name,
                 SignatoryNameAr = signatoryEmployee == null ? string.Empty : signatoryEmployee.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr
             };
 
             emailTemplateDto.Body = emailTemplateDto.Body.RazorParse(requestDto);
@@ -531,8 +531,6 @@ namespace BLL.Workflow.AppServices
             // passed.
             if (signatoryEmployee == null)
             {
-                signatoryEmployee = new EmployeeDto();
-
                 signatoryEmployee = managerEmp;
             }
 
@@ -566,12 +564,12 @@ namespace BLL.Workflow.AppServices
             {
                 // The template is chosen by code plus the request owner's level. A null level
                 // becomes 0.
-                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, (byte?)employeeinfo.LevelCode.GetValueOrDefault(), null);
+                emailtemplate = _unitOfWork.WfCommenRepo.GetEmailTemplate((int)emailTemplateCode, employeeinfo.LevelCode.GetValueOrDefault(), null);
 
             }
 
             var emailTemplateDto = _mapper.Map<EmailTemplateDto>(emailtemplate);
-            GetReceiverUser(lstMailAddresses, out string EmployeeNameAr, out string EmployeeName);
+            GetReceiverUser(lstMailAddresses, out string receiverUserNameAr, out string receiverUserNameEn);
             #region get request signature Link
             string signatureLink = GetSignatureLink(masterRequest.RequestTypeCodeNavigation, masterRequest.MasterRequestCode.GetValueOrDefault());
             #endregion
@@ -591,8 +589,8 @@ namespace BLL.Workflow.AppServices
                 PositionNameAr = employeeinfo.PositionNameAr,
                 SignatoryName = signatoryEmployee == null ? string.Empty : signatoryEmployee.English_Name,
                 SignatoryNameAr = signatoryEmployee == null ? string.Empty : signatoryEmployee.Arabic_Name,
-                ReceiverUserNameEn = EmployeeName,
-                ReceiverUserNameAr = EmployeeNameAr,
+                ReceiverUserNameEn = receiverUserNameEn,
+                ReceiverUserNameAr = receiverUserNameAr,
                 SignatureLink = signatureLink
             };
 
