@@ -32,8 +32,7 @@ namespace DALTATO.Firebase
 
                 foreach (FirebaseNotificationModel notification in notificationLst)
                 {
-                    NotificationDataModel fcmDataLst = new NotificationDataModel();
-                    fcmDataLst = GetNotificationData(notification);
+                    NotificationDataModel fcmDataLst = GetNotificationData(notification);
 
                     var client = new RestClient(SendUrl);
                     var request = new RestRequest(Method.POST);
