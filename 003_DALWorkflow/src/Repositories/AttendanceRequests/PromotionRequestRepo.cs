@@ -43,7 +43,7 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
                 .WhereIf(search.ToCreationDate.HasValue, p => p.CreationDate.Date <= search.ToCreationDate)
                 .WhereIf(search.FromRequestDate.HasValue, p => p.EffectDate >= search.FromRequestDate)
                 .WhereIf(search.ToRequestDate.HasValue, p => p.EffectDate <= search.ToRequestDate)
-                .WhereIf(search.SrchMainType.HasValue, p => (int)p.MainType == search.SrchMainType)
+                .WhereIf(search.SrchMainType.HasValue, p => p.MainType == search.SrchMainType)
                 .WhereIf(search.SrchEmployeeId.HasValue, p => p.EmployeeCode == search.SrchEmployeeId)
                 .Where(p => secUserEmployees.Contains(p.EmployeeCode) || secUser.Contains(p.EmployeeCode))
                 .WhereIf(!string.IsNullOrEmpty(search.SrchSection), p => p.EmployeesCodeNavgation.SectionCode == search.SrchSection)

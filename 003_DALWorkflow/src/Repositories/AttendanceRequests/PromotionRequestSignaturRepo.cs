@@ -222,7 +222,7 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
                 .Include(p => p.SecurityUserCodeNavgation)
                 .Where(p => p.Turn == 0 || p.Turn == 1)
                 .Where(p => p.UserCode == searchModel.SrchUserId)
-                .WhereIf(searchModel.SrchMainType.HasValue, p => (int)p.PromotionRequestCodeNavigation.MainType == searchModel.SrchMainType)
+                .WhereIf(searchModel.SrchMainType.HasValue, p => p.PromotionRequestCodeNavigation.MainType == searchModel.SrchMainType)
                 .WhereIf(searchModel.FromCreationDate.HasValue, p => p.PromotionRequestCodeNavigation.CreationDate.Date >= searchModel.FromCreationDate)
                 .WhereIf(searchModel.ToCreationDate.HasValue, p => p.PromotionRequestCodeNavigation.CreationDate.Date <= searchModel.ToCreationDate)
                 .WhereIf(searchModel.FromRequestDate.HasValue, p => p.PromotionRequestCodeNavigation.EffectDate >= searchModel.FromRequestDate)

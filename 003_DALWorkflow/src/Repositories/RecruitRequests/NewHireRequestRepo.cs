@@ -69,7 +69,7 @@ namespace DAL.Workflow.Repositories.RecruitRequests
                 .WhereIf(search.ToCreationDate.HasValue, p => p.CreationDate.Date <= search.ToCreationDate)
                 .WhereIf(search.FromRequestDate.HasValue, p => p.CreationDate.Date >= search.FromRequestDate)
                 .WhereIf(search.ToRequestDate.HasValue, p => p.CreationDate.Date <= search.ToRequestDate)
-                .WhereIf(search.SrchMainType.HasValue, p => (int)p.MainType == search.SrchMainType)
+                .WhereIf(search.SrchMainType.HasValue, p => p.MainType == search.SrchMainType)
                 .Where(p => (search.DeptPending && p.DepartmentApproval == 0) || (search.DeptAccepted && p.DepartmentApproval == 1) || (search.DeptRefused && p.DepartmentApproval == 2))
                 .OrderByDescending(p => p.CreationDate)
                 .ToPagingResult(search.PagingRequest);
