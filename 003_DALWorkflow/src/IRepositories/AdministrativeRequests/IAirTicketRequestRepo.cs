@@ -16,10 +16,9 @@ namespace DAL.Workflow.IRepositories.AdministrativeRequests
         WF_AirTicketRequest GetDetails(int id);
         WF_AirTicketRequest GetWithOutSigById(int id);
         /// <summary>
-        /// Marks the base request as canceled; the parameter is named for resignation requests, but
-        /// it receives a request code.
+        /// Marks the base request as canceled.
         /// </summary>
-        void SetBaseRequestCanceled(int resignationRequestCode);
+        void SetBaseRequestCanceled(int airTicketRequestCode);
         void Add(WF_AirTicketRequest entity);
         void Edit(WF_AirTicketRequest entity);
 

@@ -16,9 +16,9 @@ namespace DAL.Workflow.IRepositories.AdministrativeRequests
         OverTimeRequest GetDetails(long id);
         OverTimeRequest GetWithOutSigById(long id);
         /// <summary>
-        /// The parameter is named for permission requests, but it receives the overtime request id.
+        /// The parameter receives the overtime request id.
         /// </summary>
-        void SetBaseRequestCanceled(long permissionRequestId);
+        void SetBaseRequestCanceled(long overTimeRequestId);
         void Add(OverTimeRequest entity);
         void Edit(OverTimeRequest entity);
         void Remove(OverTimeRequest entity);

@@ -25,10 +25,10 @@ namespace DAL.Workflow.IRepositories.AttendanceRequests
         long GetSignatureIdForNotificationFirstSign(long RequestId);
         List<CompensationRequestFinalDayRestSignature> GetAll(long id);
         /// <summary>
-        /// Parameter names say overtime, but the values are compensation request ids.
+        /// The values are compensation request ids.
         /// </summary>
-        bool CheckHaveAnySignatureDone(long overTimeRequestId);
-        long GetSignatureCodeDone(long overTimeRequestId);
+        bool CheckHaveAnySignatureDone(long compensationRequestForADayOfRestId);
+        long GetSignatureCodeDone(long compensationRequestForADayOfRestId);
         /// <summary>
         /// Writes the cost centre onto the compensation request itself, not onto a signature.
         /// </summary>

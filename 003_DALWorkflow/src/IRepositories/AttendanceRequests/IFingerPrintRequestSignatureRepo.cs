@@ -24,9 +24,9 @@ namespace DAL.Workflow.IRepositories.AttendanceRequests
         PagingResult<FingerPrintRequestSignature> GetFingerPrintRequestSignatureByUser(RequestSearchModel searchModel);
         List<FingerPrintRequestSignature> GetFingerPrintRequestSignature(long id);
         /// <summary>
-        /// The lookup key is a fingerprint signature code, whatever the parameter name says.
+        /// The lookup key is a fingerprint signature code.
         /// </summary>
-        FingerPrintRequestSignature GetSignatureById(long permissionRequestSignatureCode);
+        FingerPrintRequestSignature GetSignatureById(long signatureCode);
         long GetSignatureIdForNotificationFirstSign(long  fingerPrintRequestId);
         int GetCountByUser(int userId);
         List<FingerPrintRequestSignature> GetAll(long id);

@@ -24,9 +24,9 @@ namespace DAL.Workflow.IRepositories.AttendanceRequests
         PagingResult<PromotionRequestSignature> GetPromotionRequestSignatureByUser(RequestSearchModel searchModel);
         List<PromotionRequestSignature> GetPromotionRequestSignature(long id);
         /// <summary>
-        /// The lookup key is a promotion signature code, whatever the parameter name says.
+        /// The lookup key is a promotion signature code.
         /// </summary>
-        PromotionRequestSignature GetSignatureById(long permissionRequestSignatureCode);
+        PromotionRequestSignature GetSignatureById(long signatureCode);
         long GetSignatureIdForNotificationFirstSign(long RequestId);
         int GetCountByUser(int userId);
         List<PromotionRequestSignature> GetAll(long id);

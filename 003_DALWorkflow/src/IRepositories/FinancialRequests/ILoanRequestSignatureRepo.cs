@@ -27,7 +27,7 @@ namespace DAL.Workflow.IRepositories.FinancialRequests
         /// </summary>
         PagingResult<LoanRequestSignature> GetLoanRequestSignaturesByUser(RequestSearchModel searchModel);
         List<LoanRequestSignature> GetLoanRequestsSignatures(long id);
-        LoanRequestSignature GetSignatureById(long permissionRequestSignatureCode);
+        LoanRequestSignature GetSignatureById(long loanRequestSignatureId);
         int GetCountByUser(int userId);
         /// <summary>
         /// Returns the signature id used to send the notification for the first signature.

@@ -20,7 +20,7 @@ namespace DAL.Workflow.IRepositories.RecruitRequests
         /// <summary>
         /// Marks the base request as canceled instead of deleting it.
         /// </summary>
-        void SetBaseRequestCanceled(int resignationRequestCode);
+        void SetBaseRequestCanceled(int newHireRequestCode);
 
         void Add(WF_NewHireRequest entity);
         void Edit(WF_NewHireRequest entity);

@@ -26,7 +26,7 @@ namespace DAL.Workflow.IRepositories.RecruitRequests
         /// <summary>
         /// Looks up one signature step by its id.
         /// </summary>
-        WF_NewHireRequestSignature GetSignatureById(int airTicketRequestSignatureCode);
+        WF_NewHireRequestSignature GetSignatureById(int newHireRequestSignatureCode);
         int GetCountByUser(int userId);
         List<WF_NewHireRequestSignature> GetAll(int id);
     }

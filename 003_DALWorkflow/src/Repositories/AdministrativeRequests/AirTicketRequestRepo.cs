@@ -80,9 +80,9 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
         /// <summary>
         /// Marks only the Closed column as modified.
         /// </summary>
-        public void SetBaseRequestCanceled(int resignationRequestCode)
+        public void SetBaseRequestCanceled(int airTicketRequestCode)
         {
-            var request = _context.Set<WF_AirTicketRequest>().First(p => p.AirTicketRequestCode == resignationRequestCode);
+            var request = _context.Set<WF_AirTicketRequest>().First(p => p.AirTicketRequestCode == airTicketRequestCode);
             request.Closed = true;
             _context.Entry(request).Property(x => x.Closed).IsModified = true;
         }

@@ -81,10 +81,10 @@ namespace DAL.Workflow.Repositories.AdministrativeRequests
         /// Marks just the Closed column as modified, so saving writes no other field of the base
         /// request.
         /// </summary>
-        public void SetBaseRequestCanceled(long permissionRequestId)
+        public void SetBaseRequestCanceled(long overTimeRequestId)
         {
             var attach = _context.OverTimeRequests.Where(p =>
-              p.OverTimeRequestId == permissionRequestId).FirstOrDefault();
+              p.OverTimeRequestId == overTimeRequestId).FirstOrDefault();
             attach.Closed = true;
             _context.OverTimeRequests.Attach(attach);
             _context.Entry(attach).Property(x => x.Closed).IsModified = true;

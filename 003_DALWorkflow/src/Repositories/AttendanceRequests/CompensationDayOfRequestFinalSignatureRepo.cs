@@ -234,17 +234,17 @@ namespace DAL.Workflow.Repositories.AttendanceRequests
                 .ToList();
         }
 
-        public bool CheckHaveAnySignatureDone(long overTimeRequestId)
+        public bool CheckHaveAnySignatureDone(long compensationRequestForADayOfRestId)
         {
-            return _context.Set<CompensationRequestFinalDayRestSignature>().Any(p => p.CompensationRequestForADayOfRestId == overTimeRequestId && p.Approved == 1);
+            return _context.Set<CompensationRequestFinalDayRestSignature>().Any(p => p.CompensationRequestForADayOfRestId == compensationRequestForADayOfRestId && p.Approved == 1);
         }
 
         /// <summary>
         /// The id of the latest approved final signature of the request, or 0.
         /// </summary>
-        public long GetSignatureCodeDone(long overTimeRequestId)
+        public long GetSignatureCodeDone(long compensationRequestForADayOfRestId)
         {
-            return _context.Set<CompensationRequestFinalDayRestSignature>().Where(p => p.CompensationRequestForADayOfRestId == overTimeRequestId && p.Approved == 1)
+            return _context.Set<CompensationRequestFinalDayRestSignature>().Where(p => p.CompensationRequestForADayOfRestId == compensationRequestForADayOfRestId && p.Approved == 1)
                 .OrderByDescending(p => p.StepNumber).Select(p => p.CompensationRequestFinalDayRestSignatureId).FirstOrDefault();
         }
 

@@ -261,9 +261,9 @@ namespace DAL.Workflow.Repositories.FinancialRequests
                 .Where(p => p.LoanRequestId == id).OrderBy(p => p.StepNumber).ToList();
         }
 
-        public LoanRequestSignature GetSignatureById(long permissionRequestSignatureCode)
+        public LoanRequestSignature GetSignatureById(long loanRequestSignatureId)
         {
-            return Signatures.FirstOrDefault(p => p.LoanRequestSignatureId == permissionRequestSignatureCode);
+            return Signatures.FirstOrDefault(p => p.LoanRequestSignatureId == loanRequestSignatureId);
         }
 
         /// <summary>

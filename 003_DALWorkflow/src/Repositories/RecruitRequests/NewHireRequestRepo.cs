@@ -91,12 +91,12 @@ namespace DAL.Workflow.Repositories.RecruitRequests
         /// <summary>
         /// إلغاء طلب
         /// </summary>
-        /// <param name="resignationRequestCode">رمز الطلب</param>
-        public void SetBaseRequestCanceled(int resignationRequestCode)
+        /// <param name="newHireRequestCode">رمز الطلب</param>
+        public void SetBaseRequestCanceled(int newHireRequestCode)
         {
             // FirstOrDefault returns null for an unknown code, and the next line then throws
             // NullReferenceException.
-            var baseReq = _context.WfNewHireRequests.Where(p => p.NewHireRequestCode == resignationRequestCode).FirstOrDefault();
+            var baseReq = _context.WfNewHireRequests.Where(p => p.NewHireRequestCode == newHireRequestCode).FirstOrDefault();
             baseReq.Closed = true;
             // The entity is already tracked from the query above; marking only Closed as modified
             // limits the update to that single column.
