@@ -284,14 +284,12 @@ namespace DAL.Workflow.Repositories.BasicData
             // GetTimeMorning, and the rest up to timeTo is added on.
             Nullable<TimeSpan> checkTime = this.GetTimeMorning(timeFrom, TimeMorning, out OverTimeAfternoon);
             Nullable<TimeSpan> TotalTime = timeTo - TimeMorning;
-            double lb = 0.0;
-            double lb2 = 0.0;
             // Minutes are rounded before weighting, so the blend uses whole minutes.
-            lb = Math.Round(OverTimeAfternoon.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
+            double lb = Math.Round(OverTimeAfternoon.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
             // Minutes past the band 10 end are paid at the band 8 factor, together with the
             // morning part.
             double totalOverTime_Open8 = Math.Round(checkTime.Value.TotalMinutes + TotalTime.Value.TotalMinutes);
-            lb2 = totalOverTime_Open8 * OvertimeTypeOpenMorning.Factor;
+            double lb2 = totalOverTime_Open8 * OvertimeTypeOpenMorning.Factor;
             var totalOvertime = OverTimeAfternoon.Value + checkTime.Value + TotalTime.Value;
             var cal = (lb + lb2) / Math.Round(totalOvertime.TotalMinutes);
 
@@ -316,10 +314,8 @@ namespace DAL.Workflow.Repositories.BasicData
             // to timeTo. The time before that is paid at the band 9 factor.
             Nullable<TimeSpan> checkTime = this.GetTimeMorning(TimeMorning, timeTo, out OverTimeAfternoon);
             Nullable<TimeSpan> TotalTime = TimeMorning - timeFrom;
-            double lb = 0.0;
-            double lb2 = 0.0;
-            lb = Math.Round(OverTimeAfternoon.Value.TotalMinutes + TotalTime.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
-            lb2 = Math.Round(checkTime.Value.TotalMinutes) * OvertimeTypeOpenMorning.Factor;
+            double lb = Math.Round(OverTimeAfternoon.Value.TotalMinutes + TotalTime.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
+            double lb2 = Math.Round(checkTime.Value.TotalMinutes) * OvertimeTypeOpenMorning.Factor;
             var totalOvertime = OverTimeAfternoon.Value + checkTime.Value + TotalTime.Value;
             var cal = (lb + lb2) / Math.Round(totalOvertime.TotalMinutes);
             OvertimeTypesMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
