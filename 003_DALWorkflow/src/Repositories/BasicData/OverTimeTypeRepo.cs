@@ -78,37 +78,37 @@ namespace DAL.Workflow.Repositories.BasicData
         public TimeSpan? GetTimeMorning(TimeSpan? timeFrom, TimeSpan? timeTo, out TimeSpan? timeEvening)
         {
 
-            var check_flag1 = false;
-          OvertimeType OverLowSs;
-            var TimeHH = new TimeSpan(0, 1, 0);
-            var check_flag2 = false;
-            var check_flag3 = false;
-            TimeSpan? TimeLay = null;
-            TimeSpan? TimePm = null;
+            var inMorningBand = false;
+          OvertimeType morningBand;
+            var oneMinute = new TimeSpan(0, 1, 0);
+            var inEveningBand = false;
+            var inLateEveningBand = false;
+            TimeSpan? morningTime = null;
+            TimeSpan? lateEveningTime = null;
             timeEvening = null;
-            var FactOvertime = 0.0;
-            var OverLawqq = 0.0;
-            var OverLawPM = 0.0;
+            var lateEveningPay = 0.0;
+            var morningPay = 0.0;
+            var eveningPay = 0.0;
             var overTimeType8 = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 8);
             
             // A range starting in band 8 counts from timeFrom to the band's end. Else one ending
             // in band 8 counts from the band's start to timeTo.
             if (overTimeType8 != null && overTimeType8.FromTime <= timeFrom && overTimeType8.ToTime >= timeFrom)
             {
-                OverLowSs = overTimeType8;
-                check_flag1 = true;
-                TimeLay = new TimeSpan?(OverLowSs.ToTime.Value - timeFrom.Value);
-                OverLawqq = TimeLay.Value.TotalMinutes * OverLowSs.Factor;
+                morningBand = overTimeType8;
+                inMorningBand = true;
+                morningTime = new TimeSpan?(morningBand.ToTime.Value - timeFrom.Value);
+                morningPay = morningTime.Value.TotalMinutes * morningBand.Factor;
                 // Moves the start one minute past the morning band's end. The evening checks below
                 // then see only the remaining part of the range.
-                timeFrom = OverLowSs.ToTime.Value + TimeHH;
+                timeFrom = morningBand.ToTime.Value + oneMinute;
             }
             else if (overTimeType8 != null && overTimeType8.FromTime <= timeTo && overTimeType8.ToTime >= timeTo)
             {
-                OverLowSs = overTimeType8;
-                check_flag1 = true;
-                TimeLay = new TimeSpan?(timeTo.Value - OverLowSs.FromTime.Value);
-                OverLawqq = TimeLay.Value.TotalMinutes * OverLowSs.Factor;
+                morningBand = overTimeType8;
+                inMorningBand = true;
+                morningTime = new TimeSpan?(timeTo.Value - morningBand.FromTime.Value);
+                morningPay = morningTime.Value.TotalMinutes * morningBand.Factor;
             }
 
             var overTimeType9 = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 9);
@@ -116,18 +116,18 @@ namespace DAL.Workflow.Repositories.BasicData
 
             if (overTimeType9 != null && overTimeType9.FromTime <= timeTo && overTimeType9.ToTime >= timeTo)
             {
-                check_flag2 = true;
+                inEveningBand = true;
                 // The added minute counts the end minute itself. The matching morning branch does
                 // not add one.
-                timeEvening = timeTo.Value.Add(TimeHH) - overTimeType9.FromTime;
-                OverLawPM = timeEvening.Value.TotalMinutes * overTimeType9.Factor;
+                timeEvening = timeTo.Value.Add(oneMinute) - overTimeType9.FromTime;
+                eveningPay = timeEvening.Value.TotalMinutes * overTimeType9.Factor;
             
             }
             else if (overTimeType9 != null && overTimeType9.FromTime <= timeFrom && overTimeType9.ToTime >= timeFrom)
             {
-                check_flag2 = true;
-                timeEvening = overTimeType9.ToTime.Value.Add(TimeHH) - timeFrom;
-                OverLawPM = timeEvening.Value.TotalMinutes * overTimeType9.Factor;
+                inEveningBand = true;
+                timeEvening = overTimeType9.ToTime.Value.Add(oneMinute) - timeFrom;
+                eveningPay = timeEvening.Value.TotalMinutes * overTimeType9.Factor;
                 // Here timeFrom moves to the start of band 10 without checking overTimeType10 for
                 // null. Band 10 then measures from its own start.
                 timeFrom = overTimeType10.FromTime;
@@ -135,56 +135,56 @@ namespace DAL.Workflow.Repositories.BasicData
             
             if (overTimeType10 != null && overTimeType10.FromTime <= timeTo && overTimeType10.ToTime >= timeTo)
             {
-                check_flag3 = true;
-                TimePm = timeTo - overTimeType10.FromTime;
-                FactOvertime = TimePm.Value.TotalMinutes * overTimeType10.Factor;
+                inLateEveningBand = true;
+                lateEveningTime = timeTo - overTimeType10.FromTime;
+                lateEveningPay = lateEveningTime.Value.TotalMinutes * overTimeType10.Factor;
             
             }
             else if (overTimeType10 != null && overTimeType10.FromTime <= timeFrom && overTimeType10.ToTime >= timeFrom)
             {
-                check_flag3 = true;
-                TimePm = overTimeType10.ToTime - timeFrom;
-                FactOvertime = TimePm.Value.TotalMinutes * overTimeType10.Factor;
+                inLateEveningBand = true;
+                lateEveningTime = overTimeType10.ToTime - timeFrom;
+                lateEveningPay = lateEveningTime.Value.TotalMinutes * overTimeType10.Factor;
             }
 
             // The band 10 minutes are folded into timeEvening, so the caller's out value covers
             // both evening bands.
-            if (TimePm.HasValue)
+            if (lateEveningTime.HasValue)
             {
                 if (!timeEvening.HasValue)
                 {
-                    timeEvening = TimePm;
+                    timeEvening = lateEveningTime;
                 }
                 else
                 {
-                    timeEvening = timeEvening + TimePm;
+                    timeEvening = timeEvening + lateEveningTime;
                 }
             }
 
             // A blend is made only when the range touches the morning band and at least one
             // evening band. Otherwise code 11 is left as it is.
-            if (check_flag1 && (check_flag2 || check_flag3))
+            if (inMorningBand && (inEveningBand || inLateEveningBand))
             {
 
-                var Total = FactOvertime + OverLawPM + OverLawqq;
-                TimeSpan? TotalTime = timeEvening + TimeLay;
+                var totalPay = lateEveningPay + eveningPay + morningPay;
+                TimeSpan? TotalTime = timeEvening + morningTime;
                 // Blended factor is a minute-weighted average of each band's factor. Example: 60
                 // min at 1.5 plus 30 min at 2.0 gives (90 + 60) / 90 = 1.67.
-                var cal = Total / TotalTime.Value.TotalMinutes;
+                var blendedFactor = totalPay / TotalTime.Value.TotalMinutes;
                
-              var overrr = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
-                if (overrr != null)
+              var blendedType = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
+                if (blendedType != null)
                 {
                     // This sets Factor on the tracked code 11 entity, so a later SaveChanges on
                     // this context would store the blended value.
-                    overrr.Factor = cal;
+                    blendedType.Factor = blendedFactor;
                 }
            
             }
 
             // Returns the minutes inside the morning band, or null when the range does not touch
             // band 8.
-            return TimeLay;
+            return morningTime;
         }
 
         /// <summary>
@@ -274,56 +274,56 @@ namespace DAL.Workflow.Repositories.BasicData
 
         public OvertimeType GetOvertimeTypeOpenLawMorning(Nullable<TimeSpan> timeFrom, Nullable<TimeSpan> timeTo)
         {
-            OvertimeType OvertimeTypesMorning;
+            OvertimeType blendedType;
             var OvertimeTypeOpenMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 8);
             var OvertimeTypeOpenAfternoon = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 9);
             // A missing code 10 row throws here. It is read before any null check.
-            var TimeMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 10).ToTime;
+            var lateEveningEnd = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 10).ToTime;
             Nullable<TimeSpan> OverTimeAfternoon;
             // The range is split at the end of band 10. The part up to it goes through
             // GetTimeMorning, and the rest up to timeTo is added on.
-            Nullable<TimeSpan> checkTime = this.GetTimeMorning(timeFrom, TimeMorning, out OverTimeAfternoon);
-            Nullable<TimeSpan> TotalTime = timeTo - TimeMorning;
+            Nullable<TimeSpan> morningTime = this.GetTimeMorning(timeFrom, lateEveningEnd, out OverTimeAfternoon);
+            Nullable<TimeSpan> TotalTime = timeTo - lateEveningEnd;
             // Minutes are rounded before weighting, so the blend uses whole minutes.
-            double lb = Math.Round(OverTimeAfternoon.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
+            double eveningPay = Math.Round(OverTimeAfternoon.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
             // Minutes past the band 10 end are paid at the band 8 factor, together with the
             // morning part.
-            double totalOverTime_Open8 = Math.Round(checkTime.Value.TotalMinutes + TotalTime.Value.TotalMinutes);
-            double lb2 = totalOverTime_Open8 * OvertimeTypeOpenMorning.Factor;
-            var totalOvertime = OverTimeAfternoon.Value + checkTime.Value + TotalTime.Value;
-            var cal = (lb + lb2) / Math.Round(totalOvertime.TotalMinutes);
+            double totalOverTime_Open8 = Math.Round(morningTime.Value.TotalMinutes + TotalTime.Value.TotalMinutes);
+            double morningPay = totalOverTime_Open8 * OvertimeTypeOpenMorning.Factor;
+            var totalOvertime = OverTimeAfternoon.Value + morningTime.Value + TotalTime.Value;
+            var blendedFactor = (eveningPay + morningPay) / Math.Round(totalOvertime.TotalMinutes);
 
-            OvertimeTypesMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
-            if (OvertimeTypesMorning != null)
+            blendedType = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
+            if (blendedType != null)
             {
                 // The code 11 entity is returned with its Factor overwritten by the blend, in the
                 // same tracked object.
-                OvertimeTypesMorning.Factor = cal;
+                blendedType.Factor = blendedFactor;
             }
-            return OvertimeTypesMorning;
+            return blendedType;
         }
 
         public OvertimeType GetOvertimeTypeOpenLawEvening(TimeSpan? timeFrom, TimeSpan? timeTo)
         {
-            OvertimeType OvertimeTypesMorning;
+            OvertimeType blendedType;
             var OvertimeTypeOpenMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 8);
             var OvertimeTypeOpenAfternoon = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 9);
-            var TimeMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 10).ToTime;
+            var lateEveningEnd = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 10).ToTime;
             Nullable<TimeSpan> OverTimeAfternoon;
             // Here the split runs the other way: GetTimeMorning gets the part from band 10's end
             // to timeTo. The time before that is paid at the band 9 factor.
-            Nullable<TimeSpan> checkTime = this.GetTimeMorning(TimeMorning, timeTo, out OverTimeAfternoon);
-            Nullable<TimeSpan> TotalTime = TimeMorning - timeFrom;
-            double lb = Math.Round(OverTimeAfternoon.Value.TotalMinutes + TotalTime.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
-            double lb2 = Math.Round(checkTime.Value.TotalMinutes) * OvertimeTypeOpenMorning.Factor;
-            var totalOvertime = OverTimeAfternoon.Value + checkTime.Value + TotalTime.Value;
-            var cal = (lb + lb2) / Math.Round(totalOvertime.TotalMinutes);
-            OvertimeTypesMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
-            if (OvertimeTypesMorning != null)
+            Nullable<TimeSpan> morningTime = this.GetTimeMorning(lateEveningEnd, timeTo, out OverTimeAfternoon);
+            Nullable<TimeSpan> TotalTime = lateEveningEnd - timeFrom;
+            double eveningPay = Math.Round(OverTimeAfternoon.Value.TotalMinutes + TotalTime.Value.TotalMinutes) * OvertimeTypeOpenAfternoon.Factor;
+            double morningPay = Math.Round(morningTime.Value.TotalMinutes) * OvertimeTypeOpenMorning.Factor;
+            var totalOvertime = OverTimeAfternoon.Value + morningTime.Value + TotalTime.Value;
+            var blendedFactor = (eveningPay + morningPay) / Math.Round(totalOvertime.TotalMinutes);
+            blendedType = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
+            if (blendedType != null)
             {
-                OvertimeTypesMorning.Factor = cal;
+                blendedType.Factor = blendedFactor;
             }
-            return OvertimeTypesMorning;
+            return blendedType;
         }
 
         /// <summary>
@@ -334,67 +334,67 @@ namespace DAL.Workflow.Repositories.BasicData
         /// <returns></returns>
         public OvertimeType GetOvertimeTypeOpenLaw(Nullable<TimeSpan> timeFrom, Nullable<TimeSpan> timeTo)
         {
-            bool b = false;
-            bool o = false;
-            bool check_flag = false;
-           TimeSpan? OvertimeTimeSong = null;
-            TimeSpan? TimeLay = null;
-            double lb = 0.0;
-            double lb2 = 0.0;
+            bool inMorningBand = false;
+            bool inEveningBand = false;
+            bool inLateEveningBand = false;
+           TimeSpan? eveningTime = null;
+            TimeSpan? morningTime = null;
+            double morningPay = 0.0;
+            double eveningPay = 0.0;
             OvertimeType result;
             
             OvertimeType OvertimeTypesMorning = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 8);
             if (OvertimeTypesMorning != null && OvertimeTypesMorning.FromTime <= timeFrom && OvertimeTypesMorning.ToTime >= timeFrom)
             {
-                b = true;
-                TimeLay = OvertimeTypesMorning.ToTime - timeFrom;
-                lb = TimeLay.Value.TotalMinutes * OvertimeTypesMorning.Factor;
+                inMorningBand = true;
+                morningTime = OvertimeTypesMorning.ToTime - timeFrom;
+                morningPay = morningTime.Value.TotalMinutes * OvertimeTypesMorning.Factor;
             }
             else if (OvertimeTypesMorning != null && OvertimeTypesMorning.FromTime <= timeTo && OvertimeTypesMorning.ToTime >= timeTo)
             {
-                b = true;
-                TimeLay = timeTo - OvertimeTypesMorning.FromTime;
-                lb = TimeLay.Value.TotalMinutes * OvertimeTypesMorning.Factor;
+                inMorningBand = true;
+                morningTime = timeTo - OvertimeTypesMorning.FromTime;
+                morningPay = morningTime.Value.TotalMinutes * OvertimeTypesMorning.Factor;
             }
             OvertimeType OvertimeTypes = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 9);
             if (OvertimeTypes != null && OvertimeTypes.FromTime <= timeTo && OvertimeTypes.ToTime >= timeTo)
             {
-                o = true;
-                TimeSpan TimeHH = new TimeSpan(0, 1, 0);
-                OvertimeTimeSong = new TimeSpan?(timeTo.Value.Add(TimeHH) - OvertimeTypes.FromTime.Value);
-                lb2 = OvertimeTimeSong.Value.TotalMinutes * OvertimeTypes.Factor;
+                inEveningBand = true;
+                TimeSpan oneMinute = new TimeSpan(0, 1, 0);
+                eveningTime = new TimeSpan?(timeTo.Value.Add(oneMinute) - OvertimeTypes.FromTime.Value);
+                eveningPay = eveningTime.Value.TotalMinutes * OvertimeTypes.Factor;
             }
             else if (OvertimeTypes != null && OvertimeTypes.FromTime <= timeFrom && OvertimeTypes.ToTime >= timeFrom)
             {
-                o = true;
-                OvertimeTimeSong = new TimeSpan?(OvertimeTypes.ToTime.Value - timeFrom.Value);
-                lb2 = OvertimeTimeSong.Value.TotalMinutes * OvertimeTypes.Factor;
+                inEveningBand = true;
+                eveningTime = new TimeSpan?(OvertimeTypes.ToTime.Value - timeFrom.Value);
+                eveningPay = eveningTime.Value.TotalMinutes * OvertimeTypes.Factor;
             }
             OvertimeType OvertimeTypesN = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 10);
             if (OvertimeTypesN != null && OvertimeTypesN.FromTime <= timeTo && OvertimeTypesN.ToTime >= timeTo)
             {
-                check_flag = true;
+                inLateEveningBand = true;
                 // For band 10 this overwrites the band 9 minutes and pay. So when both evening
                 // bands match, only band 10 enters the blend.
-                OvertimeTimeSong = timeTo - OvertimeTypesN.FromTime;
-                lb2 = OvertimeTimeSong.Value.TotalMinutes * OvertimeTypesN.Factor;
+                eveningTime = timeTo - OvertimeTypesN.FromTime;
+                eveningPay = eveningTime.Value.TotalMinutes * OvertimeTypesN.Factor;
             }
             else if (OvertimeTypesN != null && OvertimeTypesN.FromTime <= timeFrom && OvertimeTypesN.ToTime >= timeFrom)
             {
-                check_flag = true;
-                OvertimeTimeSong = OvertimeTypesN.ToTime - timeFrom;
-                lb2 = OvertimeTimeSong.Value.TotalMinutes * OvertimeTypesN.Factor;
+                inLateEveningBand = true;
+                eveningTime = OvertimeTypesN.ToTime - timeFrom;
+                eveningPay = eveningTime.Value.TotalMinutes * OvertimeTypesN.Factor;
             }
-            if (b && (o || check_flag))
+            if (inMorningBand && (inEveningBand || inLateEveningBand))
             {
-                Nullable<TimeSpan> TotalTime = OvertimeTimeSong + TimeLay;
-                double targetcol = lb2 + lb;
+                Nullable<TimeSpan> TotalTime = eveningTime + morningTime;
+                double totalPay = eveningPay + morningPay;
                 // Example: 30 morning minutes at 1.5 (45) plus 60 evening minutes at 2.0 (120)
                 // gives 165 / 90 = 1.83.
-                double totalOvertime = targetcol / TotalTime.Value.TotalMinutes;
+                double blendedFactor = totalPay / TotalTime.Value.TotalMinutes;
                 result = _context.OvertimeTypes.FirstOrDefault(p => p.OvertimeTypeCode == 11);
                 if (result != null)
-                    result.Factor = totalOvertime;
+                    result.Factor = blendedFactor;
             }
             else
             {
