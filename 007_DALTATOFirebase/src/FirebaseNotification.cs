@@ -32,7 +32,7 @@ namespace DALTATO.Firebase
 
                 foreach (FirebaseNotificationModel notification in notificationLst)
                 {
-                    NotificationDataModel fcmDataLst = GetNotificationData(notification);
+                    NotificationDataModel fcmData = GetNotificationData(notification);
 
                     var client = new RestClient(SendUrl);
                     var request = new RestRequest(Method.POST);
@@ -40,7 +40,7 @@ namespace DALTATO.Firebase
                     request.AddHeader("content-type", "application/json");
                     request.AddHeader("Sender", "id=" + senderId);
 
-                    var serlizedRequest = JsonConvert.SerializeObject(fcmDataLst);
+                    var serlizedRequest = JsonConvert.SerializeObject(fcmData);
                     var content = new StringContent(serlizedRequest, Encoding.UTF8, "application/json");
 
                     // The body is already a JSON string, so the service receives it as given by
