@@ -181,7 +181,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
         }
         private void SendEMailForDisclaimer(ResignationRequestSignatureDto dto, List<EmployeeDto> disclaimerMailingList)
         {
-            // The arguments 0, 15 and "" are passed as they stand in every employee-type lookup in
+            // The arguments 0, the specified-user type and "" are passed as they stand in every employee-type lookup in
             // this class.
             var emptype = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserCode, "");
             var resignationRequest = _unitOfWork.ResignationRequestRepo.GetWithOutSigById(dto.ResignationRequestCode);

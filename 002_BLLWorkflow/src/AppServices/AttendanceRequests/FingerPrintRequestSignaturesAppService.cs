@@ -111,9 +111,9 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
             if (SendMailData.IsSendMail)
             {
                 // The employee type of the signing user resolves the signatory shown in the
-                // templates; 15 and the empty string are passed as they stand.
-                int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, dto.UserId, "");
-                var employee = GetEmployeeByUserType(employeeType, 15, dto.UserId);
+                // templates; the specified-user type and the empty string are passed as they stand.
+                int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, dto.UserId, "");
+                var employee = GetEmployeeByUserType(employeeType, (int)UserTypes.SpecificUser, dto.UserId);
                 SignatureMailDto signatureMailDto = new SignatureMailDto()
                 {
                     EmployeeId=requestDto.EmployeeId,
@@ -259,8 +259,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
         /// </summary>
         private MobileNotificationTemplateDto GetNotificationTemplateForRequest(FingerPrintRequestDto fingerPrintRequest, FirebaseNotificationCommenDto firebaseNotification)
         {
-            int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, 15, firebaseNotification.CurrentUserCode, "");
-            var employee = GetEmployeeByUserType(employeeType, 15, firebaseNotification.CurrentUserCode);
+            int? employeeType = _unitOfWork.EmployeeRepo.GetEmployeeType(0, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode, "");
+            var employee = GetEmployeeByUserType(employeeType, (int)UserTypes.SpecificUser, firebaseNotification.CurrentUserCode);
             EmployeeInfo employeeinfo = _unitOfWork.EmployeeRepo.GetEmployeeInfo(fingerPrintRequest.EmployeeId, ApplicationContext.AppConfiguration.CurrentLanguage);
             var mobileNotificationTemplate = _unitOfWork.WfCommenRepo.GetTemplateByNotificationTypeForRequest(firebaseNotification.NotificationTemplateCode, firebaseNotification.RequestType);
             var mobileNotificationTemplateDto = _mapper.Map<MobileNotificationTemplateDto>(mobileNotificationTemplate);
