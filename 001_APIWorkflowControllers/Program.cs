@@ -37,6 +37,8 @@ namespace API.Workflow
             builder.Services.AddValidatorsFromAssembly(typeof(WfMasterRequestDto).Assembly);
             builder.Services.AddSingleton<IIntegrationManagerForCore, IntegrationManagerForCore>();
             FirebaseNotification.SendUrl = builder.Configuration["Firebase:SendUrl"];
+            FirebaseNotification.ServerKey = builder.Configuration["Firebase:ServerKey"];
+            FirebaseNotification.SenderId = builder.Configuration["Firebase:SenderId"];
             EncryptionManager.Key = builder.Configuration["Encryption:Key"];
 
             var app = builder.Build();

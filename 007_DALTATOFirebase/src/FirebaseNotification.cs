@@ -18,6 +18,12 @@ namespace DALTATO.Firebase
         public static string SendUrl { get; set; }
 
         /// <summary>
+        /// The push service's server key and sender id, handed in by the program from its settings.
+        /// </summary>
+        public static string ServerKey { get; set; }
+        public static string SenderId { get; set; }
+
+        /// <summary>
         /// Sends each notification as its own POST, in list order, and returns one reply per entry
         /// at the same index. An empty list returns an empty list without any request; a failing
         /// request stops the loop and earlier replies are lost.
@@ -27,8 +33,8 @@ namespace DALTATO.Firebase
             List<NotificationResponseModel> responseLst = new List<NotificationResponseModel>();
             try
             {
-                string serverKey = "YOUR_SERVER_KEY";
-                string senderId = "YOUR_SENDER_ID";
+                string serverKey = ServerKey;
+                string senderId = SenderId;
 
                 foreach (FirebaseNotificationModel notification in notificationLst)
                 {

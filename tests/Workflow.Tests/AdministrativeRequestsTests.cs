@@ -602,6 +602,7 @@ namespace Workflow.Tests
             Lookup(16001, new DAL.Workflow.Entities.BasicData.AirTicketCondition { AirTicketConditionCode = 16001, Name = "One way", Arabic_Name = "One way" });
             Lookup(16001, new DAL.Workflow.Entities.BasicData.Airlines { AirlineCode = 16001, Name = "Air", Arabic_Name = "Air" });
             Lookup(16001, new AirTicketDue { AirTicketDueCode = 16001, EmployeeCode = employee, AirlineCode = 16001 });
+            Lookup(16001, new DAL.Workflow.Entities.AdministrativeRequests.AirlinesCompany { AirlinesCompanyCode = 16001, Name = "Air company", Arabic_Name = "Air company (ar)" });
             var dto = new AirTicketRequestDto { EmployeeCode = employee, TicketFromDate = DateTime.Today.AddDays(10), TicketToDate = DateTime.Today.AddDays(20), TrackCode = track, CreatedBy = employee, CreationDate = DateTime.Now, AirTicketConditionCode = 16001, GoingAirlineCode = 16001, AdultsCount = 1 };
             using (var scope = _factory.Services.CreateScope())
             {
@@ -623,6 +624,10 @@ namespace Workflow.Tests
                 Assert.Contains(Service<IAirTicketRequestSignaturesAppService>(scope).GetRequestSignaturesByUser(Inbox(manager)).Items, p => p.AirTicketRequestCode == code);
                 var roundTrip = new AirTicketOfferDto { AirTicketRequestCode = code, AirTicketConditionCode = 7, GoingFromDate = DateTime.Today.AddDays(10), GoingToDate = DateTime.Today.AddDays(11), BackFromDate = DateTime.Today.AddDays(10), BackToDate = DateTime.Today.AddDays(20), AirlinesCompanyCode = 16001, AdultPrice = 1 };
                 Assert.Equal(Models.Workflow.AdministrativeRequests.Resource.AirTicketRequestRes.BackFromDateGreaterThanGoingToDate, Assert.ThrowsAsync<CustomException>(() => Service<IAirTicketRequestSignaturesAppService>(scope, manager).AirTicketOfferSave(roundTrip)).Result.Message);
+                // An offer with no files saves (no folder yet) and reads back with its airline's name.
+                var offer = new AirTicketOfferDto { AirTicketRequestCode = code, AirTicketConditionCode = 16001, GoingFromDate = DateTime.Today.AddDays(10), GoingToDate = DateTime.Today.AddDays(11), AirlinesCompanyCode = 16001, AdultPrice = 1, WfAirTicketOfferFiles = new List<AirTicketOfferFileDto>() };
+                Assert.True(Service<IAirTicketRequestSignaturesAppService>(scope, manager).AirTicketOfferSave(offer).Result > 0);
+                Assert.Equal("Air company", Service<IAirTicketRequestSignaturesAppService>(scope).AirTicketOfferGetDetails(offer.AirTicketOfferCode.Value).Result.AirlinesCompanyName);
                 foreach (var signature in read.AirTicketRequestSignatures.OrderBy(p => p.AirTicketRequestSignatureCode))
                 {
                     Service<IAirTicketRequestSignaturesAppService>(scope, signature.UserCode).SaveSignature(new AirTicketRequestSignatureDto { AirTicketRequestSignatureCode = signature.AirTicketRequestSignatureCode, AirTicketRequestCode = code, UserCode = signature.UserCode, Approved = 1, SignatureDate = DateTime.Now });
@@ -631,6 +636,14 @@ namespace Workflow.Tests
             using (var scope = _factory.Services.CreateScope())
             {
                 Assert.Equal(1, Service<IAirTicketRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
+                var voucher = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Find<DAL.Workflow.Entities.AdministrativeRequests.WF_AirTicketRequest>(code);
+                voucher.IsVoucher = true;
+                scope.ServiceProvider.GetRequiredService<WorkflowContext>().SaveChanges();
+            }
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var common = Service<IAirTicketRequestSignaturesAppService>(scope).GetAllCommonAirTicketRequestSign(code);
+                Assert.Equal((DateTime.UtcNow.Month, DateTime.UtcNow.Year), ((int)common.PaymentPeriod, (int)common.PaymentYear));
             }
             using (var scope = _factory.Services.CreateScope())
             {

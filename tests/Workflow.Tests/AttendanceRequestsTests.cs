@@ -244,8 +244,19 @@ namespace Workflow.Tests
         [Fact]
         public async Task CombinedVacationRequestIsFiledReadAndRemovedAndRefusedBeyondItsBalance()
         {
-            Setup(4040, 11);
-            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" }, new VacationType { VacationCode = 241, Name = "Annual", Arabic_Name = "Annual", VacationCollectCode = 1 });
+            Setup(4040, 11, ("WFVacationBalanceSource", "1"), ("VacOtherBalanceCalcPeriod", "2"));
+            Save(new VacationType { VacationCode = 240, Name = "Unpaid", Arabic_Name = "Unpaid" }, new VacationType { VacationCode = 241, Name = "Annual", Arabic_Name = "Annual", VacationCollectCode = 1 }, new VacationType { VacationCode = 242, Name = "Other", Arabic_Name = "Other", VacationCollectCode = (byte)VacationCollectCode.Other }, new ConfigParameter { ConfigKey = "VacVacationAboveBalance", ConfigValue = "false", ConfigCategoryCode = (int)ConfigParametersCategory.Vacation });
+            // An other-type vacation from the 15th takes the month's accrual (3) for 14 days: 1.4, not the month's closing balance (300).
+            var fifteenth = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 15).AddMonths(1);
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var context = Service<WorkflowContext>(scope);
+                var due = new VacationDue { EmployeeCode = 4040, Year = fifteenth.Year };
+                context.Add(due);
+                context.Entry(due).Property<double?>("Fourth" + fifteenth.Month).CurrentValue = 3;
+                context.Entry(due).Property<double?>("FourthBalance" + fifteenth.Month).CurrentValue = 300;
+                context.SaveChanges();
+            }
             using (var scope = _factory.Services.CreateScope())
             {
                 var service = Service<ICombinedVacationRequestAppService>(scope);
@@ -260,6 +271,8 @@ namespace Workflow.Tests
                 var overlap = await Assert.ThrowsAsync<CustomException>(() => service.SaveVacationRequest(Vacation(4040, 240, from)));
                 var balance = await Assert.ThrowsAsync<CustomException>(() => service.SaveVacationRequest(Vacation(4040, 241, from.AddDays(10))));
                 Assert.NotEqual(overlap.Message, balance.Message);
+                Assert.Equal(1.4, service.GetEmployeeDetailsAndVacationBalance(4040, DateTime.Today, null, fifteenth, fifteenth.AddDays(1), null).Other);
+                Assert.Equal(Models.Workflow.AttendanceRequests.Resource.CombinedVacationRequestRes.MsgVacationDaysCountMoreThanOtherBalance, (await Assert.ThrowsAsync<CustomException>(() => service.SaveVacationRequest(Vacation(4040, 242, fifteenth)))).Message);
                 Assert.True(await service.Remove((long)dto.UnitNumber, 4040) > 0);
             }
         }

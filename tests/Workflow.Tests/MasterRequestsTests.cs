@@ -383,6 +383,8 @@ namespace Workflow.Tests
                 type.NotifSignCountArea = "Workflow";
                 type.NotifSignCountController = "Sign";
                 type.NotifSignCountAction = "Index";
+                context.Add(new UserType { UserTypeCode = 6081, Name = "Signer", ArabicName = "Signer (ar)" });
+                context.Add(new Employee { EmployeeCode = 6083, Name = "Employee 6083", ArabicName = "Employee 6083", Email = "employee6083@example.test" });
                 context.SaveChanges();
             }
             var code = File(6081);
@@ -395,8 +397,10 @@ namespace Workflow.Tests
                 service.checkAndSendEmail(dto, new List<EmployeeDto> { new EmployeeDto { UserId = 6082, EMail = "employee6082@example.test" } }, 6081);
                 Assert.NotNull(service.GetNotificationTemplate(dto, new FirebaseNotificationCommenDto()));
                 Assert.Contains("Workflow/Sign/Index?requestId=" + code, common.GetSignatureLink(service.GetRequestTypeById(6081), code));
-                Assert.Equal(scope.ServiceProvider.GetRequiredService<WorkflowContext>().Find<UserType>((int)PersonalUserType.SpecifiedUser).Name, common.GetUserTypeName((int)PersonalUserType.SpecifiedUser));
+                Assert.Equal("Signer", common.GetUserTypeName(6081));
                 common.SendSignaturedMail(new SignatureMailDto { emailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, sendingEmailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, RequestTypeId = 6081, TrackCode = 6081, DepartmentApproval = 1, Approved = 1, EmployeeId = 6081, RequestId = code, UserId = 6082, RequestCreatedBy = 6081 });
+                // An employee with no user account is still mailed.
+                common.SendSignaturedMail(new SignatureMailDto { emailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, sendingEmailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, RequestTypeId = 6081, TrackCode = 6081, DepartmentApproval = 1, Approved = 1, EmployeeId = 6083, RequestId = code, UserId = 6082, RequestCreatedBy = 6081 });
             }
             await Sign(Signatures(code, out _)[0], 6081, 1);
             using (var scope = _factory.Services.CreateScope())

@@ -204,7 +204,7 @@ namespace BLL.Workflow.AppServices {
 
         public string GetUserTypeName(int userTypeId)
         {
-            if (ApplicationContext.AppConfiguration.CurrentLanguage != Languages.Arabic)
+            if (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic)
                 return _unitOfWork.SecurityUserRepo.GetUserTypeById(userTypeId).ArabicName;
             else
                 return _unitOfWork.SecurityUserRepo.GetUserTypeById(userTypeId).Name;
@@ -213,7 +213,7 @@ namespace BLL.Workflow.AppServices {
         public string GetUserTypeName(int userTypeId, string connection)
         {
             var userType = DapperDataLayer.Query<UserType>(connection, "SELECT *  FROM UserType WHERE UserTypeCode=@UserTypeCode", new Dictionary<string, object> { { "UserTypeCode", userTypeId } }).FirstOrDefault();
-            if (ApplicationContext.AppConfiguration.CurrentLanguage != Languages.Arabic)
+            if (ApplicationContext.AppConfiguration.CurrentLanguage == Languages.Arabic)
                 return userType.ArabicName;
             else
                 return userType.Name;
@@ -322,7 +322,7 @@ namespace BLL.Workflow.AppServices {
                 LevelCode = employee.LevelCode,
                 English_Name = employee.Name,
                 Arabic_Name = employee.ArabicName,
-                UserId = employee.SecurityUsers.FirstOrDefault().SecurityUserCode
+                UserId = employee.SecurityUsers.FirstOrDefault()?.SecurityUserCode ?? 0
             };
         }
         public EmployeeDto GetEmployeeNameByUserId(int actionBy)

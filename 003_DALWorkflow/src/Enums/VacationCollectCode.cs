@@ -5,6 +5,6 @@ namespace DAL.Workflow
         Annuals = 1,
         DaysOff = 2,
         Holidays = 3,
-        Other = 4
+        Other = 8
     }
 }

@@ -200,6 +200,8 @@ namespace DAL.Workflow.IRepositories
 
         double GetFourthBalanceByMonth(int month, VacationDue vacationDue);
 
+        double GetFourthByMonth(int month, VacationDue vacationDue);
+
         double GetConsumeFourthByMonth(int month, VacationDue vacationDue);
 
         double GetDiscountFourthByMonth(int month, VacationDue vacationDue);

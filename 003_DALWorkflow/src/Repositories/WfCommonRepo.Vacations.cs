@@ -214,6 +214,8 @@ namespace DAL.Workflow.Repositories
 
         public double GetFourthBalanceByMonth(int month, VacationDue vacationDue) => ByMonth(vacationDue, "FourthBalance", month);
 
+        public double GetFourthByMonth(int month, VacationDue vacationDue) => ByMonth(vacationDue, "Fourth", month);
+
         public double GetConsumeFourthByMonth(int month, VacationDue vacationDue) => ByMonth(vacationDue, "ConsumeFourth", month);
 
         public double GetDiscountFourthByMonth(int month, VacationDue vacationDue) => ByMonth(vacationDue, "DiscountFourth", month);

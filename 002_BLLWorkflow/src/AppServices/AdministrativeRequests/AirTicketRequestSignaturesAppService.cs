@@ -351,7 +351,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 airTicketRequestSignAllCommonDto.YearDto = LookupResources.GetYears();
                 airTicketRequestSignAllCommonDto.MonthDto = LookupResources.GetMonths();
                 airTicketRequestSignAllCommonDto.PaymentPeriod = (byte?)DateTime.UtcNow.Month;
-                airTicketRequestSignAllCommonDto.PaymentPeriod = (byte?)DateTime.UtcNow.Year;
+                airTicketRequestSignAllCommonDto.PaymentYear = (short?)DateTime.UtcNow.Year;
 
             }
 
@@ -575,7 +575,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                 FilePath = f.FilePath,
                 FileBase64 = f.FileBase64,
             }).ToList();
-            return airTicketOffer;
+            return result;
         }
 
         public async Task GetAttachmentListFiles(AirTicketOfferDto airTicketOffer)
@@ -712,7 +712,7 @@ namespace BLL.Workflow.AppServices.AdministrativeRequests
                     // in the submitted list is deleted. The submitted list is therefore the full
                     // set of attachments for the offer, and leaving an entry out removes its file.
                     DirectoryInfo di = new DirectoryInfo(destinationPath);
-                    foreach (System.IO.FileInfo file in di.GetFiles())
+                    foreach (System.IO.FileInfo file in di.Exists ? di.GetFiles() : new System.IO.FileInfo[0])
                     {
                         if (!model.WfAirTicketOfferFiles.Where(p => p.FilePath == file.Name).Any())
                         {

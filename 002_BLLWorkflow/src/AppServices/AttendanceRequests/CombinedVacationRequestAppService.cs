@@ -1844,7 +1844,7 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                         balance = _unitOfWork.WfCommenRepo.GetFourthBalanceByMonth(currentMonth, vacationDue);
                     if (days > 0)
                     {
-                        var Other = _unitOfWork.WfCommenRepo.GetFourthBalanceByMonth(currentMonth + 1, vacationDue);
+                        var Other = _unitOfWork.WfCommenRepo.GetFourthByMonth(currentMonth + 1, vacationDue);
                         var OtherConsumption = _unitOfWork.WfCommenRepo.GetConsumeFourthByMonth(currentMonth + 1, vacationDue);
                         var OtherDiscount = _unitOfWork.WfCommenRepo.GetDiscountFourthByMonth(currentMonth + 1, vacationDue);
                         var daysVal = (Other / 30) * days;

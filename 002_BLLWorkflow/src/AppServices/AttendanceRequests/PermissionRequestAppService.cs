@@ -554,8 +554,8 @@ namespace BLL.Workflow.AppServices.AttendanceRequests
                     // does not reset the allowed lead time.
                     fromDate = permissionRequest.AddDate;
                 }
-                // The numeric value of the Permissions request type is passed as the maximum
-                // number of days.
+                // The Permissions request type's id selects that type's configured submit-before
+                // and submit-after days.
                 int pPermissionMaximumDaysNo = Convert.ToInt32((int)RequestType.Permissions);
                 if (!this._unitOfWork.WfCommenRepo.RequestDateIsValid(toDate, fromDate, pPermissionMaximumDaysNo))
                 {

@@ -11,7 +11,7 @@ namespace DAL.Workflow.DbConfiguration
             builder.HasKey(e => new { e.EmployeeCode, e.Year });
 
             // Monthly columns Name1..Name12, read by name through the change tracker.
-            foreach (var name in new[] { "AnnualBalance", "Annual", "ConsumeAnnual", "DiscountAnnual", "DayoffBalance", "Dayoff", "ConsumeDayoff", "DiscountDayoff", "HolidayBalance", "FourthBalance", "ConsumeFourth", "DiscountFourth" })
+            foreach (var name in new[] { "AnnualBalance", "Annual", "ConsumeAnnual", "DiscountAnnual", "DayoffBalance", "Dayoff", "ConsumeDayoff", "DiscountDayoff", "HolidayBalance", "FourthBalance", "Fourth", "ConsumeFourth", "DiscountFourth" })
             {
                 for (int month = 1; month <= 12; month++)
                 {

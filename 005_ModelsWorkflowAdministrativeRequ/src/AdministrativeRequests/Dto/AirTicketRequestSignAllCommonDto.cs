@@ -8,6 +8,7 @@ namespace Models.Workflow.AdministrativeRequests.Dto
         public decimal? AmountBalance { get; set; }
         public decimal? AmountAgreement { get; set; }
         public byte? PaymentPeriod { get; set; }
+        public short? PaymentYear { get; set; }
         public List<YearDto> YearDto { get; set; }
         public List<MonthDto> MonthDto { get; set; }
     }
