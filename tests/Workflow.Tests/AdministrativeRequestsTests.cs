@@ -636,9 +636,9 @@ namespace Workflow.Tests
             using (var scope = _factory.Services.CreateScope())
             {
                 Assert.Equal(1, Service<IAirTicketRequestAppService>(scope).GetById(code).Result.DepartmentApproval);
-                var voucher = scope.ServiceProvider.GetRequiredService<WorkflowContext>().Find<DAL.Workflow.Entities.AdministrativeRequests.WF_AirTicketRequest>(code);
-                voucher.IsVoucher = true;
-                scope.ServiceProvider.GetRequiredService<WorkflowContext>().SaveChanges();
+                var context = scope.ServiceProvider.GetRequiredService<WorkflowContext>();
+                context.Find<DAL.Workflow.Entities.AdministrativeRequests.WF_AirTicketRequest>(code).IsVoucher = true;
+                context.SaveChanges();
             }
             using (var scope = _factory.Services.CreateScope())
             {

@@ -399,7 +399,7 @@ namespace Workflow.Tests
                 Assert.Contains("Workflow/Sign/Index?requestId=" + code, common.GetSignatureLink(service.GetRequestTypeById(6081), code));
                 Assert.Equal("Signer", common.GetUserTypeName(6081));
                 common.SendSignaturedMail(new SignatureMailDto { emailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, sendingEmailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, RequestTypeId = 6081, TrackCode = 6081, DepartmentApproval = 1, Approved = 1, EmployeeId = 6081, RequestId = code, UserId = 6082, RequestCreatedBy = 6081 });
-                // An employee with no user account is still mailed.
+                // The signature mail to an employee with no user account goes through.
                 common.SendSignaturedMail(new SignatureMailDto { emailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, sendingEmailTemplate = new EmailTemplateDto { Subject = "s", Body = "b" }, RequestTypeId = 6081, TrackCode = 6081, DepartmentApproval = 1, Approved = 1, EmployeeId = 6083, RequestId = code, UserId = 6082, RequestCreatedBy = 6081 });
             }
             await Sign(Signatures(code, out _)[0], 6081, 1);
